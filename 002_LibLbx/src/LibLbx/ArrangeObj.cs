@@ -1,0 +1,15 @@
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.Versioning;
+using System.Security.Permissions;
+using System.Security;
+
+namespace LibLbx
+{
+  internal sealed class ArrangeObj : PtObj, LibLbx.IArrangeObj
+  {
+    /// <summary>
+    /// Native pointer to the engine's arrange object.
+    /// </summary>
+    internal unsafe lbxcore.IArrangeObj* arrange;
+  }
+}

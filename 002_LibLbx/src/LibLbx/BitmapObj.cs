@@ -1,0 +1,16 @@
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.Versioning;
+using System.Security.Permissions;
+using System.Security;
+
+namespace LibLbx
+{
+  /******** BitmapObj ***********/
+  internal sealed class BitmapObj : PtObj, LibLbx.IBitmapObj
+  {
+    /// <summary>
+    /// Native pointer to the engine's bitmap object.
+    /// </summary>
+    internal unsafe lbxcore.IBitmapObj* bitmap;
+  }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.Versioning;
+using System.Security.Permissions;
+using System.Security;
+
+namespace LibLbx
+{
+  internal sealed class CalendarObj : PtObj, LibLbx.ICalendarObj
+  {
+    /// <summary>
+    /// Native pointer to the engine's calendar object.
+    /// </summary>
+    internal unsafe lbxcore.ICalendarObj* calendar;
+  }
+}

@@ -1,0 +1,17 @@
+#nullable enable
+namespace LibLbx;
+
+/// <summary>
+/// Keeps the pointer also handed to PtObj, typed as lbxcore.IPtObj, so both refer to the same
+/// native object.
+/// </summary>
+internal sealed class UnknownPtObj : PtObj
+{
+    internal unsafe lbxcore.IPtObj* unknown_ptobj;
+
+    public unsafe UnknownPtObj(lbxcore.IPtObj* ptObj)
+        : base(ptObj)
+    {
+        unknown_ptobj = ptObj;
+    }
+}

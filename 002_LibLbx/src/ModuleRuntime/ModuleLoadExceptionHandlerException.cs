@@ -1,0 +1,84 @@
+using System;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.Serialization;
+using System.Runtime.Versioning;
+using System.Security.Permissions;
+using System.Security;
+using System.Runtime.CompilerServices;
+
+namespace ModuleRuntime
+{
+  /// <summary>
+  /// Holds both the primary load failure (InnerException) and a later exception raised while that
+  /// failure was being handled.
+  /// </summary>
+  [Serializable()]
+  internal class ModuleLoadExceptionHandlerException : ModuleLoadException
+  {
+    private const string formatString = "\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n";
+    private System.Exception m_nestedException;
+
+    protected ModuleLoadExceptionHandlerException(SerializationInfo info, StreamingContext context)
+      : base(info, context)
+    {
+      // Reads the key written by GetObjectData; renaming the key on only one side breaks
+      // deserialization.
+      this.m_nestedException = (System.Exception) info.GetValue("NestedException", typeof (System.Exception));
+      GC.KeepAlive((object) this);
+    }
+
+    public ModuleLoadExceptionHandlerException(string message, System.Exception innerException, System.Exception nestedException)
+      : base(message, innerException)
+    {
+      this.NestedException = nestedException;
+    }
+
+    public System.Exception NestedException
+    {
+      get
+      {
+        return this.m_nestedException;
+      }
+      set
+      {
+        this.m_nestedException = value;
+      }
+    }
+
+    public override string ToString()
+    {
+      // A null inner exception, null nested exception or null message becomes an empty string, so
+      // the format never receives null.
+      string str1 = (string) null;
+      if (this.InnerException != null)
+        str1 = this.InnerException.ToString();
+      if (str1 == null)
+        str1 = string.Empty;
+      string str2 = (string) null;
+      if (this.NestedException != null)
+        str2 = this.NestedException.ToString();
+      if (str2 == null)
+        str2 = string.Empty;
+      // Uses the same template as formatString: type, message, primary exception, then nested
+      // exception.
+      string str3 = string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", new object[4]
+      {
+        (object) this.GetType(),
+        this.Message == null ? (object) string.Empty : (object) this.Message,
+        (object) str1,
+        (object) str2
+      });
+      GC.KeepAlive((object) this);
+      return str3;
+    }
+
+    [SecurityCritical]
+    public override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+      base.GetObjectData(info, context);
+      // Adds the nested exception under the key that the serialization constructor reads back.
+      info.AddValue("NestedException", (object) this.m_nestedException, typeof (System.Exception));
+      GC.KeepAlive((object) this);
+    }
+  }
+}

@@ -1,0 +1,13 @@
+namespace LibEscloud
+{
+    /// <summary>
+    /// Controls which flag, if any, is appended: &amp;limitedMode=biladmin, &amp;testMode=biladmin,
+    /// or none.
+    /// </summary>
+    public enum AccessMode
+    {
+        Normal,
+        Limited,
+        Test
+    }
+}

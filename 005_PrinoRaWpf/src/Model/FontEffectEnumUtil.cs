@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PrinoRa.Wpf.Model;
+
+/// <summary>
+/// Maps text effect styles to the label library's font effects in both directions, with a no-effect
+/// fallback where no mapping exists.
+/// </summary>
+internal static class FontEffectEnumUtil
+{
+    private static readonly Dictionary<PtFontObjectProperty.EffectStyle, LibLbx.FontEffect> _fontEffectDictionary =
+        new()
+        {
+            { PtFontObjectProperty.EffectStyle.NoEffect, LibLbx.FontEffect.kFontEffect_None },
+            { PtFontObjectProperty.EffectStyle.ShadowLight, LibLbx.FontEffect.kFontEffect_ShadowLight },
+            { PtFontObjectProperty.EffectStyle.Shadow, LibLbx.FontEffect.kFontEffect_Shadow },
+            { PtFontObjectProperty.EffectStyle.Horizontal, LibLbx.FontEffect.kFontEffect_Horizontal },
+            { PtFontObjectProperty.EffectStyle.Outline, LibLbx.FontEffect.kFontEffect_Outline },
+            { PtFontObjectProperty.EffectStyle.Surround, LibLbx.FontEffect.kFontEffect_Surround },
+            { PtFontObjectProperty.EffectStyle.FrameOut, LibLbx.FontEffect.kFontEffect_FrameOut },
+            { PtFontObjectProperty.EffectStyle.Reversal, LibLbx.FontEffect.kFontEffect_Reversal }
+        };
+
+    /// <summary>
+    /// A style missing from the table maps to kFontEffect_None rather than throwing.
+    /// </summary>
+    public static LibLbx.FontEffect ToPtFontEffect(PtFontObjectProperty.EffectStyle style) =>
+        _fontEffectDictionary.ContainsKey(style) ? _fontEffectDictionary[style] : LibLbx.FontEffect.kFontEffect_None;
+
+    /// <summary>
+    /// Reverse lookup scans the table; the first matching entry wins, and an unmapped effect yields
+    /// NoEffect.
+    /// </summary>
+    public static PtFontObjectProperty.EffectStyle ToEffectStyle(LibLbx.FontEffect effect) =>
+        _fontEffectDictionary.ContainsValue(effect)
+            ? _fontEffectDictionary.First(x => x.Value == effect).Key
+            : PtFontObjectProperty.EffectStyle.NoEffect;
+
+    /// <summary>
+    /// Unlike ToEffectStyle, an unmapped or null effect gives null, so callers can tell "no value"
+    /// from NoEffect.
+    /// </summary>
+    public static PtFontObjectProperty.EffectStyle? ToEffectStyleOrNull(LibLbx.FontEffect? effect)
+    {
+        if (effect is null) return null;
+        return _fontEffectDictionary.ContainsValue(effect.Value)
+            ? _fontEffectDictionary.First(x => x.Value == effect.Value).Key
+            : null;
+    }
+}

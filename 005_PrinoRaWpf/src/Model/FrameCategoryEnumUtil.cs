@@ -1,0 +1,40 @@
+using LibLbx;
+using PrinoRa.Wpf.Utils;
+
+namespace PrinoRa.Wpf.Model
+{
+    public static class FrameCategoryEnumUtil
+    {
+        /// <summary>
+        /// Maps each frame category id to the library's frame category; the reverse lookup scans
+        /// this same table, so every entry must stay one-to-one.
+        /// </summary>
+        private static readonly Dictionary<FrameCategoryId, FrameCategory> _frameCategoryDictionary =
+            new() {
+                        {FrameCategoryId.Basic, FrameCategory.FrameCategory_Basic},
+                        {FrameCategoryId.Thin, FrameCategory.FrameCategory_Thin},
+                        {FrameCategoryId.Thick, FrameCategory.FrameCategory_Thick},
+                        {FrameCategoryId.Special, FrameCategory.FrameCategory_Special},
+                        {FrameCategoryId.Special2, FrameCategory.FrameCategory_Special2},
+                        {FrameCategoryId.Special3, FrameCategory.FrameCategory_Special3},
+                        {FrameCategoryId.Special4, FrameCategory.FrameCategory_Special4},
+                        {FrameCategoryId.Special5, FrameCategory.FrameCategory_Special5},
+                        {FrameCategoryId.Special6, FrameCategory.FrameCategory_Special6}
+                    };
+
+        /// <summary>
+        /// An id missing from the table falls back to the basic frame rather than throwing.
+        /// </summary>
+        public static FrameCategory ToPtFrameCategory(FrameCategoryId category) =>
+            ListUtil.Get(_frameCategoryDictionary, category, FrameCategory.FrameCategory_Basic);
+
+        public static FrameCategoryId ToFrameCategory(FrameCategory category)
+        {
+            // A value not in the table maps back to Basic; if two ids shared a value, First would
+            // return whichever was listed earlier.
+            return !_frameCategoryDictionary.ContainsValue(category)
+                ? FrameCategoryId.Basic
+                : _frameCategoryDictionary.First(x => x.Value == category).Key;
+        }    
+    }
+}

@@ -1,0 +1,9 @@
+namespace PrinoRa.Wpf.Resources.Adorners;
+/// <summary>
+/// Direction in which an insertion marker is laid out, either across or down.
+/// </summary>
+public enum InsertionOrientation
+{
+    Horizontal,
+    Vertical,
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace PrinoRa.Wpf.Views
+{
+    /// <summary>
+    /// ChangeRatioView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ChangeRatioView : UserControl
+    {
+        /// <summary>
+        /// Only loads the markup; this code-behind adds no logic of its own.
+        /// </summary>
+        public ChangeRatioView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace PrinoRa.Wpf.Views;
+
+public partial class EndUserLicenseAgreementView : UserControl
+{
+	/// <summary>
+	/// Only loads the XAML; there is no code-behind logic.
+	/// </summary>
+	public EndUserLicenseAgreementView()
+	{
+		InitializeComponent();
+	}
+}
