@@ -1,12 +1,12 @@
 namespace LbxFile;
 
 /// <summary>
-/// Path holds the bare file name passed in by the repository, not the full path.
+/// Path holds the full path of the .lbx file; FileName its bare file name.
 /// </summary>
 public class LbxFileData(string path)
 {
     public string Path { get; } = path;
-    public string FileName { get; private set; } = string.Empty;
+    public string FileName { get; private set; } = System.IO.Path.GetFileName(path);
     public string ThumbnailPath { get; private set; } = string.Empty;
     public int? MediaWidth { get; private set; }
     public int? MediaHeight { get; private set; }

@@ -36,7 +36,7 @@ public class LbxFileRepository : ILbxFileRepository
                 //  全てのLBXファイルを読み込みます。
                 lbxPathList.ForEach(lbxPath =>
                 {
-                    LbxFileData lbxFile = new(Path.GetFileName(lbxPath));
+                    LbxFileData lbxFile = new(lbxPath);
 
                     //  LBXファイル名から拡張子を除いた部分を抽出し、
                     //  同名BMPファイルのパスを取得、LBXファイル情報にBMPパスを与え、
