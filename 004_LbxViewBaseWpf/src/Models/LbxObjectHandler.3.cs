@@ -1,5 +1,3 @@
-using LbxViewBase.Wpf.Behavior;
-using LbxViewBase.Wpf.ExtensionMethods;
 using LbxViewBase.Wpf.Util;
 using LibLbx;
 using Prism.Mvvm;

@@ -1,7 +1,6 @@
 using Prism.Mvvm;
 using Reactive.Bindings;
 using LibLbx;
-using LbxViewBase.Wpf.Extentions;
 using LbxViewBase.Wpf.Util;
 using LbxViewBase.Wpf.Services;
 using System.Drawing;

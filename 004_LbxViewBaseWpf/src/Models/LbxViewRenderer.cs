@@ -6,7 +6,7 @@ using System.Drawing.Text;
 using System.Linq;
 using Prism.Mvvm;
 using System.Reactive.Disposables;
-using static LbxViewBase.Wpf.Util.ScaleHelper;
+using static LbxViewBase.Wpf.Models.ScaleHelper;
 using static LbxViewBase.Wpf.Models.ILbxObjectHandler;
 
 namespace LbxViewBase.Wpf.Models

@@ -1,4 +1,3 @@
-using LbxViewBase.Wpf.Codes;
 using LibLbx;
 using System;
 using System.Drawing;

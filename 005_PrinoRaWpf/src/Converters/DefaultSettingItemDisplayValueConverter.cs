@@ -1,4 +1,4 @@
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Properties.Resx;
 using System;
 using System.Globalization;

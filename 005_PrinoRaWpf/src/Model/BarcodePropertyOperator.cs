@@ -1,5 +1,4 @@
 using LibLbx;
-using PrinoRa.Wpf.Model.Barcode;
 
 namespace PrinoRa.Wpf.Model;
 

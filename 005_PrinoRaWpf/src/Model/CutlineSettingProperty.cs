@@ -10,7 +10,7 @@ using PrinoRa.Wpf.Model.Enums;
 using PrinoRa.Wpf.Services;
 using Prism.Mvvm;
 using Reactive.Bindings;
-using Reactive.Bindings.Disposables;
+using System.Reactive.Disposables;
 using Reactive.Bindings.Extensions;
 
 namespace PrinoRa.Wpf.Model;

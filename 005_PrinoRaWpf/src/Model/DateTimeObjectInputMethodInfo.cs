@@ -1,4 +1,3 @@
-using PrinoRa.Wpf.Object;
 
 namespace PrinoRa.Wpf.Model
 {

@@ -13,7 +13,6 @@ using PrinoRa.Wpf.Model.DisplayModel;
 using PrinoRa.Wpf.Model.Enums;
 using PrinoRa.Wpf.Provider;
 using PrinoRa.Wpf.Services;
-using PrinoRa.Wpf.Services.Ptemct;
 using PrinoRa.Wpf.Utils;
 using Reactive.Bindings.Extensions;
 

@@ -18,7 +18,6 @@ using Reactive.Bindings.Extensions;
 using LbxViewBase.Wpf.Models;
 using LibLbx;
 using Paper = LibLbx.Paper;
-using PrinoRa.Wpf.Events;
 using PrinoRa.Wpf.Model.DisplayModel;
 using PrinoRa.Wpf.Model.Enums;
 using PrinoRa.Wpf.Properties.Resx;

@@ -9,7 +9,6 @@ using LbxViewBase.Wpf.Models;
 using LbxViewBase.Wpf.Util;
 using LibLbx;
 using Prism.Mvvm;
-using PrinoRa.Wpf.Model.WiringMaterial;
 using PrinoRa.Wpf.Properties.Resx;
 
 namespace PrinoRa.Wpf.Model;

@@ -7,7 +7,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using LbxViewBase.Wpf.Models;
 using Prism.Mvvm;
-using PrinoRa.Wpf.Model.ApplicationOption;
 using PrinoRa.Wpf.Utils;
 using Reactive.Bindings.Extensions;
 

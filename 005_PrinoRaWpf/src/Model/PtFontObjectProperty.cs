@@ -7,7 +7,7 @@ using LbxViewBase.Wpf.Models;
 using LbxViewBase.Wpf.Util;
 using LibLbx;
 using Prism.Mvvm;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
 using Reactive.Bindings;

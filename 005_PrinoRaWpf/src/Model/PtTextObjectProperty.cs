@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using LbxViewBase.Wpf.Util;
 using Prism.Mvvm;
 using LbxViewBase.Wpf.Models;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -1,6 +1,5 @@
 using LbxViewBase.Wpf;
 
-using LbxViewBase.Wpf.Utils;
 
 using Microsoft.Extensions.DependencyInjection;
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
-using PrinoRa.Wpf.Utils.Extensions;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;

@@ -5,7 +5,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using LbxViewBase.Wpf.Models;
 using PrinoRa.Wpf.Model;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Utils;
 using Reactive.Bindings;

@@ -19,7 +19,6 @@ using PrinoRa.Wpf.Model.Enums;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Provider;
 using PrinoRa.Wpf.Services;
-using PrinoRa.Wpf.Views.Pages;
 using PrinoRa.Wpf.Utils;
 
 namespace PrinoRa.Wpf.ViewModels;

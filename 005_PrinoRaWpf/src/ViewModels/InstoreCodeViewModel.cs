@@ -1,7 +1,6 @@
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Services;
-using PrinoRa.Wpf.Views.Dialogs;
 using System.Reactive.Disposables;
 using Color = System.Windows.Media.Color;
 using System.Collections.ObjectModel;

@@ -1,8 +1,6 @@
 using LbxViewBase.Wpf.Models;
 using Prism.Commands;
 using Prism.Events;
-using PrinoRa.Wpf.Extensions;
-using PrinoRa.Wpf.Messages.Events;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.DisplayModel;
 using System;

@@ -2,7 +2,6 @@ using LbxViewBase.Wpf.Interface;
 using LbxViewBase.Wpf.Models;
 using LibLbx;
 using Microsoft.Win32;
-using PrinoRa.Wpf.Events;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.Events;
 using PrinoRa.Wpf.Provider;

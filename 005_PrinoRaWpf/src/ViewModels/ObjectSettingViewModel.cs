@@ -1,7 +1,6 @@
 using LibLbx;
 using LbxViewBase.Wpf.Models;
 using PrinoRa.Wpf.Model;
-using PrinoRa.Wpf.Mvvm;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Regions;

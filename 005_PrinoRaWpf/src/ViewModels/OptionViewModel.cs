@@ -24,7 +24,6 @@ using Prism.Common;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
-using LibDatabaseDotNet.DataModel;
 
 namespace PrinoRa.Wpf.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using PrinoRa.Wpf.Constants;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.DisplayModel;
 using PrinoRa.Wpf.Properties.Resx;

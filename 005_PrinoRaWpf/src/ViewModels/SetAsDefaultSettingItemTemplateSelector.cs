@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 
 namespace PrinoRa.Wpf.ViewModels;
 

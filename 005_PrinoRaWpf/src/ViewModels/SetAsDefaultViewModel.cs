@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using LibLbx;
 using PrinoRa.Wpf.Model;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Services;
 using Prism.Commands;

@@ -1,4 +1,3 @@
-using PrinoRa.Wpf.Parameters;
 using PrinoRa.Wpf.Services;
 using System.Collections.ObjectModel;
 using System.Reactive.Disposables;

@@ -16,7 +16,7 @@ using Prism.Commands;
 using Prism.Common;
 using Prism.Events;
 using Prism.Services.Dialogs;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.DisplayModel;

@@ -1,5 +1,4 @@
 using PrinoRa.Wpf.Model;
-using PrinoRa.Wpf.Mvvm;
 using PrinoRa.Wpf.Properties.Resx;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using PrinoRa.Wpf.Model;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Resources.Controls;
 
 namespace PrinoRa.Wpf.Views;

@@ -2,13 +2,10 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 
-using PrinoRa.Wpf.Gui;
 using PrinoRa.Wpf.Models;
-using PrinoRa.Wpf.Models.MessageArgs;
 using PrinoRa.Wpf.Resources.Controls;
 using PrinoRa.Wpf.ViewModels;
 
-using View = PrinoRa.Wpf.Gui.Boundary.View;
 
 namespace PrinoRa.Wpf.Views;
 

@@ -2,15 +2,11 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 
-using PrinoRa.Wpf.Gui;
 using PrinoRa.Wpf.Models;
-using PrinoRa.Wpf.Models.MessageArgs;
 using PrinoRa.Wpf.Resources.Controls;
 using PrinoRa.Wpf.ViewModels;
 
 using Model = PrinoRa.Wpf.ViewModels.SetCellSizeViewModel;
-using Presenter = PrinoRa.Wpf.Gui.Presenter.CreatePixelPresenter;
-using View = PrinoRa.Wpf.Gui.Boundary.View;
 
 namespace PrinoRa.Wpf.Views;
 

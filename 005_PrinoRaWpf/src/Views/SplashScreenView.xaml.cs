@@ -1,4 +1,3 @@
-using PrinoRa.Wpf.Resources.Converters;
 using System.Windows;
 using System.Windows.Controls;
 

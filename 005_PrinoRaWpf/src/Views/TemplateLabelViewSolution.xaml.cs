@@ -1,4 +1,3 @@
-using PrinoRa.Wpf.Resources.Converters;
 using PrinoRa.Wpf.Utils;
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
 using LibLbx;
-using PrinoRa.Wpf.Loaders;
 
 namespace PrinoRa.Wpf.Model.DisplayModel;
 

@@ -1,4 +1,3 @@
-using PrinoRa.Wpf.Loaders;
 using PrinoRa.Wpf.Utils;
 using Prism.Mvvm;
 using System.Runtime.CompilerServices;

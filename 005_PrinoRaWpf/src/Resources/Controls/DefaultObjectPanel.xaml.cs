@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using PrinoRa.Wpf.Models.DefaultSettings;
+using static PrinoRa.Wpf.Models.DefaultSettings;
 
 namespace PrinoRa.Wpf.Resources.Controls;
 
