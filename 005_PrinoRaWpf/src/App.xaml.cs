@@ -205,7 +205,7 @@ namespace PrinoRa.Wpf
             }
 
             if(!installationInfoService.ModeSelectedAppVersionSameWithCurrentAppVersion() ||
-                applicationInfoService.GetMode() == AppMode.NotSet)
+                applicationInfoService.GetMode() == AppMode.None)
             {
                 var infos = printerInfoService.SupportPrinters();
                 // With no supported printer, only the error dialog is shown and no home view
@@ -223,7 +223,7 @@ namespace PrinoRa.Wpf
                 if (flg)
                 {
                     var mode = applicationInfoService.GetMode();
-                    if (mode == AppMode.NotSet)
+                    if (mode == AppMode.None)
                     {
                         // A stored mode is kept. One is derived only when none is set.
                         mode = PrinterUtil.GetInitialMode(printerInfoService, applicationInfoService.GetLatestPrinterName());

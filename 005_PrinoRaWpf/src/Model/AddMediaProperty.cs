@@ -189,7 +189,7 @@ public class AddMediaProperty : BindableBase
             {
                 // Complete the task with the UAC result to resume the flow in ProgressDialog
                 _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(
-                    addMediaResult == AddMediaResultType.Success ? Enums.ProgressResult.Success : Enums.ProgressResult.Failure,
+                    addMediaResult == AddMediaResultType.Success ? Enums.ProgressResult.Success : Enums.ProgressResult.Error,
                     addMediaResult,
                     ProgressType.AddMedia));
 

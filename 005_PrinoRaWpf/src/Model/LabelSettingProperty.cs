@@ -127,7 +127,7 @@ namespace PrinoRa.Wpf.Model;
                 // Raising with null re-notifies every bound property after a bulk change.
                 RaisePropertyChanged(null); // 依存プロパティ再通知
             }
-            else if (loadFile.FileType == LoadFileType.Default)
+            else if (loadFile.FileType == LoadFileType.New)
             {
                 // OpenFile() 経由の IsNew=true。設定値に従って初期用紙を決定。
                 InitializeNewLabelPaper(dpSetting, _applicationInfoService.GetLastEditLabel());
@@ -135,7 +135,7 @@ namespace PrinoRa.Wpf.Model;
             else
             {
                 // ドロップ等で開いた場合は、実機メディアを使う設定のときだけ実機メディアと比較する
-                if (dpSetting == DefaultPaperSettingType.UsePrinterMedia)
+                if (dpSetting == DefaultPaperSettingType.FromPrinter)
                 {
                     var printer = PrinterFactory.Get(SelectedPrinter);
                     GetMediaInfoFromPrinter(printer, (ret, mediaInfo) =>
@@ -161,7 +161,7 @@ namespace PrinoRa.Wpf.Model;
         /// </summary>
         private void InitializeNewLabelPaper(DefaultPaperSettingType paperSetting, LastEditLabelInfo? saved)
         {
-            if (paperSetting == DefaultPaperSettingType.UsePrinterMedia)
+            if (paperSetting == DefaultPaperSettingType.FromPrinter)
             {
                 var printer = PrinterFactory.Get(SelectedPrinter);
                 GetMediaInfoFromPrinter(printer, (ret, mediaInfo) =>
@@ -293,7 +293,7 @@ namespace PrinoRa.Wpf.Model;
         {
             // Mismatch and roll status are only tracked when the preference is to use the
             // printer's media. Otherwise they are reset to neutral.
-            if (_applicationInfoService.GetPreference().General.DefaultPaperSetting != DefaultPaperSettingType.UsePrinterMedia
+            if (_applicationInfoService.GetPreference().General.DefaultPaperSetting != DefaultPaperSettingType.FromPrinter
                 || SelectedPrinter == null || SelectedMedia == null)
             {
                 IsPrinterMediaMismatch = false;
@@ -830,7 +830,7 @@ namespace PrinoRa.Wpf.Model;
                     // the asynchronous callback runs, focus may have moved.
                     var owner = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsKeyboardFocusWithin);
 
-                    if (_applicationInfoService.GetPreference().General.DefaultPaperSetting == DefaultPaperSettingType.UsePrinterMedia)
+                    if (_applicationInfoService.GetPreference().General.DefaultPaperSetting == DefaultPaperSettingType.FromPrinter)
                     {
                         var printer = PrinterFactory.Get(value);
                         GetMediaInfoFromPrinter(printer, (ret, mediaInfo) =>

@@ -250,6 +250,7 @@ public enum DatabaseFileType
     Excel,
     CsvTxt,
     Other,
+    Database,
 }
 
 public enum DatabaseReadResult

@@ -194,8 +194,8 @@ public class OptionOperator
                 legacyIsGetPaperFromPrinter)
         {
             existedPreference.General.DefaultPaperSetting = legacyIsGetPaperFromPrinter
-                ? Enums.DefaultPaperSettingType.GetPaperFromPrinter
-                : Enums.DefaultPaperSettingType.SelectPaperInEditor;
+                ? Enums.DefaultPaperSettingType.FromPrinter
+                : Enums.DefaultPaperSettingType.FromLastSetting;
             existedPreference.General.LegacyIsGetPaperFromPrinter = null;
         }
 

@@ -796,10 +796,10 @@ public class TransferProperty : BindableBase, IDisposable
                         convertResult = ConvertLbx(transferKey, fileDetail.TransferName, pd3FileList, countryCode, lbx, transferListContent.IsShowTransferWarning, dbPath);
                     }
 
-                    if (convertResult != ConvertResultType.SUCCEED) break;
+                    if (convertResult != ConvertResultType.NOT_ERROR) break;
                 }
 
-                if (convertResult != ConvertResultType.SUCCEED)
+                if (convertResult != ConvertResultType.NOT_ERROR)
                 {
                     // A failed detail empties the whole list, so a package never sends its CSV
                     // without its layout, or the other way round.
@@ -964,7 +964,7 @@ public class TransferProperty : BindableBase, IDisposable
 
                     // Only successful items get PD3 files to send. Every selected item, failed or
                     // not, gets an entry in ConvertResultDict.
-                    if (convertResult == ConvertResultType.SUCCEED)
+                    if (convertResult == ConvertResultType.NOT_ERROR)
                     {
                         pd3FileDict.Add(file, pd3FileList);
                     }
@@ -1015,13 +1015,13 @@ public class TransferProperty : BindableBase, IDisposable
                         }
                     }
 
-                    TransferResultDict.Add(pair.Key, succeeded ? TransferResultType.SUCCEED : TransferResultType.TRANSFER_ERROR);
+                    TransferResultDict.Add(pair.Key, succeeded ? TransferResultType.NOT_ERROR : TransferResultType.TRANSFER_ERROR);
                     // Cancel takes effect only between items; the files of the current item are
                     // all sent first.
                     if (!succeeded || _isCanceled) break;
                 }
                 var isTransferError = TransferResultDict.Any(item => item.Value == TransferResultType.TRANSFER_ERROR);
-                _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(isTransferError ? ProgressResult.NG : ProgressResult.OK, transferSuccessFileCount, progressType));
+                _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(isTransferError ? ProgressResult.Error : ProgressResult.Success, transferSuccessFileCount, progressType));
             }
 
             else
@@ -1058,7 +1058,7 @@ public class TransferProperty : BindableBase, IDisposable
                     await _windowService.ShowSimpleErrorDialogAsync(Resource.DlgTransferErrorConnectionErrorMsg, owner: owner);
                 }
 
-                _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(transferSuccessful ? ProgressResult.OK : ProgressResult.NG, transferSuccessFileCount, progressType));
+                _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(transferSuccessful ? ProgressResult.Success : ProgressResult.Error, transferSuccessFileCount, progressType));
             }
         });
     }

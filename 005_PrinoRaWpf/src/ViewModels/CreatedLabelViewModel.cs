@@ -216,7 +216,7 @@ public class CreatedLabelViewModel : BindableBase, INavigationAware, IDestructib
 
         if (File.Exists(tmpFilePath))
         {
-            var loadType = type == CreatedLbxType.Printed ? LoadFileType.Printed : LoadFileType.Saved;
+            var loadType = type == CreatedLbxType.Printed ? LoadFileType.PrintLog : LoadFileType.SavedLabel;
             _eventAggregator.GetEvent<PubSubEvent<LoadFileModel>>().Publish(new LoadFileModel(loadType, tmpFilePath));
         }
         else

@@ -558,7 +558,7 @@ public class ImportDatabaseViewModel : BindableBase, IDialogAware
         if (_tableSourceLoaderForPreview.GetFileType(FilePath.Value) == DatabaseFileType.Database)
         {
             // 必要Accessあり／32bit版未インストール
-            if (_installedAccessVersion == InstalledAccessVersion.NotInstalledOrX86)
+            if (_installedAccessVersion == InstalledAccessVersion.None)
             {
                 // Need x86 version of Access Database Engine
                 _windowService.ShowSimpleErrorDialog(Properties.Resx.Resource.Msg32bitAccessNotInstalledErrorMessage1,
@@ -606,5 +606,5 @@ public class ImportDatabaseViewModel : BindableBase, IDialogAware
     /// <summary>
     /// Until probed, the engine counts as missing, so Access failures still show the open error.
     /// </summary>
-    private InstalledAccessVersion _installedAccessVersion = InstalledAccessVersion.NotInstalledOrX86;
+    private InstalledAccessVersion _installedAccessVersion = InstalledAccessVersion.None;
 }

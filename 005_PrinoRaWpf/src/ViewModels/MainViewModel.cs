@@ -289,7 +289,7 @@ namespace PrinoRa.Wpf.ViewModels
 
                 // Transfer needs printer support and a USB or network port; other connection types
                 // keep the command disabled.
-                IsTransferSupported.Value = _printerFactoryService.Get(printerInfo).IsAvailableTransfer() && (PrinterUtil.IdentifyConnectedType(printerInfo.Port) == PrinterUtil.PortName.Usb || PrinterUtil.IdentifyConnectedType(printerInfo.Port) == PrinterUtil.PortName.Network);
+                IsTransferSupported.Value = _printerFactoryService.Get(printerInfo).IsAvailableTransfer() && (PrinterUtil.IdentifyConnectedType(printerInfo.Port) == PrinterUtil.PortName.USB || PrinterUtil.IdentifyConnectedType(printerInfo.Port) == PrinterUtil.PortName.Network);
                 IsCustomCommandSupported.Value = PrinterUtil.IsCustomCommandSupportedPrinter(printerInfo.Model);
                 logManager.SendPrinterFirmwareLog();
             }).AddTo(_disposables);
@@ -1497,7 +1497,7 @@ namespace PrinoRa.Wpf.ViewModels
 			}
 
 			// Only Excel sources have sheets; other sources use "-" as the sheet name.
-			var sheetName = _tableSourceLoader.GetFileType(filePath) == TableSourceLoader.TableSourceFileType.Excel
+			var sheetName = _tableSourceLoader.GetFileType(filePath) == DatabaseFileType.Excel
                 ? DatabaseConverter.GetDisplaySheetName(_lbx.DatabaseTableName)
                 : "-";
             _tableSourceLoader.SetDataSources(filePath, sheetName, _lbx.IsFieldNameFromDatabaseTopLine, DelimiterType.Comma, deferConnect: true);

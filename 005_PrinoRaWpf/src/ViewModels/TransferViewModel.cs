@@ -142,7 +142,7 @@ namespace PrinoRa.Wpf.ViewModels
 
                 // If any file fails conversion, nothing is saved. The error dialog is shown and
                 // the dialog is closed.
-                if (statusDict.Any(r => r.Value != ConvertResultType.SUCCESS))
+                if (statusDict.Any(r => r.Value != ConvertResultType.NOT_ERROR))
                 {
                     _windowService.ShowSaveErrorDialog();
                     RequestClose.Invoke(null!);
@@ -408,7 +408,7 @@ namespace PrinoRa.Wpf.ViewModels
             if (convertResults is not null)
             {
                 var errorTransfers = convertResults.GroupBy(item => item.Value)
-                                                   .Where(g => g.Key != ConvertResultType.SUCCESS);
+                                                   .Where(g => g.Key != ConvertResultType.NOT_ERROR);
 
                 foreach (var group in errorTransfers)
                 {
@@ -533,7 +533,7 @@ namespace PrinoRa.Wpf.ViewModels
 
                     // After a successful deletion the list is reloaded while the progress dialog
                     // is still open, unless the window has already closed.
-                    if (result == PrinterFileDeleteResult.SUCCESS && !_isDialogClosed)
+                    if (result == PrinterFileDeleteResult.Success && !_isDialogClosed)
                     {
                         await ReloadPrinterFileListAsync();
                     }
@@ -555,7 +555,7 @@ namespace PrinoRa.Wpf.ViewModels
 
                 await _transferProperty.ShowDeletePrinterFilesErrorDialogAsync(result, owner);
 
-                if (result == PrinterFileDeleteResult.SUCCESS)
+                if (result == PrinterFileDeleteResult.Success)
                 {
                     // The deletion succeeded, but the reload returned no printer information.
                     if (IsUpdateButtonVisible.Value)
@@ -610,7 +610,7 @@ namespace PrinoRa.Wpf.ViewModels
         {
             if (_communicationType != CommunicationType.Phoenix) return;
 
-            if (result == PrinterFileDeleteResult.SUCCESS)
+            if (result == PrinterFileDeleteResult.Success)
             {
                 if (_isSavePasswordChecked)
                 {
@@ -656,7 +656,7 @@ namespace PrinoRa.Wpf.ViewModels
             // the same job id, so one job's entries can be grouped together.
             foreach (var convertResult in _transferProperty.ConvertResultDict)
             {
-                if (convertResult.Value != ConvertResultType.SUCCESS)
+                if (convertResult.Value != ConvertResultType.NOT_ERROR)
                 {
                     SendTransferLog(transferJobId, convertResult.Key, convertResult.Value.ToString());
                 }
