@@ -67,7 +67,10 @@ namespace UpdateServerClientLibrary
                 ct.ThrowIfCancellationRequested();
 
                 using StringContent content = new(Xml.XmlBodyBase.Serialize(requestBody), Encoding.UTF8, "text/xml");
-                using HttpResponseMessage response = await _client.PostAsync(url, content, ct).ConfigureAwait(false);
+                // A BaseAddress the caller's configuration sets on the client takes the place of the
+                // scheme, host and port of baseUrl; the path stays.
+                Uri uri = _client.BaseAddress == null ? new Uri(url) : new Uri(_client.BaseAddress, new Uri(url).AbsolutePath);
+                using HttpResponseMessage response = await _client.PostAsync(uri, content, ct).ConfigureAwait(false);
                 // Only 200 counts as success; every other status, including other 2xx codes,
                 // becomes ServerError.
                 if (response.StatusCode == HttpStatusCode.OK)
