@@ -338,6 +338,12 @@ namespace PrinoRa.Wpf.Properties.Resx {
             }
         }
         
+        public static string DlgLayoutPropertyTitle {
+            get {
+                return ResourceManager.GetString("DlgLayoutPropertyTitle", resourceCulture);
+            }
+        }
+        
         public static string DlgLicenseTitle {
             get {
                 return ResourceManager.GetString("DlgLicenseTitle", resourceCulture);
