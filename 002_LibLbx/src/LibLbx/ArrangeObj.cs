@@ -5,7 +5,7 @@ using System.Security;
 
 namespace LibLbx
 {
-  internal sealed class ArrangeObj : PtObj, LibLbx.IArrangeObj
+  internal sealed class ArrangeObj : PtObj, IArrangeObj
   {
     /// <summary>
     /// Native pointer to the engine's arrange object.

@@ -6,7 +6,7 @@ using System.Security;
 namespace LibLbx
 {
   /******** BitmapObj ***********/
-  internal sealed class BitmapObj : PtObj, LibLbx.IBitmapObj
+  internal sealed class BitmapObj : PtObj, IBitmapObj
   {
     /// <summary>
     /// Native pointer to the engine's bitmap object.

@@ -6,7 +6,7 @@ using System.Security;
 namespace LibLbx
 {
   /******** BkgrObj *********/
-  internal sealed class BkgrObj : PtObj, LibLbx.IBackgroundObj
+  internal sealed class BkgrObj : PtObj, IBackgroundObj
   {
     /// <summary>
     /// Native pointer to the engine's background object.

@@ -6,7 +6,7 @@ using System.Security;
 namespace LibLbx
 {
   /******** CableObj **********/
-  internal sealed class CableObj : PtObj, LibLbx.ICableObj
+  internal sealed class CableObj : PtObj, ICableObj
   {
     internal unsafe lbxcore.ICableObj* cable;
     /// <summary>

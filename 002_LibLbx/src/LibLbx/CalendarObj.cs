@@ -5,7 +5,7 @@ using System.Security;
 
 namespace LibLbx
 {
-  internal sealed class CalendarObj : PtObj, LibLbx.ICalendarObj
+  internal sealed class CalendarObj : PtObj, ICalendarObj
   {
     /// <summary>
     /// Native pointer to the engine's calendar object.

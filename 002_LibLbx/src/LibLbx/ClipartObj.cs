@@ -6,7 +6,7 @@ using System.Security;
 namespace LibLbx
 {
   /******** ClipartObj **********/
-  internal sealed class ClipartObj : PtObj, LibLbx.IClipartObj
+  internal sealed class ClipartObj : PtObj, IClipartObj
   {
     /// <summary>
     /// Native pointer to the engine's clipart object.

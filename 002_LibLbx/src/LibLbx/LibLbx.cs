@@ -32,6 +32,27 @@ namespace LibLbx
         }
 
         /// <summary>
+        /// Starts the engine with the language of the given locale id, the application name and
+        /// the font folder.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static bool Initialize(int lcid, string application, string fontDirectory)
+        {
+            return Initialize(System.Globalization.CultureInfo.GetCultureInfo(lcid).Name, application, fontDirectory);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static bool Initialize(string langCode, string application, string fontDirectory)
+        {
+            lock (lifecycleLock)
+            {
+                InitializeAllCriticalSections();
+                specifiedLangCode = langCode;
+                return liblbx.Initialization.Initialize(langCode, application, fontDirectory);
+            }
+        }
+
+        /// <summary>
         /// ライブラリリソースを解放する
         /// </summary>
         public static void Uninitialize()

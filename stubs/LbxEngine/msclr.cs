@@ -1,0 +1,5 @@
+// Stands in for the C++/CLI support library's marshal-context node base (msclr::interop).
+namespace msclr.interop
+{
+    public class context_node_base { }
+}
