@@ -117,7 +117,7 @@ internal static class BarcodeEnumUtil
     public static DatamatrixSeperator ToPtDataMatrixSeparator(BarcodeRemoveCharacterId character) =>
         DataMatrixSeparatorDictionary.ContainsKey(character)
             ? DataMatrixSeparatorDictionary[character]
-            : DatamatrixSeperator.DatamatrixCommaSeperator | DatamatrixSeperator.DatamatrixReturnSeperator;
+            : DatamatrixSeperator.Comma | DatamatrixSeperator.ReturnCode;
 
     /// <summary>
     /// Only a single-flag value matches. Combined flags and unknown values become Comma.
@@ -134,7 +134,7 @@ internal static class BarcodeEnumUtil
     public static AzteccodeSeperator ToPtAztecCodeSeparator(BarcodeRemoveCharacterId character) =>
         AztecCodeSeparatorDictionary.ContainsKey(character)
             ? AztecCodeSeparatorDictionary[character]
-            : AzteccodeSeperator.AzteccodeCommaSeperator | AzteccodeSeperator.AzteccodeReturnSeperator;
+            : AzteccodeSeperator.Comma | AzteccodeSeperator.ReturnCode;
 
     /// <summary>
     /// Only a single-flag value matches. Combined flags and unknown values become Comma.
@@ -227,8 +227,8 @@ internal static class BarcodeEnumUtil
     private static readonly Dictionary<DataMatrixMacroId, DatamatrixMacro> MacroDictionary = new()
     {
         { DataMatrixMacroId.MacroNone, DatamatrixMacro.None },
-        { DataMatrixMacroId.Macro05, DatamatrixMacro.Macro05 },
-        { DataMatrixMacroId.Macro06, DatamatrixMacro.Macro06 },
+        { DataMatrixMacroId.Macro05, DatamatrixMacro.No05 },
+        { DataMatrixMacroId.Macro06, DatamatrixMacro.No06 },
     };
 
     private static readonly Dictionary<BarcodeRemoveCharacterId, QrcodeSeperator> QrCodeSeparatorDictionary = new()
@@ -244,23 +244,23 @@ internal static class BarcodeEnumUtil
     private static readonly Dictionary<BarcodeRemoveCharacterId, DatamatrixSeperator> DataMatrixSeparatorDictionary =
         new()
         {
-            { BarcodeRemoveCharacterId.Comma, DatamatrixSeperator.DatamatrixCommaSeperator },
-            { BarcodeRemoveCharacterId.Period, DatamatrixSeperator.DatamatrixPeriodSeperator },
-            { BarcodeRemoveCharacterId.Space, DatamatrixSeperator.DatamatrixSpaceSeperator },
-            { BarcodeRemoveCharacterId.Hyphen, DatamatrixSeperator.DatamatrixHyphenSeperator },
-            { BarcodeRemoveCharacterId.Return, DatamatrixSeperator.DatamatrixReturnSeperator },
-            { BarcodeRemoveCharacterId.Custom, DatamatrixSeperator.DatamatrixCustomSeperator },
+            { BarcodeRemoveCharacterId.Comma, DatamatrixSeperator.Comma },
+            { BarcodeRemoveCharacterId.Period, DatamatrixSeperator.Period },
+            { BarcodeRemoveCharacterId.Space, DatamatrixSeperator.Space },
+            { BarcodeRemoveCharacterId.Hyphen, DatamatrixSeperator.Hyphen },
+            { BarcodeRemoveCharacterId.Return, DatamatrixSeperator.ReturnCode },
+            { BarcodeRemoveCharacterId.Custom, DatamatrixSeperator.Specified },
         };
 
     private static readonly Dictionary<BarcodeRemoveCharacterId, AzteccodeSeperator> AztecCodeSeparatorDictionary =
         new()
         {
-            { BarcodeRemoveCharacterId.Comma, AzteccodeSeperator.AzteccodeCommaSeperator },
-            { BarcodeRemoveCharacterId.Period, AzteccodeSeperator.AzteccodePeriodSeperator },
-            { BarcodeRemoveCharacterId.Space, AzteccodeSeperator.AzteccodeSpaceSeperator },
-            { BarcodeRemoveCharacterId.Hyphen, AzteccodeSeperator.AzteccodeHyphenSeperator },
-            { BarcodeRemoveCharacterId.Return, AzteccodeSeperator.AzteccodeReturnSeperator },
-            { BarcodeRemoveCharacterId.Custom, AzteccodeSeperator.AzteccodeCustomSeperator },
+            { BarcodeRemoveCharacterId.Comma, AzteccodeSeperator.Comma },
+            { BarcodeRemoveCharacterId.Period, AzteccodeSeperator.Period },
+            { BarcodeRemoveCharacterId.Space, AzteccodeSeperator.Space },
+            { BarcodeRemoveCharacterId.Hyphen, AzteccodeSeperator.Hyphen },
+            { BarcodeRemoveCharacterId.Return, AzteccodeSeperator.ReturnCode },
+            { BarcodeRemoveCharacterId.Custom, AzteccodeSeperator.Specified },
         };
     /// <summary>
     /// The values are Windows code page numbers. 0 means no explicit page.
@@ -343,13 +343,13 @@ internal static class BarcodeEnumUtil
     public static AllBarcodesModelId ToDatabarModel(DatabarModel model) =>
         model switch
         {
-            DatabarModel.DataBarOmnidirectional => AllBarcodesModelId.DataBar_Omnidirectional,
-            DatabarModel.DataBarTruncated => AllBarcodesModelId.DataBar_Truncated,
-            DatabarModel.DataBarStacked => AllBarcodesModelId.DataBar_Stacked,
-            DatabarModel.DataBarStackedOmnidirectional => AllBarcodesModelId.DataBar_StackedOmnidirectional,
-            DatabarModel.DataBarLimited => AllBarcodesModelId.DataBar_Limited,
-            DatabarModel.DataBarExpanded => AllBarcodesModelId.DataBar_Expanded,
-            DatabarModel.DataBarExpandedStacked => AllBarcodesModelId.DataBar_ExpandedStacked,
+            DatabarModel.Omnidirectional_RSS14Standard => AllBarcodesModelId.DataBar_Omnidirectional,
+            DatabarModel.Truncated_RSS14Truncated => AllBarcodesModelId.DataBar_Truncated,
+            DatabarModel.Stacked_RSS14Stacked => AllBarcodesModelId.DataBar_Stacked,
+            DatabarModel.StackedOmnidirectional_RSS14StackedOmini => AllBarcodesModelId.DataBar_StackedOmnidirectional,
+            DatabarModel.Limited_RSSLimited => AllBarcodesModelId.DataBar_Limited,
+            DatabarModel.Expanded_RSSExpanded => AllBarcodesModelId.DataBar_Expanded,
+            DatabarModel.ExpandedStacked_RSSExpandedStacked => AllBarcodesModelId.DataBar_ExpandedStacked,
             _ => AllBarcodesModelId.DataBar_Omnidirectional
         };
 
@@ -369,8 +369,8 @@ internal static class BarcodeEnumUtil
     public static AllBarcodesModelId ToDataMatrixModel(DatamatrixModel model) =>
         model switch
         {
-            DatamatrixModel.DatamatrixEcc200Square => AllBarcodesModelId.DataMatrix_ECC200Square,
-            DatamatrixModel.DatamatrixEcc200Rectangular => AllBarcodesModelId.DataMatrix_ECC200Rectangular,
+            DatamatrixModel.ECC200_Square => AllBarcodesModelId.DataMatrix_ECC200Square,
+            DatamatrixModel.ECC200_Rectangular => AllBarcodesModelId.DataMatrix_ECC200Rectangular,
             _ => AllBarcodesModelId.DataMatrix_ECC200Square
         };
 
@@ -557,21 +557,21 @@ internal static class BarcodeEnumUtil
     public static DatabarModel Get1DBarcodeModel(AllBarcodesModelId model) =>
         model switch
         {
-            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA => DatabarModel.DataBarOmnidirectional,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB => DatabarModel.DataBarOmnidirectional,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA => DatabarModel.DataBarTruncated,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB => DatabarModel.DataBarTruncated,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA => DatabarModel.DataBarStacked,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB => DatabarModel.DataBarStacked,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA => DatabarModel.DataBarStackedOmnidirectional,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB => DatabarModel.DataBarStackedOmnidirectional,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA => DatabarModel.DataBarLimited,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB => DatabarModel.DataBarLimited,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA => DatabarModel.DataBarExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB => DatabarModel.DataBarExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA => DatabarModel.DataBarExpandedStacked,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB => DatabarModel.DataBarExpandedStacked,
-            _ => DatabarModel.DataBarOmnidirectional
+            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA => DatabarModel.Omnidirectional_RSS14Standard,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB => DatabarModel.Omnidirectional_RSS14Standard,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA => DatabarModel.Truncated_RSS14Truncated,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB => DatabarModel.Truncated_RSS14Truncated,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA => DatabarModel.Stacked_RSS14Stacked,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB => DatabarModel.Stacked_RSS14Stacked,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA => DatabarModel.StackedOmnidirectional_RSS14StackedOmini,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB => DatabarModel.StackedOmnidirectional_RSS14StackedOmini,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA => DatabarModel.Limited_RSSLimited,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB => DatabarModel.Limited_RSSLimited,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA => DatabarModel.Expanded_RSSExpanded,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB => DatabarModel.Expanded_RSSExpanded,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA => DatabarModel.ExpandedStacked_RSSExpandedStacked,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB => DatabarModel.ExpandedStacked_RSSExpandedStacked,
+            _ => DatabarModel.Omnidirectional_RSS14Standard
 
         };
 

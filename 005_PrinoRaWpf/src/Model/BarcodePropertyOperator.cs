@@ -718,7 +718,7 @@ public static class BarcodePropertyOperator
         {
             BarcodeProtocol.Code128_Auto => ControlCodesFor1DCodes,
             BarcodeProtocol.GS1128 => ControlCodesFor1DCodes,
-            BarcodeProtocol.DataBar when property.DatabarData.Model is DatabarModel.DataBar_Limited or DatabarModel.DataBar_Expanded => ControlCodesFNC1,
+            BarcodeProtocol.DataBar when property.DatabarData.Model is DatabarModel.Limited_RSSLimited or DatabarModel.Expanded_RSSExpanded => ControlCodesFNC1,
             BarcodeProtocol.Pdf417 => ControlCodesFor2DCodes,
             BarcodeProtocol.QRCode => ControlCodesFor2DCodes,
             BarcodeProtocol.DataMatrix => ControlCodesFor2DCodes,
@@ -747,8 +747,8 @@ public static class BarcodePropertyOperator
             BarcodeProtocol.DataBar =>
                 property.DatabarData.Model switch
                 {
-                    DatabarModel.DataBar_Limited => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
-                    DatabarModel.DataBar_Expanded => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
+                    DatabarModel.Limited_RSSLimited => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
+                    DatabarModel.Expanded_RSSExpanded => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
                     _ => "^[0-9]*",
                 },
             BarcodeProtocol.GS1Composite => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",

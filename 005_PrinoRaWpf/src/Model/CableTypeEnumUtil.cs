@@ -25,43 +25,43 @@ internal static class CableTypeEnumUtil
   private static readonly Dictionary<PtCableObjectProperty.CableWrapAwgType, LibLbx.AwgType> _cableWrapAwgTypeDictionary
     = new()
     {
-        { PtCableObjectProperty.CableWrapAwgType.AWG0000, LibLbx.AwgType.E_AWG_TYPE_0000 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG000, LibLbx.AwgType.E_AWG_TYPE_000 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG00, LibLbx.AwgType.E_AWG_TYPE_00 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG0, LibLbx.AwgType.E_AWG_TYPE_0 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG1, LibLbx.AwgType.E_AWG_TYPE_1 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG2, LibLbx.AwgType.E_AWG_TYPE_2 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG3, LibLbx.AwgType.E_AWG_TYPE_3 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG4, LibLbx.AwgType.E_AWG_TYPE_4 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG6, LibLbx.AwgType.E_AWG_TYPE_6 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG8, LibLbx.AwgType.E_AWG_TYPE_8 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG10, LibLbx.AwgType.E_AWG_TYPE_10 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG12, LibLbx.AwgType.E_AWG_TYPE_12 },
-        { PtCableObjectProperty.CableWrapAwgType.AWG14, LibLbx.AwgType.E_AWG_TYPE_14 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG0000, LibLbx.AwgType.AWG0000 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG000, LibLbx.AwgType.AWG000 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG00, LibLbx.AwgType.AWG00 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG0, LibLbx.AwgType.AWG0 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG1, LibLbx.AwgType.AWG1 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG2, LibLbx.AwgType.AWG2 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG3, LibLbx.AwgType.AWG3 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG4, LibLbx.AwgType.AWG4 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG6, LibLbx.AwgType.AWG6 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG8, LibLbx.AwgType.AWG8 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG10, LibLbx.AwgType.AWG10 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG12, LibLbx.AwgType.AWG12 },
+        { PtCableObjectProperty.CableWrapAwgType.AWG14, LibLbx.AwgType.AWG14 },
     };
 
   private static readonly Dictionary<PtCableObjectProperty.CableFlagLayoutType, LibLbx.FlagLayout> _cableFlagTypeDictionary
     = new()
     {
-        { PtCableObjectProperty.CableFlagLayoutType.Layout1, LibLbx.FlagLayout.E_FLAGLAYOUT1 },
-        { PtCableObjectProperty.CableFlagLayoutType.Layout2, LibLbx.FlagLayout.E_FLAGLAYOUT2 },
-        { PtCableObjectProperty.CableFlagLayoutType.Layout3, LibLbx.FlagLayout.E_FLAGLAYOUT3 },
-        { PtCableObjectProperty.CableFlagLayoutType.Layout4, LibLbx.FlagLayout.E_FLAGLAYOUT4 },
+        { PtCableObjectProperty.CableFlagLayoutType.Layout1, LibLbx.FlagLayout.Layout1 },
+        { PtCableObjectProperty.CableFlagLayoutType.Layout2, LibLbx.FlagLayout.Layout2 },
+        { PtCableObjectProperty.CableFlagLayoutType.Layout3, LibLbx.FlagLayout.Layout3 },
+        { PtCableObjectProperty.CableFlagLayoutType.Layout4, LibLbx.FlagLayout.Layout4 },
     };
 
   private static readonly Dictionary<PtCableObjectProperty.DiecutFlagLayoutType, LibLbx.DiecutFlagLayout> _diecutFlagTypeDictionary
     = new()
     {
-        { PtCableObjectProperty.DiecutFlagLayoutType.Layout1, LibLbx.DiecutFlagLayout.E_DIECUTFLAGLAYOUT1 },
-        { PtCableObjectProperty.DiecutFlagLayoutType.Layout2, LibLbx.DiecutFlagLayout.E_DIECUTFLAGLAYOUT2 },
-        { PtCableObjectProperty.DiecutFlagLayoutType.Layout3, LibLbx.DiecutFlagLayout.E_DIECUTFLAGLAYOUT3 },
-        { PtCableObjectProperty.DiecutFlagLayoutType.Layout4, LibLbx.DiecutFlagLayout.E_DIECUTFLAGLAYOUT4 },
+        { PtCableObjectProperty.DiecutFlagLayoutType.Layout1, LibLbx.DiecutFlagLayout.Layout1 },
+        { PtCableObjectProperty.DiecutFlagLayoutType.Layout2, LibLbx.DiecutFlagLayout.Layout2 },
+        { PtCableObjectProperty.DiecutFlagLayoutType.Layout3, LibLbx.DiecutFlagLayout.Layout3 },
+        { PtCableObjectProperty.DiecutFlagLayoutType.Layout4, LibLbx.DiecutFlagLayout.Layout4 },
     };
 
   private static readonly Dictionary<PtCableObjectProperty.PunchDownSequenceType, LibLbx.SequenceType> _punchDownSequenceDictionary
     = new()
     {
-        { PtCableObjectProperty.PunchDownSequenceType.NONE, LibLbx.SequenceType.E_PD_NONE },
+        { PtCableObjectProperty.PunchDownSequenceType.NONE, LibLbx.SequenceType.NONE },
         { PtCableObjectProperty.PunchDownSequenceType.Horizontal, LibLbx.SequenceType.E_PD_HORIZONTAL },
         { PtCableObjectProperty.PunchDownSequenceType.Backbone, LibLbx.SequenceType.E_PD_BACKBONE },
     };
@@ -70,7 +70,7 @@ internal static class CableTypeEnumUtil
     = new()
     {
         { PtCableObjectProperty.PatchPanelSeparatorType.None, LibLbx.SeparatorType.E_SEP_NONE },
-        { PtCableObjectProperty.PatchPanelSeparatorType.Tic, LibLbx.SeparatorType.E_SEP_TIC },
+        { PtCableObjectProperty.PatchPanelSeparatorType.Tic, LibLbx.SeparatorType.Tic },
         { PtCableObjectProperty.PatchPanelSeparatorType.Dash, LibLbx.SeparatorType.E_SEP_DASH },
         { PtCableObjectProperty.PatchPanelSeparatorType.Line, LibLbx.SeparatorType.E_SEP_LINE },
         { PtCableObjectProperty.PatchPanelSeparatorType.Bold, LibLbx.SeparatorType.E_SEP_BOLD },
@@ -106,7 +106,7 @@ internal static class CableTypeEnumUtil
   /// </summary>
   public static LibLbx.AwgType ToPtCableWrapAwgType(PtCableObjectProperty.CableWrapAwgType type)
   {
-    return _cableWrapAwgTypeDictionary.Get(type, LibLbx.AwgType.E_AWG_TYPE_0000);
+    return _cableWrapAwgTypeDictionary.Get(type, LibLbx.AwgType.AWG0000);
   }
 
   public static PtCableObjectProperty.CableWrapAwgType ToCableWrapAwgType(LibLbx.AwgType type)
@@ -120,7 +120,7 @@ internal static class CableTypeEnumUtil
 
   public static LibLbx.FlagLayout ToPtCableFlagLayout(PtCableObjectProperty.CableFlagLayoutType type)
   {
-    return _cableFlagTypeDictionary.Get(type, LibLbx.FlagLayout.E_FLAGLAYOUT1);
+    return _cableFlagTypeDictionary.Get(type, LibLbx.FlagLayout.Layout1);
   }
 
   public static PtCableObjectProperty.CableFlagLayoutType ToCableFlagLayout(LibLbx.FlagLayout type)
@@ -140,7 +140,7 @@ internal static class CableTypeEnumUtil
   {
     if (!_diecutFlagTypeDictionary.ContainsKey(type))
     {
-      return LibLbx.DiecutFlagLayout.E_DIECUTFLAGLAYOUT1;
+      return LibLbx.DiecutFlagLayout.Layout1;
     }
     return _diecutFlagTypeDictionary[type];
   }
@@ -162,7 +162,7 @@ internal static class CableTypeEnumUtil
   {
     if (!_punchDownSequenceDictionary.ContainsKey(type))
     {
-      return LibLbx.SequenceType.E_PD_NONE;
+      return LibLbx.SequenceType.NONE;
     }
     return _punchDownSequenceDictionary[type];
   }

@@ -12,21 +12,21 @@ internal static class FontEffectEnumUtil
     private static readonly Dictionary<PtFontObjectProperty.EffectStyle, LibLbx.FontEffect> _fontEffectDictionary =
         new()
         {
-            { PtFontObjectProperty.EffectStyle.NoEffect, LibLbx.FontEffect.kFontEffect_None },
-            { PtFontObjectProperty.EffectStyle.ShadowLight, LibLbx.FontEffect.kFontEffect_ShadowLight },
-            { PtFontObjectProperty.EffectStyle.Shadow, LibLbx.FontEffect.kFontEffect_Shadow },
-            { PtFontObjectProperty.EffectStyle.Horizontal, LibLbx.FontEffect.kFontEffect_Horizontal },
-            { PtFontObjectProperty.EffectStyle.Outline, LibLbx.FontEffect.kFontEffect_Outline },
-            { PtFontObjectProperty.EffectStyle.Surround, LibLbx.FontEffect.kFontEffect_Surround },
-            { PtFontObjectProperty.EffectStyle.FrameOut, LibLbx.FontEffect.kFontEffect_FrameOut },
-            { PtFontObjectProperty.EffectStyle.Reversal, LibLbx.FontEffect.kFontEffect_Reversal }
+            { PtFontObjectProperty.EffectStyle.NoEffect, LibLbx.FontEffect.NoEffect },
+            { PtFontObjectProperty.EffectStyle.ShadowLight, LibLbx.FontEffect.ShadowLight },
+            { PtFontObjectProperty.EffectStyle.Shadow, LibLbx.FontEffect.Shadow },
+            { PtFontObjectProperty.EffectStyle.Horizontal, LibLbx.FontEffect.Horizontal },
+            { PtFontObjectProperty.EffectStyle.Outline, LibLbx.FontEffect.Outline },
+            { PtFontObjectProperty.EffectStyle.Surround, LibLbx.FontEffect.Surround },
+            { PtFontObjectProperty.EffectStyle.FrameOut, LibLbx.FontEffect.FrameOut },
+            { PtFontObjectProperty.EffectStyle.Reversal, LibLbx.FontEffect.Reversal }
         };
 
     /// <summary>
     /// A style missing from the table maps to kFontEffect_None rather than throwing.
     /// </summary>
     public static LibLbx.FontEffect ToPtFontEffect(PtFontObjectProperty.EffectStyle style) =>
-        _fontEffectDictionary.ContainsKey(style) ? _fontEffectDictionary[style] : LibLbx.FontEffect.kFontEffect_None;
+        _fontEffectDictionary.ContainsKey(style) ? _fontEffectDictionary[style] : LibLbx.FontEffect.NoEffect;
 
     /// <summary>
     /// Reverse lookup scans the table; the first matching entry wins, and an unmapped effect yields

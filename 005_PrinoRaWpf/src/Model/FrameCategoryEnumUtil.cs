@@ -11,22 +11,22 @@ namespace PrinoRa.Wpf.Model
         /// </summary>
         private static readonly Dictionary<FrameCategoryId, FrameCategory> _frameCategoryDictionary =
             new() {
-                        {FrameCategoryId.Basic, FrameCategory.FrameCategory_Basic},
-                        {FrameCategoryId.Thin, FrameCategory.FrameCategory_Thin},
-                        {FrameCategoryId.Thick, FrameCategory.FrameCategory_Thick},
-                        {FrameCategoryId.Special, FrameCategory.FrameCategory_Special},
-                        {FrameCategoryId.Special2, FrameCategory.FrameCategory_Special2},
-                        {FrameCategoryId.Special3, FrameCategory.FrameCategory_Special3},
-                        {FrameCategoryId.Special4, FrameCategory.FrameCategory_Special4},
-                        {FrameCategoryId.Special5, FrameCategory.FrameCategory_Special5},
-                        {FrameCategoryId.Special6, FrameCategory.FrameCategory_Special6}
+                        {FrameCategoryId.Basic, FrameCategory.Basic},
+                        {FrameCategoryId.Thin, FrameCategory.Thin},
+                        {FrameCategoryId.Thick, FrameCategory.Thick},
+                        {FrameCategoryId.Special, FrameCategory.Special},
+                        {FrameCategoryId.Special2, FrameCategory.Special2},
+                        {FrameCategoryId.Special3, FrameCategory.Special3},
+                        {FrameCategoryId.Special4, FrameCategory.Special4},
+                        {FrameCategoryId.Special5, FrameCategory.Special5},
+                        {FrameCategoryId.Special6, FrameCategory.Special6}
                     };
 
         /// <summary>
         /// An id missing from the table falls back to the basic frame rather than throwing.
         /// </summary>
         public static FrameCategory ToPtFrameCategory(FrameCategoryId category) =>
-            ListUtil.Get(_frameCategoryDictionary, category, FrameCategory.FrameCategory_Basic);
+            ListUtil.Get(_frameCategoryDictionary, category, FrameCategory.Basic);
 
         public static FrameCategoryId ToFrameCategory(FrameCategory category)
         {

@@ -838,7 +838,7 @@ public class TransferProperty : BindableBase, IDisposable
             // with the layout.
             var convertResult = string.IsNullOrEmpty(dbPath) ? _transferService.ConvertLbxToPd3(ref newPd3FilePath, lbx, transferKey, generator, author, transferName, lcid, countryCode) : _transferService.ConvertLbxToPd3(ref newPd3FilePath, lbx, transferKey, generator, author, transferName, lcid, countryCode, dbPath);
 
-            if (convertResult == ConvertResult.Success)
+            if (convertResult == ConvertResult.NOT_ERROR)
             {
                 pd3FileList.Add(newPd3FilePath);
             }
@@ -846,7 +846,7 @@ public class TransferProperty : BindableBase, IDisposable
         }
         catch
         {
-            return ConvertResult.UnknownError;
+            return ConvertResult.UNKNOWN_ERROR;
         }
     }
 
@@ -861,7 +861,7 @@ public class TransferProperty : BindableBase, IDisposable
             var newPd3FilePath = string.Empty;
             // CSV data is always converted with key 0.
             var convertResult = _transferService.ConvertCsvToPd3(ref newPd3FilePath, destPath, 0, countryCode);
-            if (convertResult == ConvertResult.Success)
+            if (convertResult == ConvertResult.NOT_ERROR)
             {
                 pd3FileList.Add(newPd3FilePath);
             }
@@ -869,7 +869,7 @@ public class TransferProperty : BindableBase, IDisposable
         }
         catch
         {
-            return ConvertResult.UnknownError;
+            return ConvertResult.UNKNOWN_ERROR;
         }
     }
 
@@ -879,7 +879,7 @@ public class TransferProperty : BindableBase, IDisposable
         {
             var newPd3FilePath = string.Empty;
             var convertResult = _transferService.ConvertBmpToPd3(ref newPd3FilePath, bmpPath, transferKey, transferName, countryCode);
-            if (convertResult == ConvertResult.Success)
+            if (convertResult == ConvertResult.NOT_ERROR)
             {
                 pd3FileList.Add(newPd3FilePath);
             }
@@ -887,7 +887,7 @@ public class TransferProperty : BindableBase, IDisposable
         }
         catch
         {
-            return ConvertResult.UnknownError;
+            return ConvertResult.UNKNOWN_ERROR;
         }
     }
 
