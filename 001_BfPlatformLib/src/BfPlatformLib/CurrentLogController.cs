@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
@@ -119,6 +120,7 @@ namespace BfPlatformLib
             if (await UploadManager.IsConnectiveAsync().ConfigureAwait(false))
             {
                 var files = RotateManager.CollectUploadableFiles(Path.Combine(Path.GetDirectoryName(GetTargetFilePath()), "ready"));
+                var writeTimes = files.Select(File.GetLastWriteTimeUtc).ToArray();
 
                 foreach (var file in files)
                 {
@@ -132,6 +134,16 @@ namespace BfPlatformLib
                     // Only after a 200 response is the whole ready directory removed, including
                     // staged files.
                     RotateManager.RemoveUploadedFiles();
+                }
+                else
+                {
+                    // A failed upload puts the files back encrypted, with their time, so they wait
+                    // for the next rotation as before and still expire on time.
+                    for (var i = 0; i < files.Length; i++)
+                    {
+                        EncryptAndWriteLogFile(files[i], ReadDecryptedLog(files[i]));
+                        File.SetLastWriteTimeUtc(files[i], writeTimes[i]);
+                    }
                 }
             }
         }

@@ -74,7 +74,7 @@ namespace BfPlatformLib
                 content.Add(item1, $"\"{item2}\"");
             }
 
-            var fileContent = CreateFileContent(boundary);
+            var fileContent = CreateFileContent();
             content.Add(fileContent);
             return content;
         }
@@ -82,16 +82,18 @@ namespace BfPlatformLib
         private IEnumerable<(HttpContent, string)> CreateTextContent() =>
             _texts.Select(e => (new StringContent(e.Value ?? "") as HttpContent, e.Key));
 
-        private HttpContent CreateFileContent(string boundary)
+        private HttpContent CreateFileContent()
         {
-            var builder = new List<byte>();
-            // The file part is built by hand with its own boundary line and headers inside the
-            // body, then added as a further part.
-            builder.AddRange(Encoding.UTF8.GetBytes($"--{boundary}\r\n" +
-                                $"Content-Disposition: form-data; name=\"{_fileKey}\"; filename=\"{System.IO.Path.GetFileName(_filePath)}\"\r\n" +
-                                $"Content-Type: application/gzip\r\n\r\n"));
-            builder.AddRange(System.IO.File.ReadAllBytes(_filePath));
-            return new ByteArrayContent(builder.ToArray());
+            // The part's headers are set here; MultipartFormDataContent writes them after its
+            // boundary line.
+            var fileContent = new ByteArrayContent(System.IO.File.ReadAllBytes(_filePath));
+            fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+            {
+                Name = $"\"{_fileKey}\"",
+                FileName = $"\"{System.IO.Path.GetFileName(_filePath)}\""
+            };
+            fileContent.Headers.ContentType = new MediaTypeHeaderValue("application/gzip");
+            return fileContent;
         }
     }
 }

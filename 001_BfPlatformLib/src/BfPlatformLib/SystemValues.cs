@@ -7,7 +7,7 @@ using BfLogger;
 
 namespace BfPlatformLib
 {
-    public class SystemValues
+    public partial class SystemValues
     {
         [StructLayout(LayoutKind.Sequential)]
         private struct OSVERSIONINFOEX
@@ -30,8 +30,10 @@ namespace BfPlatformLib
 
         // Win11を"Windows NT 10.0"として返す問題の暫定対応
         // 他アプリでも同様対応しているため暫定対応とする
+#if !OS_STAND_INS
         [DllImport("ntdll.dll", SetLastError = true)]
         private static extern int RtlGetVersion(ref OSVERSIONINFOEX versionInfo);
+#endif
 
         private static string GetCurrentRegionTwoLetterISORegionName(CultureInfo cultureInfo = null)
         {

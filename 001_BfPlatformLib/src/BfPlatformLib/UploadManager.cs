@@ -7,6 +7,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using BfLogger;
+using Newtonsoft.Json;
 
 namespace BfPlatformLib
 {
@@ -154,7 +155,8 @@ namespace BfPlatformLib
                     {
                         // StreamWriter.WriteLine uses the platform newline, so lines are
                         // re-terminated rather than kept as "\r\n".
-                        sw.WriteLine(line.Replace(BfConstParam.CODE_REPLACEMENT_FOR_IPADDRESS, IpAddr));
+                        // The address is escaped, as it is pasted inside a JSON string.
+                        sw.WriteLine(line.Replace(BfConstParam.CODE_REPLACEMENT_FOR_IPADDRESS, JsonConvert.ToString(IpAddr)[1..^1]));
                         sw.Flush();
                         buffer.Position = 0;
                         while ((liActual = buffer.Read(lbBuffer, 0, lbBuffer.Length)) > 0)
