@@ -274,8 +274,7 @@ namespace LibEscloud
         }
 
         /// <summary>
-        /// Returns the path on success, and also when an IOException occurs mid-write, so the file
-        /// may then be partial or missing.
+        /// Returns the path on success, or null when the file could not be written.
         /// </summary>
         private string SaveFile(string filePath, Stream stream)
         {
@@ -284,10 +283,6 @@ namespace LibEscloud
                 // FileMode.Create truncates any file already at this path.
                 using var fileStream = new FileStream(filePath, FileMode.Create);
                 stream.CopyTo(fileStream);
-                return filePath;
-            }
-            catch (IOException)
-            {
                 return filePath;
             }
             catch (Exception)

@@ -69,10 +69,12 @@ namespace LibEscloud
                 (baseUri, accessModeStr) = SeparateAccessMode(imageUri.OriginalString, TestModeUriBody);
             }
 
+            // A URL without a query takes the flag as its query ("?" in place of the leading "&").
+            var separator = baseUri.Contains('?') ? "" : "?";
             return accessMode switch
             {
-                AccessMode.Limited => new Uri(baseUri + LimitedModeUriBody),
-                AccessMode.Test => new Uri(baseUri + TestModeUriBody),
+                AccessMode.Limited => new Uri(baseUri + separator + LimitedModeUriBody.Substring(separator.Length)),
+                AccessMode.Test => new Uri(baseUri + separator + TestModeUriBody.Substring(separator.Length)),
                 AccessMode.Normal => new Uri(baseUri),
                 _ => imageUri,
             };
@@ -99,12 +101,15 @@ namespace LibEscloud
         }
 
         /// <summary>
-        /// Returns the address minus the suffix and the suffix, or the address and null; an address
-        /// shorter than the suffix throws.
+        /// Returns the address minus the suffix and the suffix, or the address and null.
         /// </summary>
         private (string, string) SeparateAccessMode(string targetUrl, string targetUriBody)
         {
             var targetUrlBodyLength = targetUriBody.Length;
+            if (targetUrl.Length < targetUrlBodyLength)
+            {
+                return (targetUrl, null);
+            }
             var urlWithoutAccessMode = targetUrl.Substring(0, targetUrl.Length - targetUrlBodyLength);
             // URLの後方から、BodyのLength文字数分を取得
             var uriBild = targetUrl.Substring(targetUrl.Length - targetUriBody.Length, targetUriBody.Length);
