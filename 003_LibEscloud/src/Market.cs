@@ -8,5 +8,6 @@ namespace LibEscloud
         PT_HomeOffice,
         PT_CIV,
         Solution,
+        EU,
     }
 }

@@ -10,5 +10,11 @@ namespace LibEscloud
         RdRoll,
         Roll,
         Stamp,
+        All,
+        DK,
+        TZe,
+        Lam,
+        TD,
+        Ttp,
     }
 }

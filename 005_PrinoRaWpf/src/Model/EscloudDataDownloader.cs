@@ -24,7 +24,7 @@ public class EscloudDataDownloader : IEscloudDataDownloader
     /// <summary>
     /// テンプレートのリクエストにデフォルトで使用する言語名
     /// </summary>
-    public LangId DefaultLangId { get; } = LangId.Ja_JP;
+    public LangId DefaultLangId { get; } = LangId.JPN;
 
     private readonly IApplicationInfoService _appInfoService;
     private readonly ServerType _serverType;

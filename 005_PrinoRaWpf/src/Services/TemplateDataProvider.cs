@@ -81,7 +81,7 @@ namespace PrinoRa.Wpf.Services
 
             var printerModelName = appInfoService.GetLatestPrinterModelName();
             var market = PrinterUtil.IsSolutionModePrinter(printerModelName) ? Market.Solution
-                        : (appInfoService.GetMode() == AppMode.Civ ? Market.Civ : Market.Std);
+                        : (appInfoService.GetMode() == AppMode.Civ ? Market.PT_CIV : Market.PT_HomeOffice);
             var paperType = market != Market.Solution ? PaperType.Lam
                             : (PrinterUtil.IsTDOrRJPrinter(printerModelName) ? PaperType.TD : PaperType.Ttp);
 
@@ -101,7 +101,7 @@ namespace PrinoRa.Wpf.Services
             CategoryNameList.Add(new CategoryDisplayModel(null, null, null)); // PopupPanelとのスペーサー
 
             CategoryPanelList.Clear();
-            var newCatPath = market == Market.Civ ? "pack://application:,,,/Resources/Images/New_CIV_Label.png" : "pack://application:,,,/Resources/Images/New_Label.png";
+            var newCatPath = market == Market.PT_CIV ? "pack://application:,,,/Resources/Images/New_CIV_Label.png" : "pack://application:,,,/Resources/Images/New_Label.png";
             CategoryPanelList.Add(new CategoryDisplayModel("99_NEW", Resource.HNewLblNewLbl, newCatPath));  // New ラベルを表示するためのダミーカテゴリー
 
             TemplateList.Clear();
@@ -171,7 +171,7 @@ namespace PrinoRa.Wpf.Services
             InitTemplateLists(market, paperType);
             _updateEscloudDataAsyncTask = Task.Run(async () =>
             {
-                var loadedData = _escloudStorage.Load(_escloudDownloader.RequestLangId, _escloudDownloader.DefaultLangId, ContentType.Label, _paperType, _market, out _loadedLangId);
+                var loadedData = _escloudStorage.Load(_escloudDownloader.RequestLangId, _escloudDownloader.DefaultLangId, ContentType.Template, _paperType, _market, out _loadedLangId);
                 if (loadedData == null)
                 {
                     // 保存されているデータが見つからないのでクラウドから取得した値を反映する
@@ -187,7 +187,7 @@ namespace PrinoRa.Wpf.Services
                     loadedData.AppVersionWhenCreated = _assemblyInfoService.AssemblyVersion;
                     // The cache is saved again with the current assembly version, so the
                     // recalculation runs only once.
-                    _escloudStorage.Save(loadedData, _loadedLangId, ContentType.Label, _paperType, _market);
+                    _escloudStorage.Save(loadedData, _loadedLangId, ContentType.Template, _paperType, _market);
                 }
 
                 foreach (var template in loadedData.DownloadedTemplateDataList)
@@ -351,7 +351,7 @@ namespace PrinoRa.Wpf.Services
 
             // データダウンロードは量が大きくなるのでブロッキング待機をする
             var cloudLangId = (LangId)Enum.Parse(typeof(LangId), categoryList.First().LangId);
-            _baseStorageDirPath = _escloudStorage.GetStorageDirPath(cloudLangId, ContentType.Label, _paperType, _market);
+            _baseStorageDirPath = _escloudStorage.GetStorageDirPath(cloudLangId, ContentType.Template, _paperType, _market);
             foreach (var categoryData in categoryList)
             {
                 var categoryDirPath = Path.Combine(_baseStorageDirPath, categoryData.CategoryId);
@@ -459,7 +459,7 @@ namespace PrinoRa.Wpf.Services
 
                 // テンプレートリストをキャッシュに保存(カテゴリーごとに保存)
                 var data = new EscloudData(_assemblyInfoService.AssemblyVersion, checkDate, templateListWithoutHeader);
-                _escloudStorage.Save(data, cloudLangId, ContentType.Label, _paperType, _market);
+                _escloudStorage.Save(data, cloudLangId, ContentType.Template, _paperType, _market);
             }
 
             // Cleanup runs only after a refresh in the same language, where the cache and cloud
@@ -570,7 +570,7 @@ namespace PrinoRa.Wpf.Services
                 contentTaskTable.Add(content.ThumbnailUrl, _escloudDownloader.DownloadContentThumbnailAsync(new Uri(content.ThumbnailUrl), dstDirPath));
             }
 
-            if (_market == Market.Std && content.UsagePicUrl != null)
+            if (_market == Market.PT_HomeOffice && content.UsagePicUrl != null)
             {
                 // Usage images are downloaded only for the Std market.
                 contentTaskTable.Add(content.UsagePicUrl, _escloudDownloader.DownloadContentUsageImageAsync(new Uri(content.UsagePicUrl), dstDirPath));
@@ -583,7 +583,7 @@ namespace PrinoRa.Wpf.Services
             // For Std, usagePath is null when the usage image is missing or its download failed,
             // and the caller treats null as a failure. Other markets get an empty string so they
             // never fail on the usage image and all their templates share one sort key.
-            var usagePath = (_market == Market.Std) ? (content.UsagePicUrl != null && contentTaskTable.TryGetValue(content.UsagePicUrl, out var task2) ? task2.Result : null) : string.Empty;
+            var usagePath = (_market == Market.PT_HomeOffice) ? (content.UsagePicUrl != null && contentTaskTable.TryGetValue(content.UsagePicUrl, out var task2) ? task2.Result : null) : string.Empty;
             return (lbxPath, thumbnailPath, usagePath);
         }
 

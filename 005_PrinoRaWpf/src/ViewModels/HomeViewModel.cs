@@ -39,7 +39,7 @@ public class HomeViewModel : BindableBase, IDisposable, IWindowViewModel
     {
         get
         {
-            return _currentMarket == Market.INT ? " (" + Resource.HUprBarHCIV + ")" : "";
+            return _currentMarket == Market.PT_CIV ? " (" + Resource.HUprBarHCIV + ")" : "";
         }
     }
     public ReactiveProperty<bool> IsSelectablePrinter { get; } = new(initialValue: true);
@@ -81,7 +81,7 @@ public class HomeViewModel : BindableBase, IDisposable, IWindowViewModel
         IDialogService dialogService,
         IPrinterFactoryService printerFactoryService)
     {
-        _currentMarket = applicationInfoService.GetMode() == AppMode.Civ ? Market.INT : Market.WW;
+        _currentMarket = applicationInfoService.GetMode() == AppMode.Civ ? Market.PT_CIV : Market.PT_HomeOffice;
         // Restore window bounds
         WindowBoundsSettingsUtil.RecoverWindowBounds(applicationInfoService);
 
@@ -248,8 +248,8 @@ public class HomeViewModel : BindableBase, IDisposable, IWindowViewModel
             // default view.
             var templateView = _currentMarket switch
             {
-                Market.INT => nameof(TemplateViewCIV),
-                Market.SOL => nameof(TemplateViewSolution),
+                Market.PT_CIV => nameof(TemplateViewCIV),
+                Market.Solution => nameof(TemplateViewSolution),
                 _ => nameof(TemplateView)
             };
 
@@ -285,8 +285,8 @@ public class HomeViewModel : BindableBase, IDisposable, IWindowViewModel
         {
             var isSolutionMode = PrinterUtil.IsSolutionModePrinter(modelName);
             var market = isSolutionMode
-                        ? Market.SOL
-                        : applicationInfoService.GetMode() == AppMode.Civ ? Market.INT : Market.WW;
+                        ? Market.Solution
+                        : applicationInfoService.GetMode() == AppMode.Civ ? Market.PT_CIV : Market.PT_HomeOffice;
 
             // The view is only re-navigated when the market changes or a family switch demands it,
             // so reselecting a printer of the same kind keeps the current view.

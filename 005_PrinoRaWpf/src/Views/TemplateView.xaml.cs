@@ -28,7 +28,7 @@ namespace PrinoRa.Wpf.Views
             InitializeComponent();
             // ViewModel comes from DataContext, so the DataContext must already be set by
             // InitializeComponent or this throws.
-            ViewModel.Market = LibEscloud.Market.Japan;
+            ViewModel.Market = LibEscloud.Market.PT_HomeOffice;
             ViewModel.CategorySelected = new(UpdateView);
         }
 

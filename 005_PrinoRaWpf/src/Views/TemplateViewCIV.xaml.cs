@@ -24,7 +24,7 @@ public partial class TemplateViewCIV
         InitializeComponent();
         // Runs after InitializeComponent, because DataContext is only set once the XAML has
         // loaded; the ! assumes it is a TemplateViewModel.
-        ViewModel!.Market = LibEscloud.Market.CIV;
+        ViewModel!.Market = LibEscloud.Market.PT_CIV;
         ViewModel.CategorySelected = UpdateView;
     }
 
