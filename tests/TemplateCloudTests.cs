@@ -25,7 +25,12 @@ public class TemplateCloudTests : IDisposable
         _service = new EscloudService(new HttpClient(new ToServer(_server.BaseAddress)), new RequestUriGenerator());
     }
 
-    public void Dispose() => _server.Dispose();
+    public void Dispose()
+    {
+        _server.Dispose();
+        Directory.Delete(_data, true);
+        if (Directory.Exists(_dest)) Directory.Delete(_dest, true);
+    }
 
     private void Write(string path, string text)
     {
