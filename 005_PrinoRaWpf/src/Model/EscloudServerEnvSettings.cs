@@ -24,18 +24,18 @@ namespace PrinoRa.Wpf.Model
         /// <returns>エスクラウドのサーバー種別</returns>
         public ServerType GetServerType()
         {
-            // Development and any unlisted environment both resolve to the release server, so only
-            // Inspection reaches the inspection server.
+            // Development and any unlisted environment both resolve to the public (release) server,
+            // so only Inspection reaches the private (inspection) server.
             switch (Environment)
             {
                 case ServerEnvXml.EnvironmentEnum.Release:
-                    return ServerType.Release;
+                    return ServerType.Public;
                 case ServerEnvXml.EnvironmentEnum.Inspection:
-                    return ServerType.Inspection;
+                    return ServerType.Private;
                 case ServerEnvXml.EnvironmentEnum.Development:
-                    return ServerType.Release;
+                    return ServerType.Public;
                 default:
-                    return ServerType.Release;
+                    return ServerType.Public;
             }
         }
 
@@ -45,18 +45,18 @@ namespace PrinoRa.Wpf.Model
         /// <returns>エスクラウドのアクセスモード</returns>
         public AccessMode GetAccessMode()
         {
-            // LimitedRelease maps to offline access; any value outside the three listed modes
-            // falls back to online.
+            // LimitedRelease maps to limited access; any value outside the three listed modes
+            // falls back to normal.
             switch (Mode)
             {
                 case ServerEnvXml.ModeEnum.Release:
-                    return AccessMode.OnLine;
+                    return AccessMode.Normal;
                 case ServerEnvXml.ModeEnum.LimitedRelease:
-                    return AccessMode.OffLine;
+                    return AccessMode.Limited;
                 case ServerEnvXml.ModeEnum.Inspection:
-                    return AccessMode.Inspection;
+                    return AccessMode.Test;
                 default:
-                    return AccessMode.OnLine;
+                    return AccessMode.Normal;
             }
         }
     }
