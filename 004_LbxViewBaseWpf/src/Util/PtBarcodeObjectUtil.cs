@@ -23,7 +23,7 @@ public static class PtBarcodeObjectUtil
         // the local barcodeData.
         switch (property.Protocol)
         {
-            case BarcodeProtocol.Code128:
+            case BarcodeProtocol.CODE39:
                 property.Data = "0123456789";
                 barcodeData.Width = 8;
                 barcodeData.Ratio = BarcodeRatio.W2W_25;
@@ -34,7 +34,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.IsAutoLength = true;
                 barcodeData.ZeroFill = false;
                 break;
-            case BarcodeProtocol.Nw7:
+            case BarcodeProtocol.ITF25:
                 property.Data = "0123456789";
                 barcodeData.Width = 8;
                 barcodeData.Ratio = BarcodeRatio.W2W_25;
@@ -45,7 +45,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.ZeroFill = false;
                 barcodeData.ShowCheckDigit = false;
                 break;
-            case BarcodeProtocol.Ean8:
+            case BarcodeProtocol.UPCA:
                 property.Data = "01234567890";
                 barcodeData.Width = 8;
                 barcodeData.ZeroFill = false;
@@ -53,7 +53,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.ShowCheckDigit = true;
                 barcodeData.AddSpace = true;
                 break;
-            case BarcodeProtocol.UpdE:
+            case BarcodeProtocol.UPCE:
                 property.Data = "012345";
                 barcodeData.Width = 8;
                 barcodeData.ZeroFill = false;
@@ -61,7 +61,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.ShowCheckDigit = true;
                 barcodeData.AddSpace = true;
                 break;
-            case BarcodeProtocol.Upca:
+            case BarcodeProtocol.EAN13:
                 property.Data = "012345678901";
                 barcodeData.Width = 8;
                 barcodeData.ZeroFill = false;
@@ -69,7 +69,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.ShowCheckDigit = true;
                 barcodeData.AddSpace = true;
                 break;
-            case BarcodeProtocol.Upce:
+            case BarcodeProtocol.EAN8:
                 property.Data = "0123456";
                 barcodeData.Width = 8;
                 barcodeData.ZeroFill = false;
@@ -77,7 +77,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.ShowCheckDigit = true;
                 barcodeData.AddSpace = true;
                 break;
-            case BarcodeProtocol.Code39:
+            case BarcodeProtocol.CODABAR:
                 property.Data = "A0123456789A";
                 barcodeData.Width = 8;
                 barcodeData.ShowChar = true;
@@ -85,7 +85,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.Ratio = BarcodeRatio.W2W_25;
                 barcodeData.ShowCheckDigit = false;
                 break;
-            case BarcodeProtocol.Itf:
+            case BarcodeProtocol.CODE128:
                 property.Data = "0123456789";
                 barcodeData.Width = 8;
                 barcodeData.CharAlign = BarcodeAlign.Center;
@@ -94,7 +94,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.IsAutoLength = true;
                 barcodeData.ZeroFill = false;
                 break;
-            case BarcodeProtocol.Cdb:
+            case BarcodeProtocol.EAN128:
                 property.Data = "0123456789";
                 barcodeData.Width = 8;
                 barcodeData.CharAlign = BarcodeAlign.Center;
@@ -104,7 +104,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.ZeroFill = false;
                 barcodeData.RemoveParentheses = true;
                 break;
-            case BarcodeProtocol.Jan13:
+            case BarcodeProtocol.ISBN2:
                 property.Data = "01234567890123";
                 barcodeData.Width = 8;
                 barcodeData.ZeroFill = false;
@@ -112,7 +112,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.ShowCheckDigit = true;
                 barcodeData.AddSpace = true;
                 break;
-            case BarcodeProtocol.Jan128:
+            case BarcodeProtocol.ISBN5:
                 property.Data = "01234567890123456";
                 barcodeData.Width = 8;
                 barcodeData.ZeroFill = false;
@@ -122,7 +122,7 @@ public static class PtBarcodeObjectUtil
                 break;
             // Column and Row are stored even though both are automatic, so they are the starting
             // values when auto is switched off.
-            case BarcodeProtocol.Pdf417:
+            case BarcodeProtocol.PDF417:
                 property.Data = "0123456789";
                 var pdf417 = property.Pdf417Data;
                 pdf417.Width = Pdf417Width.Mm_0_900;
@@ -139,7 +139,7 @@ public static class PtBarcodeObjectUtil
                 break;
             // SeparateChar stays empty while Separate is false; SeparateKind only matters once
             // separation is enabled.
-            case BarcodeProtocol.Qrcode:
+            case BarcodeProtocol.QRCODE:
                 property.Data = "0123456789";
                 var qrCode = property.QrcodeData;
                 qrCode.Model = QrcodeModel.Model2;
@@ -156,7 +156,7 @@ public static class PtBarcodeObjectUtil
                 qrCode.JointSpace = 8;
                 qrCode.JointVertical = false;
                 break;
-            case BarcodeProtocol.Datamatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.Data = "0123456789";
                 var datamatrix = property.DatamatrixData;
                 datamatrix.Model = DatamatrixModel.Standard;
@@ -172,7 +172,7 @@ public static class PtBarcodeObjectUtil
                 datamatrix.JointSpace = 8;
                 datamatrix.JointVertical = false;
                 break;
-            case BarcodeProtocol.Databar:
+            case BarcodeProtocol.DATABAR:
                 property.Data = "0123456789";
                 var databar = property.DatabarData;
                 databar.Model = DatabarModel.Type01;
@@ -186,7 +186,7 @@ public static class PtBarcodeObjectUtil
                 break;
             // MaxiCode has no Data string of its own here beyond the sample; only the mode and
             // joint settings are set.
-            case BarcodeProtocol.Maxicode:
+            case BarcodeProtocol.MAXICODE:
                 property.Data = "0123456789";
                 var maxicode = property.MaxicodeData;
                 maxicode.Model = MaxicodeModel.Mode2;
@@ -197,7 +197,7 @@ public static class PtBarcodeObjectUtil
                 break;
             // The two sample lines are separated by CRLF and appear to fill the two parts of the
             // composite symbol.
-            case BarcodeProtocol.Gs1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Data = "0123456789\r\n0123456789";
                 var gs1Composite = property.Gs1CompositeData;
                 gs1Composite.Model = Gs1CompositeModel.Standard;
@@ -213,7 +213,7 @@ public static class PtBarcodeObjectUtil
                 gs1Composite.AddSpace = true;
                 break;
             // SymbolSize 4 is kept as a starting value while SymbolSizeAuto picks the real size.
-            case BarcodeProtocol.Azteccode:
+            case BarcodeProtocol.AZTECCODE:
                 property.Data = "0123456789";
                 var azteccode = property.AzteccodeData;
                 azteccode.Model = AzteccodeModel.Standard;
@@ -234,36 +234,24 @@ public static class PtBarcodeObjectUtil
                 break;
             // Only a short sample and a fixed Length are set here; the other display flags keep
             // the BarcodeData defaults.
-            case BarcodeProtocol.Ean13:
+            case BarcodeProtocol.POSTNET:
                 property.Data = "01234";
                 barcodeData.Length = 11;
                 barcodeData.AddSpace = true;
                 barcodeData.IsAutoLength = true;
                 barcodeData.ZeroFill = false;
                 break;
-            case BarcodeProtocol.Ean8NDigitPlus:
+            case BarcodeProtocol.NEWPOST:
                 property.Data = "0123456";
                 barcodeData.ShowCheckDigit = true;
                 break;
-            case BarcodeProtocol.PharmacodeOneTrack:
+            case BarcodeProtocol.IMB:
                 barcodeData.Length = 11;
                 property.Data = "01234567890123456789";
                 barcodeData.IsAutoLength = true;
                 break;
-            // These protocols get no sample data and keep a default BarcodeData, so Data keeps
-            // whatever value it already had.
-            case BarcodeProtocol.Industrial2of5:
-            case BarcodeProtocol.Nec2of5:
-            case BarcodeProtocol.Itf13Digit:
-            case BarcodeProtocol.Upca2Digit:
-            case BarcodeProtocol.Upce2Digit:
-            case BarcodeProtocol.Ean13with2Digitplus:
-            case BarcodeProtocol.Ean8with2Digitplus:
-            case BarcodeProtocol.Plessey:
-            case BarcodeProtocol.Customer2of5:
-            case BarcodeProtocol.IataOneTrack:
-            case BarcodeProtocol.Utf8QrCode:
-            case BarcodeProtocol.GridMaxicode:
+            // Other protocols (LASERBARCODE) get no sample data and keep a default BarcodeData, so
+            // Data keeps whatever value it already had.
             default:
                 break;
         }

@@ -85,7 +85,7 @@ public static class PtObjectUtil
                 var barcodeProperty = barcodeObj.GetBarcodeProperty();
                 // Code128 is set before the barcode defaults are applied, because those defaults
                 // are chosen by protocol.
-                barcodeProperty.Protocol = BarcodeProtocol.Code128;
+                barcodeProperty.Protocol = BarcodeProtocol.CODE128;
                 PtBarcodeObjectUtil.SetInitialValue(in barcodeProperty);
                 barcodeObj.SetBarcodeProperty(barcodeProperty);
                 break;

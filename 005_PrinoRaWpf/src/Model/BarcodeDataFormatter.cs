@@ -83,12 +83,12 @@ public static class BarcodeDataFormatter
         int delta = 0;
         // NW7 with automatic start/stop codes allows only digits and symbols, and reserves two
         // characters for the codes. Example: numOfDigits 10 lets through 8 input characters.
-        if (protocol == LibLbx.BarcodeProtocol.BARCODE_NW7 && startStopCode != CodaBarStartStopCodeId.Manual)
+        if (protocol == LibLbx.BarcodeProtocol.CODABAR && startStopCode != CodaBarStartStopCodeId.Manual)
         {
             regexPattern = @"^[-0-9\$/:\+\.]*";
             delta = 2;
         }
-        if (removeParenthese && protocol == LibLbx.BarcodeProtocol.BARCODE_EAN128)
+        if (removeParenthese && protocol == LibLbx.BarcodeProtocol.EAN128)
         {
             data = data.Replace("(", "").Replace(")", "");
         }
@@ -102,7 +102,7 @@ public static class BarcodeDataFormatter
         // 入力文字列数が上限文字列数を超えているかチェック
         var maxLen = GetMaxLength(data, protocol, modelId);
         // The IMB limit is raised from 11 to 31.
-        if (protocol == LibLbx.BarcodeProtocol.BARCODE_IMB) maxLen += 20;
+        if (protocol == LibLbx.BarcodeProtocol.IMB) maxLen += 20;
         // -1 means the protocol's own maximum is used instead of a fixed digit count.
         if (numOfDigits == -1)
         {
@@ -126,7 +126,7 @@ public static class BarcodeDataFormatter
         {
             return data;
         }
-        if (_protocol == LibLbx.BarcodeProtocol.BARCODE_NW7 && startStopCode != CodaBarStartStopCodeId.Manual)
+        if (_protocol == LibLbx.BarcodeProtocol.CODABAR && startStopCode != CodaBarStartStopCodeId.Manual)
         {
             //開始文字、終了文字がある場合は、２文字分減らして入力文字数としてみなす
             numOfDigits -= 2;
@@ -172,7 +172,7 @@ public static class BarcodeDataFormatter
             // With manual NW7 and exactly two A–D letters, the last character is kept as the stop
             // code and one character before it is dropped instead. Example: "A12345B" with 5
             // digits gives "A123B".
-            if (_protocol == LibLbx.BarcodeProtocol.BARCODE_NW7 && startStopCode == CodaBarStartStopCodeId.Manual)
+            if (_protocol == LibLbx.BarcodeProtocol.CODABAR && startStopCode == CodaBarStartStopCodeId.Manual)
             {
                 System.Text.RegularExpressions.MatchCollection matchCollection = (new System.Text.RegularExpressions.Regex(@"[A-Da-d]")).Matches(data);
                 if (matchCollection.Count == 2)
@@ -206,43 +206,43 @@ public static class BarcodeDataFormatter
     {
         switch (protocol)
         {
-            case LibLbx.BarcodeProtocol.BARCODE_CODE39:
-            case LibLbx.BarcodeProtocol.BARCODE_CODE128:
-            case LibLbx.BarcodeProtocol.BARCODE_NW7:
-            case LibLbx.BarcodeProtocol.BARCODE_EAN128:
+            case LibLbx.BarcodeProtocol.CODE39:
+            case LibLbx.BarcodeProtocol.CODE128:
+            case LibLbx.BarcodeProtocol.CODABAR:
+            case LibLbx.BarcodeProtocol.EAN128:
                 return 250;
-            case LibLbx.BarcodeProtocol.BARCODE_UPCA:
+            case LibLbx.BarcodeProtocol.UPCA:
                 return 11;
-            case LibLbx.BarcodeProtocol.BARCODE_UPCE:
+            case LibLbx.BarcodeProtocol.UPCE:
                 return 6;
-            case LibLbx.BarcodeProtocol.BARCODE_EAN13:
+            case LibLbx.BarcodeProtocol.EAN13:
                 return 12;
-            case LibLbx.BarcodeProtocol.BARCODE_EAN8:
+            case LibLbx.BarcodeProtocol.EAN8:
                 return 7;
-            case LibLbx.BarcodeProtocol.BARCODE_ITF:
+            case LibLbx.BarcodeProtocol.ITF25:
                 return 250;
-            case LibLbx.BarcodeProtocol.BARCODE_ISBN2:
+            case LibLbx.BarcodeProtocol.ISBN2:
                 return 14;
-            case LibLbx.BarcodeProtocol.BARCODE_ISBN5:
+            case LibLbx.BarcodeProtocol.ISBN5:
                 return 17;
-            case LibLbx.BarcodeProtocol.BARCODE_QR:
+            case LibLbx.BarcodeProtocol.QRCODE:
                 return (new System.Text.RegularExpressions.Regex(@"^[0-9]*$")).IsMatch(data) ? 7089 : 1817;
-            case LibLbx.BarcodeProtocol.BARCODE_DATAMATRIX:
+            case LibLbx.BarcodeProtocol.DATAMATRIX:
                 return (new System.Text.RegularExpressions.Regex(@"^[0-9]*$")).IsMatch(data) ? 3116 : 777;
-            case LibLbx.BarcodeProtocol.BARCODE_PDF417:
+            case LibLbx.BarcodeProtocol.PDF417:
                 return (new System.Text.RegularExpressions.Regex(@"^[0-9]*$")).IsMatch(data) ? 2710 : 1850;
-            case LibLbx.BarcodeProtocol.BARCODE_MAXICODE:
+            case LibLbx.BarcodeProtocol.MAXICODE:
                 return (new System.Text.RegularExpressions.Regex(@"^[0-9]*$")).IsMatch(data) ? 138 : 93;
-            case LibLbx.BarcodeProtocol.BARCODE_AZTEC:
+            case LibLbx.BarcodeProtocol.AZTECCODE:
                 return (new System.Text.RegularExpressions.Regex(@"^[0-9]*$")).IsMatch(data) ? 3832 : 3067;
-            case LibLbx.BarcodeProtocol.BARCODE_GS1_DATABAR:
-            case LibLbx.BarcodeProtocol.BARCODE_GS1_COMPOSITE:
+            case LibLbx.BarcodeProtocol.DATABAR:
+            case LibLbx.BarcodeProtocol.GS1COMPOSITE:
                 return GetGS1MaxLength(data, modelId);
-            case LibLbx.BarcodeProtocol.BARCODE_POSTNET:
+            case LibLbx.BarcodeProtocol.POSTNET:
                 return 11;
-            case LibLbx.BarcodeProtocol.BARCODE_CUSTOMER:
+            case LibLbx.BarcodeProtocol.NEWPOST:
                 return 99;
-            case LibLbx.BarcodeProtocol.BARCODE_IMB:
+            case LibLbx.BarcodeProtocol.IMB:
                 return 11;
             default:
                 return -1;
@@ -274,7 +274,7 @@ public static class BarcodeDataFormatter
             LibLbx.BarcodeProtocol protocol = BarcodeEnumUtil.Get1DBarcodeProtocol(modelId);
             // EAN128 reached through a GS1 model is capped at 48 rather than the 250 used for
             // plain EAN128.
-            return protocol == LibLbx.BarcodeProtocol.BARCODE_EAN128 ? 48 : GetMaxLength(data, protocol, AllBarcodesModelId.Unknown);
+            return protocol == LibLbx.BarcodeProtocol.EAN128 ? 48 : GetMaxLength(data, protocol, AllBarcodesModelId.Unknown);
         }
     }
 
@@ -286,15 +286,15 @@ public static class BarcodeDataFormatter
     {
         switch (protocol)
         {
-            case LibLbx.BarcodeProtocol.BARCODE_NW7:
+            case LibLbx.BarcodeProtocol.CODABAR:
                 return 3;
-            case LibLbx.BarcodeProtocol.BARCODE_GS1_COMPOSITE:
+            case LibLbx.BarcodeProtocol.GS1COMPOSITE:
                 return 2;
-            case LibLbx.BarcodeProtocol.BARCODE_POSTNET:
+            case LibLbx.BarcodeProtocol.POSTNET:
                 return 5;
-            case LibLbx.BarcodeProtocol.BARCODE_CUSTOMER:
+            case LibLbx.BarcodeProtocol.NEWPOST:
                 return 7;
-            case LibLbx.BarcodeProtocol.BARCODE_IMB:
+            case LibLbx.BarcodeProtocol.IMB:
                 return 0;
             default:
                 return 1;

@@ -237,7 +237,7 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.ShowCharactersAlignment);
         permitControls.Add(BarcodeEditControls.AddMargins);
         break;
-      case BarcodeProtocol.GS1_128:
+      case BarcodeProtocol.EAN128:
         permitControls.Add(BarcodeEditControls.NumberOfDigitsText);
         permitControls.Add(BarcodeEditControls.NumberOfDigitsAuto);
         permitControls.Add(BarcodeEditControls.ZeroFill);
@@ -252,7 +252,7 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.ShowCharactersAlignment);
         permitControls.Add(BarcodeEditControls.AddMargins);
         break;
-      case BarcodeProtocol.ITF:
+      case BarcodeProtocol.ITF25:
         permitControls.Add(BarcodeEditControls.NumberOfDigitsText);
         permitControls.Add(BarcodeEditControls.NumberOfDigitsAuto);
         permitControls.Add(BarcodeEditControls.ZeroFill);
@@ -295,11 +295,11 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.ShowCharacters);
         permitControls.Add(BarcodeEditControls.AddMargins);
         break;
-      // All four UPC variants get the same set as EAN.
+      // UPC-A, UPC-E and the ISBN add-on codes get the same set as EAN.
       case BarcodeProtocol.UPCA:
       case BarcodeProtocol.UPCE:
-      case BarcodeProtocol.UPC_E0:
-      case BarcodeProtocol.UPC_E1:
+      case BarcodeProtocol.ISBN2:
+      case BarcodeProtocol.ISBN5:
         permitControls.Add(BarcodeEditControls.NumberOfDigitsText);
         permitControls.Add(BarcodeEditControls.ZeroFill);
         permitControls.Add(BarcodeEditControls.CheckDigit);
@@ -311,9 +311,9 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.ShowCharacters);
         permitControls.Add(BarcodeEditControls.AddMargins);
         break;
-      // ISBN chooses its digit count from a selection rather than a text field, and it has no
+      // IMB chooses its digit count from a selection rather than a text field, and it has no
       // Width or ShowCharacters controls.
-      case BarcodeProtocol.ISBN:
+      case BarcodeProtocol.IMB:
         permitControls.Add(BarcodeEditControls.NumberOfDigitsSelect);
         permitControls.Add(BarcodeEditControls.NumberOfDigitsAuto);
         permitControls.Add(BarcodeEditControls.ZeroFill);
@@ -321,7 +321,7 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
 
         permitControls.Add(BarcodeEditControls.AddMargins);
         break;
-      case BarcodeProtocol.GS1_DATA_BAR:
+      case BarcodeProtocol.DATABAR:
         permitControls.Add(BarcodeEditControls.Kind);
 
         permitControls.Add(BarcodeEditControls.ControlCode);
@@ -345,7 +345,7 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.NumberOfDigitsText);
         break;
       // Unlike QR, Data Matrix and Aztec, PDF417 gets Connection without ConnectionAuto.
-      case BarcodeProtocol.PDF_417:
+      case BarcodeProtocol.PDF417:
         permitControls.Add(BarcodeEditControls.Width);
 
         permitControls.Add(BarcodeEditControls.Kind);
@@ -357,7 +357,7 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
 
         permitControls.Add(BarcodeEditControls.Connection);
         break;
-      case BarcodeProtocol.QR_CODE:
+      case BarcodeProtocol.QRCODE:
         permitControls.Add(BarcodeEditControls.Kind);
         permitControls.Add(BarcodeEditControls.ControlCode);
         permitControls.Add(BarcodeEditControls.RemoveCharacter);
@@ -372,7 +372,7 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.Connection);
         permitControls.Add(BarcodeEditControls.ConnectionAuto);
         break;
-      case BarcodeProtocol.DATA_MATRIX:
+      case BarcodeProtocol.DATAMATRIX:
         permitControls.Add(BarcodeEditControls.Kind);
         permitControls.Add(BarcodeEditControls.ControlCode);
         permitControls.Add(BarcodeEditControls.RemoveCharacter);
@@ -386,19 +386,20 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.Macro);
         break;
       // Besides Kind and ControlCode, the only other visible control here is Connection.
-      case BarcodeProtocol.MAXI_CODE:
+      case BarcodeProtocol.MAXICODE:
         permitControls.Add(BarcodeEditControls.Kind);
         permitControls.Add(BarcodeEditControls.MaxiCodeData);
         permitControls.Add(BarcodeEditControls.ControlCode);
 
         permitControls.Add(BarcodeEditControls.Connection);
         break;
-      // JAN permits only CheckDigit. That is still enough to make the digit group visible.
-      case BarcodeProtocol.JAN:
+      // The customer barcode permits only CheckDigit. That is still enough to make the digit
+      // group visible.
+      case BarcodeProtocol.NEWPOST:
         permitControls.Add(BarcodeEditControls.CheckDigit);
         break;
       // This is the only protocol that permits GS1CompositeData and GS1PDF417Ratio.
-      case BarcodeProtocol.GS1_DATA_BAR_1:
+      case BarcodeProtocol.GS1COMPOSITE:
         permitControls.Add(BarcodeEditControls.Kind);
         permitControls.Add(BarcodeEditControls.NumberOfDigitsText);
         permitControls.Add(BarcodeEditControls.NumberOfDigitsAuto);
@@ -420,7 +421,7 @@ public class BarcodeEditControlSwitcher : BindableBase, IDisposable
         permitControls.Add(BarcodeEditControls.AddMargins);
         break;
       // ConnectionMessage is permitted only for Aztec Code.
-      case BarcodeProtocol.AZTEC_CODE:
+      case BarcodeProtocol.AZTECCODE:
         permitControls.Add(BarcodeEditControls.Kind);
         permitControls.Add(BarcodeEditControls.ControlCode);
         permitControls.Add(BarcodeEditControls.RemoveCharacter);

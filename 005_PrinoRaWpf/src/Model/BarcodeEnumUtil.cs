@@ -18,12 +18,12 @@ internal static class BarcodeEnumUtil
     {
         return protocol switch
         {
-            BarcodeProtocol.Gs1_128 => true,
-            BarcodeProtocol.QrCode => true,
-            BarcodeProtocol.DataMatrix => true,
+            BarcodeProtocol.EAN128 => true,
+            BarcodeProtocol.QRCODE => true,
+            BarcodeProtocol.DATAMATRIX => true,
             BarcodeProtocol.PDF417 => true,
-            BarcodeProtocol.MaxiCode => true,
-            BarcodeProtocol.AztecCode => true,
+            BarcodeProtocol.MAXICODE => true,
+            BarcodeProtocol.AZTECCODE => true,
             _ => false
         };
     }
@@ -522,32 +522,32 @@ internal static class BarcodeEnumUtil
     public static BarcodeProtocol Get1DBarcodeProtocol(AllBarcodesModelId model) =>
         model switch
         {
-            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_EAN13CCA => BarcodeProtocol.Ean13,
-            AllBarcodesModelId.Gs1Composite_EAN13CCB => BarcodeProtocol.Ean13,
-            AllBarcodesModelId.Gs1Composite_EAN8CCA => BarcodeProtocol.Ean8,
-            AllBarcodesModelId.Gs1Composite_EAN8CCB => BarcodeProtocol.Ean8,
-            AllBarcodesModelId.Gs1Composite_UPCACCA => BarcodeProtocol.Upca,
-            AllBarcodesModelId.Gs1Composite_UPCACCB => BarcodeProtocol.Upca,
-            AllBarcodesModelId.Gs1Composite_UPCECCA => BarcodeProtocol.Upce,
-            AllBarcodesModelId.Gs1Composite_UPCECCB => BarcodeProtocol.Upce,
-            AllBarcodesModelId.Gs1Composite_GS1128CCA => BarcodeProtocol.Gs1_128,
-            AllBarcodesModelId.Gs1Composite_GS1128CCB => BarcodeProtocol.Gs1_128,
-            AllBarcodesModelId.Gs1Composite_GS1128CCC => BarcodeProtocol.Gs1_128,
-            _ => BarcodeProtocol.RssExpanded
+            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_EAN13CCA => BarcodeProtocol.EAN13,
+            AllBarcodesModelId.Gs1Composite_EAN13CCB => BarcodeProtocol.EAN13,
+            AllBarcodesModelId.Gs1Composite_EAN8CCA => BarcodeProtocol.EAN8,
+            AllBarcodesModelId.Gs1Composite_EAN8CCB => BarcodeProtocol.EAN8,
+            AllBarcodesModelId.Gs1Composite_UPCACCA => BarcodeProtocol.UPCA,
+            AllBarcodesModelId.Gs1Composite_UPCACCB => BarcodeProtocol.UPCA,
+            AllBarcodesModelId.Gs1Composite_UPCECCA => BarcodeProtocol.UPCE,
+            AllBarcodesModelId.Gs1Composite_UPCECCB => BarcodeProtocol.UPCE,
+            AllBarcodesModelId.Gs1Composite_GS1128CCA => BarcodeProtocol.EAN128,
+            AllBarcodesModelId.Gs1Composite_GS1128CCB => BarcodeProtocol.EAN128,
+            AllBarcodesModelId.Gs1Composite_GS1128CCC => BarcodeProtocol.EAN128,
+            _ => BarcodeProtocol.DATABAR
         };
     /// <summary>
     /// Gives the DataBar variant underneath a DataBar composite. The CCA and CCB versions of a

@@ -24,7 +24,7 @@ public static class BarcodeInsertDataValidator
         var protocol = property.Protocol;
 
         // DataMatrix は 2 行とも入力されている必要がある
-        if (protocol == BarcodeProtocol.DataMatrix)
+        if (protocol == BarcodeProtocol.DATAMATRIX)
         {
             // Only a CRLF pair separates the two rows; a lone LF leaves one part, so the data is
             // rejected.
@@ -33,7 +33,7 @@ public static class BarcodeInsertDataValidator
         }
 
         // Maxicode の分割モードはカンマ区切りの 4 値すべてが必要
-        if (protocol == BarcodeProtocol.Maxicode && IsMaxiCodeSeparated(property))
+        if (protocol == BarcodeProtocol.MAXICODE && IsMaxiCodeSeparated(property))
         {
             var parts = data.Split(new[] { "," }, StringSplitOptions.None);
             // Exactly four parts are required, so a fifth comma also makes the data not
@@ -77,7 +77,7 @@ public static class BarcodeInsertDataValidator
         BarcodeProtocol.EAN13,
         BarcodeProtocol.UPCA,
         BarcodeProtocol.UPCE,
-        BarcodeProtocol.ISBN,
-        BarcodeProtocol.ISBN13,
+        BarcodeProtocol.ISBN2,
+        BarcodeProtocol.ISBN5,
     };
 }

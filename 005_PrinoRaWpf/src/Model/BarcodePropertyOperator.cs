@@ -134,28 +134,28 @@ public static class BarcodePropertyOperator
         // including ones added later, falls to false.
         return property.Protocol switch
         {
-            BarcodeProtocol.Code39Standard => true,
-            BarcodeProtocol.Code128_Auto => false,
-            BarcodeProtocol.GS1128 => false,
-            BarcodeProtocol.Interleaved2of5 => true,
-            BarcodeProtocol.CodeBarStandard => true,
+            BarcodeProtocol.CODE39 => true,
+            BarcodeProtocol.CODE128 => false,
+            BarcodeProtocol.EAN128 => false,
+            BarcodeProtocol.ITF25 => true,
+            BarcodeProtocol.CODABAR => true,
             BarcodeProtocol.EAN8 => false,
             BarcodeProtocol.EAN13 => false,
             BarcodeProtocol.UPCA => false,
             BarcodeProtocol.UPCE => false,
-            BarcodeProtocol.ITF14 => false,
-            BarcodeProtocol.Isbn => false,
-            BarcodeProtocol.Postnet => false,
-            BarcodeProtocol.Code93 => false,
-            BarcodeProtocol.DataBar => false,
-            BarcodeProtocol.IntelligentMail => false,
-            BarcodeProtocol.Pdf417 => false,
-            BarcodeProtocol.QRCode => false,
-            BarcodeProtocol.DataMatrix => false,
-            BarcodeProtocol.Maxicode => false,
-            BarcodeProtocol.Custom => false,
-            BarcodeProtocol.GS1Composite => false,
-            BarcodeProtocol.AztecCode => false,
+            BarcodeProtocol.ISBN2 => false,
+            BarcodeProtocol.ISBN5 => false,
+            BarcodeProtocol.POSTNET => false,
+            BarcodeProtocol.LASERBARCODE => false,
+            BarcodeProtocol.DATABAR => false,
+            BarcodeProtocol.IMB => false,
+            BarcodeProtocol.PDF417 => false,
+            BarcodeProtocol.QRCODE => false,
+            BarcodeProtocol.DATAMATRIX => false,
+            BarcodeProtocol.MAXICODE => false,
+            BarcodeProtocol.NEWPOST => false,
+            BarcodeProtocol.GS1COMPOSITE => false,
+            BarcodeProtocol.AZTECCODE => false,
             _ => false
         };
     }
@@ -179,10 +179,10 @@ public static class BarcodePropertyOperator
             BarcodeProtocol.EAN13 => true,
             BarcodeProtocol.UPCA => true,
             BarcodeProtocol.UPCE => true,
-            BarcodeProtocol.ITF14 => true,
-            BarcodeProtocol.Isbn => true,
-            BarcodeProtocol.IntelligentMail => true,
-            BarcodeProtocol.GS1Composite =>
+            BarcodeProtocol.ISBN2 => true,
+            BarcodeProtocol.ISBN5 => true,
+            BarcodeProtocol.IMB => true,
+            BarcodeProtocol.GS1COMPOSITE =>
                 property.Gs1CompositeData.Model switch
                 {
                     Gs1CompositeModel.Gs1Composite_UPCA_CCA => true,
@@ -212,8 +212,8 @@ public static class BarcodePropertyOperator
         // Postnet and IntelligentMail are the only protocols with automatic zip digits.
         return property.Protocol switch
         {
-            BarcodeProtocol.Postnet => true,
-            BarcodeProtocol.IntelligentMail => true,
+            BarcodeProtocol.POSTNET => true,
+            BarcodeProtocol.IMB => true,
             _ => false,
         };
     }
@@ -225,15 +225,15 @@ public static class BarcodePropertyOperator
         var width = BarcodeEnumUtil.ToPtWidth(value);
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.Width = width;
                 break;
-            case BarcodeProtocol.Pdf417:
+            case BarcodeProtocol.PDF417:
                 // Pdf417 keeps width as its own enum, so the int from ToPtWidth is cast here and
                 // cast back in GetBarcodeWidth; both casts must use the same numbering.
                 property.Pdf417Data.Width = (Pdf417Width)width;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.Width = width;
                 break;
             default:
@@ -247,9 +247,9 @@ public static class BarcodePropertyOperator
         // block or a change would be lost.
         var width = property.Protocol switch
         {
-            BarcodeProtocol.DataBar => property.DatabarData.Width,
-            BarcodeProtocol.Pdf417 => (int)property.Pdf417Data.Width,
-            BarcodeProtocol.GS1Composite => property.Gs1CompositeData.Width,
+            BarcodeProtocol.DATABAR => property.DatabarData.Width,
+            BarcodeProtocol.PDF417 => (int)property.Pdf417Data.Width,
+            BarcodeProtocol.GS1COMPOSITE => property.Gs1CompositeData.Width,
             _ => property.BarcodeData.Width
         };
         return BarcodeEnumUtil.ToWidth(width);
@@ -277,8 +277,8 @@ public static class BarcodePropertyOperator
     {
         return property.Protocol switch
         {
-            BarcodeProtocol.DataBar => property.DatabarData.Length,
-            BarcodeProtocol.GS1Composite => property.Gs1CompositeData.Length,
+            BarcodeProtocol.DATABAR => property.DatabarData.Length,
+            BarcodeProtocol.GS1COMPOSITE => property.Gs1CompositeData.Length,
             _ => property.BarcodeData.Length,
         };
     }
@@ -292,13 +292,13 @@ public static class BarcodePropertyOperator
         // writes their value into BarcodeData, which this getter then ignores.
         return property.Protocol switch
         {
-            BarcodeProtocol.QRCode => true,
-            BarcodeProtocol.DataMatrix => true,
-            BarcodeProtocol.Pdf417 => true,
-            BarcodeProtocol.Maxicode => true,
-            BarcodeProtocol.AztecCode => true,
-            BarcodeProtocol.DataBar => property.DatabarData.IsAutoLength,
-            BarcodeProtocol.GS1Composite => property.Gs1CompositeData.IsAutoLength,
+            BarcodeProtocol.QRCODE => true,
+            BarcodeProtocol.DATAMATRIX => true,
+            BarcodeProtocol.PDF417 => true,
+            BarcodeProtocol.MAXICODE => true,
+            BarcodeProtocol.AZTECCODE => true,
+            BarcodeProtocol.DATABAR => property.DatabarData.IsAutoLength,
+            BarcodeProtocol.GS1COMPOSITE => property.Gs1CompositeData.IsAutoLength,
             _ => property.BarcodeData.IsAutoLength,
         };
     }
@@ -310,7 +310,7 @@ public static class BarcodePropertyOperator
         // DataBar has no case here and reads BarcodeData.ZeroFill, matching SetFillZero.
         return property.Protocol switch
         {
-            BarcodeProtocol.GS1Composite => property.Gs1CompositeData.ZeroFill,
+            BarcodeProtocol.GS1COMPOSITE => property.Gs1CompositeData.ZeroFill,
             _ => property.BarcodeData.ZeroFill
         };
     }
@@ -322,8 +322,8 @@ public static class BarcodePropertyOperator
     {
         return property.Protocol switch
         {
-            BarcodeProtocol.GS1128 => true,
-            BarcodeProtocol.GS1Composite =>
+            BarcodeProtocol.EAN128 => true,
+            BarcodeProtocol.GS1COMPOSITE =>
                 property.Gs1CompositeData.Model switch
                 {
                     Gs1CompositeModel.Gs1Composite_GS1128_CCA => true,
@@ -344,10 +344,10 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.Length = value;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.Length = value;
                 break;
             default:
@@ -361,10 +361,10 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.IsAutoLength = value;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.IsAutoLength = value;
                 break;
             default:
@@ -381,7 +381,7 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.ZeroFill = value;
                 break;
             default:
@@ -395,10 +395,10 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.ShowChar = value;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.ShowChar = value;
                 break;
             default:
@@ -411,10 +411,10 @@ public static class BarcodePropertyOperator
         var align = BarcodeEnumUtil.ToPtBarcodeAlign(value);
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.CharAlign = align;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.CharAlign = align;
                 break;
             default:
@@ -429,10 +429,10 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.AddSpace = value;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.AddSpace = value;
                 break;
             default:
@@ -448,13 +448,13 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.Separate = enable;
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.Separate = enable;
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.Separate = enable;
                 break;
         }
@@ -463,7 +463,7 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 // Each character is one flag bit: enabling ORs it in and disabling masks it out,
                 // so other selected characters are kept and repeating a call has no further
                 // effect.
@@ -471,12 +471,12 @@ public static class BarcodePropertyOperator
                         ? property.QrcodeData.SeparateKind | BarcodeEnumUtil.ToPtQrCodeSeparator(character)
                         : property.QrcodeData.SeparateKind & ~BarcodeEnumUtil.ToPtQrCodeSeparator(character);
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.SeparateKind = enable
                         ? property.DatamatrixData.SeparateKind | BarcodeEnumUtil.ToPtDataMatrixSeparator(character)
                         : property.DatamatrixData.SeparateKind & ~BarcodeEnumUtil.ToPtDataMatrixSeparator(character);
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.SeparateKind = enable
                         ? property.AzteccodeData.SeparateKind | BarcodeEnumUtil.ToPtAztecCodeSeparator(character)
                         : property.AzteccodeData.SeparateKind & ~BarcodeEnumUtil.ToPtAztecCodeSeparator(character);
@@ -487,13 +487,13 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.SeparateChar = character;
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.SeparateChar = character;
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.SeparateChar = character;
                 break;
         }
@@ -505,13 +505,13 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.CellSize = BarcodeEnumUtil.ToPtQrCodeCellSize(size);
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.CellSize = BarcodeEnumUtil.ToPtDataMatrixCellSize(size);
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.CellSize = BarcodeEnumUtil.ToPtAztecCodeCellSize(size);
                 break;
         }
@@ -525,10 +525,10 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.Add01Prefix = value;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.Add01Prefix = value;
                 break;
         }
@@ -537,10 +537,10 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.DataBar:
+            case BarcodeProtocol.DATABAR:
                 property.DatabarData.ExpandingColumNumber = value;
                 break;
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.ExpandingColumNumber = value;
                 break;
         }
@@ -553,7 +553,7 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.GS1Composite:
+            case BarcodeProtocol.GS1COMPOSITE:
                 property.Gs1CompositeData.RemoveParentheses = value;
                 break;
             default:
@@ -570,19 +570,19 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.Joint = isJoint;
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.Joint = isJoint;
                 break;
-            case BarcodeProtocol.Pdf417:
+            case BarcodeProtocol.PDF417:
                 property.Pdf417Data.Joint = isJoint;
                 break;
-            case BarcodeProtocol.Maxicode:
+            case BarcodeProtocol.MAXICODE:
                 property.MaxicodeData.Joint = isJoint;
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.Joint = isJoint;
                 break;
         }
@@ -593,13 +593,13 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.JointAuto = isAuto;
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.JointAuto = isAuto;
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.JointAuto = isAuto;
                 break;
         }
@@ -610,19 +610,19 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.JointVertical = isVertical;
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.JointVertical = isVertical;
                 break;
-            case BarcodeProtocol.Pdf417:
+            case BarcodeProtocol.PDF417:
                 property.Pdf417Data.JointVertical = isVertical;
                 break;
-            case BarcodeProtocol.Maxicode:
+            case BarcodeProtocol.MAXICODE:
                 property.MaxicodeData.JointVertical = isVertical;
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.JointVertical = isVertical;
                 break;
         }
@@ -633,19 +633,19 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.JointCount = count;
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.JointCount = count;
                 break;
-            case BarcodeProtocol.Pdf417:
+            case BarcodeProtocol.PDF417:
                 property.Pdf417Data.JointCount = count;
                 break;
-            case BarcodeProtocol.Maxicode:
+            case BarcodeProtocol.MAXICODE:
                 property.MaxicodeData.JointCount = count;
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.JointCount = count;
                 break;
         }
@@ -656,19 +656,19 @@ public static class BarcodePropertyOperator
     {
         switch (property.Protocol)
         {
-            case BarcodeProtocol.QRCode:
+            case BarcodeProtocol.QRCODE:
                 property.QrcodeData.JointSpace = space;
                 break;
-            case BarcodeProtocol.DataMatrix:
+            case BarcodeProtocol.DATAMATRIX:
                 property.DatamatrixData.JointSpace = space;
                 break;
-            case BarcodeProtocol.Pdf417:
+            case BarcodeProtocol.PDF417:
                 property.Pdf417Data.JointSpace = space;
                 break;
-            case BarcodeProtocol.Maxicode:
+            case BarcodeProtocol.MAXICODE:
                 property.MaxicodeData.JointSpace = space;
                 break;
-            case BarcodeProtocol.AztecCode:
+            case BarcodeProtocol.AZTECCODE:
                 property.AzteccodeData.JointSpace = space;
                 break;
         }
@@ -682,13 +682,13 @@ public static class BarcodePropertyOperator
     {
         return property.Protocol switch
         {
-            BarcodeProtocol.DataBar => DataBarModels.IndexOf(BarcodeEnumUtil.ToDatabarModel(property.DatabarData.Model)),
-            BarcodeProtocol.Pdf417 => Pdf417Models.IndexOf(BarcodeEnumUtil.ToPdf417Model(property.Pdf417Data.Model)),
-            BarcodeProtocol.QRCode => QRCodeModels.IndexOf(BarcodeEnumUtil.ToQrCodeModel(property.QrcodeData.Model)),
-            BarcodeProtocol.DataMatrix => DataMatrixModels.IndexOf(BarcodeEnumUtil.ToDataMatrixModel(property.DatamatrixData.Model)),
-            BarcodeProtocol.Maxicode => MaxicodeModels.IndexOf(BarcodeEnumUtil.ToMaxicodeModel(property.MaxicodeData.Model)),
-            BarcodeProtocol.GS1Composite => Gs1CompositeModels.IndexOf(BarcodeEnumUtil.ToGS1CompositeModel(property.Gs1CompositeData.Model)),
-            BarcodeProtocol.AztecCode => AzteccodeModels.IndexOf(BarcodeEnumUtil.ToAzteccodeModel(property.AzteccodeData.Model)),
+            BarcodeProtocol.DATABAR => DataBarModels.IndexOf(BarcodeEnumUtil.ToDatabarModel(property.DatabarData.Model)),
+            BarcodeProtocol.PDF417 => Pdf417Models.IndexOf(BarcodeEnumUtil.ToPdf417Model(property.Pdf417Data.Model)),
+            BarcodeProtocol.QRCODE => QRCodeModels.IndexOf(BarcodeEnumUtil.ToQrCodeModel(property.QrcodeData.Model)),
+            BarcodeProtocol.DATAMATRIX => DataMatrixModels.IndexOf(BarcodeEnumUtil.ToDataMatrixModel(property.DatamatrixData.Model)),
+            BarcodeProtocol.MAXICODE => MaxicodeModels.IndexOf(BarcodeEnumUtil.ToMaxicodeModel(property.MaxicodeData.Model)),
+            BarcodeProtocol.GS1COMPOSITE => Gs1CompositeModels.IndexOf(BarcodeEnumUtil.ToGS1CompositeModel(property.Gs1CompositeData.Model)),
+            BarcodeProtocol.AZTECCODE => AzteccodeModels.IndexOf(BarcodeEnumUtil.ToAzteccodeModel(property.AzteccodeData.Model)),
             _ => 0,
         };
     }
@@ -696,13 +696,13 @@ public static class BarcodePropertyOperator
     {
         return protocol switch
         {
-            BarcodeProtocol.DataBar => DataBarModels,
-            BarcodeProtocol.Pdf417 => Pdf417Models,
-            BarcodeProtocol.QRCode => QRCodeModels,
-            BarcodeProtocol.DataMatrix => DataMatrixModels,
-            BarcodeProtocol.Maxicode => MaxicodeModels,
-            BarcodeProtocol.GS1Composite => Gs1CompositeModels,
-            BarcodeProtocol.AztecCode => AzteccodeModels,
+            BarcodeProtocol.DATABAR => DataBarModels,
+            BarcodeProtocol.PDF417 => Pdf417Models,
+            BarcodeProtocol.QRCODE => QRCodeModels,
+            BarcodeProtocol.DATAMATRIX => DataMatrixModels,
+            BarcodeProtocol.MAXICODE => MaxicodeModels,
+            BarcodeProtocol.GS1COMPOSITE => Gs1CompositeModels,
+            BarcodeProtocol.AZTECCODE => AzteccodeModels,
             _ => [AllBarcodesModelId.Unknown],
         };
     }
@@ -715,15 +715,15 @@ public static class BarcodePropertyOperator
     {
         return property.Protocol switch
         {
-            BarcodeProtocol.Code128_Auto => ControlCodesFor1DCodes,
-            BarcodeProtocol.GS1128 => ControlCodesFor1DCodes,
-            BarcodeProtocol.DataBar when property.DatabarData.Model is DatabarModel.Limited_RSSLimited or DatabarModel.Expanded_RSSExpanded => ControlCodesFNC1,
-            BarcodeProtocol.Pdf417 => ControlCodesFor2DCodes,
-            BarcodeProtocol.QRCode => ControlCodesFor2DCodes,
-            BarcodeProtocol.DataMatrix => ControlCodesFor2DCodes,
-            BarcodeProtocol.Maxicode => ControlCodesFor2DCodes,
-            BarcodeProtocol.GS1Composite => ControlCodesFNC1,
-            BarcodeProtocol.AztecCode => ControlCodesFor2DCodes.Concat(ControlCodesFNC1),
+            BarcodeProtocol.CODE128 => ControlCodesFor1DCodes,
+            BarcodeProtocol.EAN128 => ControlCodesFor1DCodes,
+            BarcodeProtocol.DATABAR when property.DatabarData.Model is DatabarModel.Limited_RSSLimited or DatabarModel.Expanded_RSSExpanded => ControlCodesFNC1,
+            BarcodeProtocol.PDF417 => ControlCodesFor2DCodes,
+            BarcodeProtocol.QRCODE => ControlCodesFor2DCodes,
+            BarcodeProtocol.DATAMATRIX => ControlCodesFor2DCodes,
+            BarcodeProtocol.MAXICODE => ControlCodesFor2DCodes,
+            BarcodeProtocol.GS1COMPOSITE => ControlCodesFNC1,
+            BarcodeProtocol.AZTECCODE => ControlCodesFor2DCodes.Concat(ControlCodesFNC1),
             _ => [],
         };
     }
@@ -739,28 +739,28 @@ public static class BarcodePropertyOperator
         // caller that needs the whole text checked must match the full length itself.
         return property.Protocol switch
         {
-            BarcodeProtocol.Code39Standard => @"^[-A-Za-z0-9\$/%\+\.\x20]*",
-            BarcodeProtocol.Code128_Auto => $@"^[{controlCodes}\x20-\x7F]*",
-            BarcodeProtocol.GS1128 => $@"^[{controlCodes}\x20-\x7F]*",
-            BarcodeProtocol.CodeBarStandard => $@"^{RegexStr_AToD}?[-0-9\$/:\+\.]*{RegexStr_AToD}?",
-            BarcodeProtocol.DataBar =>
+            BarcodeProtocol.CODE39 => @"^[-A-Za-z0-9\$/%\+\.\x20]*",
+            BarcodeProtocol.CODE128 => $@"^[{controlCodes}\x20-\x7F]*",
+            BarcodeProtocol.EAN128 => $@"^[{controlCodes}\x20-\x7F]*",
+            BarcodeProtocol.CODABAR => $@"^{RegexStr_AToD}?[-0-9\$/:\+\.]*{RegexStr_AToD}?",
+            BarcodeProtocol.DATABAR =>
                 property.DatabarData.Model switch
                 {
                     DatabarModel.Limited_RSSLimited => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
                     DatabarModel.Expanded_RSSExpanded => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
                     _ => "^[0-9]*",
                 },
-            BarcodeProtocol.GS1Composite => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
-            BarcodeProtocol.Custom => @"^[\s\S]*",
-            BarcodeProtocol.Interleaved2of5
+            BarcodeProtocol.GS1COMPOSITE => $@"^[-{controlCodes}A-Za-z0-9!""/%&'()\*\+,\.:;<=>\?_\x20]*",
+            BarcodeProtocol.NEWPOST => @"^[\s\S]*",
+            BarcodeProtocol.ITF25
                 or BarcodeProtocol.EAN8
                 or BarcodeProtocol.EAN13
                 or BarcodeProtocol.UPCA
                 or BarcodeProtocol.UPCE
-                or BarcodeProtocol.Postnet
-                or BarcodeProtocol.ITF14
-                or BarcodeProtocol.Isbn
-                or BarcodeProtocol.IntelligentMail => "^[0-9]*",
+                or BarcodeProtocol.POSTNET
+                or BarcodeProtocol.ISBN2
+                or BarcodeProtocol.ISBN5
+                or BarcodeProtocol.IMB => "^[0-9]*",
             _ => $@"^[{controlCodes}\s\S]*",
         };
     }

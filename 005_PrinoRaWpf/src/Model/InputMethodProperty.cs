@@ -372,7 +372,7 @@ public class InputMethodProperty : BindableBase, IDisposable
             if (obj is ITextObj)
                 return (ObjectInputMethodId.TaxPrice, -1, enabled);
             if (obj is IBarcodeObj barcodeObj &&
-                barcodeObj.GetBarcodeProperty().Protocol is BarcodeProtocol.JAN_8 or BarcodeProtocol.JAN_13)
+                barcodeObj.GetBarcodeProperty().Protocol is BarcodeProtocol.EAN8 or BarcodeProtocol.EAN13)
                 return (ObjectInputMethodId.InstoreCode, -1, enabled);
             return (ObjectInputMethodId.Manual, -1, enabled);
         }

@@ -163,14 +163,14 @@ public class InstoreCodeProperty : BindableBase, IDisposable
     {
         var formats = new List<FormatDetail>();
 
-        if (_selectedObj.GetBarcodeProperty().Protocol == BarcodeProtocol.Jan13)
+        if (_selectedObj.GetBarcodeProperty().Protocol == BarcodeProtocol.EAN13)
         {
             _protocolType = ProtocolType.JAN13;
 
             if(_uiLanguage == "ja")
                 formats.AddRange(CustomBarcodeUtil.GetJan13DefaultFormat());
         }
-        else if (_selectedObj.GetBarcodeProperty().Protocol == BarcodeProtocol.Jan8)
+        else if (_selectedObj.GetBarcodeProperty().Protocol == BarcodeProtocol.EAN8)
         {
             _protocolType = ProtocolType.JAN8;
             if(_uiLanguage == "ja")

@@ -25,23 +25,23 @@ namespace PrinoRa.Wpf.Model
             LibLbx.BarcodeProtocol.EAN8,
             LibLbx.BarcodeProtocol.EAN128,
             LibLbx.BarcodeProtocol.CODE128,
-            LibLbx.BarcodeProtocol.JAN128,
+            LibLbx.BarcodeProtocol.ISBN2,
             LibLbx.BarcodeProtocol.UPCA,
             LibLbx.BarcodeProtocol.UPCE,
-            LibLbx.BarcodeProtocol.Rm4scc,
-            LibLbx.BarcodeProtocol.FIM,
+            LibLbx.BarcodeProtocol.NEWPOST,
+            LibLbx.BarcodeProtocol.ISBN5,
             LibLbx.BarcodeProtocol.CODABAR,
-            LibLbx.BarcodeProtocol.ITF,
+            LibLbx.BarcodeProtocol.ITF25,
             LibLbx.BarcodeProtocol.CODE39,
-            LibLbx.BarcodeProtocol.PostNet,
-            LibLbx.BarcodeProtocol.DataBar,
-            LibLbx.BarcodeProtocol.ImbPostNet,
-            LibLbx.BarcodeProtocol.Pdf417,
-            LibLbx.BarcodeProtocol.QRCode,
-            LibLbx.BarcodeProtocol.DataMatrix,
-            LibLbx.BarcodeProtocol.MaxiCode,
-            LibLbx.BarcodeProtocol.GS1Composite,
-            LibLbx.BarcodeProtocol.Aztec,
+            LibLbx.BarcodeProtocol.POSTNET,
+            LibLbx.BarcodeProtocol.DATABAR,
+            LibLbx.BarcodeProtocol.IMB,
+            LibLbx.BarcodeProtocol.PDF417,
+            LibLbx.BarcodeProtocol.QRCODE,
+            LibLbx.BarcodeProtocol.DATAMATRIX,
+            LibLbx.BarcodeProtocol.MAXICODE,
+            LibLbx.BarcodeProtocol.GS1COMPOSITE,
+            LibLbx.BarcodeProtocol.AZTECCODE,
         };
 
         public LbxViewBase.Wpf.Models.ObservableCollectionExtended<AllBarcodesModelId> BarcodeModels = new LbxViewBase.Wpf.Models.ObservableCollectionExtended<AllBarcodesModelId>();
@@ -186,18 +186,18 @@ namespace PrinoRa.Wpf.Model
                 // before the data is fitted to it below.
                 EditBarcodeProperty(p => SetBarcodeModelIndex(p, value));
 
-                if (Protocol == BarcodeProtocol.MaxiCode)
+                if (Protocol == BarcodeProtocol.MAXICODE)
                 {
                     // The old index is still in _barcodeModelIndex at this point. The field is set
                     // only at the end, which is why the MaxiCode data change can compare the old
                     // and new models.
                     UpdateMaxiCodeData(_barcodeModelIndex, value);
                 }
-                else if (Protocol == BarcodeProtocol.DataBar && BarcodeEnumUtil.OnlyNumberSupportedModel(BarcodeModels[value]))
+                else if (Protocol == BarcodeProtocol.DATABAR && BarcodeEnumUtil.OnlyNumberSupportedModel(BarcodeModels[value]))
                 {
                     UpdateDataBarData(BarcodeModels[value]);
                 }
-                else if (Protocol == BarcodeProtocol.GS1Composite && BarcodeEnumUtil.OnlyNumberSupportedModel(BarcodeModels[value]))
+                else if (Protocol == BarcodeProtocol.GS1COMPOSITE && BarcodeEnumUtil.OnlyNumberSupportedModel(BarcodeModels[value]))
                 {
                     UpdateLinearData(BarcodeModels[value]);
                 }
@@ -216,13 +216,13 @@ namespace PrinoRa.Wpf.Model
             {
                 // IMb keeps the 20-digit part out of _numberOfDigits, so the visible count adds it
                 // back: stored 0, 5, 9 or 11 shows as 20, 25, 29 or 31.
-                return Protocol == BarcodeProtocol.ImbPostNet ? _numberOfDigits + 20 : _numberOfDigits;
+                return Protocol == BarcodeProtocol.IMB ? _numberOfDigits + 20 : _numberOfDigits;
             }
             set
             {
                 // The reverse of the getter: for IMb, a shown 31 is stored as 11. It must run
                 // before the equality check, or a shown value would never match the stored one.
-                value = Protocol == BarcodeProtocol.ImbPostNet ? value - 20 : value;
+                value = Protocol == BarcodeProtocol.IMB ? value - 20 : value;
                 if (Equals(_numberOfDigits, value))
                 {
                     return;
@@ -277,7 +277,7 @@ namespace PrinoRa.Wpf.Model
             {
                 // For IMb the 20-digit part is added to the limit as well, matching
                 // NumberOfDigits.
-                return Protocol == BarcodeProtocol.ImbPostNet ? _maxInputNumberOfDigits + 20 : _maxInputNumberOfDigits;
+                return Protocol == BarcodeProtocol.IMB ? _maxInputNumberOfDigits + 20 : _maxInputNumberOfDigits;
             }
             set
             {
@@ -298,7 +298,7 @@ namespace PrinoRa.Wpf.Model
             {
                 // For IMb the 20-digit part is added to the limit as well, matching
                 // NumberOfDigits.
-                return Protocol == BarcodeProtocol.ImbPostNet ? _minInputNumberOfDigits + 20 : _minInputNumberOfDigits;
+                return Protocol == BarcodeProtocol.IMB ? _minInputNumberOfDigits + 20 : _minInputNumberOfDigits;
             }
             set
             {
@@ -536,7 +536,7 @@ namespace PrinoRa.Wpf.Model
                 {
                     isValid = false;
                 }
-                else if (Protocol == LibLbx.BarcodeProtocol.MaxiCode)
+                else if (Protocol == LibLbx.BarcodeProtocol.MAXICODE)
                 {
                     // Separated MaxiCode data is checked field by field. When a comma is present,
                     // Split gives at least two parts, but maxicodeData[3] can still be out of
@@ -567,14 +567,14 @@ namespace PrinoRa.Wpf.Model
                             BarcodeModels[BarcodeModelIndex], _maxNumOfNumbering, _startStopCode);
                     }
                 }
-                else if (Protocol == LibLbx.BarcodeProtocol.ImbPostNet)
+                else if (Protocol == LibLbx.BarcodeProtocol.IMB)
                 {
                     // IMb is checked against the full length, which includes the 20-digit part.
                     int length = !checkDigits || _isAutoDigits ? -1 : ImbDataNumberOfDigits;
                     isValid = BarcodeDataFormatter.ValidDataFormat(data, _protocol, _regexPattern, length, _isRemoveParenthese,
                         BarcodeModels[BarcodeModelIndex], _maxNumOfNumbering, _startStopCode);
                 }
-                else if (Protocol == LibLbx.BarcodeProtocol.GS1Composite)
+                else if (Protocol == LibLbx.BarcodeProtocol.GS1COMPOSITE)
                 {
                     string[] parts = data.Split(GS1CSep, StringSplitOptions.None);
                     // More than one separator means more than two parts. Such data cannot be split
@@ -594,7 +594,7 @@ namespace PrinoRa.Wpf.Model
                         string regexPattern = BarcodePropertyOperator.GetGs1Composite1DRegexPattern(BarcodeModels[BarcodeModelIndex]);
                         bool valid1D = BarcodeDataFormatter.ValidDataFormat(linear1DData, protocol1D, regexPattern, length, _isRemoveParenthese, BarcodeModels[BarcodeModelIndex], 1);
                         // The 2D part is checked as PDF417 with no length limit.
-                        bool valid2D = BarcodeDataFormatter.ValidDataFormat(composite2dData, LibLbx.BarcodeProtocol.Pdf417, _regexPattern, -1, false, BarcodeModels[BarcodeModelIndex], 1);
+                        bool valid2D = BarcodeDataFormatter.ValidDataFormat(composite2dData, LibLbx.BarcodeProtocol.PDF417, _regexPattern, -1, false, BarcodeModels[BarcodeModelIndex], 1);
                         isValid = valid1D && valid2D;
                     }
                 }
@@ -659,7 +659,7 @@ namespace PrinoRa.Wpf.Model
         {
             if (IsEnableTextBox() == false) return;
 
-            if (Protocol == LibLbx.BarcodeProtocol.ImbPostNet)
+            if (Protocol == LibLbx.BarcodeProtocol.IMB)
             {
                 if (_isAutoDigits)
                     return;
@@ -669,7 +669,7 @@ namespace PrinoRa.Wpf.Model
                     BarcodeDataFormatter.TruncateData(_barcodeData, ImbDataNumberOfDigits, _protocol, _isRemoveParenthese, _startStopCode);
                 return;
             }
-            if (Protocol == LibLbx.BarcodeProtocol.GS1Composite)
+            if (Protocol == LibLbx.BarcodeProtocol.GS1COMPOSITE)
             {
                 // A fixed-length model is truncated even when auto digits is on.
                 if (_isAutoDigits && !_isFixedNumberOfDigits)
@@ -780,7 +780,7 @@ namespace PrinoRa.Wpf.Model
         /// </summary>
         public void UpdateBarcodeDataWhenSeparated()
         {
-            if (Protocol == LibLbx.BarcodeProtocol.MaxiCode)
+            if (Protocol == LibLbx.BarcodeProtocol.MAXICODE)
             {
                 AllBarcodesModelId model = BarcodeModels[BarcodeModelIndex];
                 if (model == AllBarcodesModelId.Maxicode_Mode2 || model == AllBarcodesModelId.Maxicode_Mode3)
@@ -788,7 +788,7 @@ namespace PrinoRa.Wpf.Model
                     BarcodeData = string.Join(MaxiSep, [PostCodeData, CountryCodeData, ServiceCodeData, MaxiCodeData]);
                 }
             }
-            else if (Protocol == LibLbx.BarcodeProtocol.GS1Composite)
+            else if (Protocol == LibLbx.BarcodeProtocol.GS1COMPOSITE)
             {
                 BarcodeData = string.Join(GS1CSep, [LinearData, CompositeData]);
             }
@@ -815,7 +815,7 @@ namespace PrinoRa.Wpf.Model
         public (string text, int offset) RemoveOverData(string text, string oldData, int offset,
             int removedLength, int addedLength, LibLbx.BarcodeProtocol protocol)
             {
-                if (protocol == LibLbx.BarcodeProtocol.GS1Composite)
+                if (protocol == LibLbx.BarcodeProtocol.GS1COMPOSITE)
                 {
                     string[] parts = text.Split(GS1CSep, StringSplitOptions.None);
                     if (parts.Length > 2)
@@ -839,7 +839,7 @@ namespace PrinoRa.Wpf.Model
                     else
                     {
                         string old2DData = BarcodeDataFormatter.GetPartData(oldData, GS1CSep, 1);
-                        (string new2DData, offset) = RemoveOverData(composite2dData, old2DData, offset - LinearData.Length - GS1CSep.Length, removedLength, addedLength, LibLbx.BarcodeProtocol.Pdf417);
+                        (string new2DData, offset) = RemoveOverData(composite2dData, old2DData, offset - LinearData.Length - GS1CSep.Length, removedLength, addedLength, LibLbx.BarcodeProtocol.PDF417);
                         return (string.Join(GS1CSep, this.LinearData, new2DData), offset + LinearData.Length + GS1CSep.Length);
                     }
                 }
@@ -848,7 +848,7 @@ namespace PrinoRa.Wpf.Model
                     int availableLength = _isAutoDigits
                         ? BarcodeDataFormatter.GetMaxLength(Regex.Replace(oldData, "^,{1,3}", ""), protocol, BarcodeModels[BarcodeModelIndex])
                         : _numberOfDigits;
-                    if (protocol == LibLbx.BarcodeProtocol.ImbPostNet)
+                    if (protocol == LibLbx.BarcodeProtocol.IMB)
                     {
                         // For IMb the limit is always the full length with the 20-digit part, even
                         // in auto mode.
@@ -1263,7 +1263,7 @@ namespace PrinoRa.Wpf.Model
             ((_barcodeWidth == BarcodeWidthId.Small || _barcodeWidth == BarcodeWidthId.Normal) &&
              _barcodeRatio == BarcodeRatioId.Thin ||
              !IsAddMargin) &&
-            Protocol != BarcodeProtocol.DataBar && Protocol != BarcodeProtocol.GS1Composite;
+            Protocol != BarcodeProtocol.DATABAR && Protocol != BarcodeProtocol.GS1COMPOSITE;
 
 
         /// <summary>
@@ -1810,7 +1810,7 @@ namespace PrinoRa.Wpf.Model
         public bool IsPdf417EccLevelEnabled => IsStandardOrTruncatePdf417;
 
         private bool IsStandardOrTruncatePdf417 =>
-            Protocol == LibLbx.BarcodeProtocol.Pdf417 &&
+            Protocol == LibLbx.BarcodeProtocol.PDF417 &&
             !BarcodePropertyOperator.Pdf417Models[_barcodeModelIndex].Equals(AllBarcodesModelId.Pdf417_Micro);
 
         /// <summary>
@@ -1839,7 +1839,7 @@ namespace PrinoRa.Wpf.Model
         /// maxicodeの選択中の入力モードでデータ入力状態で表示されたらTrue。
         /// 表示されたらMaxicodeData系のプロパティを編集可能にする。
         /// </summary>
-        public bool IsMaxiCodeSeparatedDataVisible => Protocol == LibLbx.BarcodeProtocol.MaxiCode &&
+        public bool IsMaxiCodeSeparatedDataVisible => Protocol == LibLbx.BarcodeProtocol.MAXICODE &&
                                                       (BarcodeModels[BarcodeModelIndex] ==
                                                            AllBarcodesModelId.Maxicode_Mode2 ||
                                                        BarcodeModels[BarcodeModelIndex] ==
@@ -1929,14 +1929,14 @@ namespace PrinoRa.Wpf.Model
             _isZipAutoDigitsEnable = BarcodePropertyOperator.GetIsZipAutoDigitsEnable(barcodeProperty);
             _numberOfDigits = BarcodePropertyOperator.GetLength(barcodeProperty);
             _isFillZero = BarcodePropertyOperator.GetIsFillZero(barcodeProperty);
-            _isCheckDigit = Protocol == BarcodeProtocol.PostNet || barcodeData.ShowCheckDigit;
+            _isCheckDigit = Protocol == BarcodeProtocol.POSTNET || barcodeData.ShowCheckDigit;
             _isCheckDigitEnabled = BarcodePropertyOperator.GetEnableCheckDigit(barcodeProperty);
             IsRemoveParentheseEnabled = BarcodePropertyOperator.GetRemoveParentheseEnabled(barcodeProperty);
             _isRemoveParenthese = barcodeData.RemoveParentheses;
             IsAdd01OnHeadEnabled = false;
             _startStopCode = BarcodeEnumUtil.ToCodaBarStartStopCode(barcodeData.CodaBarStartStopCode);
             _barcodeData = barcodeProperty.Data;
-            if (Protocol == LibLbx.BarcodeProtocol.GS1Composite)
+            if (Protocol == LibLbx.BarcodeProtocol.GS1COMPOSITE)
             {
                 var separator = PtBarcodeObjectProperty.GS1CSep;
                 var specialSeparatorFromLibLbx = "␊";
@@ -1979,7 +1979,7 @@ namespace PrinoRa.Wpf.Model
             switch (_protocol)
             {
                 // GS1 DataBar
-                case LibLbx.BarcodeProtocol.DataBar:
+                case LibLbx.BarcodeProtocol.DATABAR:
                     {
                         LibLbx.DatabarData databarData = barcodeProperty.DatabarData;
 
@@ -1997,7 +1997,7 @@ namespace PrinoRa.Wpf.Model
                     break;
 
                 // QR Code
-                case LibLbx.BarcodeProtocol.QRCode:
+                case LibLbx.BarcodeProtocol.QRCODE:
                     {
                         LibLbx.QrcodeData qrcodeData = barcodeProperty.QrcodeData;
 
@@ -2028,7 +2028,7 @@ namespace PrinoRa.Wpf.Model
                     break;
 
                 // Data Matrix
-                case LibLbx.BarcodeProtocol.DataMatrix:
+                case LibLbx.BarcodeProtocol.DATAMATRIX:
                     {
                         LibLbx.DatamatrixData datamatrixData = barcodeProperty.DatamatrixData;
 
@@ -2050,7 +2050,7 @@ namespace PrinoRa.Wpf.Model
                     break;
 
                 // PDF417
-                case LibLbx.BarcodeProtocol.Pdf417:
+                case LibLbx.BarcodeProtocol.PDF417:
                     {
                         LibLbx.Pdf417Data pdf417Data = barcodeProperty.Pdf417Data;
 
@@ -2079,7 +2079,7 @@ namespace PrinoRa.Wpf.Model
                     break;
 
                 // maxiCode
-                case LibLbx.BarcodeProtocol.MaxiCode:
+                case LibLbx.BarcodeProtocol.MAXICODE:
                     {
                         LibLbx.MaxicodeData maxicodeData = barcodeProperty.MaxicodeData;
 
@@ -2093,7 +2093,7 @@ namespace PrinoRa.Wpf.Model
                     break;
 
                 // GS1 Composite
-                case LibLbx.BarcodeProtocol.GS1Composite:
+                case LibLbx.BarcodeProtocol.GS1COMPOSITE:
                     {
                         LibLbx.Gs1CompositeData gs1CompositeData = barcodeProperty.Gs1CompositeData;
                         UpdateIsAdd01OnHeadEnabled(BarcodeModels[BarcodeModelIndex]);
@@ -2112,7 +2112,7 @@ namespace PrinoRa.Wpf.Model
                     break;
 
                 // AZ Code
-                case LibLbx.BarcodeProtocol.Aztec:
+                case LibLbx.BarcodeProtocol.AZTECCODE:
                     {
                         LibLbx.AzteccodeData azteccodeData = barcodeProperty.AzteccodeData;
 
@@ -2164,7 +2164,7 @@ namespace PrinoRa.Wpf.Model
             List<int> list = protocol switch
             {
                 LibLbx.BarcodeProtocol.CODE39 => [5, 9, 11],
-                LibLbx.BarcodeProtocol.ImbPostNet => [0, 5, 9, 11],
+                LibLbx.BarcodeProtocol.IMB => [0, 5, 9, 11],
                 _ => [48]
             };
             NumberOfDigitsList.ClearAndAddRange(list);
@@ -2219,10 +2219,10 @@ namespace PrinoRa.Wpf.Model
             {
                 switch (property.Protocol)
                 {
-                    case BarcodeProtocol.DataBar:
+                    case BarcodeProtocol.DATABAR:
                         _expandingColumnNumber = property.DatabarData.ExpandingColumNumber;
                         break;
-                    case BarcodeProtocol.GS1Composite:
+                    case BarcodeProtocol.GS1COMPOSITE:
                         _expandingColumnNumber = property.Gs1CompositeData.ExpandingColumNumber;
                         break;
                     default:
@@ -2267,7 +2267,7 @@ namespace PrinoRa.Wpf.Model
         {
             BarcodeMaxWidth = protocol switch
             {
-                BarcodeProtocol.DataBar or BarcodeProtocol.Pdf417 or BarcodeProtocol.GS1Composite => BarcodeWidthId.Large,
+                BarcodeProtocol.DATABAR or BarcodeProtocol.PDF417 or BarcodeProtocol.GS1COMPOSITE => BarcodeWidthId.Large,
                 _ => BarcodeWidthId.ExtraLarge
             };
         }
@@ -2402,19 +2402,19 @@ namespace PrinoRa.Wpf.Model
         {
             switch (property.Protocol)
             {
-                case LibLbx.BarcodeProtocol.DataBar:
+                case LibLbx.BarcodeProtocol.DATABAR:
                     property.DatabarData.Model = (LibLbx.DatabarModel)BarcodeEnumUtil.ToPtBarcodeModel(BarcodePropertyOperator.DataBarModels[index]);
                     UpdateExpandingColumnNumberEnabled(BarcodeModels[index]);
                     MaxInputNumberOfDigits = BarcodeDataFormatter.GetMaxLength("", _protocol, BarcodePropertyOperator.DataBarModels[index]);
                     UpdateDatabarLength(property.DatabarData);
                     break;
 
-                case LibLbx.BarcodeProtocol.Pdf417:
+                case LibLbx.BarcodeProtocol.PDF417:
                     UpdatePdf417ColumnMax(BarcodeModels[index]);
                     property.Pdf417Data.Model = (LibLbx.Pdf417Model)BarcodeEnumUtil.ToPtBarcodeModel(BarcodePropertyOperator.Pdf417Models[index]);
                     break;
 
-                case LibLbx.BarcodeProtocol.QRCode:
+                case LibLbx.BarcodeProtocol.QRCODE:
                     UpdateQrCodeVersionMax(BarcodeModels[index]);
                     // The version is capped before the model changes, so a Model 2 version 40
                     // becomes 4 on Micro.
@@ -2430,22 +2430,22 @@ namespace PrinoRa.Wpf.Model
                     }
                     break;
 
-                case LibLbx.BarcodeProtocol.DataMatrix:
+                case LibLbx.BarcodeProtocol.DATAMATRIX:
                     property.DatamatrixData.Model = (LibLbx.DatamatrixModel)BarcodeEnumUtil.ToPtBarcodeModel(BarcodePropertyOperator.DataMatrixModels[index]);
                     break;
 
-                case LibLbx.BarcodeProtocol.MaxiCode:
+                case LibLbx.BarcodeProtocol.MAXICODE:
                     property.MaxicodeData.Model = (LibLbx.MaxicodeModel)BarcodeEnumUtil.ToPtBarcodeModel(BarcodePropertyOperator.MaxicodeModels[index]);
                     break;
 
-                case LibLbx.BarcodeProtocol.GS1Composite:
+                case LibLbx.BarcodeProtocol.GS1COMPOSITE:
                     property.Gs1CompositeData.Model = (LibLbx.Gs1CompositeModel)BarcodeEnumUtil.ToPtBarcodeModel(BarcodePropertyOperator.Gs1CompositeModels[index]);
                     UpdateExpandingColumnNumberEnabled(BarcodeModels[index]);
                     MaxInputNumberOfDigits = BarcodeDataFormatter.GetMaxLength("", _protocol, BarcodePropertyOperator.Gs1CompositeModels[index]);
                     UpdateGs1CompositeLength(property.Gs1CompositeData);
                     break;
 
-                case LibLbx.BarcodeProtocol.Aztec:
+                case LibLbx.BarcodeProtocol.AZTECCODE:
                     UpdateSymbolSizeMinMax(BarcodeModels[index]);
                     property.AzteccodeData.Model = (LibLbx.AzteccodeModel)BarcodeEnumUtil.ToPtBarcodeModel(BarcodePropertyOperator.AzteccodeModels[index]);
                     break;

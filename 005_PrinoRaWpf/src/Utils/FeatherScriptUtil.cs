@@ -426,13 +426,13 @@ namespace PrinoRa.Wpf.Utils
                     // accepted without its settings being checked.
                     switch (barcode.GetBarcodeProperty().Protocol)
                     {
-                        case BarcodeProtocol.JAN13:
+                        case BarcodeProtocol.EAN13:
                             {
                                 var info = RestoreInstorecodeSettingsFromFeatherScript(lbxObjectHandler, barcode, featherScript, true);
                                 if (info != null) break;
                                 else return false;
                             }
-                        case BarcodeProtocol.JAN8:
+                        case BarcodeProtocol.EAN8:
                             {
                                 var info1 = RestoreInstorecodeSettingsFromFeatherScript(lbxObjectHandler, barcode, featherScript, false);
                                 if (info1 != null) break;

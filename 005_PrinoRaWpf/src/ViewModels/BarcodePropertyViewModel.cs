@@ -340,7 +340,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         Characters.Value = GetCharactersValue(barcodeProtocol);
         NumberOfDigitsTextTitle.Value = Resource.ELblObjPnlBrcdNumberofDigits;
 
-        if (barcodeProtocol == BarcodeProtocol.CombinedCodeType1)
+        if (barcodeProtocol == BarcodeProtocol.GS1COMPOSITE)
         {
             var index = _barcodeProperty.BarcodeModelIndex;
             var modelType = _barcodeProperty.BarcodeModels[index];
@@ -350,7 +350,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
             // Return early so the linear-barcode caption is not overwritten.
             return;
         }
-        if (barcodeProtocol == BarcodeProtocol.IntelligentMailBarcode)
+        if (barcodeProtocol == BarcodeProtocol.IMB)
             NumberOfDigitsTextTitle.Value = Resource.ELblObjPnlBrcdZIPCodeCharacters;
     }
 
@@ -362,7 +362,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         if (SelectedStartStopCode != null && SelectedStartStopCode.Value.ModelValue != CodaBarStartStopCodeId.None)
             return Resource.ELblObjPnlBrcdChar + " " + overview.CharKind.Replace("A-D", "");
         // Number-only Code128 models show digits as their character set instead of the protocol's.
-        if (barcodeProtocol == BarcodeProtocol.Code128
+        if (barcodeProtocol == BarcodeProtocol.CODE128
             && BarcodeEnumUtil.OnlyNumberSupportedModel(_barcodeProperty.BarcodeModels[SelectedModelListIndex.Value]))
             return Resource.ELblObjPnlBrcdChar + " " + Resource.DlgBrcd09;
         return Resource.ELblObjPnlBrcdChar + " " + overview.CharKind;
@@ -431,7 +431,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
 
         // インストアコードの情報が復元できたら、有効にする
         return FeatherScriptUtil.RestoreInstorecodeSettingsFromFeatherScript(_lbxObjectHandler, barcodeObj, transferScript,
-                    barcodeObj.GetBarcodeProperty().Protocol == BarcodeProtocol.Jan13) != null;
+                    barcodeObj.GetBarcodeProperty().Protocol == BarcodeProtocol.EAN13) != null;
     }
 
     private bool IsAcceptableData(string data)
@@ -703,7 +703,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         {
             ControlSwitcher.TargetProtocol = x;
             _oldData = _barcodeProperty.BarcodeData;
-            IsImbBarcode.Value = x == BarcodeProtocol.IntelligentMailBarcode;
+            IsImbBarcode.Value = x == BarcodeProtocol.IMB;
         }
         void OpenProtocolDialog()
         {
@@ -825,14 +825,14 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         // _oldData.
         BarcodeData = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.BarcodeData, convert: x =>
                             {
-                                return _barcodeProperty.Protocol == BarcodeProtocol.Code39 || _barcodeProperty.Protocol == BarcodeProtocol.Codabar ?
+                                return _barcodeProperty.Protocol == BarcodeProtocol.CODE39 || _barcodeProperty.Protocol == BarcodeProtocol.CODABAR ?
                                        x?.ToUpper() : x;
                             },
                             convertBack: x =>
                             {
                                 if (IsAcceptableData(x))
                                 {
-                                    var upperValue = _barcodeProperty.Protocol == BarcodeProtocol.Code39 || _barcodeProperty.Protocol == BarcodeProtocol.Codabar ?
+                                    var upperValue = _barcodeProperty.Protocol == BarcodeProtocol.CODE39 || _barcodeProperty.Protocol == BarcodeProtocol.CODABAR ?
                                                      x.ToUpper() : x;
                                     _oldData = upperValue;
                                     return upperValue;
@@ -842,13 +842,13 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
 
         _barcodeProperty.OnLinearDataChanged.Subscribe(x =>
         {
-            if (_barcodeProperty.Protocol == BarcodeProtocol.CombinedCodeType1)
+            if (_barcodeProperty.Protocol == BarcodeProtocol.GS1COMPOSITE)
             {
                 RaisePropertyChanged(nameof(LinearData));
                 RaisePropertyChanged(nameof(CompositeData));
                 return;
             }
-            if (_barcodeProperty.Protocol == BarcodeProtocol.MaxiCode)
+            if (_barcodeProperty.Protocol == BarcodeProtocol.MAXICODE)
             {
                 RaisePropertyChanged(nameof(PostCodeData));
                 RaisePropertyChanged(nameof(CountryCodeData));

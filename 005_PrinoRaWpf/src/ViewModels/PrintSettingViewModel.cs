@@ -574,9 +574,9 @@ namespace PrinoRa.Wpf.ViewModels
                 // cast to int so every case yields the same type.
                 var barcodeWidthValue = property.Protocol switch
                 {
-                    LibLbx.BarcodeProtocol.Databar => property.DatabarData.Width,
-                    LibLbx.BarcodeProtocol.Pdf417 => (int)property.Pdf417Data.Width,
-                    LibLbx.BarcodeProtocol.Gs1Composite => property.Gs1CompositeData.Width,
+                    LibLbx.BarcodeProtocol.DATABAR => property.DatabarData.Width,
+                    LibLbx.BarcodeProtocol.PDF417 => (int)property.Pdf417Data.Width,
+                    LibLbx.BarcodeProtocol.GS1COMPOSITE => property.Gs1CompositeData.Width,
                     _ => property.BarcodeData.Width,
                 };
                 return barcodeWidthValue.ToWidth() == BarcodeWidthId.Minimum;
