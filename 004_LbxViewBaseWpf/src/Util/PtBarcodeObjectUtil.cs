@@ -200,7 +200,7 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.GS1COMPOSITE:
                 property.Data = "0123456789\r\n0123456789";
                 var gs1Composite = property.Gs1CompositeData;
-                gs1Composite.Model = Gs1CompositeModel.Standard;
+                gs1Composite.Model = Gs1CompositeModel.GS1DatabarOmniCCA;
                 gs1Composite.RemoveParentheses = true;
                 gs1Composite.Add01Prefix = false;
                 gs1Composite.ZeroFill = false;

@@ -185,14 +185,14 @@ public static class BarcodePropertyOperator
             BarcodeProtocol.GS1COMPOSITE =>
                 property.Gs1CompositeData.Model switch
                 {
-                    Gs1CompositeModel.Gs1Composite_UPCA_CCA => true,
-                    Gs1CompositeModel.Gs1Composite_UPCA_CCB => true,
-                    Gs1CompositeModel.Gs1Composite_UPCE_CCA => true,
-                    Gs1CompositeModel.Gs1Composite_UPCE_CCB => true,
-                    Gs1CompositeModel.Gs1Composite_EAN13_CCA => true,
-                    Gs1CompositeModel.Gs1Composite_EAN13_CCB => true,
-                    Gs1CompositeModel.Gs1Composite_EAN8_CCA => true,
-                    Gs1CompositeModel.Gs1Composite_EAN8_CCB => true, _ => false
+                    Gs1CompositeModel.UPCACCA => true,
+                    Gs1CompositeModel.UPCACCB => true,
+                    Gs1CompositeModel.UPCECCA => true,
+                    Gs1CompositeModel.UPCECCB => true,
+                    Gs1CompositeModel.EAN13CCA => true,
+                    Gs1CompositeModel.EAN13CCB => true,
+                    Gs1CompositeModel.EAN8CCA => true,
+                    Gs1CompositeModel.EAN8CCB => true, _ => false
                 },
             _ => false,
         };
@@ -326,9 +326,9 @@ public static class BarcodePropertyOperator
             BarcodeProtocol.GS1COMPOSITE =>
                 property.Gs1CompositeData.Model switch
                 {
-                    Gs1CompositeModel.Gs1Composite_GS1128_CCA => true,
-                    Gs1CompositeModel.Gs1Composite_GS1128_CCB => true,
-                    Gs1CompositeModel.Gs1Composite_GS1128_CCC => true,
+                    Gs1CompositeModel.GS1128CCA => true,
+                    Gs1CompositeModel.GS1128CCB => true,
+                    Gs1CompositeModel.GS1128CCC => true,
                     _ => false,
                 },
             _ => true

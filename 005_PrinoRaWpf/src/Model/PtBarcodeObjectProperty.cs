@@ -2358,14 +2358,14 @@ namespace PrinoRa.Wpf.Model
             // limit is capped; -1 means keep the current length.
             int fixedLength = gs1CompositeData.Model switch
             {
-                LibLbx.Gs1CompositeModel.Model14 => 12,
-                LibLbx.Gs1CompositeModel.Model15 => 12,
-                LibLbx.Gs1CompositeModel.Model16 => 7,
-                LibLbx.Gs1CompositeModel.Model17 => 7,
-                LibLbx.Gs1CompositeModel.Model18 => 11,
-                LibLbx.Gs1CompositeModel.Model19 => 11,
-                LibLbx.Gs1CompositeModel.Model20 => 6,
-                LibLbx.Gs1CompositeModel.Model21 => 6,
+                LibLbx.Gs1CompositeModel.EAN13CCA => 12,
+                LibLbx.Gs1CompositeModel.EAN13CCB => 12,
+                LibLbx.Gs1CompositeModel.EAN8CCA => 7,
+                LibLbx.Gs1CompositeModel.EAN8CCB => 7,
+                LibLbx.Gs1CompositeModel.UPCACCA => 11,
+                LibLbx.Gs1CompositeModel.UPCACCB => 11,
+                LibLbx.Gs1CompositeModel.UPCECCA => 6,
+                LibLbx.Gs1CompositeModel.UPCECCB => 6,
                 _ => gs1CompositeData.Length > MaxInputNumberOfDigits ? MaxInputNumberOfDigits : -1
             };
             if (fixedLength != -1)
