@@ -560,7 +560,7 @@ public class LogManager : ILogManager
         log["object.calendar"] = counts[ObjectType.Calendar].ToString();
 
         // object.clipart
-        log["object.clipart"] = (counts[ObjectType.RasterClipart] + counts[ObjectType.Clipart]).ToString();
+        log["object.clipart"] = (counts[ObjectType.Pict] + counts[ObjectType.Clipart]).ToString();
 
         // object.clipart.category
         var clipartCategories = allObjs.CountClipartCategory();
@@ -591,7 +591,7 @@ public class LogManager : ILogManager
         log["object.image.rotate"] = JsonSerializer.Serialize(imageRot);
 
         // object.shape
-        log["object.shape"] = (counts[ObjectType.ShapeRect] + counts[ObjectType.ShapeEllipse]).ToString();
+        log["object.shape"] = (counts[ObjectType.Rect] + counts[ObjectType.Poly]).ToString();
 
         // object.shape.rotate
         var shapeRot = allObjs.CountShapeRotation();

@@ -542,7 +542,7 @@ public partial class DefaultSettings
         }
         // The text object is created only to probe what the library does with this font; the
         // finally block below removes it on every path, including exceptions.
-        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.LBX_OBJ_TYPE_TEXT, Rectangle.Empty);
+        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.Text, Rectangle.Empty);
         if (dummyObj is not ITextObj textObj)
         {
             if (dummyObj is not null)
@@ -803,7 +803,7 @@ public partial class DefaultSettings
         }
         // The date/time object exists only for this probe and is removed in the finally block on
         // every path.
-        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.LBX_OBJ_TYPE_DATETIME, Rectangle.Empty);
+        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.DateTime, Rectangle.Empty);
         if (dummyObj is not IDateTimeObj dateTimeObj)
         {
             if (dummyObj is not null)

@@ -304,7 +304,7 @@ namespace PrinoRa.Wpf.Utils
             ITextObj => ObjectType.Text,
             ICalendarObj => ObjectType.Calendar,
             IBackgroundObj => ObjectType.Background,
-            IGroupObj => ObjectType.Grouping,
+            IGroupObj => ObjectType.Group,
             _ => (ObjectType)(-1)
         };
 

@@ -734,7 +734,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         // クリップアート追加
         InsertClipArtCommand = new DelegateCommand(() =>
         {
-            InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Clip, _lbxObjectHandler,
+            InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Clipart, _lbxObjectHandler,
                 ILbxObjectHandler.ShapeObjectType.rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
         });
 

@@ -58,7 +58,7 @@ public class SetAsDefaultViewModel : BindableBase, IDialogAware
             // shape defaults.
             DefaultSettingBase[] applyTargets = _objectType switch
             {
-                ObjectType.Barcode2D or ObjectType.Barcode1D =>
+                ObjectType.Barcode =>
                     [settings.ShapeObject],
                 ObjectType.DateTime =>
                     [settings.DateTimeObject, settings.DateTimeTextObject],

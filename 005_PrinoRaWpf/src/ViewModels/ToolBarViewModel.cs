@@ -172,7 +172,7 @@ namespace PrinoRa.Wpf.ViewModels
             {
                 CancelContinuousLineInsertMode();
                 CancelContinuousShapeInsertMode();
-                InitPtObjUtil.AddNewObj(ObjectType.ClipArt, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.Line, PopupObjectInfo.ObjectId.Fixed_Text, null);
+                InitPtObjUtil.AddNewObj(ObjectType.Clipart, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.Line, PopupObjectInfo.ObjectId.Fixed_Text, null);
             });
             FrameCommand = new DelegateCommand(() =>
             {
