@@ -879,7 +879,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
     /// Database-merged text, linked text and text that cannot be edited are excluded from in-place
     /// editing.
     /// </summary>
-    private bool IsEditable(ITextObj textObj) => !textObj.IsDbMerge && textObj.LinkState != LinkStatus.Set && textObj.CanEdit;
+    private bool IsEditable(ITextObj textObj) => !textObj.IsDbMerge && textObj.LinkState != LinkStatus.Linked && textObj.CanEdit;
 
 
     private void RaiseObjectScrollRequested(

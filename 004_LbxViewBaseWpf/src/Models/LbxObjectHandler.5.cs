@@ -31,10 +31,10 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
             {
                 return false;
             }
-            return SelectedObjects.All(x => x.LinkState == LinkStatus.Normal);
+            return SelectedObjects.All(x => x.LinkState == LinkStatus.None);
         }
     }
-    public bool IsUnlinkEnabled => SelectedObjects.All(PtObjHasText) && SelectedObjects.Any(x => x.LinkState != LinkStatus.Normal);
+    public bool IsUnlinkEnabled => SelectedObjects.All(PtObjHasText) && SelectedObjects.Any(x => x.LinkState != LinkStatus.None);
 
     public IPtObj? CreateLinkTextObject() => CreateLinkObject(ObjectType.Text);
     public IPtObj? CreateLinkBarcodeObject() => CreateLinkObject(ObjectType.Barcode);

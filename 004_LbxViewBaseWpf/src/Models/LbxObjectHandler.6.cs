@@ -100,7 +100,7 @@ namespace LbxViewBase.Wpf.Models {
 		private IEnumerable<IPtObj> EnumerateMergeableObjs() =>
 			_lbx.EnumerateAllPtObjects().Where(obj =>
 				obj.CanEdit &&
-				obj.LinkState != LinkStatus.Off &&
+				obj.LinkState != LinkStatus.Linked &&
 				(obj is ITextObj || obj is IBarcodeObj || obj is IArrangeObj));
 
 		private IEnumerable<IPtObj> GetMergedObjs() => EnumerateMergeableObjs().Where(o => o.IsDbMerge);

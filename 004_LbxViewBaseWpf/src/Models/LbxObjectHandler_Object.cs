@@ -227,7 +227,7 @@ internal partial class LbxObjectHandler
     {
         // Text that is empty but bound to a database field or linked to CSV is kept, because its
         // content comes from the merge source.
-        if (!string.IsNullOrEmpty(textObj.Text) || textObj.IsDbMerge || textObj.LinkState == LinkStatus.Csv)
+        if (!string.IsNullOrEmpty(textObj.Text) || textObj.IsDbMerge || textObj.LinkState == LinkStatus.Child)
         {
             return;
         }

@@ -37,7 +37,7 @@ public class DatabaseColumnHighlightController : IDisposable
         var obj = arg.PtObj;
         // A physically linked object is replaced by its link parent, so hovering any linked copy
         // highlights the same merge field as the parent.
-        if (obj is { LinkState: LinkStatus.Physical })
+        if (obj is { LinkState: LinkStatus.Child })
         {
             obj = PtObjectUtil.FindLinkObjectParent(_lbxObjectHandler.Lbx, obj);
         }

@@ -178,7 +178,7 @@ public sealed class MergeFieldPreviewRenderer : IDisposable
                 if (obj is ITextObj && insideTable && string.IsNullOrEmpty(obj.Text) && !obj.IsDbMerge)
                     continue;
 
-                var isTargetAssignable = obj.CanEdit && obj.LinkState != LinkStatus.Link
+                var isTargetAssignable = obj.CanEdit && obj.LinkState != LinkStatus.Linked
                                                      && (obj is ITextObj or IBarcodeObj or IArrangeObj);
 
                 var index = -1;

@@ -201,7 +201,7 @@ public class MergeFieldProperty : BindableBase, IDisposable
     /// </summary>
     private (int Index, bool CanEdit) GetProperties(IPtObj obj)
     {
-        var canEdit = obj.LinkState != LinkStatus.Link && obj.CanEdit;
+        var canEdit = obj.LinkState != LinkStatus.Linked && obj.CanEdit;
         var fieldStyle = obj.GetDbMergeProperty().MergeFieldStyle;
         var style = _lbxObjectHandler!.Lbx.GetDatabaseMergeFieldStyles()
             .FirstOrDefault(s => s.Name == fieldStyle);

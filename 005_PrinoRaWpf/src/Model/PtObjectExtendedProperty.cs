@@ -213,7 +213,7 @@ public class PtObjectExtendedProperty : BindableBase, IDisposable
 
         // Editing can be locked only for a text object that is not in LinkState and already has
         // text.
-        _isLockEditEnabled = ptObj is ITextObj && ptObj.LinkState != LinkStatus.LinkState && !string.IsNullOrEmpty(ptObj.Text);
+        _isLockEditEnabled = ptObj is ITextObj && ptObj.LinkState != LinkStatus.Linked && !string.IsNullOrEmpty(ptObj.Text);
         var extraProperty = ptObj.GetExtraProperty();
         // The backing fields are written directly instead of through the setters. Going through
         // the setters would register undo points, write back to the object and rewrite the
