@@ -29,6 +29,13 @@ namespace LibLbx
         BaseMax = 8,
         Center = 9,
         CenterPointForRoundedCorners = 9,
+        // The two ends of a line, and the first border and first cell handle of a table: border
+        // handles count up from FirstHandleOfTable (vertical borders first), cell handles from
+        // FirstHandleOfTableCell.
+        StartPoint = 10,
+        EndPoint = 11,
+        FirstHandleOfTable = 100,
+        FirstHandleOfTableCell = 1000,
     }
 
     /// <summary>

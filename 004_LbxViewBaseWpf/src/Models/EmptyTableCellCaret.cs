@@ -21,7 +21,7 @@ public static class EmptyTableCellCaret
         if (handle == 0)
             return caretRect;
 
-        Rectangle cellRect = tableObj.GetCellRect(handle, CellSide.Outter);
+        Rectangle cellRect = tableObj.GetCellRect(handle, CellSide.Outside);
 
         return caretRect.FitInsideCell(lpToDp(cellRect));
     }

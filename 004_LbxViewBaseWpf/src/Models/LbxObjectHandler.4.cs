@@ -225,7 +225,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                         return;
                     }
                     Point lpPoint = _dpToLpConverter(point);
-                    var mouseUpCell = SelectedTableObj.GetCellAt(lpPoint, CellSide.Right);
+                    var mouseUpCell = SelectedTableObj.GetCellAt(lpPoint, CellSide.Select);
 
                     // The range is rebuilt only when the pointer enters a different cell, which
                     // avoids reselecting on every move inside one cell.
@@ -749,7 +749,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                 if (CurrentState == ILbxObjectHandler.State.SelectingTableCells)
                 {
                     //表選択状態のときダブルクリック
-                    var cell = SelectedTableObj.GetCellAt(lpPoint, CellSide.Left);
+                    var cell = SelectedTableObj.GetCellAt(lpPoint, CellSide.Inside);
                     var tObj = cell?.GetObject();
 
                     if (cell is not null)
@@ -794,7 +794,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                 if (PtObjectUtil.AsTableObj(target) is ITableObj tableObj)
                 {
-                    var cellTextObj = tableObj.GetCellAt(lpPoint, CellSide.Left)?.GetObject() as ITextObj;
+                    var cellTextObj = tableObj.GetCellAt(lpPoint, CellSide.Inside)?.GetObject() as ITextObj;
                     if (cellTextObj is not null && IsEditable(cellTextObj))
                     {
                         // Double-clicking a table cell that is already being edited selects all of

@@ -157,7 +157,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                 var textObj = GetSelectedPtObjs().FirstOrDefault() as ITextObj;
                 textObj?.SetResizebyInput(true);
                 textObj?.AddText(text);
-                textObj?.ResizeBlock(true, true, HandleNumber.None);
+                textObj?.ResizeBlock(true, true, HandleNumber.Nowhere);
                 textObj?.SetResizebyInput(false);
                 SelectedTableObj?.UpdateSize();
                 SetModified(false);
@@ -633,7 +633,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                         // then refresh all link children so the children follow the new text.
                         if (Array.Exists(innerObjs, x => x.IsDbMerge))
                         {
-                            textObj.ResizeBlock(true, true, HandleNumber.None);
+                            textObj.ResizeBlock(true, true, HandleNumber.Nowhere);
                             if (textObj.LinkState == LinkStatus.Parent)
                             {
                                 _lbx.UpdateLinkObjAll();

@@ -85,7 +85,7 @@ namespace LbxViewBase.Wpf.Models {
 
 			return SelectedCells.Select(cell => {
 				int cellHandleId = SelectedTableObj.AdrToHandle(cell.Address);
-				return SelectedTableObj.GetCellRect(cellHandleId, CellSide.CellRightBottomBorder);
+				return SelectedTableObj.GetCellRect(cellHandleId, CellSide.Select);
 			}).ToList();
 		}
 

@@ -500,7 +500,7 @@ namespace LbxViewBase.Wpf.Models
             {
                 if (SelectedTableObj is { } table && ((IPtObj)table).Equals(ptObject))
                 {
-                    return table.GetCellAt(lpPoint, CellSide.Auto)?.Address == SelectedCells[0].Address;
+                    return table.GetCellAt(lpPoint, CellSide.Select)?.Address == SelectedCells[0].Address;
                 }
                 return false;
             }

@@ -16,7 +16,7 @@ public sealed class CableWrapObjectResizeHelper : IDisposable
     {
         _cableObj = cableObj;
         var property = _cableObj?.GetProperties();
-        if (property != null && property.Type == CableType.CableWrap)
+        if (property != null && property.Type == CableType.Wrap)
         {
             _repeat = property.WrapData.Repeat;
             // Only an object whose Repeat was on is changed, so Dispose restores only what this

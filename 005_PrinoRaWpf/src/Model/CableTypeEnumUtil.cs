@@ -14,12 +14,12 @@ internal static class CableTypeEnumUtil
   private static readonly Dictionary<PtCableObjectProperty.CableWrapUomType, LibLbx.UomType> _cableWrapUomTypeDictionary
     = new()
     {
-        { PtCableObjectProperty.CableWrapUomType.Dia, LibLbx.UomType.E_MIL },
-        { PtCableObjectProperty.CableWrapUomType.LEN, LibLbx.UomType.E_LEN },
-        { PtCableObjectProperty.CableWrapUomType.CAT5_6, LibLbx.UomType.E_NPSC },
-        { PtCableObjectProperty.CableWrapUomType.CAT6e, LibLbx.UomType.E_NPSC2 },
-        { PtCableObjectProperty.CableWrapUomType.COAX, LibLbx.UomType.E_RG6 },
-        { PtCableObjectProperty.CableWrapUomType.AWG, LibLbx.UomType.E_AWG },
+        { PtCableObjectProperty.CableWrapUomType.Dia, LibLbx.UomType.Dia },
+        { PtCableObjectProperty.CableWrapUomType.LEN, LibLbx.UomType.LEN },
+        { PtCableObjectProperty.CableWrapUomType.CAT5_6, LibLbx.UomType.CAT5_6 },
+        { PtCableObjectProperty.CableWrapUomType.CAT6e, LibLbx.UomType.CAT6e },
+        { PtCableObjectProperty.CableWrapUomType.COAX, LibLbx.UomType.COAX },
+        { PtCableObjectProperty.CableWrapUomType.AWG, LibLbx.UomType.AWG },
     };
 
   private static readonly Dictionary<PtCableObjectProperty.CableWrapAwgType, LibLbx.AwgType> _cableWrapAwgTypeDictionary
@@ -82,7 +82,7 @@ internal static class CableTypeEnumUtil
   /// </summary>
   public static LibLbx.UomType ToPtCableWrapUomType(PtCableObjectProperty.CableWrapUomType type)
   {
-    return _cableWrapUomTypeDictionary.Get(type, LibLbx.UomType.E_MIL);
+    return _cableWrapUomTypeDictionary.Get(type, LibLbx.UomType.Dia);
   }
 
   /// <summary>

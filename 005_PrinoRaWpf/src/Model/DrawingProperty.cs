@@ -246,19 +246,19 @@ public class DrawingProperty : BindableBase, IDisposable
         };
         StartEdgeStyleList = new ObservableCollection<LineStyleDisplayObject<EdgeStyle>>
         {
-            new() { Style = EdgeStyle.Normal, Resource = "LineStartNormalIconTemplate" },
+            new() { Style = EdgeStyle.Square, Resource = "LineStartNormalIconTemplate" },
             new() { Style = EdgeStyle.Round, Resource = "LineStartRoundedIconTemplate" },
-            new() { Style = EdgeStyle.ArrowMini, Resource = "LineStartArrowSmallIconTemplate" },
-            new() { Style = EdgeStyle.ArrowMiddle, Resource = "LineStartArrowMediumIconTemplate" },
-            new() { Style = EdgeStyle.ArrowLarge, Resource = "LineStartArrowLargeIconTemplate" },
+            new() { Style = EdgeStyle.Arrow1, Resource = "LineStartArrowSmallIconTemplate" },
+            new() { Style = EdgeStyle.Arrow2, Resource = "LineStartArrowMediumIconTemplate" },
+            new() { Style = EdgeStyle.Arrow3, Resource = "LineStartArrowLargeIconTemplate" },
         };
         EndEdgeStyleList = new ObservableCollection<LineStyleDisplayObject<EdgeStyle>>
         {
-            new() { Style = EdgeStyle.Normal, Resource = "LineEndNormalIconTemplate" },
+            new() { Style = EdgeStyle.Square, Resource = "LineEndNormalIconTemplate" },
             new() { Style = EdgeStyle.Round, Resource = "LineEndRoundedIconTemplate" },
-            new() { Style = EdgeStyle.ArrowMini, Resource = "LineEndArrowSmallIconTemplate" },
-            new() { Style = EdgeStyle.ArrowMiddle, Resource = "LineEndArrowMediumIconTemplate" },
-            new() { Style = EdgeStyle.ArrowLarge, Resource = "LineEndArrowLargeIconTemplate" }
+            new() { Style = EdgeStyle.Arrow1, Resource = "LineEndArrowSmallIconTemplate" },
+            new() { Style = EdgeStyle.Arrow2, Resource = "LineEndArrowMediumIconTemplate" },
+            new() { Style = EdgeStyle.Arrow3, Resource = "LineEndArrowLargeIconTemplate" }
         };
     }
 
@@ -378,7 +378,7 @@ public class DrawingProperty : BindableBase, IDisposable
         EditDrawProperty(property =>
         {
             // 終始端ともに直線か角丸なら線の形が同じなので、同じ線の形にしたい場合は一緒に変更されるとする。
-            if (edge is EdgeStyle.Normal or EdgeStyle.Round && anotherEdge is EdgeStyle.Normal or EdgeStyle.Round)
+            if (edge is EdgeStyle.Square or EdgeStyle.Round && anotherEdge is EdgeStyle.Square or EdgeStyle.Round)
             {
                 property.ArrowBgn = edge;
                 property.ArrowEnd = edge;

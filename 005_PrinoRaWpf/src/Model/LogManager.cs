@@ -753,7 +753,7 @@ public class LogManager : ILogManager
                         log["object.cable.faceplate.orientation"] = prop.FacePlateData.IsVertical ? "Vertical" : "Horizontal";
                         break;
 
-                    case CableType.CableWrap:
+                    case CableType.Wrap:
                         log["object.cable.type"] = "CableWrap";
                         // An angle that is a multiple of 180 (0, 180, 360) is treated as the
                         // vertical layout; 90 or 270 give horizontal. Unit and value are logged
@@ -764,10 +764,10 @@ public class LogManager : ILogManager
                         {
                             log["object.cable.cablewrap.unit"] = prop.WrapData.UnitOfMeasure switch
                             {
-                                UomType.Diameter    => "CableDiameter",
-                                UomType.Circumerence=> "CableCircumference",
-                                UomType.CAT5        => "CAT5/6",
-                                UomType.CAT6        => "CAT6A",
+                                UomType.Dia    => "CableDiameter",
+                                UomType.LEN=> "CableCircumference",
+                                UomType.CAT5_6        => "CAT5/6",
+                                UomType.CAT6e        => "CAT6A",
                                 UomType.COAX        => "COAX",
                                 UomType.AWG         => "AWG",
                                 _                   => "Undefined"
@@ -776,10 +776,10 @@ public class LogManager : ILogManager
                             // object width converted from lbx units to whole millimetres.
                             log["object.cable.cablewrap.value"] = prop.WrapData.UnitOfMeasure switch
                             {
-                                UomType.Diameter    => GetValueDisplayUnitString(prop.WrapData.Diameter),
-                                UomType.Circumerence=> GetValueDisplayUnitString(cableObj.Position.Width),
-                                UomType.CAT5        => GetValueDisplayUnitString(cableObj.Position.Width),
-                                UomType.CAT6        => GetValueDisplayUnitString(cableObj.Position.Width),
+                                UomType.Dia    => GetValueDisplayUnitString(prop.WrapData.Diameter),
+                                UomType.LEN=> GetValueDisplayUnitString(cableObj.Position.Width),
+                                UomType.CAT5_6        => GetValueDisplayUnitString(cableObj.Position.Width),
+                                UomType.CAT6e        => GetValueDisplayUnitString(cableObj.Position.Width),
                                 UomType.COAX        => GetValueDisplayUnitString(cableObj.Position.Width),
                                 UomType.AWG         => prop.WrapData.Awg.ToString(),
                                 _                   => "Undefined"
@@ -788,7 +788,7 @@ public class LogManager : ILogManager
                         log["object.cable.cablewrap.repeattext"] = GetBoolString(prop.WrapData.Repeat);
                         break;
 
-                    case CableType.CableFlag:
+                    case CableType.Flag:
                         log["object.cable.type"] = "CableFlag";
                         log["object.cable.cableflag.length"] = GetValueDisplayUnitString(prop.FlagData.FlagLength);
                         log["object.cable.cableflag.diameter"] = GetValueDisplayUnitString(prop.FlagData.Diameter);
@@ -797,7 +797,7 @@ public class LogManager : ILogManager
                         log["object.cable.cableflag.layout"] = ((int) prop.FlagData.Layout + 1).ToString();
                         break;
 
-                    case CableType.PatchPanel:
+                    case CableType.Patchpanel:
                         log["object.cable.type"] = "PatchPanel";
                         log["object.cable.patchpanel.type"] = prop.PatchPanelData.UIType.ToString();
                         log["object.cable.patchpanel.length"] = GetValueDisplayUnitString(prop.PatchPanelData.BlockLength);
@@ -819,7 +819,7 @@ public class LogManager : ILogManager
                         log["object.cable.patchpanel.orientation"] = prop.PatchPanelData.IsVertical ? "Vertical" : "Horizontal";
                         break;
 
-                    case CableType.PunchDownBlock:
+                    case CableType.Punchdown:
                         log["object.cable.type"] = "PunchDownBlock";
                         log["object.cable.punchdownblock.width"] = GetValueDisplayUnitString(cableObj.Position.Width);
                         log["object.cable.punchdownblock.block"] = prop.PunchDownData.BlockType.ToString();
@@ -827,20 +827,20 @@ public class LogManager : ILogManager
                         log["object.cable.punchdownblock.startvalue"] = prop.PunchDownData.StartValue.ToString();
                         break;
 
-                    case CableType.DieCutFlag:
+                    case CableType.Diecutflaglabel:
                         log["object.cable.type"] = "DieCutFlag";
                         log["object.cable.diecutflag.layout"] = ((int) prop.DiecutFlagLabelData.Layout + 1).ToString();
                         break;
 
-                    case CableType.SelfLam:
+                    case CableType.Selflami:
                         log["object.cable.type"] = "SelfLaminating";
                         break;
 
-                    case CableType.HeatTube:
+                    case CableType.Heatshrink:
                         log["object.cable.type"] = "HeatShrinkTube";
                         break;
 
-                    case CableType.PVCTube:
+                    case CableType.Pvctube:
                         log["object.cable.type"] = "PVCTube";
                         break;
                 }

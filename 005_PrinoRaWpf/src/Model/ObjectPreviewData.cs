@@ -41,7 +41,7 @@ public class ObjectPreviewData : BindableBase
         Object = ptObj;
         ObjectName = ptObj.ObjectName;
         // Custom cables get no thumbnail, so their ObjectPreviewImage stays null.
-        if (ptObj is ICableObj cableObj && cableObj.GetProperties() is CableProperty { Type: CableType.Custom })
+        if (ptObj is ICableObj cableObj && cableObj.GetProperties() is CableProperty { Type: CableType.General })
         {
             ObjectPreviewImage = null;
         }

@@ -321,7 +321,7 @@ public partial class DefaultSettings
         }
 
         private static bool IsNonArrowEdgeStyle(EdgeStyle edgeStyle) =>
-            edgeStyle is EdgeStyle.EdgeNone or EdgeStyle.ThickDash;
+            edgeStyle is EdgeStyle.Square or EdgeStyle.Round;
     }
 
     /// <summary>
@@ -928,8 +928,8 @@ public partial class DefaultSettings
                     ItemType.KeepAspectRatio => new BoolOption(itemType, true),
                     ItemType.LineWeight => new LineWeightOption(itemType, 2, LineWeights),
                     ItemType.LineStyle => new LineStyleOption(itemType, PenStyle.Solid, LineStyles),
-                    ItemType.StartEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.EdgeNone, StartEdgeStyles),
-                    ItemType.EndEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.EdgeNone, EndEdgeStyles),
+                    ItemType.StartEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.Square, StartEdgeStyles),
+                    ItemType.EndEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.Square, EndEdgeStyles),
                     ItemType.FillPattern => new FillPatternOption(itemType, -1, FillPatterns),
                     _ => throw new ArgumentException($"未知の ItemType: {itemType}"),
                 };

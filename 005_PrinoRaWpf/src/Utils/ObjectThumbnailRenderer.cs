@@ -239,9 +239,9 @@ public static class ObjectThumbnailRenderer
     {
         return edgeStyle switch
         {
-            EdgeStyle.ArrowhedgeNormalOpen => SmallArrowLengthPenWidthRatio,
-            EdgeStyle.ArrowhedgeSquareOpen => MediumArrowLengthPenWidthRatio,
-            EdgeStyle.ArrowhedgeFan => LargeArrowLengthPenWidthRatio,
+            EdgeStyle.Arrow1 => SmallArrowLengthPenWidthRatio,
+            EdgeStyle.Arrow2 => MediumArrowLengthPenWidthRatio,
+            EdgeStyle.Arrow3 => LargeArrowLengthPenWidthRatio,
             _ => 0
         };
     }
@@ -253,9 +253,9 @@ public static class ObjectThumbnailRenderer
     {
         return edgeStyle switch
         {
-            EdgeStyle.ArrowhedgeNormalOpen => SmallArrowHalfWidthPenWidthRatio,
-            EdgeStyle.ArrowhedgeSquareOpen => MediumArrowHalfWidthPenWidthRatio,
-            EdgeStyle.ArrowhedgeFan => LargeArrowHalfWidthPenWidthRatio,
+            EdgeStyle.Arrow1 => SmallArrowHalfWidthPenWidthRatio,
+            EdgeStyle.Arrow2 => MediumArrowHalfWidthPenWidthRatio,
+            EdgeStyle.Arrow3 => LargeArrowHalfWidthPenWidthRatio,
             _ => 0
         };
     }

@@ -13,19 +13,19 @@ public static class CableTypeHelper
         var prop = obj.GetProperties();
         return prop.Type switch
         {
-            PtCableType.SelfLaminating => CableType.SelfLaminating,
-            PtCableType.CableWrap => CableType.CableWrap,
+            PtCableType.Selflami => CableType.SelfLaminating,
+            PtCableType.Wrap => CableType.CableWrap,
             PtCableType.Flag => CableType.CableFlag,
-            PtCableType.Diecut => CableType.DiecutFlag,
-            PtCableType.HeatSrhinkTube => CableType.HeatShrinkTube,
-            PtCableType.FacePlate => CableType.Faceplate,
-            PtCableType.PatchPanel => prop.PatchPanelData.UIType switch
+            PtCableType.Diecutflaglabel => CableType.DiecutFlag,
+            PtCableType.Heatshrink => CableType.HeatShrinkTube,
+            PtCableType.Faceplate => CableType.Faceplate,
+            PtCableType.Patchpanel => prop.PatchPanelData.UIType switch
             {
                 PatchPanelUIType.BreakerBox => CableType.BreakerBox,
                 PatchPanelUIType.TerminalBlock => CableType.TerminalBlock,
                 _ => CableType.PatchPanel,
             },
-            PtCableType.PunchDownBlock => CableType.PunchDownBlock,
+            PtCableType.Punchdown => CableType.PunchDownBlock,
             _ => CableType.Other,
         };
     }
