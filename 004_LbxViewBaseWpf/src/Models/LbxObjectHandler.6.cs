@@ -51,7 +51,7 @@ namespace LbxViewBase.Wpf.Models {
 				if (string.IsNullOrEmpty(additionMergeFieldName) ||
 				    !DatabaseData.Value.Columns.Contains(additionMergeFieldName)) {
 					dateTimeProperty.AdditionPeriodSourceType =
-						DateTimeAdditionPeriodSourceType.SourceTypeSpecifiedByUser;
+						DateTimeAdditionPeriodSourceType.Normal;
 					dateTimeProperty.AdditionMergeFieldName = "";
 
 					dateTimeObj.SetDateTimeProperty(dateTimeProperty);
@@ -113,7 +113,7 @@ namespace LbxViewBase.Wpf.Models {
 		private IEnumerable<IDateTimeObj> GetMergedDateTimes() => _lbx.EnumerateAllPtObjects()
 			.OfType<IDateTimeObj>()
 			.Where(obj => obj.GetDateTimeProperty().AdditionPeriodSourceType ==
-				DateTimeAdditionPeriodSourceType.SourceTypeFromOutside);
+				DateTimeAdditionPeriodSourceType.DatabaseField);
 
 		public bool HasMergedObjs() {
 			return GetMergedObjs().Any() || GetMergedDateTimes().Any();
@@ -165,7 +165,7 @@ namespace LbxViewBase.Wpf.Models {
 
 			foreach (IDateTimeObj dateTimeObj in mergedDateTimes) {
 				DateTimeProperty dateTimeProperty = dateTimeObj.GetDateTimeProperty();
-				dateTimeProperty.AdditionPeriodSourceType = DateTimeAdditionPeriodSourceType.SourceTypeSpecifiedByUser;
+				dateTimeProperty.AdditionPeriodSourceType = DateTimeAdditionPeriodSourceType.Normal;
 				dateTimeProperty.AdditionMergeFieldName = "";
 				dateTimeObj.SetDateTimeProperty(dateTimeProperty);
 			}

@@ -66,7 +66,7 @@ public static class PtObjectUtil
                 {
                     clipartProperty.CategoryName = categoryList[0];
                     clipartProperty.Index = 0;
-                    clipartProperty.Mode = ClipartCategoryMode.Standard;
+                    clipartProperty.Mode = ClipartCategoryMode.PrinoRa;
                 }
 
                 clipartObj.SetClipartProperty(clipartProperty);

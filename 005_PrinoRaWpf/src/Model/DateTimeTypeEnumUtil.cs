@@ -35,7 +35,7 @@ namespace PrinoRa.Wpf.Model
             new Dictionary<DateTimeAdditionPeriodSource, LibLbx.DateTimeAdditionPeriodSourceType>
             {
                 [DateTimeAdditionPeriodSource.Normal] = LibLbx.DateTimeAdditionPeriodSourceType.Normal,
-                [DateTimeAdditionPeriodSource.DatabaseField] = LibLbx.DateTimeAdditionPeriodSourceType.Field,
+                [DateTimeAdditionPeriodSource.DatabaseField] = LibLbx.DateTimeAdditionPeriodSourceType.DatabaseField,
             };
 
         /// <summary>

@@ -259,10 +259,10 @@ namespace PrinoRa.Wpf.Model
                 {
                     var names = new List<string>();
                     var clipartObj = _dedicatedLbx.AddNewObject(ObjectType.Clipart, System.Drawing.Rectangle.Empty, false, false) as IClipartObj;
-                    var newClipart = clipartObj!.GetCategoryList(ClipartCategoryMode.UpdatedClipart).ToList();
+                    var newClipart = clipartObj!.GetCategoryList(ClipartCategoryMode.PrinoRa).ToList();
                     // Classic categories get a "Classic_" prefix so both modes fit in one name
                     // list. The prefix is removed again before calling the drawing object.
-                    var classicClipart = clipartObj.GetCategoryList(ClipartCategoryMode.ClassicClipart).Select(x => "Classic_" + x).ToList();
+                    var classicClipart = clipartObj.GetCategoryList(ClipartCategoryMode.Classic).Select(x => "Classic_" + x).ToList();
 
                     names.AddRange(newClipart);
                     names.AddRange(classicClipart);
@@ -291,13 +291,13 @@ namespace PrinoRa.Wpf.Model
                     loadedCategoryList.ForEach(category =>
                     {
                         string categoryForLbx = category;
-                        var mode = ClipartCategoryMode.UpdatedClipart;
+                        var mode = ClipartCategoryMode.PrinoRa;
                         // The prefixed name is kept in category for the file name and the preview.
                         // The name without the prefix, together with the mode, is what the clipart
                         // object receives.
                         if (categoryForLbx.StartsWith("Classic_"))
                         {
-                            mode = ClipartCategoryMode.ClassicClipart;
+                            mode = ClipartCategoryMode.Classic;
                             categoryForLbx = categoryForLbx.Replace("Classic_", "");
                         }
 

@@ -550,7 +550,7 @@ public class PrintSettingProperty : BindableBase, IDisposable
         var copiesPerRecord = GetCopiesPerRecord();
         // When hidden records must be left out, printing switches to an explicit inclusion list
         // built by GetCopiesPerRecord, whatever mode the user picked.
-        var databaseMode = ExcludeHiddenRecords ? DatabasePrintMode.Including : ToDatabasePrintMode(_printRecordMode);
+        var databaseMode = ExcludeHiddenRecords ? DatabasePrintMode.Select : ToDatabasePrintMode(_printRecordMode);
         return new DatabasePrintSettings(databaseMode,
                                          startRecordIndexValue,
                                          databaseStartRecordIndex,
@@ -573,8 +573,8 @@ public class PrintSettingProperty : BindableBase, IDisposable
         {
             PrintRecordMode.All => DatabasePrintMode.All,
             PrintRecordMode.CurrentRecord => DatabasePrintMode.Range,
-            PrintRecordMode.MarkedRecordsIncludingHidden => DatabasePrintMode.Including,
-            PrintRecordMode.MarkedRecordsExcludingHidden => DatabasePrintMode.Including,
+            PrintRecordMode.MarkedRecordsIncludingHidden => DatabasePrintMode.Select,
+            PrintRecordMode.MarkedRecordsExcludingHidden => DatabasePrintMode.Select,
             PrintRecordMode.Range => DatabasePrintMode.Range,
             _ => DatabasePrintMode.All
         };

@@ -285,7 +285,7 @@ public class PtClipartObjectProperty:BindableBase, IDisposable
             else
             {
                 c.CategoryName = p.CategoryName;
-                c.Mode = ClipartCategoryMode.Standard;
+                c.Mode = ClipartCategoryMode.PrinoRa;
             }
             clipartObj.SetClipartProperty(c);
             clipartObj.InitSize();

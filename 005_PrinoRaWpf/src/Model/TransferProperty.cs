@@ -692,7 +692,7 @@ public class TransferProperty : BindableBase, IDisposable
                 {
                     var prop = dateTimeObj.GetDateTimeProperty();
                     if (prop.IsCurrentDateTimeWhenPrinting && Math.Abs(prop.AdditionPeriod) > 999) settings |= InvalidTransferSetting.DATETIMEVALUE;
-                    if (prop.IsCurrentDateTimeWhenPrinting && prop.AdditionPeriodSourceType == DateTimeAdditionPeriodSourceType.DatabaseLinkedDate) settings |= InvalidTransferSetting.DATETIMEDBFIELD;
+                    if (prop.IsCurrentDateTimeWhenPrinting && prop.AdditionPeriodSourceType == DateTimeAdditionPeriodSourceType.DatabaseField) settings |= InvalidTransferSetting.DATETIMEDBFIELD;
                     if (prop.IsCurrentDateTimeWhenPrinting && prop.IsHalfWidthDigits) settings |= InvalidTransferSetting.DATETIMEHALFWIDTH;
                 }
             }

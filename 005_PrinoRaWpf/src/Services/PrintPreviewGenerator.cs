@@ -289,7 +289,7 @@ public class PrintPreviewGenerator : IPrintPreviewGenerator
 
 
             // Any mode other than AllRecords or SelectedRecords is handled as a range.
-            if (_databaseSettings.Mode == DatabasePrintMode.AllRecords)
+            if (_databaseSettings.Mode == DatabasePrintMode.All)
 
             {
 
@@ -297,7 +297,7 @@ public class PrintPreviewGenerator : IPrintPreviewGenerator
 
             }
 
-            else if (_databaseSettings.Mode == DatabasePrintMode.SelectedRecords)
+            else if (_databaseSettings.Mode == DatabasePrintMode.Select)
 
             {
 
@@ -305,7 +305,7 @@ public class PrintPreviewGenerator : IPrintPreviewGenerator
 
             }
 
-            else // DatabasePrintMode.RangeSpecified
+            else // DatabasePrintMode.Range
 
             {
 

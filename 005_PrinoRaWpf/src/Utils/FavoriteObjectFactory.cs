@@ -272,9 +272,9 @@ namespace PrinoRa.Wpf.Utils
                     var prop = dt.GetDateTimeProperty();
                     // A date that counts from a merge-field date is switched to count from the
                     // current date, because the favourite has no data source.
-                    if (prop.AdditionPeriodSourceType == DateTimeAdditionPeriodSourceType.MergeFieldDate)
+                    if (prop.AdditionPeriodSourceType == DateTimeAdditionPeriodSourceType.DatabaseField)
                     {
-                        prop.AdditionPeriodSourceType = DateTimeAdditionPeriodSourceType.CurrentDate;
+                        prop.AdditionPeriodSourceType = DateTimeAdditionPeriodSourceType.Normal;
                         prop.AdditionMergeFieldName = "";
                         dt.SetDateTimeProperty(prop);
                     }

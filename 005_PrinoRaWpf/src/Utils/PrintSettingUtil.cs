@@ -48,7 +48,7 @@ public static class PrintSettingUtil
     {
         switch (databasePrintMode)
         {
-            case DatabasePrintMode.SpecifiedRecords:
+            case DatabasePrintMode.Select:
                 if (selectedRecordNumbers.Length == 0)
                 {
                     // With nothing selected, a single zero entry is returned rather than an empty
@@ -64,7 +64,7 @@ public static class PrintSettingUtil
                     result[recordNumber] = copiesPerRecord[recordNumber];
                 }
                 return result;
-            case DatabasePrintMode.RangeOfRecords:
+            case DatabasePrintMode.Range:
                 var copies = new int[copiesPerRecord.Length];
                 // The start is one-based and the end is inclusive: start 2 and end 4 fill indexes
                 // 1 to 3, and every other record stays at zero.
@@ -85,7 +85,7 @@ public static class PrintSettingUtil
     {
         switch (databasePrintMode)
         {
-            case DatabasePrintMode.SpecifiedRecords:
+            case DatabasePrintMode.Select:
                 if (selectedRecordNumbers.Length == 0)
                 {
                     return new int[1];
@@ -98,7 +98,7 @@ public static class PrintSettingUtil
                     result[recordNumber] = 1;
                 }
                 return result;
-            case DatabasePrintMode.RangeOfRecords:
+            case DatabasePrintMode.Range:
                 var copies = new int[copiesPerRecord.Length];
                 for (int i = startRecordIndex - 1; i < endRecordIndex; i++)
                 {

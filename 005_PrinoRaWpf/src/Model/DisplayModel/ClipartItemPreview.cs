@@ -35,7 +35,7 @@ public class ClipartItemPreview : SelectableBase, ISelectableItemPreview
     {
         CategoryName = CategoryName,
         Index = Index,
-        Mode = CategoryName.StartsWith("Classic_") ? LibLbx.ClipartCategoryMode.Classic : LibLbx.ClipartCategoryMode.FullColor
+        Mode = CategoryName.StartsWith("Classic_") ? LibLbx.ClipartCategoryMode.Classic : LibLbx.ClipartCategoryMode.PrinoRa
     };
 
     /// <summary>
