@@ -62,7 +62,9 @@ public interface ILbx : IDisposable
 		None = 0,
 		CurrentPrinter = 1,
 		CurrentMonoColor = 2,
-		FitLayout = 4
+		FitLayout = 4,
+		CollectLinkInfo = 8,
+		CollectImageInfo = 16
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
 	bool Load(string path);

@@ -497,10 +497,10 @@ internal partial class LbxObjectHandler
         var fields = _lbx.GetDatabaseFields();
         var mergeFieldStyles = _lbx.GetDatabaseMergeFieldStyles();
 
-        _lbx.DatabaseSourceType = DatabaseSourceType.Text;
+        _lbx.DatabaseSourceType = DatabaseSourceType.Table;
         _lbx.DatabaseFileName = filePath;
         _lbx.DatabaseTableName = fileName;
-        _lbx.DatabaseType = DatabaseType.None;
+        _lbx.DatabaseType = DatabaseType.File;
 
         _lbx.SetDatabaseFields(fields);
         _lbx.SetDatabaseMergeFieldStyles(mergeFieldStyles);
@@ -595,10 +595,10 @@ internal partial class LbxObjectHandler
                 mergeFieldStyles = _lbx.GetDatabaseMergeFieldStyles();
             }
 
-            _lbx.DatabaseSourceType = DatabaseSourceType.Text;
+            _lbx.DatabaseSourceType = DatabaseSourceType.Table;
             _lbx.DatabaseFileName = filePath;
             _lbx.DatabaseTableName = tableName;
-            _lbx.DatabaseType = DatabaseType.None;
+            _lbx.DatabaseType = DatabaseType.File;
 
             _lbx.SetDatabaseFields(fields);
             _lbx.SetDatabaseMergeFieldStyles(mergeFieldStyles);

@@ -305,7 +305,7 @@ namespace LbxViewBase.Wpf.Models
 
       //_ptCanvasに書く領域はウィンドウのサイズと実態化した時の長さの比で拡大・縮小する形になる
       // さらにdpiを掛けた形で拡大する
-      _ptCanvas.SetMapMode(IPtCanvas.MappingMode.MM_LOENGLISH);
+      _ptCanvas.SetMapMode(IPtCanvas.MappingMode.Anisotropic);
       _ptCanvas.SetWindowExt(LbxcoreResolution, LbxcoreResolution);
       // A zero or negative RenderScale falls back to 1 here and for the handle size. Other
       // conversions in this class still divide by RenderScale.

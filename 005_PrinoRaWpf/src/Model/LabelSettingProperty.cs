@@ -500,7 +500,7 @@ namespace PrinoRa.Wpf.Model;
                         // blocking device call returns before any lookup work is done.
                         token.ThrowIfCancellationRequested();
 
-                        if (ret == GetMemoryChipInfoResult.Ok && mediaMemoryChipInfo!.Series == ProductSeries.Ql)
+                        if (ret == GetMemoryChipInfoResult.Success && mediaMemoryChipInfo!.Series == ProductSeries.Ql)
                         {
                             MediaMemoryChipInfoQl2 ql2info = (MediaMemoryChipInfoQl2)mediaMemoryChipInfo;
 

@@ -69,7 +69,7 @@ namespace PrinoRa.Wpf.Model
                 // 例外が発生した場合はuser_cancel扱い
                 return new PrintResult()
                 {
-                    Code = PrintResult.ErrorCode.user_cancel
+                    Code = PrintResult.ErrorCode.Canceled
                 };
             }
         }

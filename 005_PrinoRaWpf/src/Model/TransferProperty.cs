@@ -283,7 +283,7 @@ public class TransferProperty : BindableBase, IDisposable
         DatabaseMergeFieldStyle[] styles = lbx.GetDatabaseMergeFieldStyles();
         lbx.DatabaseFileName = csvFilePath;
         lbx.DatabaseTableName = tableName;
-        lbx.DatabaseType = DatabaseType.CSV;
+        lbx.DatabaseType = DatabaseType.File;
         lbx.SetDatabaseFields(fields);
         lbx.SetDatabaseMergeFieldStyles(styles);
         lbx.Save(lbxFilePath);

@@ -145,7 +145,7 @@ public static class ObjectThumbnailRenderer
                 {
                     // Isotropic mapping keeps x and y at the same scale, so 720 window units map
                     // to the viewport in both directions without distortion.
-                    canvas.SetMapMode(IPtCanvas.MappingMode.MM_ISOTROPIC);
+                    canvas.SetMapMode(IPtCanvas.MappingMode.Anisotropic);
                     canvas.SetWindowExt(720, 720);
                     canvas.SetViewportExt(viewport, viewport);
                     // Shifts the origin so the object's top-left corner lands at the margin

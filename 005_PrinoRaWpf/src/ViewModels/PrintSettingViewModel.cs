@@ -479,7 +479,7 @@ namespace PrinoRa.Wpf.ViewModels
                     var selectedMediaStatus = MediaStatusList.From(MediaStatusType.Unknown);
                     IPrinter printer = PrinterFactory.Get(printerName);
                     MediaMemoryChipInfo memory = null;
-                    if (printer.GetMediaMemoryChipInfo(ref memory) == GetMemoryChipInfoResult.OK)
+                    if (printer.GetMediaMemoryChipInfo(ref memory) == GetMemoryChipInfoResult.Success)
                     {
                         var ql2Info = memory as MediaMemoryChipInfoQl2;
                         // Remaining length is only trusted when the detected roll matches the
