@@ -26,7 +26,7 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.CODE39:
                 property.Data = "0123456789";
                 barcodeData.Width = 8;
-                barcodeData.Ratio = BarcodeRatio.W2W_25;
+                barcodeData.Ratio = BarcodeRatio.Thick25;
                 barcodeData.CharAlign = BarcodeAlign.Center;
                 barcodeData.ShowChar = true;
                 barcodeData.AddSpace = true;
@@ -37,7 +37,7 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.ITF25:
                 property.Data = "0123456789";
                 barcodeData.Width = 8;
-                barcodeData.Ratio = BarcodeRatio.W2W_25;
+                barcodeData.Ratio = BarcodeRatio.Thick25;
                 barcodeData.ShowChar = true;
                 barcodeData.ShowBearerBar = false;
                 barcodeData.AddSpace = true;
@@ -82,7 +82,7 @@ public static class PtBarcodeObjectUtil
                 barcodeData.Width = 8;
                 barcodeData.ShowChar = true;
                 barcodeData.AddSpace = true;
-                barcodeData.Ratio = BarcodeRatio.W2W_25;
+                barcodeData.Ratio = BarcodeRatio.Thick25;
                 barcodeData.ShowCheckDigit = false;
                 break;
             case BarcodeProtocol.CODE128:
@@ -127,7 +127,7 @@ public static class PtBarcodeObjectUtil
                 var pdf417 = property.Pdf417Data;
                 pdf417.Width = Pdf417Width.Mm_0_900;
                 pdf417.EccLevel = 0;
-                pdf417.Model = Pdf417Model.Standard;
+                pdf417.Model = Pdf417Model.Pdf417Standard;
                 pdf417.ColumnAuto = true;
                 pdf417.RowAuto = true;
                 pdf417.Column = 4;
@@ -142,12 +142,12 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.QRCODE:
                 property.Data = "0123456789";
                 var qrCode = property.QrcodeData;
-                qrCode.Model = QrcodeModel.Model2;
-                qrCode.EccLevel = QrcodeEccLevel.M;
+                qrCode.Model = QrcodeModel.QrModel2;
+                qrCode.EccLevel = QrcodeEccLevel.QrEccLevelM;
                 qrCode.Separate = false;
-                qrCode.SeparateKind = QrcodeSeperator.Space;
+                qrCode.SeparateKind = QrcodeSeperator.QrcodeSpaceSeperator;
                 qrCode.SeparateChar = "";
-                qrCode.CellSize = QrcodeCellSize.Mm_0_540;
+                qrCode.CellSize = QrcodeCellSize.Qrcodesize5;
                 qrCode.VerAuto = true;
                 qrCode.Version = 1;
                 qrCode.Joint = false;
@@ -159,12 +159,12 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.DATAMATRIX:
                 property.Data = "0123456789";
                 var datamatrix = property.DatamatrixData;
-                datamatrix.Model = DatamatrixModel.Standard;
+                datamatrix.Model = DatamatrixModel.ECC200_Square;
                 datamatrix.AddFnc1 = false;
                 datamatrix.Separate = false;
                 datamatrix.SeparateKind = DatamatrixSeperator.Space;
                 datamatrix.SeparateChar = "";
-                datamatrix.CellSize = DatamatrixCellSize.Mm_0_540;
+                datamatrix.CellSize = DatamatrixCellSize.M;
                 datamatrix.Macro = DatamatrixMacro.None;
                 datamatrix.Joint = false;
                 datamatrix.JointAuto = false;
@@ -175,7 +175,7 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.DATABAR:
                 property.Data = "0123456789";
                 var databar = property.DatabarData;
-                databar.Model = DatabarModel.Type01;
+                databar.Model = DatabarModel.Omnidirectional_RSS14Standard;
                 databar.Width = 8;
                 databar.IsAutoLength = true;
                 databar.Add01Prefix = false;
@@ -189,7 +189,7 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.MAXICODE:
                 property.Data = "0123456789";
                 var maxicode = property.MaxicodeData;
-                maxicode.Model = MaxicodeModel.Mode2;
+                maxicode.Model = MaxicodeModel.MaxiModel2;
                 maxicode.Joint = false;
                 maxicode.JointCount = 8;
                 maxicode.JointSpace = 8;
@@ -216,8 +216,8 @@ public static class PtBarcodeObjectUtil
             case BarcodeProtocol.AZTECCODE:
                 property.Data = "0123456789";
                 var azteccode = property.AzteccodeData;
-                azteccode.Model = AzteccodeModel.Standard;
-                azteccode.CellSize = AzteccodeCellSize.Mm_0_540;
+                azteccode.Model = AzteccodeModel.FullRange;
+                azteccode.CellSize = AzteccodeCellSize.M;
                 azteccode.EccLevel = 23;
                 azteccode.SymbolSize = 4;
                 azteccode.SymbolSizeAuto = true;

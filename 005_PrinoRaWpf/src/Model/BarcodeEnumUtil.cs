@@ -31,7 +31,7 @@ internal static class BarcodeEnumUtil
     /// Any id not in the table is written as 2:1.
     /// </summary>
     public static BarcodeRatio ToPtBarcodeRatio(BarcodeRatioId ratio) =>
-        BarRatioDictionary.ContainsKey(ratio) ? BarRatioDictionary[ratio] : BarcodeRatio.Ratio2_1;
+        BarRatioDictionary.ContainsKey(ratio) ? BarRatioDictionary[ratio] : BarcodeRatio.Thick20;
 
     /// <summary>
     /// Reverse lookups scan the table for the first key with the given value, so each value must
@@ -162,9 +162,9 @@ internal static class BarcodeEnumUtil
 
     private static readonly Dictionary<BarcodeRatioId, BarcodeRatio> BarRatioDictionary = new()
         {
-            {BarcodeRatioId.Ratio2_1, BarcodeRatio.Ratio2_1},
-            {BarcodeRatioId.Ratio25_1, BarcodeRatio.Ratio25_1},
-            {BarcodeRatioId.Ratio3_1, BarcodeRatio.Ratio3_1},
+            {BarcodeRatioId.Ratio2_1, BarcodeRatio.Thick20},
+            {BarcodeRatioId.Ratio25_1, BarcodeRatio.Thick25},
+            {BarcodeRatioId.Ratio3_1, BarcodeRatio.Thick30},
         };
 
     private static readonly Dictionary<BarcodeAlignId, BarcodeAlign> BarcodeAlignDictionary = new()
@@ -208,20 +208,20 @@ internal static class BarcodeEnumUtil
 
     private static readonly Dictionary<BarcodeCellSizeId, DatamatrixCellSize> DataMatrixCellSizeDictionary = new()
     {
-        { BarcodeCellSizeId.XS, DatamatrixCellSize.Datamatrixsize3 },
-        { BarcodeCellSizeId.S, DatamatrixCellSize.Datamatrixsize4 },
-        { BarcodeCellSizeId.M, DatamatrixCellSize.Datamatrixsize5 },
-        { BarcodeCellSizeId.L, DatamatrixCellSize.Datamatrixsize6 },
-        { BarcodeCellSizeId.XL, DatamatrixCellSize.Datamatrixsize7 },
+        { BarcodeCellSizeId.XS, DatamatrixCellSize.XS },
+        { BarcodeCellSizeId.S, DatamatrixCellSize.S },
+        { BarcodeCellSizeId.M, DatamatrixCellSize.M },
+        { BarcodeCellSizeId.L, DatamatrixCellSize.L },
+        { BarcodeCellSizeId.XL, DatamatrixCellSize.XL },
     };
 
     private static readonly Dictionary<BarcodeCellSizeId, AzteccodeCellSize> AztecCodeCellSizeDictionary = new()
     {
-        { BarcodeCellSizeId.XS, AzteccodeCellSize.Azteccodesize3 },
-        { BarcodeCellSizeId.S, AzteccodeCellSize.Azteccodesize4 },
-        { BarcodeCellSizeId.M, AzteccodeCellSize.Azteccodesize5 },
-        { BarcodeCellSizeId.L, AzteccodeCellSize.Azteccodesize6 },
-        { BarcodeCellSizeId.XL, AzteccodeCellSize.Azteccodesize7 },
+        { BarcodeCellSizeId.XS, AzteccodeCellSize.XS },
+        { BarcodeCellSizeId.S, AzteccodeCellSize.S },
+        { BarcodeCellSizeId.M, AzteccodeCellSize.M },
+        { BarcodeCellSizeId.L, AzteccodeCellSize.L },
+        { BarcodeCellSizeId.XL, AzteccodeCellSize.XL },
     };
 
     private static readonly Dictionary<DataMatrixMacroId, DatamatrixMacro> MacroDictionary = new()
@@ -400,9 +400,9 @@ internal static class BarcodeEnumUtil
     public static AllBarcodesModelId ToAzteccodeModel(AzteccodeModel model) =>
         model switch
         {
-            AzteccodeModel.FullRangeAzteccode => AllBarcodesModelId.Azteccode_FullRange,
+            AzteccodeModel.FullRange => AllBarcodesModelId.Azteccode_FullRange,
             AzteccodeModel.Compact => AllBarcodesModelId.Azteccode_Compact,
-            AzteccodeModel.ModelAuto => AllBarcodesModelId.Azteccode_Auto,
+            AzteccodeModel.Auto => AllBarcodesModelId.Azteccode_Auto,
             _ => AllBarcodesModelId.Azteccode_FullRange
         };
 

@@ -65,7 +65,7 @@ public static class BarcodeInsertDataValidator
 
     private static bool IsMaxiCodeSeparated(BarcodeProperty property)
     {
-        return property.MaxicodeData?.Model is MaxicodeModel.ModeSeparatedChar or MaxicodeModel.ModeSeparatedNum;
+        return property.MaxicodeData?.Model is MaxicodeModel.MaxiModel3 or MaxicodeModel.MaxiModel2;
     }
 
     /// <summary>

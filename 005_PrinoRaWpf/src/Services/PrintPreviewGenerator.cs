@@ -559,7 +559,7 @@ public class PrintPreviewGenerator : IPrintPreviewGenerator
 
 
 
-        if (_cutPageSettings == null || _cutPageSettings.Mode == LbxPrintCutPageMode.AllPages)
+        if (_cutPageSettings == null || _cutPageSettings.Mode == LbxPrintCutPageMode.All)
 
         {
 
@@ -581,7 +581,7 @@ public class PrintPreviewGenerator : IPrintPreviewGenerator
 
         }
 
-        else if (_cutPageSettings!.Mode == LbxPrintCutPageMode.PageRange) // LbxPrintCutPageMode.PageRange
+        else if (_cutPageSettings!.Mode == LbxPrintCutPageMode.Range) // LbxPrintCutPageMode.Range
 
         {
 
