@@ -23,7 +23,7 @@ namespace PrinoRa.Wpf.Model
         static readonly Dictionary<DateTimeUnitType, LibLbx.DateTimeUnit> _dateTimeUnitTypeDictionary =
             new Dictionary<DateTimeUnitType, LibLbx.DateTimeUnit>
             {
-                [DateTimeUnitType.Minute] = LibLbx.DateTimeUnit.Min,
+                [DateTimeUnitType.Minute] = LibLbx.DateTimeUnit.Minute,
                 [DateTimeUnitType.Hour] = LibLbx.DateTimeUnit.Hour,
                 [DateTimeUnitType.Day] = LibLbx.DateTimeUnit.Day,
                 [DateTimeUnitType.Week] = LibLbx.DateTimeUnit.Week,

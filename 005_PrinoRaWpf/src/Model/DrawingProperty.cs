@@ -168,7 +168,7 @@ public class DrawingProperty : BindableBase, IDisposable
                 {
                     // Id -1 is the "none" entry added first in InitFillPatternList; it turns
                     // filling off and stores 0 as the fill id, since FillId is unsigned.
-                    property.FillMethod = value.Value != -1 ? FillMethod.Pattern : FillMethod.Nothing;
+                    property.FillMethod = value.Value != -1 ? FillMethod.Pattern : FillMethod.None;
                     property.FillId = (uint)(value.Value != -1 ? value.Value : 0);
                 });
                 _fillPatternId = value;

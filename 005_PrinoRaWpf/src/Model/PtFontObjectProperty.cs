@@ -720,7 +720,7 @@ public class PtFontObjectProperty : BindableBase, IDisposable
             // Clear effect to whole text while preserving selection
             var start = textObj.SelectionStart;
             var end = textObj.SelectionEnd;
-            SetEffectToWholeText(textObj, FontEffect.None);
+            SetEffectToWholeText(textObj, FontEffect.NoEffect);
             textObj.SelectionStart = start;
             textObj.SelectionEnd = end;
         }
