@@ -51,7 +51,7 @@ namespace LbxViewBase.Wpf.Models {
 				if (string.IsNullOrEmpty(additionMergeFieldName) ||
 				    !DatabaseData.Value.Columns.Contains(additionMergeFieldName)) {
 					dateTimeProperty.AdditionPeriodSourceType =
-						DateTimeAdditionPeriodSourceType.SourceTypeSpecifiedByUser;
+						DateTimeAdditionPeriodSourceType.Normal;
 					dateTimeProperty.AdditionMergeFieldName = "";
 
 					dateTimeObj.SetDateTimeProperty(dateTimeProperty);
@@ -85,7 +85,7 @@ namespace LbxViewBase.Wpf.Models {
 
 			return SelectedCells.Select(cell => {
 				int cellHandleId = SelectedTableObj.AdrToHandle(cell.Address);
-				return SelectedTableObj.GetCellRect(cellHandleId, CellSide.CellRightBottomBorder);
+				return SelectedTableObj.GetCellRect(cellHandleId, CellSide.Select);
 			}).ToList();
 		}
 
@@ -100,7 +100,7 @@ namespace LbxViewBase.Wpf.Models {
 		private IEnumerable<IPtObj> EnumerateMergeableObjs() =>
 			_lbx.EnumerateAllPtObjects().Where(obj =>
 				obj.CanEdit &&
-				obj.LinkState != LinkStatus.Off &&
+				obj.LinkState != LinkStatus.Linked &&
 				(obj is ITextObj || obj is IBarcodeObj || obj is IArrangeObj));
 
 		private IEnumerable<IPtObj> GetMergedObjs() => EnumerateMergeableObjs().Where(o => o.IsDbMerge);
@@ -113,7 +113,7 @@ namespace LbxViewBase.Wpf.Models {
 		private IEnumerable<IDateTimeObj> GetMergedDateTimes() => _lbx.EnumerateAllPtObjects()
 			.OfType<IDateTimeObj>()
 			.Where(obj => obj.GetDateTimeProperty().AdditionPeriodSourceType ==
-				DateTimeAdditionPeriodSourceType.SourceTypeFromOutside);
+				DateTimeAdditionPeriodSourceType.DatabaseField);
 
 		public bool HasMergedObjs() {
 			return GetMergedObjs().Any() || GetMergedDateTimes().Any();
@@ -165,7 +165,7 @@ namespace LbxViewBase.Wpf.Models {
 
 			foreach (IDateTimeObj dateTimeObj in mergedDateTimes) {
 				DateTimeProperty dateTimeProperty = dateTimeObj.GetDateTimeProperty();
-				dateTimeProperty.AdditionPeriodSourceType = DateTimeAdditionPeriodSourceType.SourceTypeSpecifiedByUser;
+				dateTimeProperty.AdditionPeriodSourceType = DateTimeAdditionPeriodSourceType.Normal;
 				dateTimeProperty.AdditionMergeFieldName = "";
 				dateTimeObj.SetDateTimeProperty(dateTimeProperty);
 			}

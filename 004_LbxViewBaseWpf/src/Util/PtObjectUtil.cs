@@ -66,7 +66,7 @@ public static class PtObjectUtil
                 {
                     clipartProperty.CategoryName = categoryList[0];
                     clipartProperty.Index = 0;
-                    clipartProperty.Mode = ClipartCategoryMode.Standard;
+                    clipartProperty.Mode = ClipartCategoryMode.PrinoRa;
                 }
 
                 clipartObj.SetClipartProperty(clipartProperty);
@@ -85,7 +85,7 @@ public static class PtObjectUtil
                 var barcodeProperty = barcodeObj.GetBarcodeProperty();
                 // Code128 is set before the barcode defaults are applied, because those defaults
                 // are chosen by protocol.
-                barcodeProperty.Protocol = BarcodeProtocol.Code128;
+                barcodeProperty.Protocol = BarcodeProtocol.CODE128;
                 PtBarcodeObjectUtil.SetInitialValue(in barcodeProperty);
                 barcodeObj.SetBarcodeProperty(barcodeProperty);
                 break;

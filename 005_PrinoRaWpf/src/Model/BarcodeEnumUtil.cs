@@ -18,12 +18,12 @@ internal static class BarcodeEnumUtil
     {
         return protocol switch
         {
-            BarcodeProtocol.Gs1_128 => true,
-            BarcodeProtocol.QrCode => true,
-            BarcodeProtocol.DataMatrix => true,
+            BarcodeProtocol.EAN128 => true,
+            BarcodeProtocol.QRCODE => true,
+            BarcodeProtocol.DATAMATRIX => true,
             BarcodeProtocol.PDF417 => true,
-            BarcodeProtocol.MaxiCode => true,
-            BarcodeProtocol.AztecCode => true,
+            BarcodeProtocol.MAXICODE => true,
+            BarcodeProtocol.AZTECCODE => true,
             _ => false
         };
     }
@@ -31,7 +31,7 @@ internal static class BarcodeEnumUtil
     /// Any id not in the table is written as 2:1.
     /// </summary>
     public static BarcodeRatio ToPtBarcodeRatio(BarcodeRatioId ratio) =>
-        BarRatioDictionary.ContainsKey(ratio) ? BarRatioDictionary[ratio] : BarcodeRatio.Ratio2_1;
+        BarRatioDictionary.ContainsKey(ratio) ? BarRatioDictionary[ratio] : BarcodeRatio.Thick20;
 
     /// <summary>
     /// Reverse lookups scan the table for the first key with the given value, so each value must
@@ -162,9 +162,9 @@ internal static class BarcodeEnumUtil
 
     private static readonly Dictionary<BarcodeRatioId, BarcodeRatio> BarRatioDictionary = new()
         {
-            {BarcodeRatioId.Ratio2_1, BarcodeRatio.Ratio2_1},
-            {BarcodeRatioId.Ratio25_1, BarcodeRatio.Ratio25_1},
-            {BarcodeRatioId.Ratio3_1, BarcodeRatio.Ratio3_1},
+            {BarcodeRatioId.Ratio2_1, BarcodeRatio.Thick20},
+            {BarcodeRatioId.Ratio25_1, BarcodeRatio.Thick25},
+            {BarcodeRatioId.Ratio3_1, BarcodeRatio.Thick30},
         };
 
     private static readonly Dictionary<BarcodeAlignId, BarcodeAlign> BarcodeAlignDictionary = new()
@@ -208,20 +208,20 @@ internal static class BarcodeEnumUtil
 
     private static readonly Dictionary<BarcodeCellSizeId, DatamatrixCellSize> DataMatrixCellSizeDictionary = new()
     {
-        { BarcodeCellSizeId.XS, DatamatrixCellSize.Datamatrixsize3 },
-        { BarcodeCellSizeId.S, DatamatrixCellSize.Datamatrixsize4 },
-        { BarcodeCellSizeId.M, DatamatrixCellSize.Datamatrixsize5 },
-        { BarcodeCellSizeId.L, DatamatrixCellSize.Datamatrixsize6 },
-        { BarcodeCellSizeId.XL, DatamatrixCellSize.Datamatrixsize7 },
+        { BarcodeCellSizeId.XS, DatamatrixCellSize.XS },
+        { BarcodeCellSizeId.S, DatamatrixCellSize.S },
+        { BarcodeCellSizeId.M, DatamatrixCellSize.M },
+        { BarcodeCellSizeId.L, DatamatrixCellSize.L },
+        { BarcodeCellSizeId.XL, DatamatrixCellSize.XL },
     };
 
     private static readonly Dictionary<BarcodeCellSizeId, AzteccodeCellSize> AztecCodeCellSizeDictionary = new()
     {
-        { BarcodeCellSizeId.XS, AzteccodeCellSize.Azteccodesize3 },
-        { BarcodeCellSizeId.S, AzteccodeCellSize.Azteccodesize4 },
-        { BarcodeCellSizeId.M, AzteccodeCellSize.Azteccodesize5 },
-        { BarcodeCellSizeId.L, AzteccodeCellSize.Azteccodesize6 },
-        { BarcodeCellSizeId.XL, AzteccodeCellSize.Azteccodesize7 },
+        { BarcodeCellSizeId.XS, AzteccodeCellSize.XS },
+        { BarcodeCellSizeId.S, AzteccodeCellSize.S },
+        { BarcodeCellSizeId.M, AzteccodeCellSize.M },
+        { BarcodeCellSizeId.L, AzteccodeCellSize.L },
+        { BarcodeCellSizeId.XL, AzteccodeCellSize.XL },
     };
 
     private static readonly Dictionary<DataMatrixMacroId, DatamatrixMacro> MacroDictionary = new()
@@ -400,9 +400,9 @@ internal static class BarcodeEnumUtil
     public static AllBarcodesModelId ToAzteccodeModel(AzteccodeModel model) =>
         model switch
         {
-            AzteccodeModel.FullRangeAzteccode => AllBarcodesModelId.Azteccode_FullRange,
+            AzteccodeModel.FullRange => AllBarcodesModelId.Azteccode_FullRange,
             AzteccodeModel.Compact => AllBarcodesModelId.Azteccode_Compact,
-            AzteccodeModel.ModelAuto => AllBarcodesModelId.Azteccode_Auto,
+            AzteccodeModel.Auto => AllBarcodesModelId.Azteccode_Auto,
             _ => AllBarcodesModelId.Azteccode_FullRange
         };
 
@@ -412,31 +412,31 @@ internal static class BarcodeEnumUtil
     public static AllBarcodesModelId ToGS1CompositeModel(Gs1CompositeModel model) =>
         model switch
         {
-            Gs1CompositeModel.Gs1DatabarOmniCca => AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA,
-            Gs1CompositeModel.Gs1DatabarOmniCcb => AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB,
-            Gs1CompositeModel.Gs1DatabarTruncatedCca => AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA,
-            Gs1CompositeModel.Gs1DatabarTruncatedCcb => AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB,
-            Gs1CompositeModel.Gs1DatabarStackedCca => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA,
-            Gs1CompositeModel.Gs1DatabarStackedCcb => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB,
-            Gs1CompositeModel.Gs1DatabarStackedOmniCca => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA,
-            Gs1CompositeModel.Gs1DatabarStackedOmniCcb => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB,
-            Gs1CompositeModel.Gs1DatabarLimitedCca => AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA,
-            Gs1CompositeModel.Gs1DatabarLimitedCcb => AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB,
-            Gs1CompositeModel.Gs1DatabarExpandedCca => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA,
-            Gs1CompositeModel.Gs1DatabarExpandedCcb => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB,
-            Gs1CompositeModel.Gs1DatabarExpandedStackedCca => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA,
-            Gs1CompositeModel.Gs1DatabarExpandedStackedCcb => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB,
-            Gs1CompositeModel.Ean13Cca => AllBarcodesModelId.Gs1Composite_EAN13CCA,
-            Gs1CompositeModel.Ean13Ccb => AllBarcodesModelId.Gs1Composite_EAN13CCB,
-            Gs1CompositeModel.Ean8Cca => AllBarcodesModelId.Gs1Composite_EAN8CCA,
-            Gs1CompositeModel.Ean8Ccb => AllBarcodesModelId.Gs1Composite_EAN8CCB,
-            Gs1CompositeModel.Upcacca => AllBarcodesModelId.Gs1Composite_UPCACCA,
-            Gs1CompositeModel.Upcaccb => AllBarcodesModelId.Gs1Composite_UPCACCB,
-            Gs1CompositeModel.Upceca => AllBarcodesModelId.Gs1Composite_UPCECCA,
-            Gs1CompositeModel.Upcecb => AllBarcodesModelId.Gs1Composite_UPCECCB,
-            Gs1CompositeModel.Gs1_128_Cca => AllBarcodesModelId.Gs1Composite_GS1128CCA,
-            Gs1CompositeModel.Gs1_128_Ccb => AllBarcodesModelId.Gs1Composite_GS1128CCB,
-            Gs1CompositeModel.Gs1_128_Ccc => AllBarcodesModelId.Gs1Composite_GS1128CCC,
+            Gs1CompositeModel.GS1DatabarOmniCCA => AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA,
+            Gs1CompositeModel.GS1DatabarOmniCCB => AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB,
+            Gs1CompositeModel.GS1DatabarTruncatedCCA => AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA,
+            Gs1CompositeModel.GS1DatabarTruncatedCCB => AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB,
+            Gs1CompositeModel.GS1DatabarStackedCCA => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA,
+            Gs1CompositeModel.GS1DatabarStackedCCB => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB,
+            Gs1CompositeModel.GS1DatabarStackedOmniCCA => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA,
+            Gs1CompositeModel.GS1DatabarStackedOmniCCB => AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB,
+            Gs1CompositeModel.GS1DatabarLimitedCCA => AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA,
+            Gs1CompositeModel.GS1DatabarLimitedCCB => AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB,
+            Gs1CompositeModel.GS1DatabarExpandedCCA => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA,
+            Gs1CompositeModel.GS1DatabarExpandedCCB => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB,
+            Gs1CompositeModel.GS1DatabarExpandedStackedCCA => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA,
+            Gs1CompositeModel.GS1DatabarExpandedStackedCCB => AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB,
+            Gs1CompositeModel.EAN13CCA => AllBarcodesModelId.Gs1Composite_EAN13CCA,
+            Gs1CompositeModel.EAN13CCB => AllBarcodesModelId.Gs1Composite_EAN13CCB,
+            Gs1CompositeModel.EAN8CCA => AllBarcodesModelId.Gs1Composite_EAN8CCA,
+            Gs1CompositeModel.EAN8CCB => AllBarcodesModelId.Gs1Composite_EAN8CCB,
+            Gs1CompositeModel.UPCACCA => AllBarcodesModelId.Gs1Composite_UPCACCA,
+            Gs1CompositeModel.UPCACCB => AllBarcodesModelId.Gs1Composite_UPCACCB,
+            Gs1CompositeModel.UPCECCA => AllBarcodesModelId.Gs1Composite_UPCECCA,
+            Gs1CompositeModel.UPCECCB => AllBarcodesModelId.Gs1Composite_UPCECCB,
+            Gs1CompositeModel.GS1128CCA => AllBarcodesModelId.Gs1Composite_GS1128CCA,
+            Gs1CompositeModel.GS1128CCB => AllBarcodesModelId.Gs1Composite_GS1128CCB,
+            Gs1CompositeModel.GS1128CCC => AllBarcodesModelId.Gs1Composite_GS1128CCC,
             _ => AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA
         };
 
@@ -522,32 +522,32 @@ internal static class BarcodeEnumUtil
     public static BarcodeProtocol Get1DBarcodeProtocol(AllBarcodesModelId model) =>
         model switch
         {
-            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB => BarcodeProtocol.RssExpanded,
-            AllBarcodesModelId.Gs1Composite_EAN13CCA => BarcodeProtocol.Ean13,
-            AllBarcodesModelId.Gs1Composite_EAN13CCB => BarcodeProtocol.Ean13,
-            AllBarcodesModelId.Gs1Composite_EAN8CCA => BarcodeProtocol.Ean8,
-            AllBarcodesModelId.Gs1Composite_EAN8CCB => BarcodeProtocol.Ean8,
-            AllBarcodesModelId.Gs1Composite_UPCACCA => BarcodeProtocol.Upca,
-            AllBarcodesModelId.Gs1Composite_UPCACCB => BarcodeProtocol.Upca,
-            AllBarcodesModelId.Gs1Composite_UPCECCA => BarcodeProtocol.Upce,
-            AllBarcodesModelId.Gs1Composite_UPCECCB => BarcodeProtocol.Upce,
-            AllBarcodesModelId.Gs1Composite_GS1128CCA => BarcodeProtocol.Gs1_128,
-            AllBarcodesModelId.Gs1Composite_GS1128CCB => BarcodeProtocol.Gs1_128,
-            AllBarcodesModelId.Gs1Composite_GS1128CCC => BarcodeProtocol.Gs1_128,
-            _ => BarcodeProtocol.RssExpanded
+            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarOmniCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarTruncatedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarStackedOmniCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarLimitedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB => BarcodeProtocol.DATABAR,
+            AllBarcodesModelId.Gs1Composite_EAN13CCA => BarcodeProtocol.EAN13,
+            AllBarcodesModelId.Gs1Composite_EAN13CCB => BarcodeProtocol.EAN13,
+            AllBarcodesModelId.Gs1Composite_EAN8CCA => BarcodeProtocol.EAN8,
+            AllBarcodesModelId.Gs1Composite_EAN8CCB => BarcodeProtocol.EAN8,
+            AllBarcodesModelId.Gs1Composite_UPCACCA => BarcodeProtocol.UPCA,
+            AllBarcodesModelId.Gs1Composite_UPCACCB => BarcodeProtocol.UPCA,
+            AllBarcodesModelId.Gs1Composite_UPCECCA => BarcodeProtocol.UPCE,
+            AllBarcodesModelId.Gs1Composite_UPCECCB => BarcodeProtocol.UPCE,
+            AllBarcodesModelId.Gs1Composite_GS1128CCA => BarcodeProtocol.EAN128,
+            AllBarcodesModelId.Gs1Composite_GS1128CCB => BarcodeProtocol.EAN128,
+            AllBarcodesModelId.Gs1Composite_GS1128CCC => BarcodeProtocol.EAN128,
+            _ => BarcodeProtocol.DATABAR
         };
     /// <summary>
     /// Gives the DataBar variant underneath a DataBar composite. The CCA and CCB versions of a

@@ -23,7 +23,7 @@ namespace PrinoRa.Wpf.Model
         static readonly Dictionary<DateTimeUnitType, LibLbx.DateTimeUnit> _dateTimeUnitTypeDictionary =
             new Dictionary<DateTimeUnitType, LibLbx.DateTimeUnit>
             {
-                [DateTimeUnitType.Minute] = LibLbx.DateTimeUnit.Min,
+                [DateTimeUnitType.Minute] = LibLbx.DateTimeUnit.Minute,
                 [DateTimeUnitType.Hour] = LibLbx.DateTimeUnit.Hour,
                 [DateTimeUnitType.Day] = LibLbx.DateTimeUnit.Day,
                 [DateTimeUnitType.Week] = LibLbx.DateTimeUnit.Week,
@@ -35,7 +35,7 @@ namespace PrinoRa.Wpf.Model
             new Dictionary<DateTimeAdditionPeriodSource, LibLbx.DateTimeAdditionPeriodSourceType>
             {
                 [DateTimeAdditionPeriodSource.Normal] = LibLbx.DateTimeAdditionPeriodSourceType.Normal,
-                [DateTimeAdditionPeriodSource.DatabaseField] = LibLbx.DateTimeAdditionPeriodSourceType.Field,
+                [DateTimeAdditionPeriodSource.DatabaseField] = LibLbx.DateTimeAdditionPeriodSourceType.DatabaseField,
             };
 
         /// <summary>

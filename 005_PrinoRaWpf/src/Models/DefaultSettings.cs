@@ -321,7 +321,7 @@ public partial class DefaultSettings
         }
 
         private static bool IsNonArrowEdgeStyle(EdgeStyle edgeStyle) =>
-            edgeStyle is EdgeStyle.EdgeNone or EdgeStyle.ThickDash;
+            edgeStyle is EdgeStyle.Square or EdgeStyle.Round;
     }
 
     /// <summary>
@@ -542,7 +542,7 @@ public partial class DefaultSettings
         }
         // The text object is created only to probe what the library does with this font; the
         // finally block below removes it on every path, including exceptions.
-        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.LBX_OBJ_TYPE_TEXT, Rectangle.Empty);
+        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.Text, Rectangle.Empty);
         if (dummyObj is not ITextObj textObj)
         {
             if (dummyObj is not null)
@@ -803,7 +803,7 @@ public partial class DefaultSettings
         }
         // The date/time object exists only for this probe and is removed in the finally block on
         // every path.
-        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.LBX_OBJ_TYPE_DATETIME, Rectangle.Empty);
+        IPtObj? dummyObj = lbx.AddNewObject(ObjectType.DateTime, Rectangle.Empty);
         if (dummyObj is not IDateTimeObj dateTimeObj)
         {
             if (dummyObj is not null)
@@ -928,8 +928,8 @@ public partial class DefaultSettings
                     ItemType.KeepAspectRatio => new BoolOption(itemType, true),
                     ItemType.LineWeight => new LineWeightOption(itemType, 2, LineWeights),
                     ItemType.LineStyle => new LineStyleOption(itemType, PenStyle.Solid, LineStyles),
-                    ItemType.StartEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.EdgeNone, StartEdgeStyles),
-                    ItemType.EndEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.EdgeNone, EndEdgeStyles),
+                    ItemType.StartEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.Square, StartEdgeStyles),
+                    ItemType.EndEdgeStyle => new EdgeStyleOption(itemType, EdgeStyle.Square, EndEdgeStyles),
                     ItemType.FillPattern => new FillPatternOption(itemType, -1, FillPatterns),
                     _ => throw new ArgumentException($"未知の ItemType: {itemType}"),
                 };

@@ -145,7 +145,7 @@ public static class ObjectThumbnailRenderer
                 {
                     // Isotropic mapping keeps x and y at the same scale, so 720 window units map
                     // to the viewport in both directions without distortion.
-                    canvas.SetMapMode(IPtCanvas.MappingMode.MM_ISOTROPIC);
+                    canvas.SetMapMode(IPtCanvas.MappingMode.Anisotropic);
                     canvas.SetWindowExt(720, 720);
                     canvas.SetViewportExt(viewport, viewport);
                     // Shifts the origin so the object's top-left corner lands at the margin
@@ -239,9 +239,9 @@ public static class ObjectThumbnailRenderer
     {
         return edgeStyle switch
         {
-            EdgeStyle.ArrowhedgeNormalOpen => SmallArrowLengthPenWidthRatio,
-            EdgeStyle.ArrowhedgeSquareOpen => MediumArrowLengthPenWidthRatio,
-            EdgeStyle.ArrowhedgeFan => LargeArrowLengthPenWidthRatio,
+            EdgeStyle.Arrow1 => SmallArrowLengthPenWidthRatio,
+            EdgeStyle.Arrow2 => MediumArrowLengthPenWidthRatio,
+            EdgeStyle.Arrow3 => LargeArrowLengthPenWidthRatio,
             _ => 0
         };
     }
@@ -253,9 +253,9 @@ public static class ObjectThumbnailRenderer
     {
         return edgeStyle switch
         {
-            EdgeStyle.ArrowhedgeNormalOpen => SmallArrowHalfWidthPenWidthRatio,
-            EdgeStyle.ArrowhedgeSquareOpen => MediumArrowHalfWidthPenWidthRatio,
-            EdgeStyle.ArrowhedgeFan => LargeArrowHalfWidthPenWidthRatio,
+            EdgeStyle.Arrow1 => SmallArrowHalfWidthPenWidthRatio,
+            EdgeStyle.Arrow2 => MediumArrowHalfWidthPenWidthRatio,
+            EdgeStyle.Arrow3 => LargeArrowHalfWidthPenWidthRatio,
             _ => 0
         };
     }
