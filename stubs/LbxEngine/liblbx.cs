@@ -1,8 +1,88 @@
 // Stands in for the native label engine's liblbx layer: the engine start-up and shut-down with its
-// four named locks (Initialization), and the transfer service type 002's TransferService wraps.
+// four named locks (Initialization), the date and time formats, and the transfer service: label
+// files converted to the printer's stored-file form and sent to the printer, which writes them with
+// a record into the output folder (see printsdk) and remembers them per printer.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+
 namespace liblbx
 {
-    public class ITransferService { }
+    public class StoredContent
+    {
+        public string Name, Type, Database;
+        public int Key, Size;
+        public DateTime Updated;
+    }
+
+    public class ITransferService
+    {
+        static readonly Dictionary<string, List<StoredContent>> stored = new Dictionary<string, List<StoredContent>>();
+        public readonly printsdk.PrinterData Printer;
+        public readonly printsdk.ModelData Model;
+
+        public ITransferService(printsdk.PrinterData printer)
+        {
+            Printer = printer;
+            Model = printsdk.Catalogue.FindModel(printer.Model);
+        }
+
+        public List<StoredContent> Contents
+        {
+            get { lock (stored) return stored.TryGetValue(Printer.Name, out var list) ? list : stored[Printer.Name] = new List<StoredContent>(); }
+        }
+
+        /// <summary>Writes a stored-file: a header of key=value lines, a --- line, then the content.</summary>
+        public static void Convert(string path, string type, int key, string name, string database, byte[] content)
+        {
+            var header = $"type={type}\nkey={key}\nname={name}\ndatabase={database}\n---\n";
+            File.WriteAllBytes(path, Encoding.UTF8.GetBytes(header).Concat(content).ToArray());
+        }
+
+        public static Dictionary<string, string> ReadHeader(string path)
+        {
+            return File.ReadLines(path).TakeWhile(l => l != "---").Select(l => l.Split('=', 2)).Where(a => a.Length == 2).ToDictionary(a => a[0], a => a[1]);
+        }
+
+        /// <summary>Sends a stored-file to the printer: copied with a record into the output folder.</summary>
+        public bool Transfer(string path)
+        {
+            if (!File.Exists(path) || Model == null || Model.TransferKeys == 0) return false;
+            var header = ReadHeader(path);
+            if (!header.ContainsKey("type")) return false;
+            var (_, prefix) = printsdk.Catalogue.NewJob("transfer");
+            File.Copy(path, prefix + Path.GetExtension(path), true);
+            File.WriteAllText(prefix + ".txt", $"printer={Printer.Name}\nmodel={Printer.Model}\nfile={Path.GetFileName(path)}\n" + string.Concat(header.Select(h => $"{h.Key}={h.Value}\n")));
+            var content = new StoredContent { Name = header["name"], Type = header["type"], Database = header.GetValueOrDefault("database", ""), Key = int.Parse(header.GetValueOrDefault("key", "0")), Size = (int)new FileInfo(path).Length, Updated = DateTime.Now };
+            lock (stored)
+            {
+                Contents.RemoveAll(c => c.Key == content.Key && c.Type == content.Type);
+                Contents.Add(content);
+            }
+            return true;
+        }
+
+        public bool Delete(IEnumerable<int> keys)
+        {
+            lock (stored) return Contents.RemoveAll(c => keys.Contains(c.Key)) > 0;
+        }
+    }
+
+    /// <summary>The engine's date and time formats, as .NET format strings.</summary>
+    public static class DateTimeFormats
+    {
+        public static readonly string[] Date = { "yyyy/MM/dd", "MM/dd/yyyy", "dd/MM/yyyy", "yyyy-MM-dd", "MMMM d, yyyy", "d MMMM yyyy", "ddd, MMM d, yyyy", "yy/M/d" };
+        public static readonly string[] Time = { "HH:mm", "h:mm tt", "H:mm", "HH:mm:ss" };
+
+        public static string Format(bool isDate, int format, DateTime value)
+        {
+            var list = isDate ? Date : Time;
+            return value.ToString(list[Math.Clamp(format, 0, list.Length - 1)], CultureInfo.InvariantCulture);
+        }
+    }
 
     public static class Initialization
     {

@@ -10,6 +10,12 @@ namespace LibLbx
     /// <summary>
     /// Native pointer to the engine's arrange object.
     /// </summary>
-    internal unsafe lbxcore.IArrangeObj* arrange;
+    internal lbxcore.IArrangeObj arrange;
+
+    public ArrangeObj(lbxcore.IArrangeObj arrangeObj)
+      : base(arrangeObj)
+    {
+      arrange = arrangeObj;
+    }
   }
 }

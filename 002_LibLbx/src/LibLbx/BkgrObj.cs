@@ -11,6 +11,28 @@ namespace LibLbx
     /// <summary>
     /// Native pointer to the engine's background object.
     /// </summary>
-    internal unsafe lbxcore.IBkgrObj* bkgr;
+    internal lbxcore.IBkgrObj bkgr;
+
+    public BkgrObj(lbxcore.IBkgrObj bkgrObj)
+      : base(bkgrObj)
+    {
+      bkgr = bkgrObj;
+    }
+
+    public void SetBackgroundProperty(BackgroundProperty properties)
+    {
+      bkgr.Set("Background", properties);
+      Modified();
+    }
+
+    public BackgroundProperty GetBackgroundProperty()
+    {
+      return GetBackgroundProperty(true);
+    }
+
+    public BackgroundProperty GetBackgroundProperty(bool isContainingImageData)
+    {
+      return bkgr.Get<BackgroundProperty>("Background");
+    }
   }
 }

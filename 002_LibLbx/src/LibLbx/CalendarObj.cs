@@ -10,6 +10,12 @@ namespace LibLbx
     /// <summary>
     /// Native pointer to the engine's calendar object.
     /// </summary>
-    internal unsafe lbxcore.ICalendarObj* calendar;
+    internal lbxcore.ICalendarObj calendar;
+
+    public CalendarObj(lbxcore.ICalendarObj calendarObj)
+      : base(calendarObj)
+    {
+      calendar = calendarObj;
+    }
   }
 }

@@ -30,8 +30,30 @@ namespace LibLbx
 			GC.KeepAlive(this);
 		}
 
-		private unsafe lbxcore.ILbx* lbx;
+		/// <summary>
+		/// The date in the engine's date format of that number.
+		/// </summary>
+		public string GetDateString(int format, int year, int month, int day)
+		{
+			return liblbx.DateTimeFormats.Format(true, format, new DateTime(year, month, day));
+		}
 
-		private unsafe lbxcore.IDateTimeObj* p;
+		public string GetTimeString(int format, int hour, int minute)
+		{
+			return liblbx.DateTimeFormats.Format(false, format, DateTime.Today.AddHours(hour).AddMinutes(minute));
+		}
+
+		/// <summary>
+		/// Lets go of the engine's document and date object; safe to call twice.
+		/// </summary>
+		private void DestroyMyObject()
+		{
+			this.lbx = null;
+			this.p = null;
+		}
+
+		private lbxcore.ILbx lbx;
+
+		private lbxcore.IDateTimeObj p;
 	}
 }

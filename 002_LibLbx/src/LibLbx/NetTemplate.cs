@@ -31,7 +31,7 @@ public interface ILbx : IDisposable
 	Size[] GetCurrentPrinterResolutionList();
 	int[] GetCurrentPrinterMediaIdList();
 	string[] GetCurrentPrinterMediaNameList([MarshalAs(UnmanagedType.U1)] bool isInch);
-	string GetMediaName([MarshalAs(UnmanagedType.U1)] bool isInch);
+	string GetMediaName([MarshalAs(UnmanagedType.U1)] bool isInch = false);
 	int MediaId { get; set; }
 	MediaColor CurrentMediaColor { get; set; }
 	/// <summary>
@@ -76,7 +76,7 @@ public interface ILbx : IDisposable
 	IPtObj ObjectAt(Point point, IPtObj[] selection);
 	IPtObj ObjectAtNext(Point point, IPtObj[] selection, [MarshalAs(UnmanagedType.U1)] bool isNext);
 	IPtObj AddNewObject(ObjectType type);
-	IPtObj AddNewObject(ObjectType type, Rectangle rect, [MarshalAs(UnmanagedType.U1)] bool adjust, [MarshalAs(UnmanagedType.U1)] bool isAddedLast);
+	IPtObj AddNewObject(ObjectType type, Rectangle rect, [MarshalAs(UnmanagedType.U1)] bool adjust = true, [MarshalAs(UnmanagedType.U1)] bool isAddedLast = true);
 	IPtObj AddNewObject(ObjectType type, Rectangle rect, [MarshalAs(UnmanagedType.U1)] bool adjust, IPtObj posObj);
 	void Remove(IPtObj obj);
 	Rectangle GetObjectsRect(IPtObj[] objects);
@@ -294,7 +294,7 @@ public interface IPolyObj : IPtObj
 	/// Points are added one at a time. GetPoint then reads them back by index, from 0 up to
 	/// PointCount - 1.
 	/// </summary>
-	void AddPoint(Point point, [MarshalAs(UnmanagedType.U1)] bool isShorten);
+	void AddPoint(Point point, [MarshalAs(UnmanagedType.U1)] bool isShorten = false);
 	Point GetPoint(int index);
 	/// <summary>
 	/// PointCount has a setter as well as a getter, so the point count can be changed directly and

@@ -122,6 +122,24 @@ namespace LibLbx
 			this.canChangeLength = true;
 		}
 
+		/// <summary>
+		/// A paper of the engine's model catalogue; lengths and margins in LBX units.
+		/// </summary>
+		internal Paper(printsdk.PaperData paper) : this()
+		{
+			this.type = Enum.TryParse<PaperType>(paper.Type, out var paperType) ? paperType : PaperType.NoType;
+			this.id = (ushort)paper.Id;
+			this.mmName = paper.MmName;
+			this.inchName = paper.InchName;
+			this.canChangeLength = paper.Length == 0;
+			this.minLength = paper.MinLength;
+			this.maxLength = paper.MaxLength;
+			this.minCarryingDirectionMargin = paper.MinMargin;
+			this.maxCarryingDirectionMargin = paper.MaxLength / 2;
+			this.mediaColorList = new MediaColor[0];
+			this.basePaperId = paper.Id;
+		}
+
 		protected virtual void Dispose(bool A_0)
 		{
 			if (A_0)

@@ -1,20 +1,165 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 
 #nullable enable
 namespace LibLbx;
 
 /// <summary>
-/// Internal wrapper around the native printer pointer p. The members shown return fixed results and
-/// never dereference it.
+/// Internal wrapper around the engine's printer p: settings, status and printing go to it.
 /// </summary>
 internal class Printer : IPrinter, IDisposable
 {
-    internal unsafe printsdk.IPrinter* p;
+    internal printsdk.IPrinter p;
+
+    public Printer(printsdk.IPrinter printer)
+    {
+        p = printer;
+        printerInfo = new PrinterInfo { Name = printer.Info.Name, Model = printer.Info.Model, Port = printer.Info.Port };
+        isMulticolorMediaSupported = printer.Model?.Multicolor == true;
+    }
 
 #region Methods
     void ReleaseUnmanagedResources()
     {
+    }
+
+    /// <summary>
+    /// The settings the engine records with a job.
+    /// </summary>
+    internal static string Record(object settings)
+    {
+        return System.Text.Json.JsonSerializer.Serialize(settings, lbxcore.Json.Options);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool SetPrintSettings(PrintSettings settings)
+    {
+        printSettings = new PrintSettings(settings);
+        return true;
+    }
+
+    /// <summary>
+    /// The engine shows no driver dialog: the settings are taken as given.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool SetPrintSettingsWithUI(ref PrintSettings settings)
+    {
+        return SetPrintSettings(settings);
+    }
+
+    public virtual PrintSettings GetPrintSettings()
+    {
+        return new PrintSettings(printSettings ?? GetDefaultPrintSettings());
+    }
+
+    /// <summary>
+    /// The loaded media, the model's first resolution and its cut options, one copy.
+    /// </summary>
+    public virtual PrintSettings GetDefaultPrintSettings()
+    {
+        var resolution = p.Model?.Resolutions.FirstOrDefault() ?? new System.Drawing.Size(180, 180);
+        var settings = new PrintSettings
+        {
+            PrinterName = p.Info.Name,
+            ModelName = p.Info.Model,
+            PaperId = (short)p.Info.MediaId,
+            Copies = 1,
+            XResolution = (uint)resolution.Width,
+            YResolution = (uint)resolution.Height,
+            IsPortrait = true,
+        };
+        var available = ModelInfoContainer.Get(p.Info.Model)?.AvailableCutOption;
+        settings.CutOption.CanAutoCut = available?.CanAutoCut == true;
+        settings.CutOption.CanCutAtEnd = available?.CanCutAtEnd == true;
+        return settings;
+    }
+
+    public virtual PrintResult Print(byte[] stream, PrintSettings settings)
+    {
+        int jobId = p.Print(new[] { stream }, (int)settings.Copies, Record(settings), null, out bool canceled);
+        return new PrintResult { Code = canceled ? PrintResult.ErrorCode.Canceled : PrintResult.ErrorCode.NoError, JobId = jobId };
+    }
+
+    /// <summary>
+    /// Fills in the loaded media, widths and lengths in millimetres; false while the printer is offline.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool GetStatus(Status status)
+    {
+        var media = p.Media;
+        if (!p.Info.Online || media == null) return false;
+        status.PaperWidth = (int)Math.Round(media.Width * 25.4 / 720);
+        status.PaperLength = (int)Math.Round(media.Length * 25.4 / 720);
+        status.PaperType = Enum.TryParse<PaperType>(media.Type, out var type) ? type : PaperType.NoType;
+        status.PaperRemainingRatio = 100;
+        status.PaperColorId = 0;
+        status.InkColorId = 0;
+        status.InkColorNum = 1;
+        return true;
+    }
+
+    public virtual PrintResult EndPrint()
+    {
+        int jobId = p.EndPrint((int)(printSettings?.Copies ?? 1), out bool canceled);
+        return new PrintResult { Code = canceled ? PrintResult.ErrorCode.UnknownError : PrintResult.ErrorCode.NoError, JobId = jobId };
+    }
+
+    public virtual byte[] GetFirmwareInformationString()
+    {
+        return Encoding.ASCII.GetBytes(p.Info.Firmware ?? "");
+    }
+
+    /// <summary>
+    /// Printers of the QL2 series start in a lite mode and can be switched to the editor's mode.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool IsAvailableSwitchToEditorModeCommand()
+    {
+        return p.Model?.Series == nameof(ProductSeries.QL2);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool IsEditorLiteMode()
+    {
+        return IsAvailableSwitchToEditorModeCommand() && !switchedToEditorMode;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool SwitchToEditorMode([MarshalAs(UnmanagedType.U1)] bool isWaitOnline)
+    {
+        if (!IsAvailableSwitchToEditorModeCommand() || !p.Info.Online) return false;
+        switchedToEditorMode = true;
+        return true;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool IsAvailableTransfer()
+    {
+        return p.Model?.TransferKeys > 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual bool IsAvailableNow()
+    {
+        return p.Info.Online;
+    }
+
+    /// <summary>
+    /// Only QL2 media carry a memory chip; it tells the loaded media's size.
+    /// </summary>
+    public virtual GetMemoryChipInfoResult GetMediaMemoryChipInfo(ref MediaMemoryChipInfo mediaMemoryChipInfo)
+    {
+        if (!HasMediaMemoryChip || p.Media == null) return GetMemoryChipInfoResult.NoMediaMemory;
+        if (!p.Info.Online) return GetMemoryChipInfoResult.CommunicationError;
+        mediaMemoryChipInfo = new MediaMemoryChipInfoQl2 { SkuId = p.Media.Id, MediaTotalLengthMM = (int)Math.Round(p.Media.MaxLength * 25.4 / 720) };
+        return GetMemoryChipInfoResult.Success;
+    }
+
+    public virtual bool HasMediaMemoryChip
+    {
+        get { return p.Model?.Series == nameof(ProductSeries.QL2); }
     }
 #endregion
 
@@ -26,24 +171,24 @@ internal class Printer : IPrinter, IDisposable
     }
 
     /// <summary>
-    /// These virtual members return constants: false for UpdateStatus and PageImageStream, and 0
-    /// for StartPrint.
+    /// The engine reports whether the printer is online.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool UpdateStatus()
     {
-        return false;
+        return p.Info.Online;
     }
 
     public virtual int StartPrint(PrintSettings settings)
     {
-        return 0;
+        printSettings = new PrintSettings(settings);
+        return p.StartPrint(Record(settings));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool PageImageStream(byte[] stream, PrintSettings settings)
     {
-        return false;
+        return p.AddPage(stream);
     }
 
     public virtual bool IsMulticolorMediaSupported
@@ -66,4 +211,8 @@ internal class Printer : IPrinter, IDisposable
     PrinterInfo printerInfo;
 
     bool isMulticolorMediaSupported;
+
+    PrintSettings? printSettings;
+
+    bool switchedToEditorMode;
 }

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics.CodeAnalysis;
+using System.Linq;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 
@@ -14,6 +18,81 @@ namespace LibLbx
         public static PrintResult? Print(ILbx lbx, LbxPrintSettings? settings, DatabasePrintSettings? databaseSettings)
         {
             return Print(lbx, settings, databaseSettings, null);
+        }
+
+        /// <summary>
+        /// Prints the current sheet (or every sheet), once per database record where a database is
+        /// given, on the label's printer. After each copy the callback gets the number printed so
+        /// far; false from it cancels the job.
+        /// </summary>
+        public static PrintResult? Print(ILbx lbx, LbxPrintSettings? settings, DatabasePrintSettings? databaseSettings, Func<int, bool>? callback)
+        {
+            settings ??= new LbxPrintSettings();
+            var document = ((PtLbx)lbx).lbx;
+            var info = printsdk.Catalogue.FindPrinter(document.PrinterName);
+            if (info == null || !info.Online)
+                return new PrintResult { Code = PrintResult.ErrorCode.UnknownError, Message = info == null ? "unknown printer " + document.PrinterName : info.Name + " is offline" };
+            var sheets = settings.TargetSheet == LbxPrintTargetSheet.Current ? new[] { document.CurrentSheet } : Enumerable.Range(0, document.Sheets.Count).ToArray();
+            var pages = new List<byte[]>();
+            int current = document.CurrentSheet;
+            try
+            {
+                foreach (var record in Records(databaseSettings))
+                    foreach (int sheet in sheets)
+                    {
+                        document.CurrentSheet = sheet;
+                        pages.Add(Merge(document, lbx, record, () => document.Rasterize(document.Sheet.SheetRect, -1).ToPng()));
+                    }
+            }
+            finally
+            {
+                document.CurrentSheet = current;
+            }
+            int jobId = new printsdk.IPrinter(info).Print(pages, (int)Math.Max(1, settings.Copies), Printer.Record(settings), callback, out bool canceled);
+            document.LastPrint = DateTime.Now.ToString("s");
+            return new PrintResult { Code = canceled ? PrintResult.ErrorCode.Canceled : PrintResult.ErrorCode.NoError, JobId = jobId };
+        }
+
+        /// <summary>
+        /// The records to print: none means one page without merging.
+        /// </summary>
+        static IEnumerable<DataRow?> Records(DatabasePrintSettings? databaseSettings)
+        {
+            var table = databaseSettings?.GetTable();
+            if (table == null || table.Rows.Count == 0) return new DataRow?[] { null };
+            var rows = table.Rows.Cast<DataRow>().ToList();
+            return databaseSettings!.Mode switch
+            {
+                DatabasePrintMode.Select => rows.Skip(databaseSettings.CurrentIndex).Take(1),
+                DatabasePrintMode.Range => rows.Skip(databaseSettings.StartIndex).Take(databaseSettings.EndIndex - databaseSettings.StartIndex + 1),
+                _ => rows,
+            };
+        }
+
+        /// <summary>
+        /// Draws with each merged object showing its field of the record.
+        /// </summary>
+        static byte[] Merge(lbxcore.ILbx document, ILbx lbx, DataRow? record, Func<byte[]> draw)
+        {
+            if (record == null) return draw();
+            var styles = lbx.GetDatabaseMergeFieldStyles();
+            var merged = new List<(lbxcore.IPtObj Obj, string Text)>();
+            foreach (var obj in document.Sheet.Objects)
+            {
+                var style = PtObj.Wrap(obj, document).GetDbMergeProperty().MergeFieldStyle;
+                var field = styles.FirstOrDefault(s => s.Name == style)?.FieldName ?? style;
+                if (style == "" || !record.Table.Columns.Contains(field)) continue;
+                merged.Add((obj, obj.Text));
+                obj.Text = record[field]?.ToString() ?? "";
+            }
+            try
+            {
+                return draw();
+            }
+            finally
+            {
+                foreach (var (obj, text) in merged) obj.Text = text;
+            }
         }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
@@ -9,16 +12,142 @@ using LibLbx;
 namespace LibLbx
 {
   /// <summary>
-  /// Holds a raw native pointer that it does not free; Dispose and Destroy have empty bodies, so
-  /// the caller keeps ownership of the pointer.
+  /// Holds the engine's transfer service, which it does not free; Dispose and Destroy have empty
+  /// bodies. Labels, images and CSV files become stored-files (.pd3) the printer keeps under a key.
   /// </summary>
   internal class TransferService : ITransferService, IDisposable
   {
-    internal unsafe liblbx.ITransferService* p;
+    internal liblbx.ITransferService p;
 
-    public unsafe TransferService(liblbx.ITransferService* transferService)
+    public TransferService(liblbx.ITransferService transferService)
     {
       this.p = transferService;
+    }
+
+    public string[] GetTransferableExtensions()
+    {
+      return new[] { ".lbx", ".bmp", ".csv", ".blf" };
+    }
+
+    public ConvertResult ConvertLbxToPd3(ref string pd3FilePath, ILbx lbx, uint key, string generator, string author, string name, int lcid, uint countryCode)
+    {
+      return ConvertLbxToPd3(ref pd3FilePath, lbx, key, generator, author, name, lcid, countryCode, "");
+    }
+
+    /// <summary>
+    /// A barcode whose data its protocol cannot encode stops the conversion.
+    /// </summary>
+    public ConvertResult ConvertLbxToPd3(ref string pd3FilePath, ILbx lbx, uint key, string generator, string author, string name, int lcid, uint countryCode, string databasePath)
+    {
+      var document = ((PtLbx)lbx).lbx;
+      if (document.AllObjects().OfType<lbxcore.IBcdObj>().Any(b => !lbxcore.IBcdObj.CheckData(b.Protocol, b.Text)))
+        return ConvertResult.BARCODE_INVALID_DIGITS_ERROR;
+      string temp = Path.GetTempFileName();
+      try
+      {
+        lbx.Save(temp);
+        return Convert(ref pd3FilePath, Pd3Type.Layout, key, name, databasePath, File.ReadAllBytes(temp));
+      }
+      finally
+      {
+        File.Delete(temp);
+      }
+    }
+
+    public ConvertResult ConvertBmpToPd3(ref string pd3FilePath, string bmpPath, uint key, string name, uint countryCode)
+    {
+      return File.Exists(bmpPath) ? Convert(ref pd3FilePath, Pd3Type.Bitmap, key, name, "", File.ReadAllBytes(bmpPath)) : ConvertResult.UNKNOWN_ERROR;
+    }
+
+    public ConvertResult ConvertCsvToPd3(ref string pd3FilePath, string csvPath, uint key, uint countryCode)
+    {
+      return File.Exists(csvPath) ? Convert(ref pd3FilePath, Pd3Type.VariableData, key, Path.GetFileNameWithoutExtension(csvPath), Path.GetFileName(csvPath), File.ReadAllBytes(csvPath)) : ConvertResult.UNKNOWN_ERROR;
+    }
+
+    /// <summary>
+    /// An empty path gets a new file in the temp folder.
+    /// </summary>
+    ConvertResult Convert(ref string pd3FilePath, Pd3Type type, uint key, string name, string database, byte[] content)
+    {
+      if (string.IsNullOrEmpty(pd3FilePath)) pd3FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pd3");
+      liblbx.ITransferService.Convert(pd3FilePath, type.ToString(), (int)key, name ?? "", database ?? "", content);
+      return ConvertResult.NOT_ERROR;
+    }
+
+    /// <summary>
+    /// A package of stored-files: a zip archive holding them.
+    /// </summary>
+    public bool SaveBlf(string path, string[] pd3Files)
+    {
+      if (pd3Files == null || pd3Files.Length == 0 || !pd3Files.All(File.Exists)) return false;
+      File.Delete(path);
+      using var zip = ZipFile.Open(path, ZipArchiveMode.Create);
+      foreach (var file in pd3Files) zip.CreateEntryFromFile(file, Path.GetFileName(file));
+      return true;
+    }
+
+    public bool Transfer(string pd3FilePath)
+    {
+      return p.Transfer(pd3FilePath);
+    }
+
+    /// <summary>
+    /// Transfer through the printer's web service, which needs a user and a password.
+    /// </summary>
+    public PhoenixTransferErrorCode TransferViaPhoenix(string pd3FilePath, string user, string password)
+    {
+      if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(password)) return PhoenixTransferErrorCode.AuthError;
+      return Transfer(pd3FilePath) ? PhoenixTransferErrorCode.Success : PhoenixTransferErrorCode.AuthError;
+    }
+
+    public Pd3Information[] GetPd3InformationList()
+    {
+      return p.Contents.Select(c => new Pd3Information { Name = c.Name, Size = c.Size, LastUpdated = c.Updated, Type = Enum.Parse<Pd3Type>(c.Type), KeyNo = c.Key, DatabaseName = c.Database }).ToArray();
+    }
+
+    public bool DeletePd3Contents(Pd3Information[] contents)
+    {
+      return p.Delete(contents.Select(c => c.KeyNo));
+    }
+
+    public PhoenixTransferErrorCode DeletePd3ContentsViaPhoenix(Pd3Information[] contents, string user, string password)
+    {
+      if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(password)) return PhoenixTransferErrorCode.AuthError;
+      return DeletePd3Contents(contents) ? PhoenixTransferErrorCode.Success : PhoenixTransferErrorCode.AuthError;
+    }
+
+    public CommandAccessStatus GetCommandAccessStatus()
+    {
+      return p.Model == null || p.Model.TransferKeys == 0 ? CommandAccessStatus.Unsupported : p.Printer.Online ? CommandAccessStatus.Enabled : CommandAccessStatus.Unknown;
+    }
+
+    public PhoenixCapabilityStatus GetPhoenixCapabilityStatus(PhoenixCapabilityType type)
+    {
+      return PhoenixCapabilityStatus.Supported;
+    }
+
+    public int GetKeyCount()
+    {
+      return p.Model?.TransferKeys ?? 0;
+    }
+
+    /// <summary>
+    /// A PNG of the label as the printer will show it, in a new temp folder; empty if it cannot be drawn.
+    /// </summary>
+    public string GetTransferPreview(ILbx lbx)
+    {
+      if (lbx == null) return "";
+      string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      string path = Path.Combine(folder, "preview.png");
+      using (var image = lbx.GetPrintingImage())
+        File.WriteAllBytes(path, image.ToArray());
+      return path;
+    }
+
+    public uint GetPrinterCountryCode()
+    {
+      return (uint)(p.Model?.CountryCode ?? 0);
     }
 
     private void Destroy()

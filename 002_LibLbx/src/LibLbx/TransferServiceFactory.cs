@@ -5,10 +5,15 @@ using System.Security;
 
 namespace LibLbx
 {
-  /// <summary>
-  /// Declares no members.
-  /// </summary>
   public class TransferServiceFactory
   {
+    /// <summary>
+    /// The transfer service of the printer; null if the engine knows no such printer.
+    /// </summary>
+    public static ITransferService Get(PrinterInfo info)
+    {
+      var printer = printsdk.Catalogue.FindPrinter(info?.Name);
+      return printer == null ? null : new TransferService(new liblbx.ITransferService(printer));
+    }
   }
 }

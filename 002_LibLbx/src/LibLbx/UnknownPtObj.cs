@@ -7,9 +7,9 @@ namespace LibLbx;
 /// </summary>
 internal sealed class UnknownPtObj : PtObj
 {
-    internal unsafe lbxcore.IPtObj* unknown_ptobj;
+    internal lbxcore.IPtObj unknown_ptobj;
 
-    public unsafe UnknownPtObj(lbxcore.IPtObj* ptObj)
+    public UnknownPtObj(lbxcore.IPtObj ptObj)
         : base(ptObj)
     {
         unknown_ptobj = ptObj;

@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace LibLbx
+{
+    /******** TableObj **********/
+    internal class TableObj : PtObj, ITableObj
+    {
+        internal lbxcore.ITableObj table;
+        readonly Dictionary<lbxcore.ITableCell, TableCell> cells = new Dictionary<lbxcore.ITableCell, TableCell>();
+
+        public TableObj(lbxcore.ITableObj tableObj)
+            : base(tableObj)
+        {
+            table = tableObj;
+        }
+
+        internal TableCell Wrap(lbxcore.ITableCell cell)
+        {
+            if (cell == null) return null;
+            if (!cells.TryGetValue(cell, out var wrapper)) cells[cell] = wrapper = new TableCell(cell, this);
+            return wrapper;
+        }
+
+        static lbxcore.ITableCell Native(ITableCell cell) => ((TableCell)cell).cell;
+
+        /// <summary>Columns by rows.</summary>
+        public Size Size => new Size(table.Columns, table.Rows);
+        public ITableCell GetCell(Point adr) => Wrap(table.CellAt(adr));
+        public ITableCell GetCellAt(Point point) => Wrap(table.CellAtPoint(point));
+        public ITableCell GetCellAt(Point point, CellSide side) => GetCellAt(point);
+
+        /// <summary>A cell's handle is its number counted row by row.</summary>
+        public Rectangle GetCellRect(int handle) => table.CellRect(table.CellAt(new Point(handle % table.Columns, handle / table.Columns)));
+        public Rectangle GetCellRect(int handle, CellSide side) => GetCellRect(handle);
+        public Size GetCellSize(ITableCell cell) => table.CellRect(Native(cell)).Size;
+        public int AdrToHandle(Point adr) => adr.Y * table.Columns + adr.X;
+
+        public int GetCellHandleHasObj(IPtObj obj)
+        {
+            var cell = table.Cells.FirstOrDefault(c => c.Object != null && c.Object == PtObj.Native(obj));
+            return cell == null ? -1 : AdrToHandle(cell.Address);
+        }
+
+        public TableProperty GetTableProperty()
+        {
+            var properties = table.Get<TableProperty>("Table");
+            properties.Size = Size;
+            return properties;
+        }
+
+        public void SetTableProperty(TableProperty properties)
+        {
+            table.Set("Table", properties);
+            if (properties.Size.Width > 0 && properties.Size.Height > 0 && properties.Size != Size)
+            {
+                table.Columns = properties.Size.Width;
+                table.Rows = properties.Size.Height;
+                table.Layout();
+            }
+            Modified();
+        }
+
+        public void UpdateSize()
+        {
+            table.Layout();
+            foreach (var c in table.Cells.Where(c => c.Object != null)) c.Object.MoveTo(table.CellRect(c));
+        }
+
+        public void RemoveCellObj(IPtObj obj)
+        {
+            foreach (var c in table.Cells.Where(c => c.Object == PtObj.Native(obj))) c.Object = null;
+            Modified();
+        }
+
+        public void SetCellWidth(Rectangle range, int width)
+        {
+            for (int x = range.Left; x < range.Right; x++) table.Widths[x] = width;
+            UpdateSize();
+            Modified();
+        }
+
+        public void SetCellHeight(Rectangle range, int height)
+        {
+            for (int y = range.Top; y < range.Bottom; y++) table.Heights[y] = height;
+            UpdateSize();
+            Modified();
+        }
+
+        public void InsertRow(int index, Rectangle range)
+        {
+            foreach (var c in table.Cells.Where(c => c.Address.Y >= index)) c.Address.Y++;
+            table.Heights.Insert(index, table.Heights[Math.Min(index, table.Rows - 1)]);
+            table.Rows++;
+            UpdateSize();
+            Modified();
+        }
+
+        public void InsertClm(int index, Rectangle range)
+        {
+            foreach (var c in table.Cells.Where(c => c.Address.X >= index)) c.Address.X++;
+            table.Widths.Insert(index, table.Widths[Math.Min(index, table.Columns - 1)]);
+            table.Columns++;
+            UpdateSize();
+            Modified();
+        }
+
+        public void DeleteRow(Rectangle range)
+        {
+            if (range.Height >= table.Rows) return;
+            table.Cells.RemoveAll(c => c.Address.Y >= range.Top && c.Address.Y < range.Bottom);
+            foreach (var c in table.Cells.Where(c => c.Address.Y >= range.Bottom)) c.Address.Y -= range.Height;
+            table.Heights.RemoveRange(range.Top, range.Height);
+            table.Rows -= range.Height;
+            UpdateSize();
+            Modified();
+        }
+
+        public void DeleteClm(Rectangle range)
+        {
+            if (range.Width >= table.Columns) return;
+            table.Cells.RemoveAll(c => c.Address.X >= range.Left && c.Address.X < range.Right);
+            foreach (var c in table.Cells.Where(c => c.Address.X >= range.Right)) c.Address.X -= range.Width;
+            table.Widths.RemoveRange(range.Left, range.Width);
+            table.Columns -= range.Width;
+            UpdateSize();
+            Modified();
+        }
+
+        /// <summary>Gives the rows of the range the same height, their average.</summary>
+        public void EquRow(Rectangle range)
+        {
+            int h = (int)table.Heights.Skip(range.Top).Take(range.Height).Average();
+            SetCellHeight(range, h);
+        }
+
+        public void EquClm(Rectangle range)
+        {
+            int w = (int)table.Widths.Skip(range.Left).Take(range.Width).Average();
+            SetCellWidth(range, w);
+        }
+
+        /// <summary>Joins the cells of the range into its top-left cell.</summary>
+        public void CmbOn(Rectangle range)
+        {
+            table.Cells.RemoveAll(c => range.Contains(c.Address) && c.Address != range.Location);
+            var first = table.Cells.First(c => c.Address == range.Location);
+            first.Span = range.Size;
+            UpdateSize();
+            Modified();
+        }
+
+        public void CmbOff(Rectangle range)
+        {
+            foreach (var c in table.Cells.Where(c => range.Contains(c.Address))) c.Span = new Size(1, 1);
+            UpdateSize();
+            Modified();
+        }
+
+        public IPtObj[] GetRangeObjects(Rectangle range)
+        {
+            return Wrap(table.Cells.Where(c => range.Contains(c.Address) && c.Object != null).Select(c => c.Object), lbx);
+        }
+    }
+
+    /******** TableCell **********/
+    internal sealed class TableCell : ITableCell
+    {
+        internal lbxcore.ITableCell cell;
+        readonly TableObj owner;
+
+        public TableCell(lbxcore.ITableCell tableCell, TableObj tableObj)
+        {
+            cell = tableCell;
+            owner = tableObj;
+        }
+
+        public Point Address => cell.Address;
+        public Size Span => cell.Span;
+        public IPtObj GetObject() => PtObj.Wrap(cell.Object, owner.lbx);
+
+        /// <summary>The cell's text object; one filling the cell is made if asked and there is none.</summary>
+        public ITextObj GetTextObject(bool createIfNotExist)
+        {
+            if (cell.Object == null && createIfNotExist)
+            {
+                cell.Object = lbxcore.IPtObj.New("Text");
+                cell.Object.Id = owner.lbx?.NewId() ?? 0;
+                cell.Object.Position = owner.table.CellRect(cell);
+            }
+            return GetObject() as ITextObj;
+        }
+
+        public void AssignObj(IPtObj obj)
+        {
+            var native = PtObj.Native(obj);
+            owner.lbx?.ListOf(native)?.Remove(native);
+            native.MoveTo(owner.table.CellRect(cell));
+            cell.Object = native;
+        }
+
+        public void RemoveObj()
+        {
+            cell.Object = null;
+        }
+
+        public ColorProperty GetColorProperty() => new ColorProperty { Brush = Color.FromArgb(cell.Brush), Back = Color.FromArgb(cell.Back) };
+
+        public void SetColorProperty(ColorProperty properties)
+        {
+            cell.Brush = properties.Brush.ToArgb();
+            cell.Back = properties.Back.ToArgb();
+        }
+
+        public DrawProperty GetDrawProperty() => cell.Draw == "" ? new DrawProperty() : System.Text.Json.JsonSerializer.Deserialize<DrawProperty>(cell.Draw, lbxcore.Json.Options);
+
+        public void SetDrawProperty(DrawProperty properties)
+        {
+            cell.Draw = System.Text.Json.JsonSerializer.Serialize(properties, lbxcore.Json.Options);
+        }
+    }
+}

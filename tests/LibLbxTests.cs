@@ -1,0 +1,135 @@
+using System.Drawing;
+using System.IO.Compression;
+using LibLbx;
+using Xunit;
+
+// 002 through its public API as 005 calls it, on the engine stand-in's catalogue printers; print
+// and transfer output goes to a fresh folder named by LBXENGINE_OUTPUT.
+public class LibLbxTests : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("liblbx").FullName;
+
+    public LibLbxTests()
+    {
+        Environment.SetEnvironmentVariable("LBXENGINE_OUTPUT", Path.Combine(_dir, "out"));
+        LibLbx.LibLbx.Initialize("en-US", "tests", "");
+    }
+
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    private static ILbx Label(out ITextObj text, out IBarcodeObj barcode, string printer = "Label Printer 100")
+    {
+        var lbx = LbxFactory.Create(printer, 0);
+        text = (ITextObj)lbx.AddNewObject(ObjectType.Text);
+        text.Text = "Hello";
+        barcode = (IBarcodeObj)lbx.AddNewObject(ObjectType.Barcode, new Rectangle(100, 400, 800, 300), false);
+        barcode.SetBarcodeProperty(new BarcodeProperty { Protocol = BarcodeProtocol.EAN13, Data = "4901234567894" });
+        return lbx;
+    }
+
+    [Fact]
+    public void CreateEditSaveAndLoadRoundTrip()
+    {
+        var lbx = Label(out var text, out var barcode);
+        Assert.Equal(("LP-100", 259, "12mm"), (lbx.CurrentModelName, lbx.MediaId, lbx.GetMediaName()));
+        text.SetFontName("Courier New");
+        text.SetFontSize(20);
+        Assert.Equal(new Size(600, 240), text.Position.Size); // auto length follows text and font
+        text.MoveTo(30, 20);
+        var path = Path.Combine(_dir, "a.lbx");
+        Assert.True(lbx.Save(path));
+
+        var loaded = LbxFactory.CreateFromPath(path);
+        var objs = loaded.GetPtObjects();
+        Assert.Equal(lbx.ExportObjects(lbx.GetPtObjects()), loaded.ExportObjects(objs));
+        var t = Assert.IsAssignableFrom<ITextObj>(objs[0]);
+        Assert.Equal(("Hello", "Courier New", 20, text.Position), (t.Text, t.GetFontProperty().FontName, t.GetFontProperty().FontSize, t.Position));
+        Assert.Equal("4901234567894", ((IBarcodeObj)objs[1]).GetBarcodeProperty().Data);
+        Assert.Same(objs[0], loaded.GetPtObjects()[0]);
+    }
+
+    [Fact]
+    public void GroupUngroupAndZOrder()
+    {
+        var lbx = Label(out var text, out var barcode);
+        var group = (IGroupObj)lbx.AddNewObject(ObjectType.Group, Rectangle.Empty, false);
+        Assert.True(group.Group([text, barcode]));
+        Assert.Equal([group], lbx.GetPtObjects());
+        Assert.Equal(Rectangle.Union(text.Position, barcode.Position), group.Position);
+        group.MoveTo(10, 10);
+        Assert.Equal([text, barcode], group.UngroupAndDelete());
+        Assert.Equal([text, barcode], lbx.GetPtObjects());
+        Assert.Equal(new Point(110, 410), barcode.Position.Location);
+
+        Assert.True(lbx.CanMoveZOrder(MoveZOrderType.AbsoluteBackground, [barcode]));
+        lbx.MoveZOrder(MoveZOrderType.AbsoluteBackground, [barcode]);
+        Assert.Equal([barcode, text], lbx.GetPtObjects());
+        Assert.False(lbx.CanMoveZOrder(MoveZOrderType.RelativeBackground, [barcode]));
+    }
+
+    [Fact]
+    public void PreviewIsPngOfSheetSize()
+    {
+        var lbx = Label(out _, out _);
+        var sheet = lbx.GetLayoutSheet().SheetRect;
+        var png = lbx.GetPrintingImage(sheet, true).ToArray();
+        int Int(int at) => png[at] << 24 | png[at + 1] << 16 | png[at + 2] << 8 | png[at + 3];
+        int w = Int(16), h = Int(20), idat = Int(33);
+        Assert.Equal((sheet.Width * 180 / 720, sheet.Height * 180 / 720), (w, h));
+        using var pixels = new ZLibStream(new MemoryStream(png, 41, idat), CompressionMode.Decompress);
+        var raw = new MemoryStream();
+        pixels.CopyTo(raw);
+        Assert.Equal(h * (1 + 4 * w), raw.Length);
+    }
+
+    [Fact]
+    public void PrintWritesPagesAndJobRecord_CallbackCancels()
+    {
+        var lbx = Label(out _, out _);
+        var counts = new List<int>();
+        var done = Printing.Print(lbx, new LbxPrintSettings { Copies = 2 }, null, n => { counts.Add(n); return true; });
+        Assert.Equal(PrintResult.ErrorCode.NoError, done.Code);
+        Assert.Equal([1, 2], counts);
+        var record = File.ReadAllLines(Path.Combine(_dir, "out", $"job-{done.JobId}.txt"));
+        Assert.Contains("printer=Label Printer 100", record);
+        Assert.Contains("copies=2", record);
+        Assert.Contains("pages=1", record);
+        Assert.True(File.Exists(Path.Combine(_dir, "out", $"job-{done.JobId}-page1.png")));
+
+        var canceled = Printing.Print(lbx, new LbxPrintSettings { Copies = 3 }, null, n => false);
+        Assert.Equal(PrintResult.ErrorCode.Canceled, canceled.Code);
+        Assert.Contains("printed=1", File.ReadAllLines(Path.Combine(_dir, "out", $"job-{canceled.JobId}.txt")));
+    }
+
+    [Fact]
+    public void TransferTemplateToPrinter()
+    {
+        var lbx = Label(out _, out _, "Label Printer 200");
+        var service = TransferServiceFactory.Get(PrinterFactory.EnumPrinterInfo().Single(p => p.Name == "Label Printer 200"));
+        string pd3 = "";
+        Assert.Equal(ConvertResult.NOT_ERROR, service.ConvertLbxToPd3(ref pd3, lbx, 5, "tests", "me", "Shelf", 1033, service.GetPrinterCountryCode()));
+        Assert.True(service.Transfer(pd3));
+        var stored = Assert.Single(service.GetPd3InformationList());
+        Assert.Equal((5, "Shelf", Pd3Type.Layout), (stored.KeyNo, stored.Name, stored.Type));
+        Assert.Contains("key=5", File.ReadAllLines(Path.Combine(_dir, "out", "transfer-1.txt")));
+    }
+
+    [Fact]
+    public void MistakesAreRefused()
+    {
+        Assert.Null(LbxFactory.CreateFromPath(Path.Combine(_dir, "missing.lbx")));
+        var corrupt = Path.Combine(_dir, "corrupt.lbx");
+        File.WriteAllText(corrupt, "{\"Header\": \"LbxEngine document 1\", \"Sheets\": [");
+        var lbx = Label(out _, out var barcode);
+        Assert.False(lbx.Load(corrupt));
+        Assert.Equal(2, lbx.GetPtObjects().Length);
+
+        Assert.True(barcode.CheckData("4901234567894"));
+        Assert.False(barcode.CheckData("49012345AB"));
+        barcode.SetBarcodeProperty(new BarcodeProperty { Protocol = BarcodeProtocol.CODE39, Data = "ABC" });
+        Assert.False(barcode.CheckData("abc"));
+        string pd3 = "";
+        barcode.SetBarcodeProperty(new BarcodeProperty { Protocol = BarcodeProtocol.EAN13, Data = "12" });
+        Assert.Equal(ConvertResult.BARCODE_INVALID_DIGITS_ERROR, TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 200" }).ConvertLbxToPd3(ref pd3, lbx, 1, "", "", "", 0, 0));
+    }
+}
