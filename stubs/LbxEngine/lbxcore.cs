@@ -18,7 +18,7 @@ namespace lbxcore
     public class ILbx
     {
         public const string Format = "LbxEngine document 1";
-        public string Header = Format;
+        public string Header;
         public string PrinterName = "";
         public string ModelName = "";
         public uint PrinterId;
@@ -36,11 +36,11 @@ namespace lbxcore
         public SortedDictionary<string, string> Values = new SortedDictionary<string, string>();
         [JsonIgnore] public bool Modified;
 
-        public ILayoutSheet Sheet => Sheets[CurrentSheet];
+        [JsonIgnore] public ILayoutSheet Sheet => Sheets[CurrentSheet];
 
         public static ILbx Create(string printerName, uint modelId)
         {
-            var doc = new ILbx { Created = DateTime.Now.ToString("s") };
+            var doc = new ILbx { Header = Format, Created = DateTime.Now.ToString("s") };
             var printer = printsdk.Catalogue.FindPrinter(printerName) ?? printsdk.Catalogue.Printers.FirstOrDefault(p => printerName == "" && printsdk.Catalogue.FindModel(p.Model)?.Id == modelId);
             doc.ChangePrinter(printer?.Name ?? printerName, modelId);
             doc.Sheets.Add(new ILayoutSheet { Name = "1" });
@@ -261,6 +261,7 @@ namespace lbxcore
         public List<IPtObj> Objects = new List<IPtObj>();
 
         /// <summary>Length along the feed: fixed, or with auto length what the objects need.</summary>
+        [JsonIgnore]
         public int CurrentLength
         {
             get
@@ -272,7 +273,8 @@ namespace lbxcore
             }
         }
 
-        public Rectangle SheetRect => IsPortrait ? new Rectangle(0, 0, PaperWidth, CurrentLength) : new Rectangle(0, 0, CurrentLength, PaperWidth);
+        [JsonIgnore] public Rectangle SheetRect => IsPortrait ? new Rectangle(0, 0, PaperWidth, CurrentLength) : new Rectangle(0, 0, CurrentLength, PaperWidth);
+        [JsonIgnore]
         public Rectangle PrintableRect
         {
             get

@@ -61,7 +61,7 @@ namespace LbxViewBase.Wpf.Models
             }
 
             // doReset is false so that the copied margin is not reset to the new media's defaults.
-            _ = _lbx.ChangeMargin(orgInPaper, doReset: false);
+            _ = _lbx.ChangeMargin(orgInPaper, false);
 
             ILayoutSheet newLayoutSheet = _lbx.GetLayoutSheet();
             // All four margins are copied again after ChangeMargin, which only received the
@@ -114,7 +114,7 @@ namespace LbxViewBase.Wpf.Models
                 IPtObj[] originalObjects = _lbx.GetPtObjects();
                 byte[] originalObjectsBuffer = _lbx.ExportObjects(originalObjects);
                 int originalRegularCutline = _lbx.GetRegularCutline();
-                int[] originalFreeCutlines = _lbx.GetFreeCutlines(includeRegular: false);
+                int[] originalFreeCutlines = _lbx.GetFreeCutlines(false);
 
                 InnerAddSheet();
 

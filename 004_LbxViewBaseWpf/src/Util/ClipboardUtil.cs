@@ -92,7 +92,7 @@ public static class ClipboardUtil
         // Tells whether the layout already holds a cable wrap object before the import adds more.
         var hasCableWrapObjs = lbx.GetPtObjects().OfType<CableWrapObj>().Any();
         IPtObj[] maybeCableWrapObjs = null;
-        if (lbx.ImportObjects(rawValue, out maybeCableWrapObjs))
+        if (lbx.ImportObjects(rawValue, ref maybeCableWrapObjs))
         {
             // A layout may not receive a second set of cable wrap objects. Everything just
             // imported is removed, and nothing is pasted.

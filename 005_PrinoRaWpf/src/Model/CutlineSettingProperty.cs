@@ -252,7 +252,7 @@ public class CutlineSettingProperty : BindableBase, IDisposable
             return [];
 
         var cutlines = _previewLbxObjectHandler
-            .GetFreeCutlines(clockwise: false)
+            .GetFreeCutlines(false)
             .Order()
             .Select(lpValue =>
             {
@@ -320,7 +320,7 @@ public class CutlineSettingProperty : BindableBase, IDisposable
         var layoutSheet = _previewLbxObjectHandler.Lbx.GetLayoutSheet();
         var isPortrait = layoutSheet.IsPortrait;
         var sheetClientRect = default(System.Drawing.Rectangle);
-        _previewLbxObjectHandler.Lbx.GetSheetRect(ref sheetClientRect, isPrinterCoord: true);
+        _previewLbxObjectHandler.Lbx.GetSheetRect(ref sheetClientRect, true);
         var halfWidth = isPortrait ? sheetClientRect.Height / 2 : sheetClientRect.Width / 2;
         var halfWidthDispValue = ToDisplayValue(halfWidth);
 
