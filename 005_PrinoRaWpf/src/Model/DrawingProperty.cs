@@ -425,7 +425,7 @@ public class DrawingProperty : BindableBase, IDisposable
         using var ms = new MemoryStream();
         bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
 
-        return BitmapUtil.GenerateBitmapPreview(ms, Rotation.Rotate0, 0);
+        return SaveBitmapUtil.GenerateBitmapPreview(ms, Rotation.Rotate0, 0);
     }
 
     private void EditDrawProperty(Action<DrawProperty> process)

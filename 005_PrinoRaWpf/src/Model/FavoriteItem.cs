@@ -101,7 +101,7 @@ public class FavoritePreviewData : BindableBase, IDragSuppressible, IExternalDra
         {
             byte[] thumbnailData = Convert.FromBase64String(thumbnailDataBase64);
             using var stream = new System.IO.MemoryStream(thumbnailData);
-            return BitmapUtil.GenerateBitmapPreview(stream);
+            return SaveBitmapUtil.GenerateBitmapPreview(stream);
         }
         catch (Exception ex) when (ex is FormatException or NotSupportedException or ArgumentException)
         {

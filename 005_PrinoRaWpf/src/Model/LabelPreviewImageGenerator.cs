@@ -60,10 +60,10 @@ public static class LabelPreviewImageGenerator
     private static BitmapImage CreateBitmapImage(ILbx lbx, Rectangle sheetRect)
     {
         using MemoryStream previewImageStream = lbx.GetPrintingImage(sheetRect, true);
-        using MemoryStream? grayBitmapStream = BitmapUtil.MakeGrayscale(lbx.IsMonoMode, previewImageStream);
-        using MemoryStream transparentBitmapStream = BitmapUtil.MakeTransparent(grayBitmapStream);
+        using MemoryStream? grayBitmapStream = SaveBitmapUtil.MakeGrayscale(lbx.IsMonoMode, previewImageStream);
+        using MemoryStream transparentBitmapStream = SaveBitmapUtil.MakeTransparent(grayBitmapStream);
 
-        BitmapImage previewImage = BitmapUtil.GenerateBitmapPreview(transparentBitmapStream, System.Windows.Media.Imaging.Rotation.Rotate0);
+        BitmapImage previewImage = SaveBitmapUtil.GenerateBitmapPreview(transparentBitmapStream, System.Windows.Media.Imaging.Rotation.Rotate0);
         // Freezing lets the bitmap be used from threads other than the one that created it.
         previewImage.Freeze();
         return previewImage;

@@ -71,7 +71,7 @@ public class ObjectPreviewData : BindableBase
     {
         // Thumbnails are rendered at 52 x 52; the stream is disposed once the bitmap is built.
         using var stream = ObjectThumbnailRenderer.CreateThumbnailStream(ptObj, 52, 52);
-        return BitmapUtil.GenerateBitmapPreview(stream);
+        return SaveBitmapUtil.GenerateBitmapPreview(stream);
     }
 
 }

@@ -213,7 +213,7 @@ namespace PrinoRa.Wpf.Model
                             // The name is the font and a four-digit index, for example index 7
                             // becomes "-0007". This keeps the names unique within a font.
                             var saveFilePath = System.IO.Path.Combine(directoryPathService.GetApplicationDataDirPath(SharedDirType.SymbolPreviews), FileUtil.GetValidFileName($"{fontname}-{itemIndex:0000}"));
-                            BitmapUtil.SaveBitmapSourceAsPng(bitmapSource, saveFilePath);
+                            SaveBitmapUtil.SaveBitmapSourceAsPng(bitmapSource, saveFilePath);
                             itemPreviews.Add(new SymbolItemPreview(fontname, itemIndex, saveFilePath));
                             numberOfItem++;
                             // Items are grouped into rows of five. The last flag is true only for
@@ -320,7 +320,7 @@ namespace PrinoRa.Wpf.Model
                             // File names use the prefixed category, so classic and updated
                             // categories with the same name do not overwrite each other's PNGs.
                             var saveFilePath = System.IO.Path.Combine(directoryPathService.GetApplicationDataDirPath(SharedDirType.ClipartPreviews), FileUtil.GetValidFileName($"{category}-{itemIndex:0000}"));
-                            BitmapUtil.SaveBitmapSourceAsPng(bitmapSource, saveFilePath);
+                            SaveBitmapUtil.SaveBitmapSourceAsPng(bitmapSource, saveFilePath);
                             itemPreviews.Add(new ClipartItemPreview(category, itemIndex, saveFilePath));
                             numberOfItem++;
                             if (numberOfItem % _numberOfClipartItemInRow == 0)
@@ -525,7 +525,7 @@ namespace PrinoRa.Wpf.Model
                             );
 
                             var saveFilePath = System.IO.Path.Combine(directoryPathService.GetApplicationDataDirPath(SharedDirType.FramePreviews), FileUtil.GetValidFileName($"{category}-{itemIndex:0000}"));
-                            BitmapUtil.SaveBitmapSourceAsPng(bitmapSource, saveFilePath);
+                            SaveBitmapUtil.SaveBitmapSourceAsPng(bitmapSource, saveFilePath);
                             itemPreviews.Add(new FrameItemPreview(category, itemIndex, saveFilePath));
                             numberOfItem++;
                             // The first-row flag is true only when the first full row completes.

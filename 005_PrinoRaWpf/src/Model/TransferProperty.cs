@@ -617,7 +617,7 @@ public class TransferProperty : BindableBase, IDisposable
         }
         else
         {
-            PreviewImage.Value = BitmapUtil.GenerateBitmapPreview(preview);
+            PreviewImage.Value = SaveBitmapUtil.GenerateBitmapPreview(preview);
             ContainsCustomCommand.Value = PrinterUtil.IsCustomCommandSupportedPrinter(_printerInfo.Model) && !string.IsNullOrEmpty(lbx.GetSummaryInformation().TransferScript);
             DeleteTempDir(Path.GetDirectoryName(preview));
             DeleteTempDir(tempDirPath);
@@ -629,7 +629,7 @@ public class TransferProperty : BindableBase, IDisposable
         ContainsCustomCommand.Value = false;
         try
         {
-            PreviewImage.Value = BitmapUtil.GenerateBitmapPreview(file.SourceFilePath);
+            PreviewImage.Value = SaveBitmapUtil.GenerateBitmapPreview(file.SourceFilePath);
         }
         catch
         {

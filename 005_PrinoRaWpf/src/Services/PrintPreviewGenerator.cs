@@ -695,11 +695,11 @@ public class PrintPreviewGenerator : IPrintPreviewGenerator
         // preview bitmap is built.
         using var stream = _lbx.GetPrintingImage(sheetRect, true);
 
-        using var null_mask_stream = PrinoRa.Wpf.Utils.BitmapUtil.MakeGrayscale(_lbx.IsMonoMode, stream);
+        using var null_mask_stream = PrinoRa.Wpf.Utils.SaveBitmapUtil.MakeGrayscale(_lbx.IsMonoMode, stream);
 
-        using var transparent_stream = PrinoRa.Wpf.Utils.BitmapUtil.MakeTransparent(null_mask_stream);
+        using var transparent_stream = PrinoRa.Wpf.Utils.SaveBitmapUtil.MakeTransparent(null_mask_stream);
 
-        var image = PrinoRa.Wpf.Utils.BitmapUtil.GenerateBitmapPreview(transparent_stream, Rotation.Rotate0, 0);
+        var image = PrinoRa.Wpf.Utils.SaveBitmapUtil.GenerateBitmapPreview(transparent_stream, Rotation.Rotate0, 0);
 
         // Frozen so the bitmap created on this worker thread can be used on the UI thread.
         image.Freeze();

@@ -310,7 +310,7 @@ namespace PrinoRa.Wpf.Utils
                 return null;
             }
 
-            var original = BitmapUtil.GenerateBitmapPreview(stream, System.Windows.Media.Imaging.Rotation.Rotate0, 0);
+            var original = SaveBitmapUtil.GenerateBitmapPreview(stream, System.Windows.Media.Imaging.Rotation.Rotate0, 0);
 
             // A bitmap with zero width is treated as no preview at all.
             if (original is null || original.PixelWidth == 0)

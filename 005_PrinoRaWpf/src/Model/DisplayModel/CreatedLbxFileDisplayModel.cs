@@ -97,10 +97,10 @@ namespace PrinoRa.Wpf.Model.DisplayModel
             if (stream == null) { return null; }
             try
             {
-                using var transparentStream = BitmapUtil.MakeUndrawnAreaTransparent(stream, backgroundColor, renderProbe);
+                using var transparentStream = SaveBitmapUtil.MakeUndrawnAreaTransparent(stream, backgroundColor, renderProbe);
                 // A null intermediate stream means no preview can be built, and null is returned.
                 if (transparentStream == null) { return null; }
-                var preview = BitmapUtil.GenerateBitmapPreview(transparentStream, rotation, decodePixelWidth);
+                var preview = SaveBitmapUtil.GenerateBitmapPreview(transparentStream, rotation, decodePixelWidth);
                 // Frozen so the image can be created off the UI thread and still be bound in the
                 // view.
                 preview.Freeze();

@@ -2,6 +2,7 @@ using PrinoRa.Wpf.Behaviors;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
+using Pen = System.Windows.Media.Pen;
 
 namespace PrinoRa.Wpf.Resources.Adorners;
 

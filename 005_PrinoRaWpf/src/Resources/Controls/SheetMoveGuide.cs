@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
+using Size = System.Windows.Size;
 
 namespace PrinoRa.Wpf.Resources.Controls
 {
