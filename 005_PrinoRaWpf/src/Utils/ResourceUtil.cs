@@ -29,7 +29,7 @@ public static class ResourceUtil
     /// as Enum falls to the default and yields the raw member name instead of localized text; call
     /// their overloads directly or add an arm.
     /// </summary>
-    public static string ToUIString(Enum value)
+    public static string ToUIString(this Enum value)
     {
         // Order of arms does not matter since each pattern is a distinct type. A value of a listed
         // type whose member has no mapping comes back as "" from its overload, not as its name;
