@@ -20,7 +20,13 @@ using PrinoRa.Wpf.Provider;
 using PrinoRa.Wpf.Resources.Adapter;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
+using PrinoRa.Wpf.ViewModels;
 using PrinoRa.Wpf.Views;
+using LbxViewBase.Wpf.Interface;
+using LbxViewBase.Wpf.Services;
+using LbxViewBase.Wpf.Views;
+using BfLogger;
+using BfPlatformLib;
 using Microsoft.Extensions.DependencyInjection;
 using Prism.DryIoc;
 using Prism.Ioc;
@@ -137,6 +143,7 @@ namespace PrinoRa.Wpf
             if (InstallPathUtil.IsExecutingPathInvalid(new AssemblyInfoService()))
             {
                 Shutdown();
+                return;
             }
             if (IsMultipleStartUp)
             {
@@ -192,12 +199,12 @@ namespace PrinoRa.Wpf
             var printerInfoService = Container.Resolve<IPrinterInfoProvider>();
 
             // Asked again whenever the agreed version differs from the current one. Any answer but
-            // Yes shuts down.
+            // agreeing (OK) shuts down.
             if (!installationInfoService.EulaAgreedAppVersionSameWithCurrentAppVersion())
             {
                 windowService.ShowEndUserLicenseAgreementDialog(X =>
                 {
-                    if (X.Result != Prism.Services.Dialogs.ButtonResult.Yes)
+                    if (X.Result != Prism.Services.Dialogs.ButtonResult.OK)
                     {
                         Shutdown();
                     }
@@ -264,6 +271,138 @@ namespace PrinoRa.Wpf
             }
             HomeView.Show();
             return;
+        }
+
+        /// <summary>
+        /// Services whose state is shared (settings, printers, logs, the window service) are
+        /// singletons; the dialogs are found by their view names and shown in DialogWindow; the
+        /// navigation views are found by their names in each window's regions.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            var assemblyInfoService = new AssemblyInfoService();
+            containerRegistry.RegisterInstance<IAssemblyInfoService>(assemblyInfoService);
+            containerRegistry.RegisterSingleton<IDirectoryPathService, DirectoryPathService>();
+            containerRegistry.RegisterSingleton<IApplicationInfoService, ApplicationInfoService>();
+            containerRegistry.RegisterSingleton<IInstallationInfoService, InstallationInfoService>();
+            containerRegistry.RegisterSingleton<ICultureInfoService, CultureInfoService>();
+            containerRegistry.RegisterSingleton<IRegionInfoService, RegionInfoService>();
+            containerRegistry.RegisterSingleton<IDispatcherService, DispatcherService>();
+            containerRegistry.RegisterSingleton<IWindowService, WindowService>();
+            containerRegistry.RegisterSingleton<OptionModel>();
+
+            containerRegistry.RegisterSingleton<IPrinterInfoProvider, PrinterInfoProvider>();
+            containerRegistry.RegisterSingleton<IPrinterFactoryService, PrinterFactoryService>();
+            containerRegistry.RegisterSingleton<IModelInfoContainerService, ModelInfoContainerService>();
+            containerRegistry.RegisterSingleton<IRegisterdPrinterService, RegisterdPrinterService>();
+            containerRegistry.RegisterSingleton<ILbxFactoryService, LbxFactoryService>();
+            containerRegistry.RegisterSingleton<ILbxsHelperService, LbxsHelperService>();
+
+            containerRegistry.RegisterSingleton<ILogManager, LogManager>();
+            containerRegistry.RegisterSingleton<ILoggerService, LoggerService>();
+            containerRegistry.RegisterSingleton<IBfPlatformLib, BfPlatformLibrary>();
+            containerRegistry.RegisterSingleton<ISystemParameterService, SystemParameterService>();
+            containerRegistry.RegisterSingleton<ISystemInfoService, SystemInfoService>();
+            containerRegistry.RegisterSingleton<ISoftwareScanService, SoftwareScanService>();
+
+            containerRegistry.RegisterSingleton<IWin32Service, Win32Service>();
+            containerRegistry.RegisterSingleton<IClipboardService, ClipboardService>();
+            containerRegistry.RegisterSingleton<IKeyboardService, KeyboardService>();
+            containerRegistry.RegisterSingleton<IHeavyProcessService, HeavyProcessService>();
+            // Each editor window has its own grid and snap state.
+            containerRegistry.Register<IOperationDelegate, OperationDelegate>();
+
+            containerRegistry.RegisterSingleton<IPrintService, PrintService>();
+            containerRegistry.RegisterSingleton<IPrintSessionStore, PrintSessionStore>();
+            containerRegistry.RegisterSingleton<IPrintPreviewGenerator, PrintPreviewGenerator>();
+            containerRegistry.RegisterSingleton<ITransferInfoService, TransferInfoService>();
+            containerRegistry.RegisterSingleton<ITransferFactoryService, TransferFactoryService>();
+            containerRegistry.RegisterSingleton<IAddMediaColorService, AddMediaColorService>();
+            containerRegistry.RegisterSingleton<IPendingLabelSettingService, PendingLabelSettingService>();
+            // Each editor window has its own database connection.
+            containerRegistry.Register<ITableSourceLoader, TableSourceLoader>();
+            containerRegistry.RegisterSingleton<IPopupObjectInfoListGenerator, PopupObjectInfoListGenerator>();
+            containerRegistry.RegisterInstance<IObjectNameTemplateService>(new ObjectNameTemplateService(assemblyInfoService));
+            containerRegistry.RegisterSingleton<IFavoriteObjectService, FavoriteObjectService>();
+            containerRegistry.RegisterSingleton<IInstoreCodeInfoService, InstoreCodeInfoService>();
+
+            containerRegistry.RegisterSingleton<IUpdateAppService, UpdateAppService>();
+            containerRegistry.RegisterSingleton<ITemplateDataProvider, TemplateDataProvider>();
+            containerRegistry.RegisterSingleton<IEscloudDataDownloader, EscloudDataDownloader>();
+            containerRegistry.RegisterSingleton<IEscloudDataStorage, EscloudDataStorage>();
+            containerRegistry.RegisterSingleton<ITemplateMediaPropertyProvider, TemplateMediaPropertyProvider>();
+            containerRegistry.RegisterSingleton<IRequestUriGenerator, RequestUriGenerator>();
+            ConfigureHttpClients(((DryIoc.Container)containerRegistry).Services);
+
+            containerRegistry.RegisterDialogWindow<DialogWindow>();
+            containerRegistry.RegisterDialog<DialogView>();
+            containerRegistry.RegisterDialog<EndUserLicenseAgreementView>();
+            containerRegistry.RegisterDialog<LicenseView>();
+            containerRegistry.RegisterDialog<AboutView>();
+            containerRegistry.RegisterDialog<ProgressView>();
+            containerRegistry.RegisterDialog<PrintProgressView>();
+            containerRegistry.RegisterDialog<SoftwareInfoScanView>();
+            containerRegistry.RegisterDialog<LbxFilePropertyView>();
+            containerRegistry.RegisterDialog<ObjectNameTemplateHelpView>();
+            containerRegistry.RegisterDialog<AddMediaView, AddMediaViewViewModel>();
+            containerRegistry.RegisterDialog<EditDatabaseView>();
+            containerRegistry.RegisterDialog<ImportDatabaseView>();
+            containerRegistry.RegisterDialog<MergeFieldView>();
+            containerRegistry.RegisterDialog<JoinedFieldView>();
+            containerRegistry.RegisterDialog<DatabaseFilterDialogView>();
+            containerRegistry.RegisterDialog<ChangeRatioView>();
+            containerRegistry.RegisterDialog<UserDefinedInstoreCodeView>();
+            containerRegistry.RegisterDialog<InstoreCodeView>();
+            containerRegistry.RegisterDialog<BarcodeProtocolView>();
+            containerRegistry.RegisterDialog<TextDisplayView>();
+            containerRegistry.RegisterDialog<SerializeView>();
+            containerRegistry.RegisterDialog<TransferView>();
+            containerRegistry.RegisterDialog<PrintSettingView>();
+            containerRegistry.RegisterDialog<OptionView>();
+            containerRegistry.RegisterDialog<CutlineSettingsView>();
+            containerRegistry.RegisterDialog<SetCellSizeView>();
+            containerRegistry.RegisterDialog<ExportView>();
+            containerRegistry.RegisterDialog<TransferOptionView>();
+            containerRegistry.RegisterDialog<InsertBarcodeDialogView>();
+            containerRegistry.RegisterDialog<SetAsDefaultView>();
+            containerRegistry.RegisterDialog<PasswordInputView>();
+            containerRegistry.RegisterDialog<TaxPriceView>();
+
+            containerRegistry.RegisterForNavigation<TemplateView>();
+            containerRegistry.RegisterForNavigation<TemplateViewCIV, TemplateViewModel>();
+            containerRegistry.RegisterForNavigation<TemplateViewSolution, TemplateViewModel>();
+            containerRegistry.RegisterForNavigation<CreatedLabelView>();
+            containerRegistry.RegisterForNavigation<LbxView>();
+            containerRegistry.RegisterForNavigation<ToolBarView>();
+            containerRegistry.RegisterForNavigation<MenuBarView>();
+            containerRegistry.RegisterForNavigation<ObjectSettingView>();
+            containerRegistry.RegisterForNavigation<LabelSettingView>();
+            containerRegistry.RegisterForNavigation<DatabaseView>();
+            containerRegistry.RegisterForNavigation<SheetSettingView>();
+            containerRegistry.RegisterForNavigation<ObjectListView>();
+            containerRegistry.RegisterForNavigation<SelfLaminatingPropertyView>();
+            containerRegistry.RegisterForNavigation<CableWrapPropertyView>();
+            containerRegistry.RegisterForNavigation<CableFlagPropertyView>();
+            containerRegistry.RegisterForNavigation<DiecutFlagPropertyView>();
+            containerRegistry.RegisterForNavigation<HeatShrinkTubePropertyView>();
+            containerRegistry.RegisterForNavigation<FaceplatePropertyView>();
+            containerRegistry.RegisterForNavigation<PatchPanelPropertyView>();
+            containerRegistry.RegisterForNavigation<PunchDownBlockPropertyView>();
+            containerRegistry.RegisterForNavigation<BreakerBoxPropertyView>();
+            containerRegistry.RegisterForNavigation<TerminalBlockPropertyView>();
+            containerRegistry.RegisterForNavigation<FramePropertyView>();
+            containerRegistry.RegisterForNavigation<ImagePropertyView>();
+            containerRegistry.RegisterForNavigation<ClipArtPropertyView>();
+            containerRegistry.RegisterForNavigation<ShapePropertyView>();
+            containerRegistry.RegisterForNavigation<TablePropertyView>();
+            containerRegistry.RegisterForNavigation<CellPropertyView>();
+            containerRegistry.RegisterForNavigation<BarcodePropertyView>();
+            containerRegistry.RegisterForNavigation<DateTimePropertyView>();
+            containerRegistry.RegisterForNavigation<TextPropertyView>();
+            containerRegistry.RegisterForNavigation<ArrangeTextPropertyView>();
+            containerRegistry.RegisterForNavigation<LayoutPropertyView>();
+            containerRegistry.RegisterForNavigation<ExtendedPropertyView>();
+            containerRegistry.RegisterForNavigation<UnselectedView>();
         }
 
         /// <summary>

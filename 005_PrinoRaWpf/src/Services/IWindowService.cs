@@ -92,7 +92,7 @@ public interface IWindowService
     /// </summary>
     Task<bool> ShowTransferWarningDialogAsync();
     Task ShowTransferCompleteDialogAsync(string main, Window owner);
-    Task ShowProgressDialogAsync(IDialogParameters parameters, Action<IDialogResult>? callback);
+    Task ShowProgressDialogAsync(IDialogParameters parameters, Action<IDialogResult>? callback = null);
     Task ShowSimpleErrorDialogAsync(string main, string? title = null, string? message = null, string? webUri = null, string? webUriText = null, Window? owner = null);
     void ShowSimpleCautionDialog(string main, Action<ButtonResult> action);
     void ShowFontAutoChangeDialog(Action? action = null);
