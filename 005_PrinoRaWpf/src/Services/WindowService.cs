@@ -442,7 +442,7 @@ public class WindowService : IWindowService
             { "Main", main },
             { "Message", message },
             { "MessageType", messageType },
-            { "RightSideButtonCollection", buttons ?? [new(Resource.MsgOK, ButtonResult.OK, true)] },
+            { "RightSideButtonCollection", buttons ?? new List<DialogWindowButtonParam> { new(Resource.MsgOK, ButtonResult.OK, true) } },
         };
         if (!string.IsNullOrEmpty(webUri))
         {
