@@ -414,7 +414,7 @@ namespace lbxcore
     public class ITextObj : IPtObj
     {
         [JsonIgnore] public int Caret, SelStart, SelEnd;
-        [JsonIgnore] public bool Editing;
+        [JsonIgnore] public bool Editing, Unsettled;
 
         public void Insert(string text)
         {

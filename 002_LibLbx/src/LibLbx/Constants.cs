@@ -38,7 +38,8 @@ namespace LibLbx
         None,
         Normal,
         DragAndDrop,
-        NewLayout
+        NewLayout,
+        TextWidth
     }
 
     public enum TextVAlign

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 
@@ -29,6 +30,40 @@ namespace LibLbx
         }
 
         public Point GetPoint(int index) => poly.Points[index];
+
+        /// <summary>A line's two ends are its StartPoint and EndPoint handles.</summary>
+        public override int HitTest(Point point, IPtCanvas canvas, Size handleSize)
+        {
+            if (Shape == PolyShape.Line && poly.Points.Count >= 2)
+            {
+                foreach (var handle in new[] { HandleNumber.StartPoint, HandleNumber.EndPoint })
+                {
+                    var p = GetHandle(handle);
+                    if (Math.Abs(point.X - p.X) <= handleSize.Width / 2 && Math.Abs(point.Y - p.Y) <= handleSize.Height / 2) return (int)handle;
+                }
+                return Position.Contains(point) ? (int)HandleNumber.Center : 0;
+            }
+            return base.HitTest(point, canvas, handleSize);
+        }
+
+        public override Point GetHandle(HandleNumber handle)
+        {
+            if (handle == HandleNumber.StartPoint && poly.Points.Count > 0) return poly.Points[0];
+            if (handle == HandleNumber.EndPoint && poly.Points.Count > 0) return poly.Points[^1];
+            return base.GetHandle(handle);
+        }
+
+        public override void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point, SelectMode mode, bool isCtrlDown)
+        {
+            if ((handle == HandleNumber.StartPoint || handle == HandleNumber.EndPoint) && poly.Points.Count > 0)
+            {
+                poly.Points[handle == HandleNumber.StartPoint ? 0 : poly.Points.Count - 1] = point;
+                poly.Position = Rectangle.FromLTRB(poly.Points.Min(p => p.X), poly.Points.Min(p => p.Y), poly.Points.Max(p => p.X), poly.Points.Max(p => p.Y));
+                Modified();
+                return;
+            }
+            base.MoveHandleTo(canvas, handle, point, mode, isCtrlDown);
+        }
 
         public int PointCount
         {

@@ -98,10 +98,13 @@ namespace LibLbx
             if (lbx != null) lbx.Modified = true;
         }
 
-        public void MoveTo(int dx, int dy)
+        /// <summary>Moves by the offset; true when the object's position changed.</summary>
+        public bool MoveTo(int dx, int dy)
         {
+            var before = ptobj.Position;
             ptobj.MoveBy(dx, dy);
             Modified();
+            return ptobj.Position != before;
         }
 
         public void MoveTo(Rectangle rect)
@@ -135,7 +138,7 @@ namespace LibLbx
             return Rectangle.FromLTRB(Math.Min(l, rt), Math.Min(t, b), Math.Max(l, rt), Math.Max(t, b));
         }
 
-        public Point GetHandle(HandleNumber handle)
+        public virtual Point GetHandle(HandleNumber handle)
         {
             var r = Position;
             int h = (int)handle;

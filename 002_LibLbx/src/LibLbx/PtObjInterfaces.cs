@@ -20,7 +20,7 @@ namespace LibLbx
     Color PenColor { get; set; }
     Color BrushColor { get; set; }
     Color BackgroundColor { get; set; }
-    void MoveTo(int dx, int dy);
+    bool MoveTo(int dx, int dy);
     void MoveTo(Rectangle rect);
     void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point);
     void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point, SelectMode mode, bool isCtrlDown);
@@ -49,8 +49,8 @@ namespace LibLbx
     int SelectionEnd { get; set; }
     bool IsVertical { get; set; }
     bool IsAutoLen { get; }
-    bool IsEditing { get; }
-    bool IsUnsettled { get; }
+    bool IsEditing { get; set; }
+    bool IsUnsettled { get; set; }
     bool CanNumbering { get; }
     bool IsNumberingWithinSelection { get; }
     KumiPossibility CanKumimoji { get; }

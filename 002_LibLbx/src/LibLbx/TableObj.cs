@@ -75,6 +75,46 @@ namespace LibLbx
             Modified();
         }
 
+        /// <summary>
+        /// Inside the box: a border handle from FirstHandleOfTable on (the Columns + 1 vertical
+        /// borders first, then the Rows + 1 horizontal ones), else the cell's handle counted from
+        /// FirstHandleOfTableCell.
+        /// </summary>
+        public override int HitTest(Point point, IPtCanvas canvas, Size handleSize)
+        {
+            int hit = base.HitTest(point, canvas, handleSize);
+            if (hit != (int)HandleNumber.Center) return hit;
+            for (int i = 0, x = Position.Left; i <= table.Columns; x += i < table.Columns ? table.Widths[i] : 0, i++)
+                if (Math.Abs(point.X - x) <= handleSize.Width / 2) return (int)HandleNumber.FirstHandleOfTable + i;
+            for (int j = 0, y = Position.Top; j <= table.Rows; y += j < table.Rows ? table.Heights[j] : 0, j++)
+                if (Math.Abs(point.Y - y) <= handleSize.Height / 2) return (int)HandleNumber.FirstHandleOfTable + table.Columns + 1 + j;
+            var cell = table.CellAtPoint(point);
+            return cell == null ? hit : (int)HandleNumber.FirstHandleOfTableCell + AdrToHandle(cell.Address);
+        }
+
+        /// <summary>A border handle moves that border: the column or row before it takes the new size.</summary>
+        public override void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point, SelectMode mode, bool isCtrlDown)
+        {
+            int border = handle - HandleNumber.FirstHandleOfTable;
+            if (handle >= HandleNumber.FirstHandleOfTableCell || border < 0)
+            {
+                base.MoveHandleTo(canvas, handle, point, mode, isCtrlDown);
+                return;
+            }
+            if (border > table.Columns)
+            {
+                int row = border - table.Columns - 2;
+                if (row < 0) return;
+                int top = Position.Top + table.Heights.Take(row).Sum();
+                SetCellHeight(Rectangle.FromLTRB(0, row, table.Columns, row + 1), Math.Max(1, point.Y - top));
+            }
+            else if (border > 0)
+            {
+                int left = Position.Left + table.Widths.Take(border - 1).Sum();
+                SetCellWidth(Rectangle.FromLTRB(border - 1, 0, border, table.Rows), Math.Max(1, point.X - left));
+            }
+        }
+
         public void SetCellWidth(Rectangle range, int width)
         {
             for (int x = range.Left; x < range.Right; x++) table.Widths[x] = width;

@@ -55,9 +55,17 @@ namespace LibLbx
         }
 
         public bool IsAutoLen => TextProp.Control == TextControl.AutoLen;
-        public bool IsEditing => text.Editing;
-        /// <summary>The engine takes input as whole strings, so no input stays unsettled.</summary>
-        public bool IsUnsettled => false;
+        public bool IsEditing
+        {
+            get => text.Editing;
+            set => text.Editing = value;
+        }
+        /// <summary>A text placed at a free position stays unsettled until the editor settles it.</summary>
+        public bool IsUnsettled
+        {
+            get => text.Unsettled;
+            set => text.Unsettled = value;
+        }
         public bool CanNumbering => SelectedText.Length > 0 && SelectedText.All(char.IsAsciiDigit);
         public bool IsNumberingWithinSelection => text.Props.TryGetValue("Numbering", out var n) && SelectedText.Contains(n.Trim('"'));
         public KumiPossibility CanKumimoji => SelectedText.Length >= 2 && SelectedText.Length <= 5 ? KumiPossibility.CanKumi : KumiPossibility.Unset;
@@ -72,6 +80,16 @@ namespace LibLbx
         {
             get => text.Props.TryGetValue("EditOnPrintOrder", out var o) ? int.Parse(o) : 0;
             set => text.Props["EditOnPrintOrder"] = value.ToString();
+        }
+
+        /// <summary>While the text is edited, its body is no handle (0), so a press there sets the caret.</summary>
+        public override int HitTest(Point point, IPtCanvas canvas, Size handleSize)
+        {
+            int hit = base.HitTest(point, canvas, handleSize);
+            if (hit != (int)HandleNumber.Center || !text.Editing) return hit;
+            var body = Position;
+            body.Inflate(-handleSize.Width / 2, -handleSize.Height / 2);
+            return body.Contains(point) ? 0 : hit;
         }
 
         public FontProperty GetFontProperty() => Font;

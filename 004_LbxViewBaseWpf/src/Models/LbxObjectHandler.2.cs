@@ -56,8 +56,8 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler, IDisp
             _undoManager.CreatePotentialUndoPoint();
             // The new shape starts as a 1x1 rectangle at the start point. Subsequent moves grow it
             // by dragging the handle chosen below.
-            var resizingObj = _lbx.AddNewObject(CreatingShape!.Value.type, new(_creatingShapeStartPoint, new(1, 1)), false, true);
-            resizingObj.SetInitialValue(CreatingShape!.Value.shape, resizingObj.Position);
+            var resizingObj = _lbx.AddNewObject(CreatingShape.ObjectType, new(_creatingShapeStartPoint, new(1, 1)), false, true);
+            PtObjectUtil.SetInitialValue(resizingObj, CreatingShape.ShapeObjectType, resizingObj.Position);
             resizingObj.SetObjectName(_lbx);
             _onShapeCreationStarted?.Invoke(resizingObj);
             // The selection is cleared while a shape is being drawn. Only the new object is
@@ -70,7 +70,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler, IDisp
             // A line is dragged by its end point, since its start is fixed at the press location.
             // Every other shape is dragged by its center handle.
             _selectingHandle = new PtObjectHandle(
-                CreatingShape.Value.type == ObjectType.Line ? HandleNumber.EndPoint : HandleNumber.Center,
+                CreatingShape.ObjectType == ObjectType.Line ? HandleNumber.EndPoint : HandleNumber.Center,
                 resizingObj);
         }
         else

@@ -36,7 +36,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
     /// <returns></returns>
     public void MouseMove(Point point, bool isShiftDown, bool isCtrlDown)
     {
-        UpdateGuidelinePosition();//ガイドライン更新
+        UpdateGuidelinePosition(null, null);//ガイドライン更新
 
         GetLabelRectangle();
 

@@ -115,7 +115,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
             return;
         }
         _undoManager.RegisterUndoPoint();
-        ClipboardUtil.CopyPtObjects(_clipboard, _lbx, GetSelectedPtObjs(), isCutProcess: true);
+        ClipboardUtil.CopyPtObjects(_clipboard, _lbx, GetSelectedPtObjs(), isCut: true);
         RemoveSelectedObjects();
     }
 
@@ -130,7 +130,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
             }
             return;
         }
-        ClipboardUtil.CopyPtObjects(_clipboard, _lbx, GetSelectedPtObjs(), isCutProcess: false);
+        ClipboardUtil.CopyPtObjects(_clipboard, _lbx, GetSelectedPtObjs(), isCut: false);
     }
 
     public void PasteSelectedObjects()
@@ -325,6 +325,20 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
         // are created.
         var cellObjs = SelectedCells.Select(cell => cell.GetObject()).Where(obj => obj is not null);
         SelectedObjsInTable.ClearAndAddRange(cellObjs);
+    }
+    // Give each selected empty cell a text object, so that an edit of the selection reaches those
+    // cells too. The cells keep their size; the tables are laid out again when the scope ends.
+    public IDisposable CreateTextObjectsInSelectedEmptyCells()
+    {
+        var tableObj = SelectedTableObj;
+        var emptyCells = SelectedCells.Where(cell => cell.GetObject() is null).ToList();
+        if (tableObj is null || emptyCells.Count == 0)
+        {
+            return System.Reactive.Disposables.Disposable.Empty;
+        }
+        emptyCells.ForEach(cell => CreateTextObjPreservingCellSize(tableObj, cell));
+        UpdateSelectedObjsInTableCollection();
+        return System.Reactive.Disposables.Disposable.Create(UpdateCellObjsSize);
     }
 
     public bool CanMoveSelectedObjectsZOrder(MoveZOrderType type) => _lbx.CanMoveZOrder(type, SelectedObjects.ToArray());

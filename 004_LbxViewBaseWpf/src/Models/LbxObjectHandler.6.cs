@@ -204,7 +204,7 @@ namespace LbxViewBase.Wpf.Models {
 		public void KeyDown(Key key, bool isShiftDown, bool isCtrlDown, out bool isIgnored) {
 			isIgnored = true;
 			// Keys are ignored while a drag, a resize or a new object is still in progress.
-			if (CurrentState == ILbxObjectHandler.State.Created ||
+			if (CurrentState == ILbxObjectHandler.State.SelectingHandleOnObject ||
 			    CurrentState == ILbxObjectHandler.State.MovingObjects ||
 			    CurrentState == ILbxObjectHandler.State.ResizingObjects) {
 				return;
@@ -302,7 +302,7 @@ namespace LbxViewBase.Wpf.Models {
 
 		public void CirculateSelectingObject(bool inverse) {
 			IPtObj[] objs = _lbx.GetPtObjects();
-			if (objs.Length == 0 || CurrentState is not (ILbxObjectHandler.State.Created or ILbxObjectHandler.State.SelectedObjects)) {
+			if (objs.Length == 0 || CurrentState is not ILbxObjectHandler.State.SelectedObjects) {
 				return;
 			}
 

@@ -82,9 +82,9 @@ namespace LbxViewBase.Wpf.Models
         {
             // One undo point covers the whole add; registrations made inside InnerAddSheet are
             // suppressed, so a single undo removes the sheet and its settings together.
-            _ = _undoManager.RegisterUndoPoint();
+            _undoManager.RegisterUndoPoint();
 
-            _ = _undoManager.IgnoringRegisterUndoPointAction(() =>
+            _undoManager.IgnoringRegisterUndoPointAction(() =>
             {
                 InnerAddSheet();
             });
@@ -97,11 +97,11 @@ namespace LbxViewBase.Wpf.Models
         /// </summary>
         public void DuplicateSheet()
         {
-            _ = _undoManager.RegisterUndoPoint();
+            _undoManager.RegisterUndoPoint();
 
             // The local function below is invoked here, not the public method, so there is no
             // recursion.
-            _ = _undoManager.IgnoringRegisterUndoPointAction(DuplicateSheet);
+            _undoManager.IgnoringRegisterUndoPointAction(DuplicateSheet);
 
             SheetsChanged();
 
@@ -144,7 +144,7 @@ namespace LbxViewBase.Wpf.Models
 
         public void DeleteSheet()
         {
-            _ = _undoManager.RegisterUndoPoint();
+            _undoManager.RegisterUndoPoint();
 
             // Selection and state are cleared before the delete, so nothing still refers to
             // objects on the removed sheet.
@@ -157,7 +157,7 @@ namespace LbxViewBase.Wpf.Models
 
         public void MoveSheetTo(int index)
         {
-            _ = _undoManager.RegisterUndoPoint();
+            _undoManager.RegisterUndoPoint();
 
             _lbx.LayoutSheetMoveTo((uint)index);
 
@@ -178,7 +178,7 @@ namespace LbxViewBase.Wpf.Models
         /// </summary>
         public void InsertFavoritesAtEnd(IEnumerable<byte[]> objectDataList)
         {
-            _ = _undoManager.RegisterUndoPoint();
+            _undoManager.RegisterUndoPoint();
 
             Rectangle sheetPrintableRect = Rectangle.Empty;
             _ = _lbx.GetPrintableRect(ref sheetPrintableRect);
@@ -239,7 +239,7 @@ namespace LbxViewBase.Wpf.Models
 
         private void RenameImportedFavoriteObjects(IPtObj[] importedObjs)
         {
-            foreach (IPtObj importedObj in PtObjectUtil.EnumerateAllPtObjects(importedObjs, traverseInRecursive: true, traverseInGroup: false, traverseInTable: false, traverseInGroupedTable: true))
+            foreach (IPtObj importedObj in PtObjectUtil.EnumerateAllPtObjects(importedObjs))
             {
                 PtObjectUtil.SetObjectName(importedObj, _lbx);
             }
@@ -260,27 +260,22 @@ namespace LbxViewBase.Wpf.Models
             // These are linked objects nested inside groups or grouped tables, excluding the top
             // level. Their links are removed rather than rebuilt.
             IPtObj[] importedObjsIncludeLinkId = [..
-                PtObjectUtil.EnumerateAllPtObjects(
-                        importedObjs,
-                        traverseInRecursive: true,
-                        traverseInGroup: false,
-                        traverseInTable: false,
-                        traverseInGroupedTable: true)
+                PtObjectUtil.EnumerateAllPtObjects(importedObjs)
                     .Except(importedObjs)
                     .Where(o => o.LinkState != LinkStatus.None)
             ];
 
             if (importedObjsIncludeLinkId.Length > 0)
             {
-                _ = _lbx.LayoutUnLink(importedObjsIncludeLinkId);
+                _lbx.LayoutUnLink(importedObjsIncludeLinkId);
             }
 
             foreach (IPtObj[] linkedObjs in importedObjsHasLinkId)
             {
                 // Unlinking before linking clears the link state carried over from the saved data,
                 // so that the link is rebuilt among the objects just imported.
-                _ = _lbx.LayoutUnLink(linkedObjs);
-                _ = _lbx.LayoutLink(linkedObjs);
+                _lbx.LayoutUnLink(linkedObjs);
+                _lbx.LayoutLink(linkedObjs);
             }
         }
 
@@ -300,7 +295,7 @@ namespace LbxViewBase.Wpf.Models
 
             Point lpCanvasPosition = _dpToLpConverter.Invoke(dpCanvasPosition);
 
-            _ = _undoManager.RegisterUndoPoint();
+            _undoManager.RegisterUndoPoint();
 
             bool isPortrait = IsLbxPortrait.Value;
 

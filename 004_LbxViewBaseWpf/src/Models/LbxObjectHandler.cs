@@ -168,7 +168,7 @@ namespace LbxViewBase.Wpf.Models
                         IsCreatingShape = false;
                         DraggingAreaToInsertText = null;
                         break;
-                    case ILbxObjectHandler.State.InsertText or ILbxObjectHandler.State.DrawRectangle:
+                    case ILbxObjectHandler.State.SelectedToInsertHorizontalText or ILbxObjectHandler.State.SelectedToInsertVerticalText:
                         // Entering text insertion or rectangle drawing drops any earlier press
                         // point, so the next mouse-down starts a new drag area instead of
                         // extending a stale one.
@@ -199,7 +199,7 @@ namespace LbxViewBase.Wpf.Models
             set => SetProperty(ref _isCreatingShape, value);
         }
 
-        public (ObjectType objectType, ILbxObjectHandler.ShapeObjectType createObjectType) CreatingShape { get; private set; }
+        public (ObjectType ObjectType, ILbxObjectHandler.ShapeObjectType ShapeObjectType) CreatingShape { get; private set; }
         public Rectangle RectResized
         {
             // The resize rectangle is only exposed while the tape length is being dragged; in any

@@ -686,7 +686,7 @@ internal partial class LbxObjectHandler
         _isNumberSeparator = isNumberSeparator;
         _isShowObjectFrame = isShowObjectFrame;
         _isShowAttributeIcon = isShowAttributeIcon;
-        _isAlignToGuides = isAlignToGuidesByAlignment;
+        _isAlignToGuides = isAlignToGuides;
         _isAutoResize = isAutoResize;
         UpdateMergeObjectsData();
     }

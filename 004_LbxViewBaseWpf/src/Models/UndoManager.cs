@@ -1,4 +1,5 @@
 using LibLbx;
+using System.IO;
 
 namespace LbxViewBase.Wpf.Models;
 

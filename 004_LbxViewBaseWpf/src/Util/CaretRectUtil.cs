@@ -4,7 +4,7 @@ namespace LbxViewBase.Wpf.Util;
 
 public static class CaretRectUtil
 {
-    public static System.Drawing.Rectangle FitInsideCell(System.Drawing.Rectangle caretRect, System.Drawing.Rectangle cellRect)
+    public static System.Drawing.Rectangle FitInsideCell(this System.Drawing.Rectangle caretRect, System.Drawing.Rectangle cellRect)
     {
         // The cell may have a negative width or height, so it is normalized before its Y and
         // Bottom are compared.

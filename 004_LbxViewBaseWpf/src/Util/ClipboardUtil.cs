@@ -90,13 +90,13 @@ public static class ClipboardUtil
         }
 
         // Tells whether the layout already holds a cable wrap object before the import adds more.
-        var hasCableWrapObjs = lbx.GetPtObjects().OfType<CableWrapObj>().Any();
+        var hasCableWrapObjs = lbx.GetPtObjects().OfType<ICableObj>().Any(obj => obj.GetProperties().Type == CableType.Wrap);
         IPtObj[] maybeCableWrapObjs = null;
         if (lbx.ImportObjects(rawValue, ref maybeCableWrapObjs))
         {
             // A layout may not receive a second set of cable wrap objects. Everything just
             // imported is removed, and nothing is pasted.
-            if (hasCableWrapObjs && maybeCableWrapObjs.OfType<CableWrapObj>().Any())
+            if (hasCableWrapObjs && maybeCableWrapObjs.OfType<ICableObj>().Any(obj => obj.GetProperties().Type == CableType.Wrap))
             {
                 foreach (var obj in maybeCableWrapObjs)
                 {

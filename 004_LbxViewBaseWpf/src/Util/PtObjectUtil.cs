@@ -91,7 +91,7 @@ public static class PtObjectUtil
                 break;
             case IDateTimeObj dateTimeObj:
                 var dateTimeProperty = dateTimeObj.GetDateTimeProperty();
-                dateTimeProperty.Mode = DateTimeMode.OrderDeadline;
+                dateTimeProperty.Mode = DateTimeMode.Date;
                 dateTimeProperty.Format = 25;
                 dateTimeProperty.AdditionPeriod = 0;
                 dateTimeProperty.IsAddition = true;
@@ -228,7 +228,7 @@ public static class PtObjectUtil
     /// <summary>
     /// Names the object as its type plus a number that increases per label, for example Text3.
     /// </summary>
-    public static void SetObjectName(IPtObj ptObj, ILbx lbx)
+    public static void SetObjectName(this IPtObj ptObj, ILbx lbx)
     {
         if (lbx == null)
         {
@@ -319,7 +319,7 @@ public static class PtObjectUtil
         return table.GetRangeObjects(new(new Point(1, 1), table.Size));
     }
 
-    public static IEnumerable<IPtObj> EnumerateAllPtObjects(ILbx lbx)
+    public static IEnumerable<IPtObj> EnumerateAllPtObjects(this ILbx lbx)
     {
         return EnumerateAllPtObjects(lbx.GetPtObjects());
     }

@@ -41,7 +41,7 @@ public static class RectangleUtil
     /// <summary>
     /// 矩形の幅や高さが負の値になっていないかチェックし、負の値になっている場合は補正する
     /// </summary>
-    public static Rectangle Normalize(Rectangle rect)
+    public static Rectangle Normalize(this Rectangle rect)
     {
         // Rebuilds the rectangle from its edges so that left/top take the smaller values. Example:
         // X=10, Width=-4 gives X=6, Width=4.

@@ -131,7 +131,7 @@ public partial class LbxView : UserControl
         targetRect.Offset(64, 64);
         switch (e.ScrollMode)
         {
-            case ScrollMode.TopLeftEdge:
+            case ObjectScrollMode.TopLeft:
                 ScrollToRectFromTopLeft(targetRect, 24);
                 break;
             default:
