@@ -38,6 +38,11 @@ public interface ILbxObjectHandler : INotifyPropertyChanged, IDisposable
         DraggingEditingTextToResize,
         SelectedToInsertHorizontalText,
         SelectedToInsertVerticalText,
+        // States of the app's sheet renaming and print flow; the handler does not enter them itself.
+        Rename,
+        SheetSetting,
+        HasBeenPrinted,
+        IsEditing,
     }
 
     enum TapeState

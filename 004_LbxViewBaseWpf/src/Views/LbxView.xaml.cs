@@ -33,9 +33,8 @@ public partial class LbxView : UserControl
     #region Constructor
 
     /// <summary>
-    /// Everything after the DataContext check only runs if a LbxViewModel is already the
-    /// DataContext when the constructor runs. Otherwise the IME editor, caret element and custom
-    /// cursors stay null, and the focus handlers and ChangeMouseCursor would then dereference null.
+    /// Everything after the DataContext check needs the LbxViewModel as DataContext; the XAML's
+    /// AutoWireViewModel sets it during InitializeComponent.
     /// </summary>
     public LbxView()
     {
@@ -451,6 +450,39 @@ public partial class LbxView : UserControl
 
         vm.MouseUp(e);
         Canvas.ReleaseMouseCapture();
+    }
+
+    // The events below hand their arguments on to the view model's commands.
+
+    private void Canvas_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+        if (e.ClickCount == 2 && DataContext is LbxViewModel vm)
+            vm.CanvasMouseDoubleClickCommand.Execute(e);
+    }
+
+    /// <summary>
+    /// A capture lost during a drag (another window took the mouse) ends the drag as a release
+    /// would; the loss after Canvas_PreviewMouseUp's own release finds no drag left.
+    /// </summary>
+    private void Canvas_LostMouseCapture(object sender, MouseEventArgs e)
+    {
+        if (DataContext is LbxViewModel { IsDragging: true } vm)
+            vm.CanvasLostMouseCaptureCommand.Execute(e);
+    }
+
+    private void XMainScrollViewer_Drop(object sender, DragEventArgs e)
+    {
+        (DataContext as LbxViewModel)?.DropCommand.Execute(e);
+    }
+
+    private void XMainScrollViewer_DragOver(object sender, DragEventArgs e)
+    {
+        (DataContext as LbxViewModel)?.DragOverCommand.Execute(e);
+    }
+
+    private void XMainScrollViewer_DragLeave(object sender, DragEventArgs e)
+    {
+        (DataContext as LbxViewModel)?.DragLeaveCommand.Execute(e);
     }
 
     #endregion

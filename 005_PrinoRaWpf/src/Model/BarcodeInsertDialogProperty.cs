@@ -240,7 +240,7 @@ public class BarcodeInsertDialogProperty : IDisposable
         }
 
         // The original editor is put back into its normal state before the object is added.
-        _originalHandler.CurrentState = ILbxObjectHandler.State.Normal;
+        _originalHandler.CurrentState = ILbxObjectHandler.State.None;
         // Adding the barcode, merging its field and selecting it are grouped into one undo step,
         // so a single undo removes the whole insertion.
         _originalHandler.MergeRegisterUndoPointAction(() =>

@@ -48,7 +48,7 @@ public class EditLayoutCounter : IDisposable
         switch (e.Type)
         {
             // 変更を加えた場合
-            case UndoRedoHistoryChangedEventArgs.TriggerType.Add:
+            case UndoRedoHistoryChangedEventArgs.TriggerType.Register:
                 _counter++;
                 break;
 

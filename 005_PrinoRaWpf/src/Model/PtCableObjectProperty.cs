@@ -584,10 +584,10 @@ public class PtCableObjectProperty : BindableBase, IDisposable
 
         // Leaves table editing before the object is changed while cells are selected;
         // UpdateSelectedCells restores the selection afterwards.
-        if (_lbxObjectHandler.CurrentState == ILbxObjectHandler.State.EditTable &&
+        if (_lbxObjectHandler.CurrentState == ILbxObjectHandler.State.SelectingTableCells &&
             _lbxObjectHandler.SelectedCells.Count > 0)
         {
-            _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.Free;
+            _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.SelectedObjects;
         }
 
         process(SelectedCableObject);

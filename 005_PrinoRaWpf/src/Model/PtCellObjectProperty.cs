@@ -99,7 +99,7 @@ public class PtCellObjectProperty : BindableBase, IDisposable
     {
       return false;
     }
-    _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.Select;
+    _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.SelectingTableCells;
 
     if (type == CellContentType.Text)
     {
@@ -116,7 +116,7 @@ public class PtCellObjectProperty : BindableBase, IDisposable
       PtObjectUtil.SetObjectName(textObj, _lbxObjectHandler.Lbx);
       InitPtObjUtil.ApplyCellTextDefaultSettings(textObj, _lbxObjectHandler.Lbx, _applicationInfoService);
       _lbxObjectHandler.SelectedObjsInTable.ClearAndAdd(textObj);
-      _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.EditText;
+      _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.EditingText;
       _lbxObjectHandler.IsRerenderRequired.Value = true;
       return true;
     }

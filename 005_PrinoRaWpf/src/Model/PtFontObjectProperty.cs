@@ -934,10 +934,7 @@ public class PtFontObjectProperty : BindableBase, IDisposable
         RaisePropertyChanged(nameof(IsChangeFontStyleEnabled));
     }
 
-    private bool IsCurrentStateEditingText => _lbxObjectHandler!.CurrentState is LbxViewBase.Wpf.Models.ILbxObjectHandler.State.CreatedTextObject
-                or LbxViewBase.Wpf.Models.ILbxObjectHandler.State.EditTextObjectWithKeyPress
-                or LbxViewBase.Wpf.Models.ILbxObjectHandler.State.EditTextObjectWithButtonPress
-                or LbxViewBase.Wpf.Models.ILbxObjectHandler.State.EditTextObject;
+    private bool IsCurrentStateEditingText => _lbxObjectHandler!.IsTextEditingState;
 
     private bool IsSelectAllOnEditingText => UpdateSelectAllOnEditingText();
 

@@ -334,9 +334,9 @@ public class PtObjectExtendedProperty : BindableBase, IDisposable
             ptObj.SetExtraProperty(extraProperty);
             // Locking an object while its text is being edited moves the editor out of text
             // editing.
-            if (isEnabled && _lbxObjectHandler!.CurrentState == ILbxObjectHandler.State.EditText)
+            if (isEnabled && _lbxObjectHandler!.CurrentState == ILbxObjectHandler.State.EditingText)
             {
-                _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.ManipulatedObject;
+                _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.SelectedObjects;
             }
         });
 

@@ -475,11 +475,7 @@ public class PtObjectLayoutProperty : BindableBase, IDisposable
     /// </summary>
     private bool IsMoveZOrderEnabled => _lbxObjectHandler.SelectedCells.Count == 0 && !IsCurrentStateEditingText;
 
-    private bool IsCurrentStateEditingText =>
-        _lbxObjectHandler.CurrentState == ILbxObjectHandler.State.TextEditing ||
-        _lbxObjectHandler.CurrentState == ILbxObjectHandler.State.SelectingCellText ||
-        _lbxObjectHandler.CurrentState == ILbxObjectHandler.State.FocusCellText ||
-        _lbxObjectHandler.CurrentState == ILbxObjectHandler.State.SelectingText;
+    private bool IsCurrentStateEditingText => _lbxObjectHandler.IsTextEditingState;
 
     public void MoveZOrderForeground()
     {

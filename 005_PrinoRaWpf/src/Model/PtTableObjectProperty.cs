@@ -168,7 +168,7 @@ public class PtTableObjectProperty : BindableBase, IDisposable
         // from the current selected cells.
         var list = GetSingleSortCellList(type);
 
-        _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.TableSelected;
+        _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.SelectedObjects;
         // Selection updates are suppressed while cells are cleared and re-added, so listeners see
         // one change rather than one per cell.
         using (_lbxObjectHandler.SelectedCells.StopUpdating())
@@ -226,7 +226,7 @@ public class PtTableObjectProperty : BindableBase, IDisposable
 
         var list = GetSingleSortCellList(type);
 
-        _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.Processing;
+        _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.SelectedObjects;
         _lbxObjectHandler.SelectedCells.Clear();
         foreach (var ptTableCell in list)
         {
@@ -256,7 +256,7 @@ public class PtTableObjectProperty : BindableBase, IDisposable
         // need no +1. This differs from SelectedCellRangeIsRect, which uses inclusive ends.
         var maxX = selectedCells.Max(cell => cell.Address.X + cell.Span.Width);
         var maxY = selectedCells.Max(cell => cell.Address.Y + cell.Span.Height);
-        _lbxObjectHandler.CurrentState =ILbxObjectHandler.State.TableSelected;
+        _lbxObjectHandler.CurrentState =ILbxObjectHandler.State.SelectedObjects;
         _lbxObjectHandler.SelectedCells.Clear();
         var rect = new Rectangle(minX, minY, maxX - minX, maxY - minY);
         if (isMerge)

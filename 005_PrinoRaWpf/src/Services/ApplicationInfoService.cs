@@ -174,7 +174,7 @@ public class ApplicationInfoService : MutexHandlingBase, IApplicationInfoService
 	}
 
 	public TextClickBehavior GetTextClickBehavior() =>
-		(GetApplicationInfo() is ApplicationInfo x) ? x.Preference.General.TextClickAction : TextClickBehavior.ShowTextInputDialog;
+		(GetApplicationInfo() is ApplicationInfo x) ? x.Preference.General.TextClickAction : TextClickBehavior.Select;
 
 	public string? GetFontName(PtObjectType ptObjectType)
 	{

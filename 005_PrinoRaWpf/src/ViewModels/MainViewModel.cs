@@ -363,9 +363,9 @@ namespace PrinoRa.Wpf.ViewModels
                 // moving state after the title changes.
                 _lbxFileOperator.Saved += (_, filePath) =>
                 {
-                    if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.Moving)
+                    if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.MovingObjects)
                     {
-                        _lbxObjectHandler.CurrentState = LbxViewBase.Wpf.Models.ILbxObjectHandler.State.Selecting;
+                        _lbxObjectHandler.CurrentState = LbxViewBase.Wpf.Models.ILbxObjectHandler.State.SelectingObjects;
                     }
                     UpdateTitle(filePath);
                 };
@@ -377,7 +377,7 @@ namespace PrinoRa.Wpf.ViewModels
                     _applicationInfoService.AddOrChangeLatestFileAccessInfo(new LbxFileAccessInfo() { Path = _currentLayoutPath, AccessOrPrintDate = DateTime.Now });
                 }
 
-                var displayUnit = _applicationInfoService.GetUnit() == DisplayUnit.Mm ? LbxViewUnit.Millimeter : LbxViewUnit.Inch;
+                var displayUnit = _applicationInfoService.GetUnit() == DisplayUnit.Mm ? LbxViewUnit.Mm : LbxViewUnit.Inch;
                 var lbxViewPreferences = new LbxViewPreferences(displayUnit);
 
                 _numberingProperty = new NumberingProperty().AddTo(_disposables);
@@ -531,7 +531,7 @@ namespace PrinoRa.Wpf.ViewModels
                 operationDelegate.ShowEditErrorRequested.Subscribe(errorType =>
                 {
 	                string errorMessage;
-	                if (errorType == LbxEditErrorType.CutlineSpaceNarrow)
+	                if (errorType == LbxEditErrorType.CutlineMoveError)
 		                errorMessage = Resource.MsgCutlineSpaceNarrowError;
 	                else
 		                errorMessage = Resource.MsgCutlineSpaceNarrowError;
@@ -598,9 +598,9 @@ namespace PrinoRa.Wpf.ViewModels
             ClosingCommand = new DelegateCommand<CancelEventArgs>(e =>
             {
                 var isPrinterAvailable = _printerFactoryService.Get(_lbxObjectHandler.Lbx.CurrentPrinterName).IsAvailableNow();
-                if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.Moving)
+                if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.MovingObjects)
                 {
-                    _lbxObjectHandler.CurrentState = LbxViewBase.Wpf.Models.ILbxObjectHandler.State.Selecting;
+                    _lbxObjectHandler.CurrentState = LbxViewBase.Wpf.Models.ILbxObjectHandler.State.SelectingObjects;
                 }
                 if (_lbxFileOperator.ShouldShowFileNotSaveDialog() && !_lbxFileOperator.ShowFileNotSaveDialog(this, isPrinterAvailable))
                 {
@@ -623,8 +623,8 @@ namespace PrinoRa.Wpf.ViewModels
                     case Key.Escape:
                         // Escape first leaves insert mode. Otherwise it cancels a shape being
                         // drawn. In any other state the key is left unhandled.
-                        if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.InsertingText
-                            || _lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.InsertingShape)
+                        if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.SelectedToInsertHorizontalText
+                            || _lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.SelectedToInsertVerticalText)
                         {
                             _lbxObjectHandler.CurrentState = LbxViewBase.Wpf.Models.ILbxObjectHandler.State.None;
                             e.Handled = true;
@@ -734,12 +734,10 @@ namespace PrinoRa.Wpf.ViewModels
                 // Undo and redo are ignored during database import and while the tape or cutline
                 // image is being dragged, so the undo history is not changed mid-operation. A
                 // redraw follows each one.
-                if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.ImportingDatabase)
-                    return;
                 
-                if (_lbxObjectHandler.CurrentTapeState == LbxViewBase.Wpf.Models.ILbxObjectHandler.TapeState.MovingTapeImage)
+                if (_lbxObjectHandler.CurrentTapeState == LbxViewBase.Wpf.Models.ILbxObjectHandler.TapeState.ResizingTapeLength)
                     return;
-                if (_lbxObjectHandler.CurrentCutlineState == LbxViewBase.Wpf.Models.ILbxObjectHandler.CutlineState.MovingCutlineImage)
+                if (_lbxObjectHandler.CurrentCutlineState == LbxViewBase.Wpf.Models.ILbxObjectHandler.CutlineState.MovingCutline)
                     return;
                 
                 _undoManager.Undo();
@@ -747,12 +745,10 @@ namespace PrinoRa.Wpf.ViewModels
             });
             KeyGesture_Redo = new DelegateCommand(() =>
             {
-                if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.ImportingDatabase)
-                    return;
                 
-                if (_lbxObjectHandler.CurrentTapeState == LbxViewBase.Wpf.Models.ILbxObjectHandler.TapeState.MovingTapeImage)
+                if (_lbxObjectHandler.CurrentTapeState == LbxViewBase.Wpf.Models.ILbxObjectHandler.TapeState.ResizingTapeLength)
                     return;
-                if (_lbxObjectHandler.CurrentCutlineState == LbxViewBase.Wpf.Models.ILbxObjectHandler.CutlineState.MovingCutlineImage)
+                if (_lbxObjectHandler.CurrentCutlineState == LbxViewBase.Wpf.Models.ILbxObjectHandler.CutlineState.MovingCutline)
                     return;
                 
                 _undoManager.Redo();

@@ -712,7 +712,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
             {
                 applicationInfoService.SetTextInsertMethod(PopupObjectInfo.ObjectId.Fixed_Text);
                 _selectedTextInsertMethod.Value = PopupObjectInfo.ObjectId.Fixed_Text;
-                ILbxObjectHandler.ShapeObjectType shapeType = ILbxObjectHandler.ShapeObjectType.rectangle;
+                ILbxObjectHandler.ShapeObjectType shapeType = ILbxObjectHandler.ShapeObjectType.Rectangle;
                 PopupObjectInfo.ObjectId objectType = PopupObjectInfo.ObjectId.Fixed_Text;
                 InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Text,
                     _lbxObjectHandler, shapeType, objectType, applicationInfoService);
@@ -721,35 +721,35 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
             applicationInfoService.SetTextInsertMethod(info.Id);
             _selectedTextInsertMethod.Value = info.Id;
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Text,
-                _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.rectangle, info.Id, applicationInfoService);
+                _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.Rectangle, info.Id, applicationInfoService);
         });
 
         // 枠線追加
         InsertFrameCommand = new DelegateCommand(() =>
         {
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Frame, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
+                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
         });
 
         // クリップアート追加
         InsertClipArtCommand = new DelegateCommand(() =>
         {
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Clipart, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
+                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
         });
 
         // 背景画像追加
         InsertImageCommand = new DelegateCommand(() =>
         {
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Image, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
+                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
         });
 
         // 線追加
         InsertLineCommand = new DelegateCommand(() =>
         {
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Line, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.rectangle, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
+                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
         });
 
         // 四角形追加
@@ -760,7 +760,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
             applicationInfoService.SetShapeInsertMethod(PopupObjectInfo.ObjectId.Rectangle);
             _selectedShapeInsertMethod.Value = PopupObjectInfo.ObjectId.Rectangle;
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Shape, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.rectangle_bold, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
+                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
         });
 
         // 角丸四角形追加
@@ -769,7 +769,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
             applicationInfoService.SetShapeInsertMethod(PopupObjectInfo.ObjectId.Rounded_Rectangle);
             _selectedShapeInsertMethod.Value = PopupObjectInfo.ObjectId.Rounded_Rectangle;
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Shape, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.roundrect, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
+                ILbxObjectHandler.ShapeObjectType.RoundRectangle, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
         });
 
         // 楕円追加
@@ -778,14 +778,14 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
             applicationInfoService.SetShapeInsertMethod(PopupObjectInfo.ObjectId.Ellipse);
             _selectedShapeInsertMethod.Value = PopupObjectInfo.ObjectId.Ellipse;
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Shape, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.roundrect_bold, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
+                ILbxObjectHandler.ShapeObjectType.Ellipse, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
         });
 
         // 表追加
         InsertTableCommand = new DelegateCommand(() =>
         {
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Table, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
+                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text);
         });
 
         // バーコード追加
@@ -803,7 +803,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         InsertDataTimeCommand = new DelegateCommand(() =>
         {
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.DateTime, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.rectangle, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
+                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
         });
 
         #endregion

@@ -157,7 +157,7 @@ public class ObjectListViewModel : BindableBase, INavigationAware, IDisposable
                     {
                         _isUpdatingSelectedObjects = false;
                     }
-                    _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.ObjectEdit;
+                    _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.SelectedObjects;
                     _lbxObjectHandler.IsRerenderRequired.Value = true;
                     FocusView();
                 }

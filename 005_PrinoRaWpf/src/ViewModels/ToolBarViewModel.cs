@@ -162,7 +162,7 @@ namespace PrinoRa.Wpf.ViewModels
                 UpdateContinuousTextInsertState();
                 InitPtObjUtil.AddNewObj(ObjectType.Text, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.Line,
                     info.Id, _applicationInfoService);
-                UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.Base);
+                UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.None);
             });
 
             EnableContinuousInsertModeCommand = new DelegateCommand<PopupObjectInfo>(EnableContinuousInsertMode);
@@ -337,7 +337,7 @@ namespace PrinoRa.Wpf.ViewModels
                     _lbxObjectHandlerDisposables[i].Disposable = Disposable.Empty;
                 }
 
-                UpdateTextInsertButtonState(ILbxObjectHandler.State.Base);
+                UpdateTextInsertButtonState(ILbxObjectHandler.State.None);
                 return;
             }
 
@@ -381,7 +381,7 @@ namespace PrinoRa.Wpf.ViewModels
                             // A finished shape leaves the handler in Selected only when it was
                             // really drawn; any other state counts as abandoned and ends
                             // continuous mode instead of starting another shape.
-                            if (_lbxObjectHandler.CurrentState == ILbxObjectHandler.State.Selected)
+                            if (_lbxObjectHandler.CurrentState == ILbxObjectHandler.State.SelectedObjects)
                             {
                                 InsertLine();
                             }
@@ -392,7 +392,7 @@ namespace PrinoRa.Wpf.ViewModels
                         }
                         else if (ActiveContinuousInsertMode.Value == ContinuousInsertMode.Shape)
                         {
-                            if (_lbxObjectHandler.CurrentState == ILbxObjectHandler.State.Selected)
+                            if (_lbxObjectHandler.CurrentState == ILbxObjectHandler.State.SelectedObjects)
                             {
                                 InsertShape(SelectedShapeObjectInfo.Value);
                             }
@@ -436,14 +436,14 @@ namespace PrinoRa.Wpf.ViewModels
 
             // Cancelling while a text placement is pending returns the handler to Base; the state
             // subscription then refreshes the buttons, so the explicit update is skipped.
-            if (_lbxObjectHandler?.CurrentState is ILbxObjectHandler.State.Text_Horizontal
-                or ILbxObjectHandler.State.Text_Vertical)
+            if (_lbxObjectHandler?.CurrentState is ILbxObjectHandler.State.SelectedToInsertHorizontalText
+                or ILbxObjectHandler.State.SelectedToInsertVerticalText)
             {
-                _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.Base;
+                _lbxObjectHandler.CurrentState = ILbxObjectHandler.State.None;
                 return;
             }
 
-            UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.Base);
+            UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.None);
         }
 
         public void EnableContinuousLineInsertMode()
@@ -491,8 +491,8 @@ namespace PrinoRa.Wpf.ViewModels
             // Only the three shapes this toolbar can insert are cancelled; a pending line is left
             // to the line cancel.
             var isCreatingSupportedShape = _lbxObjectHandler?.IsCreatingShape == true &&
-                                           (_lbxObjectHandler.CreatingShape.Item2 == ILbxObjectHandler.ShapeObjectType.Rect ||
-                                            _lbxObjectHandler.CreatingShape.Item2 == ILbxObjectHandler.ShapeObjectType.RoundedRect ||
+                                           (_lbxObjectHandler.CreatingShape.Item2 == ILbxObjectHandler.ShapeObjectType.Rectangle ||
+                                            _lbxObjectHandler.CreatingShape.Item2 == ILbxObjectHandler.ShapeObjectType.RoundRectangle ||
                                             _lbxObjectHandler.CreatingShape.Item2 == ILbxObjectHandler.ShapeObjectType.Ellipse);
 
             // CancelCreatingShape raises the IsCreatingShape change, whose handler refreshes the
@@ -522,13 +522,13 @@ namespace PrinoRa.Wpf.ViewModels
 
                 // A new text placement starts only from Base, so enabling the mode while the user
                 // is editing or placing does not interrupt it.
-                if (_lbxObjectHandler?.CurrentState == ILbxObjectHandler.State.Base)
+                if (_lbxObjectHandler?.CurrentState == ILbxObjectHandler.State.None)
                 {
                     InitPtObjUtil.AddNewObj(ObjectType.Text, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.Line,
                         info.Id, _applicationInfoService);
                 }
 
-                UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.Base);
+                UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.None);
                 return;
             }
 
@@ -563,7 +563,7 @@ namespace PrinoRa.Wpf.ViewModels
             _lbxObjectHandler.ContinuousTextInsertState =
                 ActiveContinuousInsertMode.Value == ContinuousInsertMode.Text
                     ? GetTextInsertState(SelectedTextObjectInfo.Value)
-                    : ILbxObjectHandler.State.Base;
+                    : ILbxObjectHandler.State.None;
         }
 
         private void UpdateTextInsertButtonState(ILbxObjectHandler.State state)
@@ -571,9 +571,9 @@ namespace PrinoRa.Wpf.ViewModels
             IsContinuousTextInsertMode.Value = ActiveContinuousInsertMode.Value == ContinuousInsertMode.Text;
             // The button stays pressed during editing only in continuous mode, because the editing
             // then belongs to a repeated placement.
-            IsTextInserting.Value = state is ILbxObjectHandler.State.Text_Horizontal or ILbxObjectHandler.State.Text_Vertical
+            IsTextInserting.Value = state is ILbxObjectHandler.State.SelectedToInsertHorizontalText or ILbxObjectHandler.State.SelectedToInsertVerticalText
                                     || (ActiveContinuousInsertMode.Value == ContinuousInsertMode.Text
-                                        && state == ILbxObjectHandler.State.TextEditMode);
+                                        && state == ILbxObjectHandler.State.EditingText);
         }
 
         private void UpdateShapeInsertButtonState()
@@ -585,8 +585,8 @@ namespace PrinoRa.Wpf.ViewModels
             // three shapes is being drawn.
             IsShapeInserting.Value = ActiveContinuousInsertMode.Value == ContinuousInsertMode.Shape ||
                                      (isCreatingShape &&
-                                      creatingShape is ILbxObjectHandler.ShapeObjectType.Rect
-                                          or ILbxObjectHandler.ShapeObjectType.RoundedRect
+                                      creatingShape is ILbxObjectHandler.ShapeObjectType.Rectangle
+                                          or ILbxObjectHandler.ShapeObjectType.RoundRectangle
                                           or ILbxObjectHandler.ShapeObjectType.Ellipse);
             IsContinuousShapeInsertMode.Value = ActiveContinuousInsertMode.Value == ContinuousInsertMode.Shape;
             IsContinuousLineInsertMode.Value = ActiveContinuousInsertMode.Value == ContinuousInsertMode.Line;
@@ -606,8 +606,8 @@ namespace PrinoRa.Wpf.ViewModels
 
             // In continuous text mode, returning to Base straight from a text placement state (not
             // from editing) means placement was abandoned, so the mode ends.
-            if (currentState == ILbxObjectHandler.State.Base &&
-                previousState is ILbxObjectHandler.State.Text_Horizontal or ILbxObjectHandler.State.Text_Vertical)
+            if (currentState == ILbxObjectHandler.State.None &&
+                previousState is ILbxObjectHandler.State.SelectedToInsertHorizontalText or ILbxObjectHandler.State.SelectedToInsertVerticalText)
             {
                 return true;
             }
@@ -615,10 +615,10 @@ namespace PrinoRa.Wpf.ViewModels
             // Leaving text editing for anything other than further editing or another text
             // placement also ends continuous text mode; moving on to the next placement keeps it
             // alive.
-            return previousState == ILbxObjectHandler.State.TextEditMode
-                   && currentState != ILbxObjectHandler.State.TextEditMode
-                   && currentState != ILbxObjectHandler.State.Text_Horizontal
-                   && currentState != ILbxObjectHandler.State.Text_Vertical;
+            return previousState == ILbxObjectHandler.State.EditingText
+                   && currentState != ILbxObjectHandler.State.EditingText
+                   && currentState != ILbxObjectHandler.State.SelectedToInsertHorizontalText
+                   && currentState != ILbxObjectHandler.State.SelectedToInsertVerticalText;
         }
 
         private void UpdateSelectedTextObjectInfo(PopupObjectInfo.ObjectId objectId)
@@ -632,7 +632,7 @@ namespace PrinoRa.Wpf.ViewModels
 
             SelectedTextObjectInfo.Value = info;
             UpdateContinuousTextInsertState();
-            UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.Base);
+            UpdateTextInsertButtonState(_lbxObjectHandler?.CurrentState ?? ILbxObjectHandler.State.None);
         }
 
         private void UpdateSelectedShapeObjectInfo(PopupObjectInfo.ObjectId objectId)
@@ -656,9 +656,9 @@ namespace PrinoRa.Wpf.ViewModels
         {
             return info?.Id switch
             {
-                PopupObjectInfo.ObjectId.Horizontal_Text => ILbxObjectHandler.State.Text_Horizontal,
-                PopupObjectInfo.ObjectId.Vertical_Text => ILbxObjectHandler.State.Text_Vertical,
-                _ => ILbxObjectHandler.State.Base
+                PopupObjectInfo.ObjectId.Horizontal_Text => ILbxObjectHandler.State.SelectedToInsertHorizontalText,
+                PopupObjectInfo.ObjectId.Vertical_Text => ILbxObjectHandler.State.SelectedToInsertVerticalText,
+                _ => ILbxObjectHandler.State.None
             };
         }
 
@@ -675,11 +675,11 @@ namespace PrinoRa.Wpf.ViewModels
             switch (info?.Id)
             {
                 case PopupObjectInfo.ObjectId.Rectangle:
-                    InitPtObjUtil.AddNewObj(ObjectType.Shape, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.Rect,
+                    InitPtObjUtil.AddNewObj(ObjectType.Shape, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.Rectangle,
                         PopupObjectInfo.ObjectId.Fixed_Text, _applicationInfoService);
                     break;
                 case PopupObjectInfo.ObjectId.Rounded_Rectangle:
-                    InitPtObjUtil.AddNewObj(ObjectType.Shape, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.RoundedRect,
+                    InitPtObjUtil.AddNewObj(ObjectType.Shape, _lbxObjectHandler, ILbxObjectHandler.ShapeObjectType.RoundRectangle,
                         PopupObjectInfo.ObjectId.Fixed_Text, _applicationInfoService);
                     break;
                 case PopupObjectInfo.ObjectId.Ellipse:
