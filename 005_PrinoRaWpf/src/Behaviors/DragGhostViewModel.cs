@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows.Media;
+using Brush = System.Windows.Media.Brush;
 
 namespace PrinoRa.Wpf.Behaviors;
 

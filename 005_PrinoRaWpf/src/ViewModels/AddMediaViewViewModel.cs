@@ -1,6 +1,16 @@
 using System.ComponentModel.DataAnnotations;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
+using System.Windows;
+using System.Windows.Media.Imaging;
+using PrinoRa.Wpf.Model;
+using PrinoRa.Wpf.Services;
+using Prism.Commands;
+using Prism.Events;
+using Prism.Mvvm;
+using Prism.Services.Dialogs;
+using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 
 namespace PrinoRa.Wpf.ViewModels;
 

@@ -1,5 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Reactive.Disposables;
+using PrinoRa.Wpf.Model;
+using Prism.Commands;
+using Prism.Mvvm;
+using Prism.Services.Dialogs;
+using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 
 namespace PrinoRa.Wpf.ViewModels;
 

@@ -29,6 +29,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using Point = System.Windows.Point;
 
 namespace PrinoRa.Wpf.ViewModels
 {

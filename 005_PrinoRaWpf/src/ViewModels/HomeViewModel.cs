@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive.Disposables;
-using Microsoft.Xaml.Behaviors.Core;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;

@@ -15,6 +15,7 @@ using Prism.Services.Dialogs;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System.Linq.Expressions;
+using Point = System.Windows.Point;
 
 namespace PrinoRa.Wpf.ViewModels
 {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.ObjectModel;
+using System.Linq;
 
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Utils;
@@ -758,5 +760,231 @@ namespace PrinoRa.Wpf.ViewModels
         }
 
         #endregion
+    }
+    internal class RecentFile
+    {
+        #region ファイルパス
+
+        public string FilePath { get; }
+
+        /// <summary>
+        /// The menu shows the file name only; OpenFileCommand takes the full path.
+        /// </summary>
+        public string FileName => System.IO.Path.GetFileName(FilePath);
+
+        #endregion
+
+        public RecentFile(string filePath)
+        {
+            FilePath = filePath;
+        }
+    }
+
+    internal class ImageMenu : BindableBase
+    {
+        private readonly PtImageObjectProperty _imageProperty;
+        private readonly MenuBarViewModel.ImageCtrlType? _ctrlType;
+
+        public string Header { get; }
+
+        public DelegateCommand? Command { get; }
+
+        /// <summary>
+        /// Only the Brightness and Contrast parents have children; the other entries keep null.
+        /// </summary>
+        public ObservableCollection<ImageMenu>? Children { get; }
+
+        /// <summary>
+        /// A child item shows as checked when the current value is the default (0) and it is the
+        /// UseDefault item.
+        /// </summary>
+        public bool IsChecked
+            => _ctrlType is not null && Header == MenuBarViewModel.ImageCtrlName.UseDefault.ToString() && CurrentValue == 0;
+
+        private int CurrentValue
+            => _ctrlType == MenuBarViewModel.ImageCtrlType.Brightness ? _imageProperty.Brightness : _imageProperty.Contrast;
+
+        public ImageMenu(PtImageObjectProperty imageProperty, string header, Action command)
+        {
+            _imageProperty = imageProperty;
+            Header = header;
+            Command = new DelegateCommand(command);
+        }
+
+        /// <summary>
+        /// The header is the name of an ImageCtrlName value: UseDefault sets 0, Up and Down step the
+        /// value by 10.
+        /// </summary>
+        public ImageMenu(PtImageObjectProperty imageProperty, string header, MenuBarViewModel.ImageCtrlType ctrlType)
+        {
+            _imageProperty = imageProperty;
+            Header = header;
+            _ctrlType = ctrlType;
+            var name = Enum.Parse<MenuBarViewModel.ImageCtrlName>(header);
+            Command = new DelegateCommand(() => SetValue(name switch
+            {
+                MenuBarViewModel.ImageCtrlName.Up => CurrentValue + 10,
+                MenuBarViewModel.ImageCtrlName.Down => CurrentValue - 10,
+                _ => 0,
+            }));
+        }
+
+        public ImageMenu(PtImageObjectProperty imageProperty, string header, ObservableCollection<ImageMenu> children)
+        {
+            _imageProperty = imageProperty;
+            Header = header;
+            Children = children;
+        }
+
+        private void SetValue(int value)
+        {
+            if (_ctrlType == MenuBarViewModel.ImageCtrlType.Brightness)
+                _imageProperty.Brightness = value;
+            else
+                _imageProperty.Contrast = value;
+        }
+
+        public void ImagePropertyChanged()
+        {
+            RaisePropertyChanged(null);
+        }
+    }
+
+    internal class DateTimeMenu : BindableBase
+    {
+        private readonly PtDateTimeObjectProperty _dateTimeProperty;
+        private readonly DateTimeType? _dateOrTime;
+        private readonly int _formatIndex = -1;
+
+        public string Header { get; }
+
+        public DelegateCommand? Command { get; }
+
+        /// <summary>
+        /// "Date Format" and "Time Format" hold one child per format; every other entry has none.
+        /// </summary>
+        public ObservableCollection<DateTimeMenu> Children { get; } = new ObservableCollection<DateTimeMenu>();
+
+        public bool IsChecked => Header switch
+        {
+            "Date" => _dateTimeProperty.DateOrTime == DateTimeType.Date,
+            "Time" => _dateTimeProperty.DateOrTime == DateTimeType.Time,
+            "Auto (Date/Time printed)" => _dateTimeProperty.IsPrintCurrentDateTime,
+            _ => _formatIndex >= 0 && _dateTimeProperty.DateOrTime == _dateOrTime && _dateTimeProperty.FormatIndex == _formatIndex,
+        };
+
+        /// <summary>
+        /// An empty header is a separator and gets no command.
+        /// </summary>
+        public DateTimeMenu(PtDateTimeObjectProperty dateTimeProperty, string header)
+        {
+            _dateTimeProperty = dateTimeProperty;
+            Header = header;
+            switch (header)
+            {
+                case "Date":
+                    Command = new DelegateCommand(() => _dateTimeProperty.DateOrTime = DateTimeType.Date);
+                    break;
+                case "Time":
+                    Command = new DelegateCommand(() => _dateTimeProperty.DateOrTime = DateTimeType.Time);
+                    break;
+                case "Auto (Date/Time printed)":
+                    Command = new DelegateCommand(() => _dateTimeProperty.IsPrintCurrentDateTime = !_dateTimeProperty.IsPrintCurrentDateTime);
+                    break;
+                case "Date Format":
+                    Children.AddRange(dateTimeProperty.DateFormatList.Select((f, i) => new DateTimeMenu(dateTimeProperty, f.Name, DateTimeType.Date, i)));
+                    break;
+                case "Time Format":
+                    Children.AddRange(dateTimeProperty.TimeFormatList.Select((f, i) => new DateTimeMenu(dateTimeProperty, f.Name, DateTimeType.Time, i)));
+                    break;
+            }
+        }
+
+        private DateTimeMenu(PtDateTimeObjectProperty dateTimeProperty, string header, DateTimeType dateOrTime, int formatIndex)
+        {
+            _dateTimeProperty = dateTimeProperty;
+            Header = header;
+            _dateOrTime = dateOrTime;
+            _formatIndex = formatIndex;
+            // The mode is switched first, because switching rebuilds the format list and resets
+            // the index.
+            Command = new DelegateCommand(() =>
+            {
+                _dateTimeProperty.DateOrTime = dateOrTime;
+                _dateTimeProperty.FormatIndex = formatIndex;
+            });
+        }
+
+        public void DateTimePropertyChanged()
+        {
+            RaisePropertyChanged(null);
+        }
+    }
+
+    internal class FillPattern : BindableBase
+    {
+        private readonly DrawingProperty _drawingProperty;
+
+        public FillPatternDisplayObject Pattern { get; }
+
+        #region IsChecked変更通知プロパティ
+
+        public bool IsChecked
+        {
+            get => _drawingProperty.FillPatternId == Pattern.PatternId;
+            set => _drawingProperty.FillPatternId = Pattern.PatternId;
+        }
+
+        #endregion
+
+        public FillPattern(DrawingProperty drawingProperty, FillPatternDisplayObject pattern)
+        {
+            _drawingProperty = drawingProperty;
+            Pattern = pattern;
+        }
+
+        public void DrawingPropertyChanged()
+        {
+            RaisePropertyChanged(null);
+        }
+    }
+
+    /// <summary>
+    /// A joined-field entry: the field name as header, with edit and delete items below it.
+    /// </summary>
+    internal class JoinedFieldMenu : BindableBase
+    {
+        public string Header { get; }
+
+        public ObservableCollection<JoinedFieldMenuItem> Children { get; }
+
+        public JoinedFieldMenu(string fieldName, DelegateCommand<string> setCommand, DelegateCommand<string> deleteCommand)
+        {
+            Header = fieldName;
+            Children = new ObservableCollection<JoinedFieldMenuItem>
+            {
+                new JoinedFieldMenuItem(fieldName, Properties.Resx.Resource.MBarDbJointFieldsEdit, setCommand),
+                new JoinedFieldMenuItem(fieldName, Properties.Resx.Resource.MBarDbJointFieldsDelete, deleteCommand),
+            };
+        }
+    }
+
+    /// <summary>
+    /// The command is run with FieldName as its parameter.
+    /// </summary>
+    internal class JoinedFieldMenuItem : BindableBase
+    {
+        public string FieldName { get; }
+
+        public string Header { get; }
+
+        public DelegateCommand<string> Command { get; }
+
+        public JoinedFieldMenuItem(string fieldName, string header, DelegateCommand<string> command)
+        {
+            FieldName = fieldName;
+            Header = header;
+            Command = command;
+        }
     }
 }

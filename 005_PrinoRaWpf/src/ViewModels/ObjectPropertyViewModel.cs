@@ -6,9 +6,8 @@ namespace PrinoRa.Wpf.ViewModels
     using System.Reactive.Linq;
     using System.Windows;
     using LbxViewBase.Wpf.Models;
-    using PrinoRa.Wpf.Interface;
     using PrinoRa.Wpf.Model;
-    using PrinoRa.Wpf.Models.DefaultSettings;
+    using static PrinoRa.Wpf.Models.DefaultSettings;
     using PrinoRa.Wpf.Utils;
     using Prism.Commands;
     using Prism.Common;

@@ -8,11 +8,9 @@ namespace PrinoRa.Wpf.ViewModels
     using System.Reactive.Linq;
     using LibLbx;
     using LbxViewBase.Wpf.Models;
-    using PrinoRa.Wpf.Interface;
-    using PrinoRa.Wpf.Messages;
     using PrinoRa.Wpf.Model;
     using PrinoRa.Wpf.Model.DisplayModel;
-    using PrinoRa.Wpf.Models.DefaultSettings;
+    using static PrinoRa.Wpf.Models.DefaultSettings;
     using PrinoRa.Wpf.Properties.Resx;
     using Prism.Commands;
     using Reactive.Bindings;

@@ -13,10 +13,11 @@ using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Services.Dialogs;
-using PrinoRa.Wpf.Properties;
+using Resx = PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using Point = System.Windows.Point;
 
 namespace PrinoRa.Wpf.ViewModels;
 

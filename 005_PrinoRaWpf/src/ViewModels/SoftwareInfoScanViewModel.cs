@@ -9,7 +9,7 @@ using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.Enums;
-using PrinoRa.Wpf.Properties;
+using Resx = PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Services;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
+using Size = System.Windows.Size;
 
 namespace PrinoRa.Wpf.Resources.Adorners;
 

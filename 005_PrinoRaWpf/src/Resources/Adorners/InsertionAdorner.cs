@@ -2,6 +2,10 @@ using PrinoRa.Wpf.Behaviors;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
+using Pen = System.Windows.Media.Pen;
+using Brush = System.Windows.Media.Brush;
+using Color = System.Windows.Media.Color;
+using Point = System.Windows.Point;
 
 namespace PrinoRa.Wpf.Resources.Adorners;
 

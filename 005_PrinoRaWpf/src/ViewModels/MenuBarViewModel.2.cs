@@ -1,0 +1,49 @@
+using LbxViewBase.Wpf.Interface;
+using LbxViewBase.Wpf.Models;
+using PrinoRa.Wpf.Model;
+using PrinoRa.Wpf.Services;
+using Prism.Regions;
+using Reactive.Bindings;
+
+namespace PrinoRa.Wpf.ViewModels;
+
+internal partial class MenuBarViewModel
+{
+    #region INavigationAware
+    /// <summary>
+    /// Takes the shared handler, undo manager and property objects that MainViewModel passes to
+    /// every region view, and listens to the property objects that Destroy detaches from.
+    /// </summary>
+    public void OnNavigatedTo(NavigationContext navigationContext)
+    {
+        var parameters = navigationContext.Parameters;
+        _loadFile = parameters["LoadFileModel"] as LoadFileModel;
+        _lbxObjectHandler = parameters["LbxObjectHandler"] as ILbxObjectHandler;
+        _tableSourceLoader = parameters["TableSourceLoader"] as ITableSourceLoader;
+        _operationDelegate = parameters["OperationDelegate"] as IOperationDelegate;
+        _lbxViewRenderer = parameters["LbxViewRenderer"] as ILbxViewRenderer;
+        _undoManager = parameters["UndoManager"] as IUndoManager;
+        _lbxFileOperator = parameters["LbxFileOperator"] as LbxFileOperator;
+        _saveLbxsFileAgent = parameters["SaveLbxsFileAgent"] as SaveLbxsFileAgent;
+        _cellProperty = parameters["CellProperty"] as PtCellObjectProperty;
+        _ptObjectLayoutProperty = parameters["PtObjectLayoutProperty"] as PtObjectLayoutProperty;
+        _fontProperty = parameters["FontProperty"] as PtFontObjectProperty;
+        _textProperty = parameters["TextProperty"] as PtTextObjectProperty;
+        _imageProperty = parameters["ImageProperty"] as PtImageObjectProperty;
+        _tableProperty = parameters["TableProperty"] as PtTableObjectProperty;
+        _dateTimeProperty = parameters["DateTimeProperty"] as PtDateTimeObjectProperty;
+        _drawingProperty = parameters["DrawingProperty"] as DrawingProperty;
+        _numberingProperty = parameters["NumberingProperty"] as NumberingProperty;
+        _mergeFieldProperty = parameters["MergeFieldProperty"] as MergeFieldProperty;
+        _defaultJobName = parameters["DefaultJobName"] as string;
+        _selectedTextInsertMethod = parameters["SelectedTextInsertMethod"] as ReactiveProperty<PopupObjectInfo.ObjectId>;
+        _selectedShapeInsertMethod = parameters["SelectedShapeInsertMethod"] as ReactiveProperty<PopupObjectInfo.ObjectId>;
+
+        _fontProperty.PropertyChanged += FontPropertyChanged;
+        _textProperty.PropertyChanged += TextPropertyChanged;
+        _imageProperty.PropertyChanged += ImagePropertyChanged;
+        _dateTimeProperty.PropertyChanged += DateTimePropertyChanged;
+        _drawingProperty.PropertyChanged += DrawingPropertyChanged;
+    }
+    #endregion
+}
