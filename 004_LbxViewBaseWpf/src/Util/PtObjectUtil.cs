@@ -319,7 +319,7 @@ public static class PtObjectUtil
         return table.GetRangeObjects(new(new Point(1, 1), table.Size));
     }
 
-    public static IEnumerable<IPtObj> EnumerateAllPtObjects(ILbx lbx)
+    public static IEnumerable<IPtObj> EnumerateAllPtObjects(this ILbx lbx)
     {
         return EnumerateAllPtObjects(lbx.GetPtObjects());
     }
@@ -330,7 +330,7 @@ public static class PtObjectUtil
     /// values for the rest.
     /// </summary>
     public static IEnumerable<IPtObj> EnumerateAllPtObjects(
-        IPtObj[]? objects,
+        this IPtObj[]? objects,
         bool countCableCell = true,
         bool insideTable = false,
         bool countEmptyCell = false,

@@ -386,7 +386,7 @@ namespace PrinoRa.Wpf.ViewModels
                 // loader is disconnected and merged objects exist.
                 return _tableSourceLoaderForEditView.IsConnected
                        || !_hasMergedObjs
-                       || _windowService.ShowSimpleQuestionDialog(Resource.MsgCloseDb, detailmessage: Resource.MsgDbFieldReset) == ButtonResult.OK;
+                       || _windowService.ShowSimpleQuestionDialog(Resource.MsgCloseDb, message: Resource.MsgDbFieldReset) == ButtonResult.OK;
 
             }
         }

@@ -280,31 +280,31 @@ namespace PrinoRa.Wpf.ViewModels
                 // a time, and unchecking any of them sets the effect to None, whichever effect was
                 // active.
                 case TextStyleName.Outline:
-                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.None : PtFontObjectProperty.EffectStyle.Outline;
+                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.NoEffect : PtFontObjectProperty.EffectStyle.Outline;
                     break;
 
                 case TextStyleName.ShadowLight:
-                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.None : PtFontObjectProperty.EffectStyle.ShadowLight;
+                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.NoEffect : PtFontObjectProperty.EffectStyle.ShadowLight;
                     break;
 
                 case TextStyleName.Shadow:
-                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.None : PtFontObjectProperty.EffectStyle.Shadow;
+                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.NoEffect : PtFontObjectProperty.EffectStyle.Shadow;
                     break;
 
                 case TextStyleName.Horizontal:
-                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.None : PtFontObjectProperty.EffectStyle.Horizontal;
+                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.NoEffect : PtFontObjectProperty.EffectStyle.Horizontal;
                     break;
 
                 case TextStyleName.Surround:
-                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.None : PtFontObjectProperty.EffectStyle.Surround;
+                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.NoEffect : PtFontObjectProperty.EffectStyle.Surround;
                     break;
 
                 case TextStyleName.Frameout:
-                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.None : PtFontObjectProperty.EffectStyle.FrameOut;
+                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.NoEffect : PtFontObjectProperty.EffectStyle.FrameOut;
                     break;
 
                 case TextStyleName.InvertTextColors:
-                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.None : PtFontObjectProperty.EffectStyle.Reversal;
+                    _fontProperty.Effect = IsChecked ? PtFontObjectProperty.EffectStyle.NoEffect : PtFontObjectProperty.EffectStyle.Reversal;
                     break;
             }
         }

@@ -412,7 +412,7 @@ public class ObjectListViewModel : BindableBase, INavigationAware, IDisposable
         // Dragged items not in this list, such as those from another source, are left out of the
         // check.
         var selectedIndexes = request.DraggedItems.OfType<FavoritePreviewData>()
-            .Select(static d => FavoriteItemList.IndexOf(d))
+            .Select(d => FavoriteItemList.IndexOf(d))
             .Where(static i => i >= 0)
             .ToArray();
 

@@ -235,7 +235,7 @@ public class TemplateViewModel : BindableBase, IDestructible, INavigationAware
             (PrinterUtil.IsTDOrRJPrinter(_applicationInfoService.GetLatestPrinterModelName()) ? PaperType.TZe : PaperType.DK)
                 : PaperType.All;
         // Started without awaiting; errors are not observed here.
-        _ = _templateProvider.UpdateEscloudDataAsync(Market, paperType, _cts.Token);
+        _templateProvider.UpdateEscloudDataAsync(Market, paperType, _cts.Token);
     }
     public bool IsNavigationTarget(NavigationContext navigationContext) => true;
 
