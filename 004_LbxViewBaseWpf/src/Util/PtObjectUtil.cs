@@ -330,7 +330,7 @@ public static class PtObjectUtil
     /// values for the rest.
     /// </summary>
     public static IEnumerable<IPtObj> EnumerateAllPtObjects(
-        IPtObj[]? objects,
+        this IPtObj[]? objects,
         bool countCableCell = true,
         bool insideTable = false,
         bool countEmptyCell = false,
