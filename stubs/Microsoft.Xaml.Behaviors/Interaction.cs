@@ -29,6 +29,23 @@ namespace Microsoft.Xaml.Behaviors
             }
             return behaviors;
         }
+
+        private static readonly DependencyProperty TriggersProperty =
+            DependencyProperty.RegisterAttached("ShadowTriggers", typeof(TriggerCollection), typeof(Interaction), null);
+
+        /// <summary>
+        /// The element's event triggers; a trigger added starts listening to the element's event.
+        /// </summary>
+        public static TriggerCollection GetTriggers(DependencyObject obj)
+        {
+            var triggers = (TriggerCollection)obj.GetValue(TriggersProperty);
+            if (triggers == null)
+            {
+                triggers = new TriggerCollection(obj);
+                obj.SetValue(TriggersProperty, triggers);
+            }
+            return triggers;
+        }
     }
 
     public sealed class BehaviorCollection : FreezableCollection<Behavior>
