@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Reactive.Disposables;
-using LbxViewBase.Wpf.Extensions;
+using LbxViewBase.Wpf.Extension;
 using LbxViewBase.Wpf.Models;
 using LibLbx;
 using Prism.Mvvm;

@@ -40,7 +40,7 @@ public interface IApplicationInfoService
     /// 保存したラベルのパスと印刷者情報、設定しい単位、UDLの使用プリンターフラグ情報を取得する。
     /// </summary>
     /// <returns>保存したラベルのパスと印刷者情報、設定しい単位、UDLの使用プリンターフラグ情報</returns>
-    (List<LbxFileAccessInfo> allCreatedLabelPath, List<LbxFileAccessInfo> personal, DisplayUnit unit, bool isUdlUse) GetCreatedLabel();
+    (List<LbxFileAccessInfo>? latestAccess, List<LbxFileAccessInfo>? printed, DisplayUnit? unit, bool isChanged) GetCreatedLabel();
 
     /// <summary>
     /// Saves home window bounds; the return value reports whether saving succeeded.

@@ -47,6 +47,11 @@ namespace PrinoRa.Wpf.Services
             return GetLocale(false); ;
         }
 
+        public string GetOSName()
+        {
+            return RuntimeInformation.OSDescription;
+        }
+
         public string GetOSVersion()
         {
             return Environment.OSVersion.Version.ToString();

@@ -6,6 +6,7 @@ using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Utils;
 using LibLbx;
 using LibEscloud;
+using PaperType = LibEscloud.PaperType;
 using Reactive.Bindings;
 using System;
 using System.Collections.Generic;

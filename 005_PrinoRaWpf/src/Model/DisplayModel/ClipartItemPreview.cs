@@ -1,4 +1,3 @@
-using static LibLbx.Const;
 
 namespace PrinoRa.Wpf.Model.DisplayModel;
 
