@@ -36,7 +36,7 @@ public static class DrawPartItemPreviewGenerator
             // GetHbitmap allocates a GDI object the caller must free; the source is frozen first
             // so it can be used across threads after DeleteObject.
             var hBitmap = bitmap.GetHbitmap();
-            var bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            var bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             bitmapSource.Freeze();
 
             DeleteObject(hBitmap);
