@@ -49,9 +49,8 @@ namespace PrinoRa.Wpf.Services
                 if (ret.Count > 0 && ret[0].IsSupported && ret[0].Url != null)
                 {
                     // Swaps the URL's extension for ".EXE", e.g. ".../setup.zip" becomes
-                    // ".../setup.EXE"; every occurrence of the extension text in the URL is
-                    // replaced, not only the last one.
-                    var url = ret[0].Url.Replace(Path.GetExtension(ret[0].Url), ".EXE");
+                    // ".../setup.EXE".
+                    var url = Path.ChangeExtension(ret[0].Url, ".EXE");
                     var downloadPath = Path.Combine(_directoryPathService.GetDownloadInstallerDirPath(), Path.GetFileName(url));
 
                     _windowService.ShowNewUpdateDialog((ButtonResult result) =>
