@@ -34,6 +34,7 @@ public class LibLbxTests : IDisposable
         Assert.Equal(("LP-100", 259, "12mm"), (lbx.CurrentModelName, lbx.MediaId, lbx.GetMediaName()));
         text.SetFontName("Courier New");
         text.SetFontSize(20);
+        text.SetTextUnderLine(2); // the line kind: double
         Assert.Equal(new Size(600, 240), text.Position.Size); // auto length follows text and font
         text.MoveTo(30, 20);
         var path = Path.Combine(_dir, "a.lbx");
@@ -43,7 +44,7 @@ public class LibLbxTests : IDisposable
         var objs = loaded.GetPtObjects();
         Assert.Equal(lbx.ExportObjects(lbx.GetPtObjects()), loaded.ExportObjects(objs));
         var t = Assert.IsAssignableFrom<ITextObj>(objs[0]);
-        Assert.Equal(("Hello", "Courier New", 20, text.Position), (t.Text, t.GetFontProperty().FontName, t.GetFontProperty().FontSize, t.Position));
+        Assert.Equal(("Hello", "Courier New", 20, 2, text.Position), (t.Text, t.GetFontProperty().FontName, t.GetFontProperty().FontSize, t.GetFontProperty().Underline, t.Position));
         Assert.Equal("4901234567894", ((IBarcodeObj)objs[1]).GetBarcodeProperty().Data);
         Assert.Same(objs[0], loaded.GetPtObjects()[0]);
     }

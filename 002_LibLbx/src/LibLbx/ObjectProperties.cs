@@ -6,19 +6,19 @@ using System.Text.Json;
 namespace LibLbx
 {
     /// <summary>
-    /// Font of a text run. Each value is null where the selection mixes several values.
+    /// Font of a text run. Underline and Strikeout hold the line kind: 0 none, 1 single, 2 double.
     /// </summary>
     public class FontProperty
     {
         public string FontName { get; set; }
         public string FontStyle { get; set; }
-        public int? FontSize { get; set; }
-        public bool? Bold { get; set; }
-        public bool? Italic { get; set; }
-        public bool? Underline { get; set; }
-        public bool? Strikeout { get; set; }
-        public FontEffect? Effect { get; set; }
-        public Color? Color { get; set; }
+        public int FontSize { get; set; } = 12;
+        public bool Bold { get; set; }
+        public bool Italic { get; set; }
+        public int Underline { get; set; }
+        public int Strikeout { get; set; }
+        public FontEffect Effect { get; set; }
+        public Color Color { get; set; } = Color.Black;
     }
 
     public class TextProperty

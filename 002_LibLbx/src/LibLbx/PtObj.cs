@@ -253,10 +253,6 @@ namespace LibLbx
                 var font = ptobj.Get<FontProperty>("Font");
                 font.FontName ??= lbx?.Values.GetValueOrDefault("DefaultFontSB") ?? "Arial";
                 font.FontStyle ??= "Regular";
-                font.FontSize ??= 12;
-                font.Bold ??= false; font.Italic ??= false; font.Underline ??= false; font.Strikeout ??= false;
-                font.Effect ??= FontEffect.NoEffect;
-                font.Color ??= Color.Black;
                 return font;
             }
             set { ptobj.Set("Font", value); Modified(); }

@@ -73,8 +73,8 @@ namespace LibLbx
     void SetTextVAlign(TextVAlign vAlign);
     void SetTextCharSpace(int charSpace);
     void SetTextLineSpace(int lineSpace);
-    void SetTextUnderLine(bool style);
-    void SetTextStrikeout(bool style);
+    void SetTextUnderLine(int style);
+    void SetTextStrikeout(int style);
     void SetInitOption(TextInitOption option);
     void SetResizebyInput(bool isResize);
     bool SetKumimoji(IPtCanvas canvas);

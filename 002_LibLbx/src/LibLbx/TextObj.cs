@@ -124,8 +124,8 @@ namespace LibLbx
         public void SetTextVAlign(TextVAlign vAlign) => ChangeText(t => t.VAlign = vAlign);
         public void SetTextCharSpace(int charSpace) => ChangeText(t => t.CharSpaceInt = charSpace);
         public void SetTextLineSpace(int lineSpace) => ChangeText(t => t.LineSpaceInt = lineSpace);
-        public void SetTextUnderLine(bool style) => ChangeFont(f => f.Underline = style);
-        public void SetTextStrikeout(bool style) => ChangeFont(f => f.Strikeout = style);
+        public void SetTextUnderLine(int style) => ChangeFont(f => f.Underline = style);
+        public void SetTextStrikeout(int style) => ChangeFont(f => f.Strikeout = style);
         public void SetInitOption(TextInitOption option) => text.Props["InitOption"] = ((int)option).ToString();
         public void SetResizebyInput(bool isResize) => text.Props["ResizeByInput"] = isResize.ToString();
 
@@ -237,14 +237,14 @@ namespace LibLbx
 
         // A character is taken as 0.6 of the font size wide and a line as 1.2 high; LBX units are
         // ten to the point.
-        int CharWidth => (Font.FontSize ?? 12) * 6 + TextProp.CharSpaceInt;
+        int CharWidth => Font.FontSize * 6 + TextProp.CharSpaceInt;
 
         Size TextSize
         {
             get
             {
                 var lines = text.Text.Split('\n');
-                int size = Font.FontSize ?? 12;
+                int size = Font.FontSize;
                 return new Size(Math.Max(size * 6, lines.Max(l => l.Length) * CharWidth), lines.Length * (size * 12 + TextProp.LineSpaceInt));
             }
         }

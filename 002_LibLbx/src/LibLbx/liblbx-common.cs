@@ -207,7 +207,11 @@ namespace LibLbx
         Outline,
         Surround,
         FrameOut,
-        Reversal
+        Reversal,
+        // Read back, not set from the effect list: a multi-colour effect, and a reversal that
+        // covers only part of the text.
+        Multi,
+        PartiallyReversal
     }
 
     public enum HatchStyle

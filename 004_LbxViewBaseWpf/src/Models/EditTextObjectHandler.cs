@@ -242,7 +242,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
         var fontProperty = selectedTextObject.GetFontProperty();
         // The font size goes into the rectangle's Top so the logical-to-device converter scales it
         // as a vertical distance.
-        var lpSize = new Rectangle(0, fontProperty.FontSize ?? 0, 0, 0);
+        var lpSize = new Rectangle(0, fontProperty.FontSize, 0, 0);
         fontProperty.FontSize = _lpToDpConverter(lpSize).Top;
         ImeEditor._font = fontProperty;
     }
@@ -288,7 +288,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
                 var selectionEnd = selectedTextObject.SelectionEnd;
                 selectedTextObject.SelectionStart = 0;
                 selectedTextObject.SelectionEnd = selectedTextObject.Text.Length;
-                selectedTextObject.SetFontSize(fontSize.Value);
+                selectedTextObject.SetFontSize(fontSize);
                 selectedTextObject.SelectionStart = selectionEnd;
                 selectedTextObject.SelectionEnd = selectionEnd;
             }

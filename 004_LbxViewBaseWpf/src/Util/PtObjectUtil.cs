@@ -20,7 +20,7 @@ public static class PtObjectUtil
     /// </summary>
     private static readonly Dictionary<ILbx, int> ObjectsCountMap = [];
 
-    public static void SetPtObjectsCount(ILbx lbx, int objectsCount)
+    public static void SetPtObjectsCount(this ILbx lbx, int objectsCount)
     {
         ObjectsCountMap[lbx] = objectsCount;
     }
@@ -28,7 +28,7 @@ public static class PtObjectUtil
     /// <summary>
     /// A label that has never been counted starts at 0, so its first named object gets suffix 1.
     /// </summary>
-    public static int GetPtObjectsCount(ILbx lbx)
+    public static int GetPtObjectsCount(this ILbx lbx)
     {
         return ObjectsCountMap.TryGetValue(lbx, out var count) ? count : 0;
     }

@@ -9,7 +9,7 @@ public static class TransferScriptUtil
     /// Removes an object's custom command block and its SETSEPARATOR line from the label's transfer
     /// script. Only barcode and text objects with a name are handled.
     /// </summary>
-    public static void RemoveObjectScript(ILbx? lbx, IPtObj ptObj)
+    public static void RemoveObjectScript(this ILbx? lbx, IPtObj ptObj)
     {
         if (lbx == null)
         {

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
+using FontFamily = System.Windows.Media.FontFamily;
+using SystemFonts = System.Windows.SystemFonts;
 
 namespace PrinoRa.Wpf.Converters;
 

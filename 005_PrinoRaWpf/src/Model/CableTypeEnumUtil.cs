@@ -80,7 +80,7 @@ internal static class CableTypeEnumUtil
   /// <summary>
   /// A key missing from the table is written to the file as E_MIL rather than throwing.
   /// </summary>
-  public static LibLbx.UomType ToPtCableWrapUomType(PtCableObjectProperty.CableWrapUomType type)
+  public static LibLbx.UomType ToPtCableWrapUomType(this PtCableObjectProperty.CableWrapUomType type)
   {
     return _cableWrapUomTypeDictionary.Get(type, LibLbx.UomType.Dia);
   }
@@ -89,7 +89,7 @@ internal static class CableTypeEnumUtil
   /// Reading is lenient: an unknown file value becomes Dia, the counterpart of the E_MIL write
   /// default, so a round trip of an unknown value comes back as Dia.
   /// </summary>
-  public static PtCableObjectProperty.CableWrapUomType ToCableWrapUomType(LibLbx.UomType type)
+  public static PtCableObjectProperty.CableWrapUomType ToCableWrapUomType(this LibLbx.UomType type)
   {
     if (!_cableWrapUomTypeDictionary.ContainsValue(type))
     {
@@ -104,12 +104,12 @@ internal static class CableTypeEnumUtil
   /// An unmapped gauge is written as the 0000 gauge, and an unmapped file gauge reads back as
   /// AWG0000 below.
   /// </summary>
-  public static LibLbx.AwgType ToPtCableWrapAwgType(PtCableObjectProperty.CableWrapAwgType type)
+  public static LibLbx.AwgType ToPtCableWrapAwgType(this PtCableObjectProperty.CableWrapAwgType type)
   {
     return _cableWrapAwgTypeDictionary.Get(type, LibLbx.AwgType.AWG0000);
   }
 
-  public static PtCableObjectProperty.CableWrapAwgType ToCableWrapAwgType(LibLbx.AwgType type)
+  public static PtCableObjectProperty.CableWrapAwgType ToCableWrapAwgType(this LibLbx.AwgType type)
   {
     if (!_cableWrapAwgTypeDictionary.ContainsValue(type))
     {
@@ -118,12 +118,12 @@ internal static class CableTypeEnumUtil
     return _cableWrapAwgTypeDictionary.First(x => x.Value == type).Key;
   }
 
-  public static LibLbx.FlagLayout ToPtCableFlagLayout(PtCableObjectProperty.CableFlagLayoutType type)
+  public static LibLbx.FlagLayout ToPtCableFlagLayout(this PtCableObjectProperty.CableFlagLayoutType type)
   {
     return _cableFlagTypeDictionary.Get(type, LibLbx.FlagLayout.Layout1);
   }
 
-  public static PtCableObjectProperty.CableFlagLayoutType ToCableFlagLayout(LibLbx.FlagLayout type)
+  public static PtCableObjectProperty.CableFlagLayoutType ToCableFlagLayout(this LibLbx.FlagLayout type)
   {
     if (!_cableFlagTypeDictionary.ContainsValue(type))
     {
@@ -136,7 +136,7 @@ internal static class CableTypeEnumUtil
   /// Same lookup-with-default as Get above, written out with ContainsKey; unknown layouts become
   /// layout 1 in both directions.
   /// </summary>
-  public static LibLbx.DiecutFlagLayout ToPtDieCutFlagLayout(PtCableObjectProperty.DiecutFlagLayoutType type)
+  public static LibLbx.DiecutFlagLayout ToPtDieCutFlagLayout(this PtCableObjectProperty.DiecutFlagLayoutType type)
   {
     if (!_diecutFlagTypeDictionary.ContainsKey(type))
     {
@@ -145,7 +145,7 @@ internal static class CableTypeEnumUtil
     return _diecutFlagTypeDictionary[type];
   }
 
-  public static PtCableObjectProperty.DiecutFlagLayoutType ToDieCutFlagLayout(LibLbx.DiecutFlagLayout type)
+  public static PtCableObjectProperty.DiecutFlagLayoutType ToDieCutFlagLayout(this LibLbx.DiecutFlagLayout type)
   {
     if (!_diecutFlagTypeDictionary.ContainsValue(type))
     {
@@ -158,7 +158,7 @@ internal static class CableTypeEnumUtil
   /// Unknown sequences fall back to "none" both ways, so an unrecognised file value loses its
   /// sequence rather than failing to load.
   /// </summary>
-  public static LibLbx.SequenceType ToPtPunchDownSequence(PtCableObjectProperty.PunchDownSequenceType type)
+  public static LibLbx.SequenceType ToPtPunchDownSequence(this PtCableObjectProperty.PunchDownSequenceType type)
   {
     if (!_punchDownSequenceDictionary.ContainsKey(type))
     {
@@ -167,7 +167,7 @@ internal static class CableTypeEnumUtil
     return _punchDownSequenceDictionary[type];
   }
 
-  public static PtCableObjectProperty.PunchDownSequenceType ToPunchDownSequence(LibLbx.SequenceType type)
+  public static PtCableObjectProperty.PunchDownSequenceType ToPunchDownSequence(this LibLbx.SequenceType type)
   {
     if (!_punchDownSequenceDictionary.ContainsValue(type))
     {
@@ -179,7 +179,7 @@ internal static class CableTypeEnumUtil
   /// <summary>
   /// Unknown separators fall back to "none" both ways.
   /// </summary>
-  public static LibLbx.SeparatorType ToPtPatchPanelSeparator(PtCableObjectProperty.PatchPanelSeparatorType type)
+  public static LibLbx.SeparatorType ToPtPatchPanelSeparator(this PtCableObjectProperty.PatchPanelSeparatorType type)
   {
     if (!_patchPanelSeparatorTypeDictionary.ContainsKey(type))
     {
@@ -188,7 +188,7 @@ internal static class CableTypeEnumUtil
     return _patchPanelSeparatorTypeDictionary[type];
   }
 
-  public static PtCableObjectProperty.PatchPanelSeparatorType ToPatchPanelSeparator(LibLbx.SeparatorType type)
+  public static PtCableObjectProperty.PatchPanelSeparatorType ToPatchPanelSeparator(this LibLbx.SeparatorType type)
   {
     if (!_patchPanelSeparatorTypeDictionary.ContainsValue(type))
     {

@@ -43,7 +43,7 @@ namespace PrinoRa.Wpf.Model
         /// </summary>
         /// <param name="type"><see cref="LibLbx.DateTimeMode"/>に変換する<see cref="DateTimeType"/></param>
         /// <returns>変換された<see cref="LibLbx.DateTimeMode"/>を返します。</returns>
-        public static LibLbx.DateTimeMode ToPtDateTimeMode(DateTimeType type)
+        public static LibLbx.DateTimeMode ToPtDateTimeMode(this DateTimeType type)
         {
             // Date is the fallback for a type that has no entry in the map.
             return _dateTimeTypeDictionary.Get(type, LibLbx.DateTimeMode.Date);
@@ -55,7 +55,7 @@ namespace PrinoRa.Wpf.Model
         /// <param name="mode"><see cref="DateTimeType"/>に変換する<see cref="LibLbx.DateTimeMode"/></param>
         /// <returns>変換に成功した場合変換した<see cref="DateTimeType"/>を返し、
         /// 失敗した場合は日付モードを返します。</returns>
-        public static DateTimeType ToDateTimeType(LibLbx.DateTimeMode mode)
+        public static DateTimeType ToDateTimeType(this LibLbx.DateTimeMode mode)
         {
             // The ContainsValue check comes first because First throws InvalidOperationException
             // when nothing matches. An unmapped mode therefore gives Date instead of an exception.
@@ -73,7 +73,7 @@ namespace PrinoRa.Wpf.Model
         /// <param name="unit"><see cref="LibLbx.DateTimeUnit"/>に変換する<see cref="DateTimeUnitType"/>
         /// </param>
         /// <returns>変換された<see cref="LibLbx.DateTimeUnit"/>を返します。</returns>
-        public static LibLbx.DateTimeUnit ToPtDateTimeUnit(DateTimeUnitType unit)
+        public static LibLbx.DateTimeUnit ToPtDateTimeUnit(this DateTimeUnitType unit)
         {
             // Day is the fallback for a unit that has no entry in the map.
             return _dateTimeUnitTypeDictionary.Get(unit, LibLbx.DateTimeUnit.Day);
@@ -85,7 +85,7 @@ namespace PrinoRa.Wpf.Model
         /// <param name="unit"><see cref="DateTimeUnitType"/>に変換する<see cref="LibLbx.DateTimeUnit"/></param>
         /// <returns>変換に成功した場合変換した<see cref="DateTimeUnitType"/>を返し、
         /// 失敗した場合は日単位を返します。</returns>
-        public static DateTimeUnitType ToDateTimeUnitType(LibLbx.DateTimeUnit unit)
+        public static DateTimeUnitType ToDateTimeUnitType(this LibLbx.DateTimeUnit unit)
         {
             // Same guard as ToDateTimeType, so an unmapped unit gives Day instead of an exception
             // from First.
@@ -102,7 +102,7 @@ namespace PrinoRa.Wpf.Model
         /// </summary>
         /// <param name="type">変換する<see cref="DateTimeAdditionPeriodSource"/></param>
         /// <returns>変換された<see cref="LibLbx.DateTimeAdditionPeriodSourceType"/>を返します。</returns>
-        public static LibLbx.DateTimeAdditionPeriodSourceType ToPtDateTimeAdditionPeriodSource(DateTimeAdditionPeriodSource type)
+        public static LibLbx.DateTimeAdditionPeriodSourceType ToPtDateTimeAdditionPeriodSource(this DateTimeAdditionPeriodSource type)
         {
             // Normal is the fallback for a source that has no entry in the map.
             return _dateTimeAdditionPeriodSourceTypeDictionary.Get(type, LibLbx.DateTimeAdditionPeriodSourceType.Normal);
@@ -114,7 +114,7 @@ namespace PrinoRa.Wpf.Model
         /// <param name="mode">変換する<see cref="LibLbx.DateTimeAdditionPeriodSourceType"/></param>
         /// <returns>変換に成功した場合変換した<see cref="DateTimeAdditionPeriodSource"/>を返し、
         /// 失敗した場合は定常値を返します。</returns>
-        public static DateTimeAdditionPeriodSource ToDateTimeAdditionPeriodSourceType(LibLbx.DateTimeAdditionPeriodSourceType mode)
+        public static DateTimeAdditionPeriodSource ToDateTimeAdditionPeriodSourceType(this LibLbx.DateTimeAdditionPeriodSourceType mode)
         {
             // Same guard again, so an unmapped library value gives Normal instead of an exception.
             if (!_dateTimeAdditionPeriodSourceTypeDictionary.ContainsValue(mode))

@@ -41,7 +41,7 @@ internal static class FontEffectEnumUtil
     /// Unlike ToEffectStyle, an unmapped or null effect gives null, so callers can tell "no value"
     /// from NoEffect.
     /// </summary>
-    public static PtFontObjectProperty.EffectStyle? ToEffectStyleOrNull(LibLbx.FontEffect? effect)
+    public static PtFontObjectProperty.EffectStyle? ToEffectStyleOrNull(this LibLbx.FontEffect? effect)
     {
         if (effect is null) return null;
         return _fontEffectDictionary.ContainsValue(effect.Value)

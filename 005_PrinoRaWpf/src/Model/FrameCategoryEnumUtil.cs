@@ -25,10 +25,10 @@ namespace PrinoRa.Wpf.Model
         /// <summary>
         /// An id missing from the table falls back to the basic frame rather than throwing.
         /// </summary>
-        public static FrameCategory ToPtFrameCategory(FrameCategoryId category) =>
+        public static FrameCategory ToPtFrameCategory(this FrameCategoryId category) =>
             ListUtil.Get(_frameCategoryDictionary, category, FrameCategory.Basic);
 
-        public static FrameCategoryId ToFrameCategory(FrameCategory category)
+        public static FrameCategoryId ToFrameCategory(this FrameCategory category)
         {
             // A value not in the table maps back to Basic; if two ids shared a value, First would
             // return whichever was listed earlier.

@@ -664,6 +664,9 @@ public enum ObjectInputMethodId
     PrinterInput,
     TaxPrice,
     InstoreCode,
+    // Never offered in a list; ObjectInputMethodInfo marks them unselectable.
+    InputNumber,
+    CountUp,
 }
 
 /// <summary>

@@ -10,7 +10,7 @@ public static class PrinterResolutionUtil
     /// <summary>
     /// 印刷時のX解像度を取得する<br/>
     /// </summary>
-    public static int GetStandardXResolution(ILbx lbx)
+    public static int GetStandardXResolution(this ILbx lbx)
     {
         // Prefers a square resolution; if none is square, the first one listed is used.
         var resolutions = lbx.GetCurrentPrinterResolutionList();

@@ -455,7 +455,9 @@ public class PtCableObjectProperty : BindableBase, IDisposable
             // angle change and the object is shifted back by the difference afterwards to keep it
             // anchored.
             var pos = cable.Position.Location;
-            cable.Angle = CalcLayoutAngle(cable.Angle, isVertical);
+            var posProperty = cable.GetPosProperty();
+            posProperty.Angle = CalcLayoutAngle(posProperty.Angle, isVertical);
+            cable.SetPosProperty(posProperty);
             var newPos = cable.Position.Location;
             cable.MoveTo(pos.X - newPos.X, pos.Y - newPos.Y);
         });
@@ -727,7 +729,7 @@ public class PtCableObjectProperty : BindableBase, IDisposable
         _wrapDiameter = wrapProp.Diameter;
         _awgType = wrapProp.Awg.ToCableWrapAwgType();
         // Vertical is read as any multiple of 180, matching the values CalcLayoutAngle produces.
-        _wrapIsVertical = cableObj.Angle % 180 == 0;
+        _wrapIsVertical = cableObj.GetPosProperty().Angle % 180 == 0;
 
         _flagDiameter = flagProp.Diameter;
         _flagLength = flagProp.FlagLength;

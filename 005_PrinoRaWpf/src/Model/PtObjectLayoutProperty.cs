@@ -20,6 +20,8 @@ namespace PrinoRa.Wpf.Model;
 public class PtObjectLayoutProperty : BindableBase, IDisposable
 {
     public ReactiveProperty<bool> IsFitToPrintableAreaEnabled { get; private set; }
+    // Set on every change of the selection; a subscriber first receives the latest value.
+    public ReactivePropertySlim<bool> IsSelectionChanged { get; private set; }
 
     private double? _positionX;
     public double? PositionX
@@ -183,6 +185,7 @@ public class PtObjectLayoutProperty : BindableBase, IDisposable
     {
         IsFitToPrintableAreaEnabled = new ReactiveProperty<bool>(true).AddTo(_disposable);
         IsFixAspectRatioEnabled = new ReactiveProperty<bool>().AddTo(_disposable);
+        IsSelectionChanged = new ReactivePropertySlim<bool>(mode: ReactivePropertyMode.RaiseLatestValueOnSubscribe).AddTo(_disposable);
     }
 
     public void SubscribeSelectedObjectChanged(ILbxObjectHandler handler)
@@ -738,6 +741,7 @@ public class PtObjectLayoutProperty : BindableBase, IDisposable
     private void SelectedObjectChangedHandler(object? sender, NotifyCollectionChangedEventArgs e)
     {
         UpdateProperty();
+        IsSelectionChanged.Value = true;
     }
 
     private void SelectedObjectMovedHandler(object? sender, EventArgs e)

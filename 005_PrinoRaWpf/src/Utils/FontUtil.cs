@@ -1,6 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Windows.Media;
 using Drawing = System.Drawing;
+using FontFamily = System.Windows.Media.FontFamily;
 
 namespace PrinoRa.Wpf.Utils;
 
@@ -129,7 +130,7 @@ public static class FontUtil
     /// </summary>
     /// <param name="fontName"></param>
     /// <returns></returns>
-    public static bool IsMultiByteFont(string fontName)
+    public static bool IsMultiByteFont(this string fontName)
     {
         if (!TryGetTextMetrics(fontName, out TEXTMETRICW tm)) return false;
 

@@ -80,7 +80,7 @@ public class CableFlagPropertyViewModel : CablePropertyViewModel
         // back to the zero enum value.
         SelectedCableFlagLayout = _ptCableObjectProperty
             .ToReactivePropertyAsSynchronized(
-                keySelector: x => x.CableFlagLayout,
+                propertySelector: x => x.CableFlagLayout,
                 convert: x => (int)x,
                 convertBack: x => EnumUtil.ToEnumOrZero<CableFlagLayoutType>(x)
             ).AddTo(_disposables);

@@ -35,7 +35,7 @@ public class CableWrapPropertyViewModel : CablePropertyViewModel
     public ReactiveProperty<double?> SizeW { get; set; }
 
     /// <summary>
-    /// The vertical layout stores a circumference in SizeW, so for UOM NONE the shown value is
+    /// The vertical layout stores a circumference in SizeW, so for UOM Dia the shown value is
     /// SizeW/π; for example, 31.4 gives 10.0.
     /// </summary>
     public double? SelectedSize
@@ -44,7 +44,7 @@ public class CableWrapPropertyViewModel : CablePropertyViewModel
         {
             null => null,
             // 縦方向には「外周の長さ」が必要になるのでmm→円周
-            { Value.ModelValue: CableWrapUomType.NONE } when IsVerticalLayout.Value => SizeW.Value / Math.PI,
+            { Value.ModelValue: CableWrapUomType.Dia } when IsVerticalLayout.Value => SizeW.Value / Math.PI,
             // 縦方向には「太さ」が必要になるのでmm→太さ
             { Value.ModelValue: CableWrapUomType.Dia } when IsVerticalLayout.Value => SizeW.Value,
             // 縦方向には「長さ」が必要要になるのでmm→長さ

@@ -28,7 +28,7 @@ namespace PrinoRa.Wpf.ViewModels
 
         private readonly string _controlRegionName = "ContentRegion_CellSettingTabControl";
 
-        public CellPropertyViewModel() : base(isSupportAll: false)
+        public CellPropertyViewModel() : base(false)
         {
         }
 

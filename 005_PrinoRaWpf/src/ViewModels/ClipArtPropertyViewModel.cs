@@ -56,7 +56,7 @@ namespace PrinoRa.Wpf.ViewModels
 
         public DelegateCommand<ISelectableItemPreview> ButtonCommand { get; }
 
-        public ClipArtPropertyViewModel(IDirectoryPathService directoryPathService, ILbxFactoryService lbxFactoryService) : base(isSupportAll: false)
+        public ClipArtPropertyViewModel(IDirectoryPathService directoryPathService, ILbxFactoryService lbxFactoryService) : base(false)
         {
             // The locks are created first, because Load below receives them, and the bound
             // collections are later changed under them.

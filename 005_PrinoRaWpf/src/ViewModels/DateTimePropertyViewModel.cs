@@ -5,6 +5,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using LbxViewBase.Wpf.Models;
 using PrinoRa.Wpf.Model;
+using PrinoRa.Wpf.Models;
 using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Utils;

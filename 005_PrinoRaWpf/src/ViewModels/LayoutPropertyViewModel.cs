@@ -117,7 +117,7 @@ namespace PrinoRa.Wpf.ViewModels
             }
 
             // レイアウトコマンドの更新
-            _ptObjectLayoutProperty.IsChanging.Subscribe((a) =>
+            _ptObjectLayoutProperty.PropertyChangedAsObservable().Subscribe((a) =>
             {
                 UpdateLayoutCommands();
                 this.FocusView();
@@ -129,10 +129,10 @@ namespace PrinoRa.Wpf.ViewModels
             }).AddTo(_disposables);
 
             // Ctrlキー押下時の通知
-            IsFixAspectRatioChecked = _ptObjectLayoutProperty.ObserveProperty(x => x.IsFixAspectRatio, true).ToReactiveProperty().AddTo(_disposables);
+            IsFixAspectRatioChecked = _ptObjectLayoutProperty.IsFixAspectRatioEnabled.ObserveProperty(x => x.Value, true).ToReactiveProperty().AddTo(_disposables);
 
             // 印刷エリアに合わせるチェック
-            IsFitToPrintAreaChecked = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.IsFitToPrintableArea, Reactive.Bindings.ReactivePropertyMode.DistinctUntilChanged).AddTo(_disposables);
+            IsFitToPrintAreaChecked = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty.IsFitToPrintableAreaEnabled, x => x.Value, Reactive.Bindings.ReactivePropertyMode.DistinctUntilChanged).AddTo(_disposables);
 
             // 位置設定
             PositionX = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x =>

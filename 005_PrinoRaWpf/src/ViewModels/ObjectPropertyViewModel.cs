@@ -7,6 +7,7 @@ namespace PrinoRa.Wpf.ViewModels
     using System.Windows;
     using LbxViewBase.Wpf.Models;
     using PrinoRa.Wpf.Model;
+    using PrinoRa.Wpf.Models;
     using static PrinoRa.Wpf.Models.DefaultSettings;
     using PrinoRa.Wpf.Utils;
     using Prism.Commands;

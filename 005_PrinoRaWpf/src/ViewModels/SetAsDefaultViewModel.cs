@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using LibLbx;
 using PrinoRa.Wpf.Model;
+using PrinoRa.Wpf.Models;
 using static PrinoRa.Wpf.Models.DefaultSettings;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Services;
