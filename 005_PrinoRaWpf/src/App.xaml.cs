@@ -65,7 +65,7 @@ namespace PrinoRa.Wpf
             var cultureName = applicationInfoService.GetUILanguage();
             var cultureInfo = new CultureInfo(cultureName);
             // Set before the splash is created so its text uses the UI language.
-            Properties.Resx.Resource.Culture = cultureInfo;
+            PrinoRa.Wpf.Properties.Resx.Resource.Culture = cultureInfo;
             var splashScreen = new SplashScreenView();
 
             // Startup work runs off the UI thread so the splash is shown and stays responsive. The

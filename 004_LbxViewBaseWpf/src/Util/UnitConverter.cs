@@ -101,7 +101,7 @@ public static class UnitConverter
     /// </summary>
     /// <param name="val">LBX単位</param>
     /// <returns>インチ</returns>
-    public static double ToInchFromLbxUnit(double val)
+    public static double ToInchFromLbxUnit(this double val)
     {
         // LBX units are 720 per inch; for example 720 is 1 inch and 25.4 mm.
         return val / LbxResolution;
@@ -112,7 +112,7 @@ public static class UnitConverter
     /// </summary>
     /// <param name="val">LBX単位</param>
     /// <returns>ミリメートル</returns>
-    public static double ToMmFromLbxUnit(double val)
+    public static double ToMmFromLbxUnit(this double val)
     {
         return ToInchFromLbxUnit(val) * MmPerInch;
     }

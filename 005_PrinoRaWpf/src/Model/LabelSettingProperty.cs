@@ -533,7 +533,7 @@ namespace PrinoRa.Wpf.Model;
                                 // raw SKU and colours plus flags saying which part was missing.
                                 // Callers use this to offer adding the media instead of selecting
                                 // it.
-                                return (MediaInfoType.NewMedia, new MediaInfo((int)ql2info.SkuId, new ColorCombination(ql2info.PaperColor, (Color)ql2info.InkColors[0], ql2info.InkColors.Length > 1 ? ql2info.InkColors[1] : null), existMedia == null, existColor == null));
+                                return (MediaInfoType.NewMedia, new MediaInfo((int)ql2info.SkuId, new ColorCombination(ql2info.PaperColor, (Color)ql2info.InkColors[0], ql2info.InkColors.Length > 1 ? (Color?)ql2info.InkColors[1] : null), existMedia == null, existColor == null));
                             }
                             return (MediaInfoType.ExistMedia, new MediaInfo(existMedia, existColor));
                         }

@@ -758,7 +758,7 @@ public class LogManager : ILogManager
                         // An angle that is a multiple of 180 (0, 180, 360) is treated as the
                         // vertical layout; 90 or 270 give horizontal. Unit and value are logged
                         // only for the vertical layout.
-                        bool isVertical = cableObj.Angle % 180 == 0;
+                        bool isVertical = cableObj.GetPosProperty().Angle % 180 == 0;
                         log["object.cable.cablewrap.layout"] = isVertical ? "Vertical" : "Horizontal";
                         if (isVertical)
                         {

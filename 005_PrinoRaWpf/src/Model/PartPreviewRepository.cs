@@ -119,8 +119,8 @@ namespace PrinoRa.Wpf.Model
                     {
                         // Clipart names come before symbol names, in the same order as the freshly
                         // built path below.
-                        var allNames = savedImageInfo.ClipartCategoryNames.Concat(savedImageInfo.SymbolCategoryNames).ToList();
-                        return (allNames, savedImageInfo.PreviewsList);
+                        var savedNames = savedImageInfo.ClipartCategoryNames.Concat(savedImageInfo.SymbolCategoryNames).ToList();
+                        return (savedNames, savedImageInfo.PreviewsList);
                     }
 
                     var list = new List<ClipartCategoryPreviews>();

@@ -78,7 +78,7 @@ public class OperationDelegate : IOperationDelegate
         // the dialog twice.
         ShowOpenErrorRequested = new ReactiveProperty<string>("", mode: ReactivePropertyMode.None).AddTo(_disposables);
 
-        ShowEditErrorRequested = new ReactiveProperty<LbxEditErrorType>(default, mode: ReactivePropertyMode.None).AddTo(_disposables);
+        ShowEditErrorRequested = new ReactiveProperty<LbxEditErrorType>(default(LbxEditErrorType), mode: ReactivePropertyMode.None).AddTo(_disposables);
 
         // DistinctUntilChanged suppresses a second notification for the same event args instance.
         MouseWheelEventWithCtrl = new ReactiveProperty<MouseWheelEventArgs>(mode: ReactivePropertyMode.DistinctUntilChanged).AddTo(_disposables);

@@ -14,6 +14,6 @@ public static class EnumUtil
     /// Unlike the int overloads, TryParse also accepts numeric strings and comma-joined names, even
     /// when the value is not defined.
     /// </summary>
-    public static T ToEnumOrZero<T>(string s) where T : struct, System.Enum => Enum.TryParse<T>(s, out var val) ? val : default;
+    public static T ToEnumOrZero<T>(this string s) where T : struct, System.Enum => Enum.TryParse<T>(s, out var val) ? val : default;
     public static T[] GetValues<T>() where T : System.Enum => (T[])Enum.GetValues(typeof(T));
 }

@@ -109,7 +109,7 @@ namespace PrinoRa.Wpf.Utils
         /// FirstOrDefault yields a default KeyValuePair whose Key is 0, so 0 means "unknown model";
         /// no entry uses 0 as a key.
         /// </summary>
-        public static uint GetModelPid(string modelName)
+        public static uint GetModelPid(this string modelName)
         {
             // Entries are scanned in enumeration order and the first match wins, so a name listed
             // under two keys would resolve to whichever entry comes first. A null modelName

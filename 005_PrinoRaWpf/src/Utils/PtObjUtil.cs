@@ -14,7 +14,7 @@ namespace PrinoRa.Wpf.Utils
         /// Builds one list per ObjectType value, empty lists included, so callers can index any
         /// type without a missing-key check.
         /// </summary>
-        public static Dictionary<ObjectType, List<IPtObj>> ListAllObjects(ILbx lbx)
+        public static Dictionary<ObjectType, List<IPtObj>> ListAllObjects(this ILbx lbx)
         {
             var dic = new Dictionary<ObjectType, List<IPtObj>>();
             foreach (var objectType in EnumUtil.GetValues<ObjectType>())
@@ -27,10 +27,10 @@ namespace PrinoRa.Wpf.Utils
             return dic;
         }
 
-        public static Dictionary<ObjectType, int> CountAllObjects(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<ObjectType, int> CountAllObjects(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.ToDictionary(x => x.Key, x => x.Value.Count);
 
-        public static Dictionary<string, int> CountBarcodeProtocols(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountBarcodeProtocols(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Barcode)
                 .OfType<IBarcodeObj>()
                 .GroupBy(x => x.GetBarcodeProperty().Protocol)
@@ -41,7 +41,7 @@ namespace PrinoRa.Wpf.Utils
         /// holding the largest JointCount among its barcodes. Protocols where no barcode has
         /// splitting on are dropped.
         /// </summary>
-        public static Dictionary<string, int?> CollectBarcodeInfoMisc(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int?> CollectBarcodeInfoMisc(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Barcode)
             .OfType<IBarcodeObj>()
             .GroupBy(x => x.GetBarcodeProperty().Protocol)
@@ -65,7 +65,7 @@ namespace PrinoRa.Wpf.Utils
             };
         }
 
-        public static Dictionary<string, int> CountClipartCategory(Dictionary<ObjectType, List<IPtObj>> dic)
+        public static Dictionary<string, int> CountClipartCategory(this Dictionary<ObjectType, List<IPtObj>> dic)
         {
             var result1 = dic.Get(ObjectType.Clipart)
                 .OfType<IClipartObj>()
@@ -87,25 +87,25 @@ namespace PrinoRa.Wpf.Utils
         public static int CountLockedObjects(ILbx lbx) =>
             lbx.GetPtObjects().Count(x => x.GetExtraProperty().LockMove);
 
-        public static Dictionary<string, int> CountFrameCategories(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountFrameCategories(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Frame)
             .OfType<IFrameObj>()
             .GroupBy(x => x.GetFrameProperty().Category)
             .ToDictionary(x => x.Key.ToString(), x => x.Count());
 
-        public static Dictionary<string, int> CountBitmapExtension(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountBitmapExtension(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Image)
             .OfType<IBitmapObj>()
             .GroupBy(x => Path.GetExtension(x.GetBitmapProperty().ImageName).Substring(1))
             .ToDictionary(x => x.Key, x => x.Count());
 
-        public static Dictionary<string, int> CountBitmapRotation(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountBitmapRotation(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Image)
             .GroupBy(x => x.GetPosProperty().Angle)
             .ToDictionary(x => x.Key.ToString(), x => x.Count());
 
         //shapesには(rect, poly)のみを入れること
-        public static Dictionary<string,int> CountShapeRotation(Dictionary<ObjectType, List<IPtObj>> dic)
+        public static Dictionary<string,int> CountShapeRotation(this Dictionary<ObjectType, List<IPtObj>> dic)
         {
             // This appends the rect list into the poly list held in dic, so after this call the
             // Poly entry also contains every Rect and later poly counts on the same dictionary
@@ -119,7 +119,7 @@ namespace PrinoRa.Wpf.Utils
                 .ToDictionary(x => x.Key.ToString(), x => x.Count());
         }
 
-        public static Dictionary<string, int> CountShapeType(Dictionary<ObjectType, List<IPtObj>> dic)
+        public static Dictionary<string, int> CountShapeType(this Dictionary<ObjectType, List<IPtObj>> dic)
         {
             //poly
             var result1 = dic.Get(ObjectType.Poly)
@@ -139,7 +139,7 @@ namespace PrinoRa.Wpf.Utils
             return result1;
         }
 
-        public static Dictionary<string, int> CountObjectsInsideTable(ILbx lbx)
+        public static Dictionary<string, int> CountObjectsInsideTable(this ILbx lbx)
         {
             var dic = new Dictionary<ObjectType, List<IPtObj>>();
             foreach (var objectType in EnumUtil.GetValues<ObjectType>())
@@ -189,18 +189,18 @@ namespace PrinoRa.Wpf.Utils
             return beforeAmount - text.Count;
         }
 
-        public static Dictionary<string, int> CountTextRotation(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountTextRotation(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Text)
             .GroupBy(x => x.GetPosProperty().Angle)
             .ToDictionary(x => x.Key.ToString(), x => x.Count());
 
-        public static Dictionary<string, int> CountTextEffect(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountTextEffect(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Text)
             .OfType<ITextObj>()
             .GroupBy(x => x.GetFontProperty().Effect)
             .ToDictionary(x => x.Key.ToString(), x => x.Count());
 
-        public static Dictionary<string, int> CountTextDirection(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountTextDirection(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Text)
             .OfType<ITextObj>()
             .GroupBy(x => x.IsVertical)
@@ -209,18 +209,18 @@ namespace PrinoRa.Wpf.Utils
         /// <summary>
         /// Counts only text objects whose kumimoji state is CanKumi.
         /// </summary>
-        public static int CountTextKumimoji(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static int CountTextKumimoji(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Text)
             .OfType<ITextObj>()
             .Count(x => x.CanKumimoji == KumiPossibility.CanKumi);
 
-        public static Dictionary<string, int> CountTextFontname(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountTextFontname(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Text)
             .OfType<ITextObj>()
             .GroupBy(x => x.GetFontProperty().FontName)
             .ToDictionary(x => x.Key, x => x.Count());
 
-        public static Dictionary<string, int> CountDateTimeFormat(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountDateTimeFormat(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.DateTime)
             .OfType<IDateTimeObj>()
             .GroupBy(x =>
@@ -234,17 +234,17 @@ namespace PrinoRa.Wpf.Utils
         /// Only text, barcode and arrange objects are checked; an object counts when it is
         /// database-merged and its merge field is in joinedFields.
         /// </summary>
-        public static Dictionary<ObjectType, int> CountConnectedField(Dictionary<ObjectType, List<IPtObj>> dic,IList<string>joinedFields) =>
+        public static Dictionary<ObjectType, int> CountConnectedField(this Dictionary<ObjectType, List<IPtObj>> dic,IList<string>joinedFields) =>
             dic
             .Where(x => x.Key is ObjectType.Text or ObjectType.Barcode or ObjectType.Arrange)
             .ToDictionary(x => x.Key, x => x.Value.Count(obj => obj.IsDbMerge && joinedFields.Contains(obj.GetDbMergeProperty().MergeFieldStyle)));
 
-        public static Dictionary<string, int> CountLinkedObjectParent(Dictionary<ObjectType, List<IPtObj>> dic) =>
+        public static Dictionary<string, int> CountLinkedObjectParent(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic
             .Where(x => x.Key is ObjectType.Text or ObjectType.Barcode or ObjectType.Arrange)
             .ToDictionary(x =>x.Key.ToString(), x => x.Value.Count(obj => obj.LinkState is LinkStatus.Parent));
 
-        public static Dictionary<string,int> CountLinkedObjectRelationship(Dictionary<ObjectType, List<IPtObj>> dic)
+        public static Dictionary<string,int> CountLinkedObjectRelationship(this Dictionary<ObjectType, List<IPtObj>> dic)
         {
             var parents = dic.SelectMany(x => x.Value)
                 .Where(x => x.LinkState is LinkStatus.Parent)

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Point = System.Windows.Point;
 
 namespace PrinoRa.Wpf.Utils;
 
@@ -10,7 +11,7 @@ public static class VisualTreeUtil
     /// Depth-first search in sibling order; a matching element is yielded and its subtree is not
     /// searched further.
     /// </summary>
-    public static IEnumerable<T> EnumerateChildControls<T>(DependencyObject d, Func<T, bool> pred = null)
+    public static IEnumerable<T> EnumerateChildControls<T>(this DependencyObject d, Func<T, bool> pred = null)
             where T : DependencyObject
     {
         if (d == null)
@@ -78,7 +79,7 @@ public static class VisualTreeUtil
         return currentCategoryHeader?.Tag as string;
     }
 
-    public static T? FindParent<T>(DependencyObject d)
+    public static T? FindParent<T>(this DependencyObject d)
             where T : DependencyObject
     {
         // Starts with the element itself, so it is returned when already of type T.

@@ -393,7 +393,7 @@ namespace PrinoRa.Wpf.ViewModels
 
         public void OnDialogClosed()
         {
-            var dbMode = _isEditDatabase ? DatabaseMode.EditDatabase : DatabaseMode.UseDatabase;
+            var dbMode = _isEditDatabase ? DatabaseMode.Edit : DatabaseMode.New;
             _logManager.StageDatabaseEditLog(
                 dbMode,
                 DatabaseSource.Value.Rows.Count,

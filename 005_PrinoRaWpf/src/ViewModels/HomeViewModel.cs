@@ -19,6 +19,7 @@ using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Provider;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
+using PrinoRa.Wpf.Views;
 
 namespace PrinoRa.Wpf.ViewModels;
 
@@ -277,7 +278,7 @@ public class HomeViewModel : BindableBase, IDisposable, IWindowViewModel
                        .AddTo(_disposables);
 
         if (optionModel.OptionData.General.IsUpdateChecked)
-            updateAppService.CheckAndInstallIfRequired();
+            updateAppService.CheckAndInstallIfRequired(fromStartup: true);
 
         void ChangeMarket(string modelName, bool isNeedUpdateSolution = false)
         {

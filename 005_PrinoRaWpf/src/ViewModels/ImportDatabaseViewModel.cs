@@ -14,6 +14,7 @@ using PrinoRa.Wpf.Model.Enums;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 
 namespace PrinoRa.Wpf.ViewModels;
 
@@ -251,7 +252,7 @@ public class ImportDatabaseViewModel : BindableBase, IDialogAware
     public void OnDialogClosed()
     {
         // ログ記録
-        _logManager.StageDatabaseEditLog(DatabaseMode.Open, DatabaseSource.Value?.Rows.Count ?? 0, DatabaseSource.Value?.Columns.Count ?? 0, isEnabled: false, result: _buttonResult.ToString());
+        _logManager.StageDatabaseEditLog(DatabaseMode.Open, DatabaseSource.Value?.Rows.Count ?? 0, DatabaseSource.Value?.Columns.Count ?? 0, isPasteFormattedTable: false, result: _buttonResult.ToString());
 
         // Only the preview loader is closed; the edit loader belongs to the caller.
         _tableSourceLoaderForPreview.CloseFile();

@@ -1496,7 +1496,7 @@ namespace PrinoRa.Wpf.ViewModels
 			var sheetName = _tableSourceLoader.GetFileType(filePath) == DatabaseFileType.Excel
                 ? DatabaseConverter.GetDisplaySheetName(_lbx.DatabaseTableName)
                 : "-";
-            _tableSourceLoader.SetDataSources(filePath, sheetName, _lbx.IsFieldNameFromDatabaseTopLine, DelimiterType.Comma, deferConnect: true);
+            _tableSourceLoader.SetDataSources(filePath, sheetName, _lbx.IsFieldNameFromDatabaseTopLine, DelimiterType.Comma, databaseDataChanged: true);
 
 			var table = _tableSourceLoader.GetDataSource(sheetName);
 			if (table != null)
@@ -1602,8 +1602,7 @@ namespace PrinoRa.Wpf.ViewModels
 		            _tableSourceLoader,
 		            _mergeFieldProperty,
 		            pending,
-		            deleteMergeSettings: false,
-		            isDatabaseModified: isFirstTime);
+		            keepCurrentAssignments: isFirstTime);
 
 	            DiscardDatabaseIfNotConnected();
             });

@@ -312,7 +312,7 @@ namespace PrinoRa.Wpf.ViewModels
                 var savedIsSaveCreatedLabels = applicationInfoService.GetPreference().General.IsSaveCreatedLabels;
                 if (IsSaveCreatedLabels.Value != savedIsSaveCreatedLabels)
                 {
-                    var logType = IsSaveCreatedLabels.Value ? MiscLogType.SaveCreatedLabelsOn : MiscLogType.SaveCreatedLabelsOff;
+                    var logType = IsSaveCreatedLabels.Value ? MiscLogType.OptionHistoryOn : MiscLogType.OptionHistoryOff;
                     logManager.SendMiscLog(logType);
                 }
 

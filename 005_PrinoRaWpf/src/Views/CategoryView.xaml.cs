@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using PrinoRa.Wpf.Resources.Controls;
 using PrinoRa.Wpf.Utils;
 
-using Cursor = System.Windows.Forms.Cursor;
 
 namespace PrinoRa.Wpf.Views;
 
@@ -71,8 +70,8 @@ public partial class CategoryView : UserControl {
         // The Windows Forms cursor position is used because MouseLeave fires while the mouse is
         // still reported near the edge. Screen coordinates are mapped into the viewer so the
         // bounds test uses its local space.
-        var p = Cursor.Position;
-        var cursorPosition = TemplateImageScrollViewer.PointFromScreen(new Point(p.X, p.Y));
+        var p = System.Windows.Forms.Cursor.Position;
+        var cursorPosition = TemplateImageScrollViewer.PointFromScreen(new System.Windows.Point(p.X, p.Y));
         var rect = new Rect(0, 0, TemplateImageScrollViewer.ActualWidth, TemplateImageScrollViewer.ActualHeight);
 
         var offset = TemplateImageScrollViewer.ContentHorizontalOffset;

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using PrinoRa.Wpf.Resources.Controls;
 using PrinoRa.Wpf.Utils;
 
-using Cursor = System.Windows.Forms.Cursor;
 
 namespace PrinoRa.Wpf.Views;
 
@@ -70,8 +69,8 @@ public partial class CategoryViewSolution : UserControl {
 
         // Uses the global cursor position mapped into the viewer's local space for the hover
         // bounds test.
-        var p = Cursor.Position;
-        var cursorPosition = TemplateImageScrollViewer.PointFromScreen(new Point(p.X, p.Y));
+        var p = System.Windows.Forms.Cursor.Position;
+        var cursorPosition = TemplateImageScrollViewer.PointFromScreen(new System.Windows.Point(p.X, p.Y));
         var rect = new Rect(0, 0, TemplateImageScrollViewer.ActualWidth, TemplateImageScrollViewer.ActualHeight);
 
         var offset = TemplateImageScrollViewer.ContentHorizontalOffset;

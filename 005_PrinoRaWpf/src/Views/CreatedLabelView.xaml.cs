@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Point = System.Windows.Point;
 
 namespace PrinoRa.Wpf.Views
 {

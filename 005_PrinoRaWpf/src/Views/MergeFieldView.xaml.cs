@@ -26,7 +26,7 @@ public partial class MergeFieldView : UserControl
 
     private void Overlay_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
-        if (sender is Rectangle rect)
+        if (sender is System.Windows.Shapes.Rectangle rect)
         {
             if (rect.DataContext is MergeFieldOverlayItem overlayItem)
             {

@@ -54,8 +54,8 @@ namespace PrinoRa.Wpf.Model.DisplayModel
             LbxType = lbxType;
             FilePath = path;
             CreatedLbxTypeName = lbxType.ToUIString();
-            // Only layouts show a file name; other kinds leave it empty.
-            FileName = lbxType == Enums.CreatedLbxType.Layout ? Path.GetFileName(FilePath) : "";
+            // Only saved labels show a file name; other kinds leave it empty.
+            FileName = lbxType == Enums.CreatedLbxType.Saved ? Path.GetFileName(FilePath) : "";
             LastOpenOrPrintedDate = lastOpenDate;
             LastOpenOrPrintedDateString = lastOpenDate.ToString();
 

@@ -2,6 +2,7 @@ using Microsoft.Xaml.Behaviors;
 using PrinoRa.Wpf.Utils;
 using System.Windows;
 using System.Windows.Controls;
+using Point = System.Windows.Point;
 
 namespace PrinoRa.Wpf.Resources.Behaviors;
 

@@ -328,13 +328,13 @@ public partial class DoubleClickDropDownToggleButton : UserControl
     /// <param name="e">イベント情報</param>
     private void ToggleButton_Click(object sender, RoutedEventArgs e)
     {
-        // Passes true for allowImmediateUncheck, while the plain DoubleClickToggleButton passes
-        // false, so the two controls can differ in how a checked button is cancelled.
+        // Passes true for executeCommandWithoutCanExecute, while the plain DoubleClickToggleButton
+        // passes false, so here the command runs from the unchecked state without CanExecute.
         _doubleClickCommandHandler.ExecuteClickCommand(
             Command,
             CancelCommand,
             SelectedItem,
-            allowImmediateUncheck: true
+            executeCommandWithoutCanExecute: true
         );
     }
 

@@ -134,13 +134,13 @@ public partial class DoubleClickToggleButton : UserControl
 
     private void ToggleButton_Click(object sender, RoutedEventArgs e)
     {
-        // Passes false for allowImmediateUncheck, unlike the drop-down variant, which passes true.
+        // Passes false for executeCommandWithoutCanExecute, unlike the drop-down variant, which passes true.
         // The same CommandParameter goes to both the click command and the cancel command.
         _doubleClickCommandHandler.ExecuteClickCommand(
             Command,
             CancelCommand,
             CommandParameter,
-            allowImmediateUncheck: false
+            executeCommandWithoutCanExecute: false
         );
     }
 }
