@@ -67,7 +67,16 @@ namespace LibLbx
             set => text.Unsettled = value;
         }
         public bool CanNumbering => SelectedText.Length > 0 && SelectedText.All(char.IsAsciiDigit);
-        public bool IsNumberingWithinSelection => text.Props.TryGetValue("Numbering", out var n) && SelectedText.Contains(n.Trim('"'));
+        /// <summary>Setting true numbers the selected text; false takes numbering off the object.</summary>
+        public bool IsNumberingWithinSelection
+        {
+            get => text.Props.TryGetValue("Numbering", out var n) && SelectedText.Contains(n.Trim('"'));
+            set
+            {
+                if (value) text.Set("Numbering", SelectedText);
+                else text.Props.Remove("Numbering");
+            }
+        }
         public KumiPossibility CanKumimoji => SelectedText.Length >= 2 && SelectedText.Length <= 5 ? KumiPossibility.CanKumi : KumiPossibility.Unset;
 
         public string EditOnPrintFormat

@@ -254,12 +254,12 @@ public static class BarcodeDataFormatter
         if (BarcodeEnumUtil.IsGS1DataBar(modelId))
         {
             int maxValue;
-            if (modelId == AllBarcodesModelId.GS1_DATABAR ||
-                modelId == AllBarcodesModelId.GS1_DATABAR_STACKED ||
-                modelId == AllBarcodesModelId.GS1_COMPOSITE_CODE ||
-                modelId == AllBarcodesModelId.GS1_COMPOSITE_CODE_CCC_C ||
-                modelId == AllBarcodesModelId.GS1_COMPOSITE_CODE_CCB_C ||
-                modelId == AllBarcodesModelId.GS1_COMPOSITE_CODE_CCA_C)
+            if (modelId == AllBarcodesModelId.DataBar_Expanded ||
+                modelId == AllBarcodesModelId.DataBar_ExpandedStacked ||
+                modelId == AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCA ||
+                modelId == AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedCCB ||
+                modelId == AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCA ||
+                modelId == AllBarcodesModelId.Gs1Composite_GS1DatabarExpandedStackedCCB)
             {
                 maxValue = (new System.Text.RegularExpressions.Regex(@"^[0-9]*$")).IsMatch(data) ? 74 : 40;
             }

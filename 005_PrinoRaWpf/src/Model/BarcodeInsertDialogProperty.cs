@@ -89,7 +89,7 @@ public class BarcodeInsertDialogProperty : IDisposable
             srcLbx.DatabaseFileName,
             srcLbx.DatabaseTableName,
             srcLbx.IsFieldNameFromDatabaseTopLine,
-            forceRefresh: true);
+            databaseDataChanged: true);
     }
 
     /// <summary>
@@ -252,7 +252,7 @@ public class BarcodeInsertDialogProperty : IDisposable
                 {
                     _originalHandler.MergeField(
                         new System.Collections.Generic.Dictionary<IPtObj, string> { { newBarcode, mergeFieldName } },
-                        forced: true);
+                        registerUndoPoint: true);
                 }
                 _originalHandler.SelectedObjects.ClearAndAdd(newBarcode);
                 _originalHandler.RequestScrollToObject(newBarcode);

@@ -295,7 +295,7 @@ public class InstoreCodeProperty : BindableBase, IDisposable
     private List<ObjectPreviewData> GetTextObjectList()
     {
         return _lbxObjectHandler.Lbx.GetPtObjects()
-            .EnumerateAllPtObjects(includeTextObjectInsideGroupObject: true)
+            .EnumerateAllPtObjects(includeGroup: true)
             .Reverse()
             .OfType<ITextObj>()
             .Take(255) 

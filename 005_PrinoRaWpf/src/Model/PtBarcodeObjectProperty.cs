@@ -323,6 +323,9 @@ namespace PrinoRa.Wpf.Model
                 {
                     EditBarcodeProperty(p => BarcodePropertyOperator.SetAutoDigits(p, value));
                     SetProperty(ref _isAutoDigits, value);
+                    RaisePropertyChanged(nameof(IsInputNumberOfDigitsEnabled));
+                    RaisePropertyChanged(nameof(IsZipDigitsEnable));
+                    RaisePropertyChanged(nameof(IsFillZeroEnabled));
                     UpdateBarcodeDigits();
                 });
             }
@@ -363,6 +366,15 @@ namespace PrinoRa.Wpf.Model
         public bool IsFixedNumberOfDigits => _isFixedNumberOfDigits;
 
         public bool IsZipAutoDigitsEnable => _isZipAutoDigitsEnable;
+
+        /// <summary>けた数を入力できる場合はTrue（オートでなく固定桁数でもない）</summary>
+        public bool IsInputNumberOfDigitsEnabled => !_isAutoDigits && !_isFixedNumberOfDigits;
+
+        /// <summary>ZIPエリアのけた数を選べる場合はTrue（ZIPのオートけた数を持つバーコードでオートでない）</summary>
+        public bool IsZipDigitsEnable => _isZipAutoDigitsEnable && !_isAutoDigits;
+
+        /// <summary>0埋めできる場合はTrue（埋める先のけた数がオートでない）</summary>
+        public bool IsFillZeroEnabled => !_isAutoDigits;
 
         /// <summary>
         /// 改行区切りで格納されているバーコードデータ
@@ -725,10 +737,10 @@ namespace PrinoRa.Wpf.Model
                 // data in the fourth field behind three empty ones, cut to 126 or 83 characters.
                 BarcodeData = oldModel switch
                 {
-                    AllBarcodesModelId.Maxicode_Mode2 or AllBarcodesModelId.Maxicode_Mode3 => (newModel == AllBarcodesModelId.Maxicode_Standard || newModel == AllBarcodesModelId.Maxicode_FullMode)
+                    AllBarcodesModelId.Maxicode_Mode2 or AllBarcodesModelId.Maxicode_Mode3 => (newModel == AllBarcodesModelId.Maxicode_Mode4 || newModel == AllBarcodesModelId.Maxicode_Mode5)
                         ? MaxiCodeData.Substring(0, Math.Min(new Regex("^[0-9]*$").IsMatch(MaxiCodeData) ? 138 : 93, MaxiCodeData.Length))
                         : BarcodeData,
-                    AllBarcodesModelId.Maxicode_Standard or AllBarcodesModelId.Maxicode_FullMode => (newModel == AllBarcodesModelId.Maxicode_Mode2 || newModel == AllBarcodesModelId.Maxicode_Mode3)
+                    AllBarcodesModelId.Maxicode_Mode4 or AllBarcodesModelId.Maxicode_Mode5 => (newModel == AllBarcodesModelId.Maxicode_Mode2 || newModel == AllBarcodesModelId.Maxicode_Mode3)
                         ? string.Join(MaxiSep, ["", "", "", BarcodeData.Substring(0, Math.Min(new Regex("^[0-9]*$").IsMatch(BarcodeData) ? 126 : 83, MaxiCodeData.Length))])
                         : BarcodeData,
                     _ => BarcodeData
@@ -1260,8 +1272,8 @@ namespace PrinoRa.Wpf.Model
         /// 注記表示チェックボックスを有効化する場合はtrue
         /// </summary>
         public bool IsNoteVisible =>
-            ((_barcodeWidth == BarcodeWidthId.Small || _barcodeWidth == BarcodeWidthId.Normal) &&
-             _barcodeRatio == BarcodeRatioId.Thin ||
+            ((_barcodeWidth == BarcodeWidthId.Small || _barcodeWidth == BarcodeWidthId.Medium) &&
+             _barcodeRatio == BarcodeRatioId.Ratio2_1 ||
              !IsAddMargin) &&
             Protocol != BarcodeProtocol.DATABAR && Protocol != BarcodeProtocol.GS1COMPOSITE;
 

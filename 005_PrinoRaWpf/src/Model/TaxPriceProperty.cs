@@ -227,10 +227,7 @@ public class TaxPriceProperty : BindableBase, IDisposable
         // fewer than 255.
         var textObjectList = _lbxObjectHandler.Lbx.GetPtObjects()
                                               .EnumerateAllPtObjects(
-                                                   excludesGroupObject: true,
-                                                   excludesUnderGroup: false,
-                                                   excludesFixedObjects: false,
-                                                   excludesFixedObjectsUnderGroup: false) //固定オブジェクト含む、ID無視の全配置オブジェクトの列挙
+                                                   includeGroup: true) //固定オブジェクト含む、ID無視の全配置オブジェクトの列挙
                                               .Reverse() //先に文字列候補を入れたかったから
                                               .OfType<ITextObj>()
                                               .Take(255)

@@ -786,14 +786,14 @@ public class TransferProperty : BindableBase, IDisposable
                     if (!fileDetail.IsLbx)
                     {
                         dbPath = Path.Combine(_transferDirPath, $"{fileDetail.TransferName}.csv");
-                        convertResult = ConvertCsv(fileDetail, csvFilePath, pd3FileList, countryCode, lbx.IsFieldNameFromDatabaseTopLine);
+                        convertResult = (ConvertResultType)ConvertCsv(fileDetail, csvFilePath, pd3FileList, countryCode, lbx.IsFieldNameFromDatabaseTopLine);
                     }
                     else
                     {
                         // An LBX detail whose key is "-" or otherwise not numeric returns at once.
                         // The finally block still removes the unpacked directory.
                         if (!uint.TryParse(fileDetail.SelectedKey, out uint transferKey)) return ConvertResultType.KEY_NOT_SET_ERROR;
-                        convertResult = ConvertLbx(transferKey, fileDetail.TransferName, pd3FileList, countryCode, lbx, transferListContent.IsShowTransferWarning, dbPath);
+                        convertResult = (ConvertResultType)ConvertLbx(transferKey, fileDetail.TransferName, pd3FileList, countryCode, lbx, transferListContent.IsShowTransferWarning, dbPath);
                     }
 
                     if (convertResult != ConvertResultType.NOT_ERROR) break;
@@ -939,12 +939,12 @@ public class TransferProperty : BindableBase, IDisposable
                                     if (!File.Exists(dbPath)) CsvUtil.ConvertCSVToUTF16LE(combinedTransfer.SourceFilePath, dbPath);
                                 }
                             }
-                            convertResult = ConvertLbx(transferKey, file.TransferListContentDetails[0].TransferName, pd3FileList, countryCode, lbx, file.IsShowTransferWarning, dbPath);
+                            convertResult = (ConvertResultType)ConvertLbx(transferKey, file.TransferListContentDetails[0].TransferName, pd3FileList, countryCode, lbx, file.IsShowTransferWarning, dbPath);
                         }
                     }
                     else if (file.IsCsv)
                     {
-                        convertResult = ConvertCsv(file.TransferListContentDetails[0], file.SourceFilePath, pd3FileList, countryCode);
+                        convertResult = (ConvertResultType)ConvertCsv(file.TransferListContentDetails[0], file.SourceFilePath, pd3FileList, countryCode);
                     }
                     else if (file.IsLbxs)
                     {
@@ -958,7 +958,7 @@ public class TransferProperty : BindableBase, IDisposable
                         }
                         else
                         {
-                            convertResult = ConvertBmp(file.SourceFilePath, transferKey, file.TransferListContentDetails[0].TransferName, pd3FileList, countryCode);
+                            convertResult = (ConvertResultType)ConvertBmp(file.SourceFilePath, transferKey, file.TransferListContentDetails[0].TransferName, pd3FileList, countryCode);
                         }
                     }
 
@@ -1047,7 +1047,7 @@ public class TransferProperty : BindableBase, IDisposable
                     var informativeText = Resource.MsgTransferInitialPasswordErrorMessage1 + Environment.NewLine 
                                         + Resource.MsgTransferInitialPasswordErrorMessage2 + Environment.NewLine 
                                         + Resource.MsgTransferInitialPasswordErrorMessage3;
-                    await _windowService.ShowSimpleErrorDialogAsync(Resource.MsgTransferInitialPasswordErrorMain, informativeText: informativeText, expandedInformation: Resource.MsgTransferInitialPasswordErrorMessage4, owner: owner);
+                    await _windowService.ShowSimpleErrorDialogAsync(Resource.MsgTransferInitialPasswordErrorMain, message: informativeText + Environment.NewLine + Resource.MsgTransferInitialPasswordErrorMessage4, owner: owner);
                 }
                 else if (errorCode == PhoenixTransferErrorCode.AuthError)
                 {
@@ -1143,9 +1143,9 @@ public class TransferProperty : BindableBase, IDisposable
             {
                 return _transferService.GetCommandAccessStatus() switch
                 {
-                    CommandAccessStatus.Port9100Access => CommunicationType.Port9100,
-                    CommandAccessStatus.PasswordAccess => CommunicationType.Phoenix,
-                    CommandAccessStatus.NoAccess => CommunicationType.Unsupported,
+                    CommandAccessStatus.Enabled => CommunicationType.Port9100,
+                    CommandAccessStatus.Disabled => CommunicationType.Phoenix,
+                    CommandAccessStatus.Unsupported => CommunicationType.Unsupported,
                     _ => CommunicationType.Unknown,
                 };
             }
@@ -1195,7 +1195,7 @@ public class TransferProperty : BindableBase, IDisposable
             var informativeText = Resource.MsgTransferInitialPasswordErrorMessage1 + Environment.NewLine
                                 + Resource.MsgTransferInitialPasswordErrorMessage2 + Environment.NewLine
                                 + Resource.MsgTransferInitialPasswordErrorMessage3;
-            await _windowService.ShowSimpleErrorDialogAsync(Resource.MsgTransferInitialPasswordErrorMain, informativeText: informativeText, expandedInformation: Resource.MsgTransferInitialPasswordErrorMessage4, owner: owner);
+            await _windowService.ShowSimpleErrorDialogAsync(Resource.MsgTransferInitialPasswordErrorMain, message: informativeText + Environment.NewLine + Resource.MsgTransferInitialPasswordErrorMessage4, owner: owner);
         }
         else if (result == PrinterFileDeleteResult.InvalidCredentialError)
         {

@@ -15,6 +15,7 @@ using PrinoRa.Wpf.Properties;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Regions;
 using Prism.Services.Dialogs;
 using Reactive.Bindings;
@@ -119,7 +120,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
 
     public ReactiveProperty<string> LinearCharacters { get; }
 
-    public PropertyWrapper<string> BarcodeData { get; }
+    public ReactiveProperty<string> BarcodeData { get; }
 
     public ObservableCollection<BarcodeControlCode> ControlCodes { get; }
 
@@ -359,7 +360,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         var overview = new BarcodeProtocolOverview(barcodeProtocol);
         // The property is null until the constructor assigns it. When a Codabar start/stop code is
         // chosen, "A-D" is taken out of the allowed characters.
-        if (SelectedStartStopCode != null && SelectedStartStopCode.Value.ModelValue != CodaBarStartStopCodeId.None)
+        if (SelectedStartStopCode != null && SelectedStartStopCode.Value.ModelValue != CodaBarStartStopCodeId.Manual)
             return Resource.ELblObjPnlBrcdChar + " " + overview.CharKind.Replace("A-D", "");
         // Number-only Code128 models show digits as their character set instead of the protocol's.
         if (barcodeProtocol == BarcodeProtocol.CODE128
@@ -681,7 +682,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         RaisePropertyChanged(null);
     }
 
-    public BarcodePropertyViewModel(IDialogService dialogService, PtBarcodeObjectProperty barcodeProperty, IPrinterFactoryService printerFactoryService)
+    public BarcodePropertyViewModel(IDialogService dialogService, PtBarcodeObjectProperty barcodeProperty, IPrinterFactoryService printerFactoryService, IEventAggregator eventAggregator)
     {
         _barcodeProperty = barcodeProperty;
         _printerFactoryService = printerFactoryService;
@@ -733,26 +734,26 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         }
 
         InstoreCodeSettingCommand = new DelegateCommand(OpenInstoreCodeSetting, IsCustomCommandEnabled);
-        NumberingCheckEnable = _barcodeProperty.NumberingCheckEnable;
+        NumberingCheckEnable = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.NumberingCheckEnable).AddTo(_disposables);
 
         ModelList = new ObservableCollectionExtended<LocalizedEnum<AllBarcodesModelId>>(LocalizedEnum.CreateList(_barcodeProperty.BarcodeModels));
-        ModelList.Reset(LocalizedEnum.CreateList(_barcodeProperty.BarcodeModels));
+        ModelList.ClearAndAddRange(LocalizedEnum.CreateList(_barcodeProperty.BarcodeModels));
         _barcodeProperty.BarcodeModels.CollectionChanged += ModelsChanged;
         _disposables.Add(Disposable.Create(() =>
             _barcodeProperty.BarcodeModels.CollectionChanged -= ModelsChanged));
 
         SelectedModelListIndex = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.BarcodeModelIndex).AddTo(_disposables);
-        ProtocolName = _barcodeProperty.ObserveProperty(x => x.Protocol).Select(BarcodePropertyHelper.GetProtocolName).ToReadOnlyReactiveProperty().AddTo(_disposables);
+        ProtocolName = _barcodeProperty.ObserveProperty(x => x.Protocol).Select(BarcodeProtocolNameUtil.DisplayName).ToReadOnlyReactiveProperty().AddTo(_disposables);
         ProtocolChangeCommand = new DelegateCommand(OpenProtocolDialog);
 
-        ControlSwitcher = new(_barcodeProperty);
+        ControlSwitcher = new();
         _barcodeProperty.ObserveProperty(x => x.Protocol).Subscribe(ChangeProtocol).AddTo(_disposables);
-        IsShowCharactersChecked = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsShowCharacters).AddTo(_disposables);
+        IsShowCharactersChecked = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsShowChar).AddTo(_disposables);
         IsCharAlignLeftChecked = _barcodeProperty.ObserveProperty(x => x.BarcodeAlign).Select(x => x == BarcodeAlignId.Left).ToReactiveProperty().AddTo(_disposables);
         IsCharAlignCenterChecked = _barcodeProperty.ObserveProperty(x => x.BarcodeAlign).Select(x => x == BarcodeAlignId.Center).ToReactiveProperty().AddTo(_disposables);
         IsCharAlignRightChecked = _barcodeProperty.ObserveProperty(x => x.BarcodeAlign).Select(x => x == BarcodeAlignId.Right).ToReactiveProperty().AddTo(_disposables);
         IsCharAlignJustifyChecked = _barcodeProperty.ObserveProperty(x => x.BarcodeAlign).Select(x => x == BarcodeAlignId.Justify).ToReactiveProperty().AddTo(_disposables);
-        IsAddBearerBarChecked = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsAddBearerBar).AddTo(_disposables);
+        IsAddBearerBarChecked = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsShowBearerBar).AddTo(_disposables);
         IsAddMarginChecked = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsAddMargin).AddTo(_disposables);
 
 
@@ -787,13 +788,13 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
                 }
             }).AddTo(_disposables);
 
-        IsEqualizeBarChecked = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.Gs1Pdf417Mode).AddTo(_disposables);
+        IsEqualizeBarChecked = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.EqualizeBar).AddTo(_disposables);
 
         IsTextBoxInputMethodEnabled = _barcodeProperty.ObserveProperty(x => x.IsTextBoxInputMethodEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
         IsInputNumberOfDigitsEnabled = _barcodeProperty.ObserveProperty(x => x.IsInputNumberOfDigitsEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
         IsZipDigitsEnable = _barcodeProperty.ObserveProperty(x => x.IsZipDigitsEnable).ToReadOnlyReactiveProperty().AddTo(_disposables);
         IsFixedNumberOfDigits = _barcodeProperty.ObserveProperty(x => x.IsFixedNumberOfDigits).ToReadOnlyReactiveProperty().AddTo(_disposables);
-        IsZipAutoDigitsEnable = _barcodeProperty.ObserveProperty(x => x.IsAutoZipDigitsOptionEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
+        IsZipAutoDigitsEnable = _barcodeProperty.ObserveProperty(x => x.IsZipAutoDigitsEnable).ToReadOnlyReactiveProperty().AddTo(_disposables);
         IsAutoDigits = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsAutoDigits).AddTo(_disposables);
         MaxInputNumberOfDigits = _barcodeProperty.ObserveProperty(x => x.MaxInputNumberOfDigits).ToReadOnlyReactiveProperty().AddTo(_disposables);
         MinInputNumberOfDigits = _barcodeProperty.ObserveProperty(x => x.MinInputNumberOfDigits).ToReadOnlyReactiveProperty().AddTo(_disposables);
@@ -811,14 +812,14 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
 
         IsTextBoxEnabled.Subscribe(x => FocusView()).AddTo(_disposables);
 
-        NumberOfDigitsTextTitle = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.NumberOfDigitsTextTitle).AddTo(_disposables);
+        NumberOfDigitsTextTitle = new ReactiveProperty<string>().AddTo(_disposables);
 
         NumberOfDigits = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.NumberOfDigits).AddTo(_disposables);
         NumberOfZipDigits = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.NumberOfZipDigits).AddTo(_disposables);
-        IsFillZero = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsfillZero).AddTo(_disposables);
+        IsFillZero = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsFillZero).AddTo(_disposables);
         IsCheckDigit = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsCheckDigit).AddTo(_disposables);
-        Characters = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.Characters).AddTo(_disposables);
-        LinearCharacters = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.LinearCharacters).AddTo(_disposables);
+        Characters = new ReactiveProperty<string>().AddTo(_disposables);
+        LinearCharacters = new ReactiveProperty<string>().AddTo(_disposables);
 
         // Code39 and Codabar data is shown and stored in upper case. On write-back, rejected text
         // returns _oldData, which leaves the model unchanged. Accepted text also refreshes
@@ -840,7 +841,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
                                 return _oldData;
                             }).AddTo(_disposables);
 
-        _barcodeProperty.OnLinearDataChanged.Subscribe(x =>
+        _barcodeProperty.ObserveProperty(x => x.BarcodeData).Subscribe(x =>
         {
             if (_barcodeProperty.Protocol == BarcodeProtocol.GS1COMPOSITE)
             {
@@ -857,7 +858,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
             }
         }).AddTo(_disposables);
 
-        ControlCodes = BarcodeProperty.GetControlCodes();
+        ControlCodes = _barcodeProperty.ControlCodes;
 
         ControlCodeCommand = new DelegateCommand<object>(x =>
         {
@@ -885,7 +886,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         });
 
         IsAdd01OnHead = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsAdd01OnHead).AddTo(_disposables);
-        IsAddFNC1 = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsAddFNC1).AddTo(_disposables);
+        IsAddFNC1 = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.DataMatrixAddFNC1).AddTo(_disposables);
 
         IsRemoveParenthese = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsRemoveParenthese).AddTo(_disposables);
         IsRemoveCharacter = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsRemoveCharacter).AddTo(_disposables);
@@ -910,7 +911,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         IsRemoveReturn.Subscribe(SetBarcodeTextChangedEvent).AddTo(_disposables);
         IsRemoveCustom.Subscribe(SetBarcodeTextChangedEvent).AddTo(_disposables);
 
-        BarcodeMinWidth = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.BarcodeMinWidth).AddTo(_disposables);
+        BarcodeMinWidth = new ReactiveProperty<int>().AddTo(_disposables);
         BarcodeMaxWidth = _barcodeProperty.ObserveProperty(x => x.BarcodeMaxWidth).Select(x => (int)x).ToReadOnlyReactiveProperty().AddTo(_disposables);
 
         BarcodeWidth = _barcodeProperty.ToReactivePropertyAsSynchronized(
@@ -926,31 +927,31 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
 
         ExpandingColumnNumber = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.ExpandingColumnNumber).AddTo(_disposables);
         SelectedBarcodeBarRatio = _barcodeProperty.ToReactivePropertyAsSynchronized(
-                                    x => x.FatBarRatio,
+                                    x => x.BarcodeRatio,
                                     convert: x => (int)x,
                                     convertBack: x => EnumUtil.ToEnumOrZero<BarcodeRatioId>(x)).AddTo(_disposables);
         QrCodeEccLevel = _barcodeProperty.ToReactivePropertyAsSynchronized(
-                            x => x.QrCodeEccLevel,
+                            x => x.QRCodeEccLevel,
                             convert: x => (int)x,
                             convertBack: x => EnumUtil.ToEnumOrZero<QRCodeEccLevelId>(x)).AddTo(_disposables);
-        QrCodeEccLevelText = _barcodeProperty.ObserveProperty(x => x.QrCodeEccLevel).Select(x => ResourceUtil.ToUIString(x)).ToReadOnlyReactiveProperty().AddTo(_disposables);
+        QrCodeEccLevelText = _barcodeProperty.ObserveProperty(x => x.QRCodeEccLevel).Select(x => ResourceUtil.ToUIString(x)).ToReadOnlyReactiveProperty().AddTo(_disposables);
         Pdf417EccLevel = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.Pdf417EccLevel).AddTo(_disposables);
         Pdf417EccLevelText = Pdf417EccLevel.Select(x => x.ToString()).ToReadOnlyReactiveProperty().AddTo(_disposables);
-        AztecCodeEccLevel = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.AztecEccLevel).AddTo(_disposables);
+        AztecCodeEccLevel = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.AztecCodeEccLevel).AddTo(_disposables);
 
         CellSizeList = new ObservableCollection<LocalizedEnum<BarcodeCellSizeId>>(LocalizedEnum.CreateList<BarcodeCellSizeId>());
         SelectedCellSize = _barcodeProperty.ToReactivePropertyAsSynchronized(
-                            x => x.SelectedCellSize, convert: x => LocalizedEnum.From(CellSizeList, x),
+                            x => x.CellSize, convert: x => LocalizedEnum.From(CellSizeList, x),
                             convertBack: x => x.ModelValue).AddTo(_disposables);
 
         MbcsPageNumberList = new ObservableCollection<LocalizedEnum<MbcsPageNumberId>>(LocalizedEnum.CreateList<MbcsPageNumberId>());
         SelectedMbcsPageNumber = _barcodeProperty.ToReactivePropertyAsSynchronized(
-                                x => x.SelectedMbcsPageNumber, convert: x => LocalizedEnum.From(MbcsPageNumberList, x),
+                                x => x.MbcsPageNumber, convert: x => LocalizedEnum.From(MbcsPageNumberList, x),
                                 convertBack: x => x.ModelValue).AddTo(_disposables);
 
         StartStopCodeList = new ObservableCollection<LocalizedEnum<CodaBarStartStopCodeId>>(LocalizedEnum.CreateList<CodaBarStartStopCodeId>());
         SelectedStartStopCode = _barcodeProperty.ToReactivePropertyAsSynchronized(
-                                x => x.SelectedStartStopCode, convert: x => LocalizedEnum.From(StartStopCodeList, x),
+                                x => x.StartStopCode, convert: x => LocalizedEnum.From(StartStopCodeList, x),
                                 convertBack: x => x.ModelValue).AddTo(_disposables);
 
         SelectedStartStopCode.Subscribe(x => SetCharactersAndNumberOfDigitsValue(_barcodeProperty.Protocol)).AddTo(_disposables);
@@ -974,7 +975,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         IsPdf417RowEnabled = _barcodeProperty.ObserveProperty(x => x.IsPdf417RowEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
         Pdf417EccLevelMax = _barcodeProperty.ObserveProperty(x => x.Pdf417EccLevelMax).ToReadOnlyReactiveProperty().AddTo(_disposables);
         Pdf417ColumnMax = _barcodeProperty.ObserveProperty(x => x.Pdf417ColumnMax).ToReadOnlyReactiveProperty().AddTo(_disposables);
-        IsQrCodeEccLevelAuto = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsQrCodeEccLevelAuto).AddTo(_disposables);
+        IsQrCodeEccLevelAuto = new ReactiveProperty<bool>().AddTo(_disposables);
         IsPdf417EccLevelAuto = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.IsPdf417EccLevelAuto).AddTo(_disposables);
         IsPdf417EccLevelEnabled = _barcodeProperty.ObserveProperty(x => x.IsPdf417EccLevelEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
         IsMaxiCodeSeparatedDataVisible = _barcodeProperty.ObserveProperty(x => x.IsMaxiCodeSeparatedDataVisible).ToReadOnlyReactiveProperty().AddTo(_disposables);
@@ -993,10 +994,10 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
 
         DataMatrixMacroList = new ObservableCollection<LocalizedEnum<DataMatrixMacroId>>(LocalizedEnum.CreateList<DataMatrixMacroId>());
         SelectedDataMatrixMacro = _barcodeProperty.ToReactivePropertyAsSynchronized(
-                                x => x.SelectedDataMatrixMacro, convert: x => LocalizedEnum.From(DataMatrixMacroList, x),
+                                x => x.DataMatrixMacroId, convert: x => LocalizedEnum.From(DataMatrixMacroList, x),
                                 convertBack: x => x.ModelValue).AddTo(_disposables);
 
-        IsNumberingChecked = _barcodeProperty.IsNumberingChecked;
+        IsNumberingChecked = _barcodeProperty.ToPropertyWrapper(x => x.IsNumberingChecked).AddTo(_disposables);
 
         // Width editing starts enabled and is first re-evaluated on a selection change.
         IsBarcodeWidthEnaled = new ReactiveProperty<bool>(true);
@@ -1005,9 +1006,9 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
         IsExpandingColumnNumberEnabled = _barcodeProperty.ObserveProperty(x => x.IsExpandingColumnNumberEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
 
         NumberOfDigitsList = new ObservableCollectionExtended<int>();
-        NumberOfDigitsList.Reset(_barcodeProperty.NumberOfDigitsList);
+        NumberOfDigitsList.ClearAndAddRange(_barcodeProperty.NumberOfDigitsList);
 
-        _printerFactoryService.CurrentPrinterChanged.Subscribe(args =>
+        eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, ILbxObjectHandler)>>().Subscribe(args =>
         {
             var (printerInfo, handler) = args;
             // A change raised for another document's handler is ignored. A null handler applies to

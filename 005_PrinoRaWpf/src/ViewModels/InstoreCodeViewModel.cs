@@ -1,6 +1,7 @@
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Properties.Resx;
 using PrinoRa.Wpf.Services;
+using PrinoRa.Wpf.Views;
 using System.Reactive.Disposables;
 using Color = System.Windows.Media.Color;
 using System.Collections.ObjectModel;

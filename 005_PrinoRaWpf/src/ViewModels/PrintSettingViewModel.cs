@@ -205,7 +205,7 @@ namespace PrinoRa.Wpf.ViewModels
             {
                 // Fast quality is refused when any barcode on the label uses the minimum bar
                 // width; the check runs before anything is saved or sent to the printer.
-                if (SelectedResolution.Value.Type == ResolutionId.Fast && IsMinimumBarcode(_lbx))
+                if (SelectedResolution.Value.Type == ResolutionType.HighSpeed && IsMinimumBarcode(_lbx))
                 {
                     windowService.ShowSimpleErrorDialog(Resource.MsgBarcodeTooSmallForFastQuality);
                     return;
@@ -264,7 +264,7 @@ namespace PrinoRa.Wpf.ViewModels
                         // connection; every other extension is saved by the lbx object itself.
                         if (ext == ".lbxs")
                         {
-                            saveRes = _saveLbxsFileAgent.SaveLbxsFile(path, preview: true, isKeepingDbConnection: false);
+                            saveRes = _saveLbxsFileAgent.SaveLbxsFile(path, isExporting: false, isDBSave: false);
                         }
                         else
                         {
@@ -579,7 +579,7 @@ namespace PrinoRa.Wpf.ViewModels
                     LibLbx.BarcodeProtocol.GS1COMPOSITE => property.Gs1CompositeData.Width,
                     _ => property.BarcodeData.Width,
                 };
-                return barcodeWidthValue.ToWidth() == BarcodeWidthId.Minimum;
+                return BarcodeEnumUtil.ToWidth(barcodeWidthValue) == BarcodeWidthId.Minimum;
             });
         }
     }

@@ -162,7 +162,7 @@ namespace PrinoRa.Wpf.ViewModels
                 {
                     // The log type depends on the printer model: PDZ for export-only PDZ printers,
                     // PD3 otherwise.
-                    var misclogType = PrinterUtil.IsExportOnlyPdzPrinter(_printerInfo.Model) ? MiscLogType.ExportPdz : MiscLogType.ExportPd3;
+                    var misclogType = PrinterUtil.IsExportOnlyPdzPrinter(_printerInfo.Model) ? MiscLogType.ExportPdz : MiscLogType.ExportBlf;
                     _logManager.SendMiscLog(misclogType);
                 }
             }
@@ -543,7 +543,7 @@ namespace PrinoRa.Wpf.ViewModels
                     // The deletion progress dialog has no cancel button, so it only closes when
                     // this finish event is published. The event is published in finally so the
                     // awaited dialog task always completes, even when deletion throws.
-                    Application.Current.Dispatcher.BeginInvoke(() => _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(ProgressResult.Success, info: ProgressType.DeletePrinterFile)));
+                    Application.Current.Dispatcher.BeginInvoke(() => _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(ProgressResult.Success, null, ProgressType.DeletePrinterFile)));
                     // The progress dialog is awaited only after the finish event is queued.
                     // Awaiting it before that point would never return.
                     await progressDialogTask;
