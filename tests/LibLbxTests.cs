@@ -49,6 +49,20 @@ public class LibLbxTests : IDisposable
     }
 
     [Fact]
+    public void NumberingTheSelectedDigitsCountsThemUpAndCanBeTakenOff()
+    {
+        var lbx = Label(out var text, out _);
+        text.Text = "No.007";
+        (text.SelectionStart, text.SelectionEnd) = (3, 6);
+        text.IsNumberingWithinSelection = true;
+        Assert.True(text.IsNumbering && text.IsNumberingWithinSelection);
+        lbx.IncreaseNumbering(5);
+        Assert.Equal("No.012", text.Text);
+        text.IsNumberingWithinSelection = false;
+        Assert.False(text.IsNumbering);
+    }
+
+    [Fact]
     public void GroupUngroupAndZOrder()
     {
         var lbx = Label(out var text, out var barcode);
