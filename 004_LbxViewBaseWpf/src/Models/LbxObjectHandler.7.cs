@@ -60,7 +60,7 @@ namespace LbxViewBase.Wpf.Models
                 _ = _lbx.ChangeLength(paperLength);
             }
 
-            // doReset is false so that the copied margin is not reset to the new media's defaults.
+            // isVertical false: the margin runs along the feed axis, where orgInPaper was read.
             _ = _lbx.ChangeMargin(orgInPaper, false);
 
             ILayoutSheet newLayoutSheet = _lbx.GetLayoutSheet();

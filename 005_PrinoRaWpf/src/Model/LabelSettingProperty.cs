@@ -7,6 +7,7 @@ using System.Windows;
 using LibLbx;
 using LbxViewBase.Wpf.Models;
 using LbxViewBase.Wpf.Util;
+using Prism.Events;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using PrinoRa.Wpf.Model.DisplayModel;
@@ -31,6 +32,7 @@ namespace PrinoRa.Wpf.Model;
 
         private readonly IPrinterInfoProvider _printerInfoProvider;
         private readonly IAddMediaColorService _addMediaService;
+        private readonly IEventAggregator _eventAggregator;
 
         public string SelectedPrinterImagePath { get; set; }
 
@@ -69,8 +71,9 @@ namespace PrinoRa.Wpf.Model;
 
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
 
-        public LabelSettingProperty(IDirectoryPathService directoryPathService, IPrinterInfoProvider printerInfoProvider, IAddMediaColorService addMediaService, IWindowService windowService, IApplicationInfoService applicationInfoService, IPendingLabelSettingService pendingLabelSettingService)
+        public LabelSettingProperty(IDirectoryPathService directoryPathService, IPrinterInfoProvider printerInfoProvider, IAddMediaColorService addMediaService, IWindowService windowService, IApplicationInfoService applicationInfoService, IPendingLabelSettingService pendingLabelSettingService, IEventAggregator eventAggregator)
         {
+            _eventAggregator = eventAggregator;
             _directoryPathService = directoryPathService;
             _printerInfoProvider = printerInfoProvider;
             _windowService = windowService;
@@ -91,6 +94,10 @@ namespace PrinoRa.Wpf.Model;
 
             UpdatePrinterSpecs();
 
+            // The window and the property panels follow the label's printer through this event:
+            // once now, then on every printer change the handler reports.
+            PrinterChangedEventHandler(this, EventArgs.Empty);
+            _lbxObjectHandler.PrinterChanged += PrinterChangedEventHandler;
             _lbxObjectHandler.LabelSizeMayChanged += LabelSizeMayChangedEventHandler;
             // The observable emits the current sheet index on subscribe, so specs and media status
             // are refreshed once at start-up as well as on later sheet changes.
@@ -108,6 +115,7 @@ namespace PrinoRa.Wpf.Model;
             // detaches this model from the handler and the undo manager.
             _disposables.Add(Disposable.Create(() =>
             {
+                _lbxObjectHandler.PrinterChanged -= PrinterChangedEventHandler;
                 _lbxObjectHandler.LabelSizeMayChanged -= LabelSizeMayChangedEventHandler;
                 _undoManager.AfterUndo -= AfterUndoRedo;
                 _undoManager.AfterRedo -= AfterUndoRedo;
@@ -217,6 +225,11 @@ namespace PrinoRa.Wpf.Model;
             // Undo or redo can change printer or media in the document, so the lists and image are
             // reloaded from it.
             UpdatePrinterSpecs();
+        }
+
+        private void PrinterChangedEventHandler(object? sender, EventArgs e)
+        {
+            _eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, ILbxObjectHandler)>>().Publish((SelectedPrinter!, _lbxObjectHandler!));
         }
 
         private void LabelSizeMayChangedEventHandler(object? sender, EventArgs e)
@@ -986,9 +999,9 @@ namespace PrinoRa.Wpf.Model;
             {
                 if (_lbxObjectHandler?.Lbx == null || value == null) return;
 
-                var multi = _lbxObjectHandler.Lbx.EnumMulticolorMediaInfo().FirstOrDefault(x => x.Id == 129);
-                // The setter expects the id 129 entry to exist whenever a colour is assigned.
-                var multiColor = multi!.Rgbs[1];
+                var multi = _lbxObjectHandler.Lbx.EnumMulticolorMediaInfo()?.FirstOrDefault(x => x.Id == 129);
+                // As in the getter, red is assumed when there is no id 129 entry.
+                var multiColor = multi != null ? multi.Rgbs[1] : LabelColorGenerator.GenerateInkColor(InkColor.Red).Color;
 
                 // Undo戻りでUI操作しなくても発生する前提。その場合は、下の処理を中断し、カラー設定を触らない
                 var layoutSheet = _lbxObjectHandler.Lbx.GetLayoutSheet();

@@ -113,6 +113,89 @@ namespace PrinoRa.Wpf.ViewModels
 
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
 
+        /// <summary>
+        /// Every bindable member mirrors LabelSettingProperty, which writes each change into the
+        /// label through the handler that OnNavigatedTo hands it.
+        /// </summary>
+        public LabelSettingViewModel(LabelSettingProperty labelSettingProperty, IWindowService windowService, IDialogService dialogService, IApplicationInfoService applicationInfoService, IEventAggregator eventAggregator)
+        {
+            _windowService = windowService;
+            _displayUnit = applicationInfoService.GetUnit();
+            LabelSettingProperty = labelSettingProperty.AddTo(_disposables);
+            LabelSettingProperty.Unit = _displayUnit;
+
+            // The lists are rebuilt whenever the model refills its own, before it raises the
+            // selections that are looked up in them.
+            InstalledPrinters = new ObservableCollectionExtended<PrinterInfoDisplayModel>();
+            LabelSettingProperty.InstalledPrinters.CollectionChangedAsObservable()
+                .Subscribe(_ => InstalledPrinters.ClearAndAddRange(LabelSettingProperty.InstalledPrinters.Select(p => new PrinterInfoDisplayModel(p)))).AddTo(_disposables);
+            SupportMedias = new ObservableCollectionExtended<PaperDisplayModel>();
+            LabelSettingProperty.SupportMedias.CollectionChangedAsObservable()
+                .Subscribe(_ => SupportMedias.ClearAndAddRange(LabelSettingProperty.SupportMedias.Select(p => new PaperDisplayModel(p, () => _displayUnit)))).AddTo(_disposables);
+
+            SelectedPrinter = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedPrinter,
+                p => p == null ? null : InstalledPrinters.FirstOrDefault(d => d.Value.Name == p.Name), d => d?.Value).AddTo(_disposables);
+            SelectedPrinterImagePath = LabelSettingProperty.ObserveProperty(x => x.SelectedPrinterImagePath).ToReactiveProperty().AddTo(_disposables);
+            SelectedMedia = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedMedia,
+                m => m == null ? null : SupportMedias.FirstOrDefault(d => d.Value.Id == m.Id), d => d?.Value).AddTo(_disposables);
+            SelectedColor = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedColor).AddTo(_disposables);
+
+            SelectedTapeLength = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedTapeLength).AddTo(_disposables);
+            MaximumTapeLength = LabelSettingProperty.ObserveProperty(x => x.MaximumTapeLength).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MinimumTapeLength = LabelSettingProperty.ObserveProperty(x => x.MinimumTapeLength).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            SelectedTapeMargin = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedTapeMargin).AddTo(_disposables);
+            MaximumTapeMargin = LabelSettingProperty.ObserveProperty(x => x.MaximumTapeMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MinimumTapeMargin = LabelSettingProperty.ObserveProperty(x => x.MinimumTapeMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MaximumLeftMargin = LabelSettingProperty.ObserveProperty(x => x.MaximumLeftMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MinimumLeftMargin = LabelSettingProperty.ObserveProperty(x => x.MinimumLeftMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MaximumTopMargin = LabelSettingProperty.ObserveProperty(x => x.MaximumTopMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MinimumTopMargin = LabelSettingProperty.ObserveProperty(x => x.MinimumTopMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MaximumRightMargin = LabelSettingProperty.ObserveProperty(x => x.MaximumRightMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MinimumRightMargin = LabelSettingProperty.ObserveProperty(x => x.MinimumRightMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MaximumBottomMargin = LabelSettingProperty.ObserveProperty(x => x.MaximumBottomMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            MinimumBottomMargin = LabelSettingProperty.ObserveProperty(x => x.MinimumBottomMargin).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            SelectedLeftMargin = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedLeftMargin).AddTo(_disposables);
+            SelectedRightMargin = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedRightMargin).AddTo(_disposables);
+            SelectedTopMargin = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedTopMargin).AddTo(_disposables);
+            SelectedBottomMargin = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedBottomMargin).AddTo(_disposables);
+            // Individual margins can be set when the sheet leaves room beyond the minimum on both
+            // axes.
+            IsIndividualMarginAvailable = LabelSettingProperty.ObserveProperty(x => x.MaximumLeftMargin)
+                .Select(_ => LabelSettingProperty.MaximumLeftMargin > LabelSettingProperty.MinimumLeftMargin && LabelSettingProperty.MaximumTopMargin > LabelSettingProperty.MinimumTopMargin)
+                .ToReactiveProperty().AddTo(_disposables);
+            SelectableFixLength = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectableFixLength).AddTo(_disposables);
+            SelectedFixLength = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.SelectedFixLength).AddTo(_disposables);
+            IsPortrait = LabelSettingProperty.ToReactivePropertyAsSynchronized(x => x.IsPortrait).AddTo(_disposables);
+            IsQLPrinter = LabelSettingProperty.ObserveProperty(x => x.SelectedPrinter)
+                .Select(p => p != null && PrinterUtil.IsQLOrQL2Printer(p.Model)).ToReactiveProperty().AddTo(_disposables);
+            IsPrinterMediaMismatch = LabelSettingProperty.ObserveProperty(x => x.IsPrinterMediaMismatch).ToReadOnlyReactiveProperty().AddTo(_disposables);
+
+            // TD and RJ printers never report their media, so the check is offered for the others.
+            IsMediaDetectionAvailable = LabelSettingProperty.ObserveProperty(x => x.SelectedPrinter)
+                .Select(p => p != null && !PrinterUtil.IsTDOrRJPrinter(p.Model)).ToReactiveProperty().AddTo(_disposables);
+            MediaStatusList = EnumUtil.GetValues<MediaStatusType>().Select(s => new MediaRemainDetection(s)).ToList();
+            LabelSettingProperty.ObserveProperty(x => x.MediaStatus).Subscribe(_ => RaisePropertyChanged(nameof(SelectedMediaStatus))).AddTo(_disposables);
+            CheckMediaCommand = new DelegateCommand(() => LabelSettingProperty.CheckMedia(Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive)));
+
+            CanCutline = LabelSettingProperty.ObserveProperty(x => x.SelectedMedia).Select(m => m.CanCutline()).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            OpenCutlineSettingsCommand = new DelegateCommand(() =>
+            {
+                var parameters = new DialogParameters();
+                parameters.Add("ILbxObjectHandler", _lbxObjectHandler);
+                parameters.Add("UndoManager", _undoManager);
+                dialogService.ShowDialog("CutlineSettingsView", parameters);
+            }, () => CanCutline.Value);
+            CanCutline.Subscribe(_ => OpenCutlineSettingsCommand.RaiseCanExecuteChanged()).AddTo(_disposables);
+
+            // The media names and the spinners follow a unit change made in the options.
+            eventAggregator.GetEvent<PubSubEvent<DisplayUnit>>().Subscribe(unit =>
+            {
+                _displayUnit = unit;
+                LabelSettingProperty.Unit = unit;
+                RaisePropertyChanged(null);
+            }).AddTo(_disposables);
+        }
+
         public void FocusView()
         {
             // Null-conditional, so calling this before LabelSettingProperty is assigned does

@@ -144,7 +144,7 @@ public class SheetSettingViewModel : BindableBase, INavigationAware
         {
             _lbxObjectHandler.SheetNames.CollectionChanged -= SheetNames_CollectionChanged;
         }));
-        RaisePropertyChanged();
+        RaisePropertyChanged(nameof(SelectedSheetIndex));
     }
 
     /// <summary>
