@@ -82,36 +82,60 @@ public class LibLbxTests : IDisposable
         Assert.Equal(h * (1 + 4 * w), raw.Length);
     }
 
-    [Fact]
-    public void PrintWritesPagesAndJobRecord_CallbackCancels()
-    {
-        var lbx = Label(out _, out _);
-        var counts = new List<int>();
-        var done = Printing.Print(lbx, new LbxPrintSettings { Copies = 2 }, null, n => { counts.Add(n); return true; });
-        Assert.Equal(PrintResult.ErrorCode.NoError, done.Code);
-        Assert.Equal([1, 2], counts);
-        var record = File.ReadAllLines(Path.Combine(_dir, "out", $"job-{done.JobId}.txt"));
-        Assert.Contains("printer=Label Printer 100", record);
-        Assert.Contains("copies=2", record);
-        Assert.Contains("pages=1", record);
-        Assert.True(File.Exists(Path.Combine(_dir, "out", $"job-{done.JobId}-page1.png")));
+    // As PrintService runs it: the progress callback goes on until the token is cancelled.
+    private static PrintResult Print(ILbx lbx, LbxPrintSettings settings, CancellationTokenSource cancel, Action<int> printed) =>
+        Printing.Print(lbx, settings, null, n => { printed(n); return !cancel.IsCancellationRequested; });
 
-        var canceled = Printing.Print(lbx, new LbxPrintSettings { Copies = 3 }, null, n => false);
+    [Fact]
+    public void PrintSavedLabelWithNumbering_CancelAndNoMediaStop()
+    {
+        var lbx = Label(out var text, out _);
+        text.Text = "No. 001";
+        (text.SelectionStart, text.SelectionEnd) = (4, 7);
+        Assert.True(text.CanNumbering);
+        text.IsNumberingWithinSelection = true;
+        var path = Path.Combine(_dir, "n.lbx");
+        Assert.True(lbx.Save(path));
+        var saved = LbxFactory.CreateFromPath(path);
+        var numbered = (ITextObj)saved.GetPtObjects()[0];
+        string Out(string name) => Path.Combine(_dir, "out", name);
+
+        using var cancel = new CancellationTokenSource();
+        var counts = new List<int>();
+        var done = Print(saved, new LbxPrintSettings { NumberingCount = 3, CanResetNumberingAfterPrinting = false }, cancel, counts.Add);
+        Assert.Equal(PrintResult.ErrorCode.NoError, done.Code);
+        Assert.Equal([1, 2, 3], counts);
+        Assert.Equal(3, Directory.GetFiles(Out(""), $"job-{done.JobId}-page*.png").Length);
+        Assert.Contains("pages=3", File.ReadAllLines(Out($"job-{done.JobId}.txt")));
+        Assert.Equal("No. 004", numbered.Text);
+
+        var canceled = Print(saved, new LbxPrintSettings { NumberingCount = 2 }, cancel, n => cancel.Cancel());
         Assert.Equal(PrintResult.ErrorCode.Canceled, canceled.Code);
-        Assert.Contains("printed=1", File.ReadAllLines(Path.Combine(_dir, "out", $"job-{canceled.JobId}.txt")));
+        Assert.Contains("printed=1", File.ReadAllLines(Out($"job-{canceled.JobId}.txt")));
+        Assert.Equal("No. 004", numbered.Text);
+
+        saved.ChangePrinter("Label Printer 400", 0);
+        MediaMemoryChipInfo chip = null;
+        Assert.Equal(GetMemoryChipInfoResult.NoMediaMemory, PrinterFactory.Get(saved.CurrentPrinterName).GetMediaMemoryChipInfo(ref chip));
+        Assert.Equal(PrintResult.ErrorCode.NoPaper, Printing.Print(saved, new LbxPrintSettings(), null, n => true).Code);
     }
 
     [Fact]
-    public void TransferTemplateToPrinter()
+    public void TransferSavedLabelThenListAndDeleteIt()
     {
-        var lbx = Label(out _, out _, "Label Printer 200");
+        var path = Path.Combine(_dir, "t.lbx");
+        Assert.True(Label(out _, out _, "Label Printer 200").Save(path));
         var service = TransferServiceFactory.Get(PrinterFactory.EnumPrinterInfo().Single(p => p.Name == "Label Printer 200"));
-        string pd3 = "";
-        Assert.Equal(ConvertResult.NOT_ERROR, service.ConvertLbxToPd3(ref pd3, lbx, 5, "tests", "me", "Shelf", 1033, service.GetPrinterCountryCode()));
+        Assert.Equal(CommandAccessStatus.Port9100Access, service.GetCommandAccessStatus());
+        var lbx = LbxFactory.CreateFromPath(path);
+        string pd3 = string.Empty;
+        Assert.Equal(ConvertResult.NOT_ERROR, service.ConvertLbxToPd3(ref pd3, lbx, 5, lbx.Generator, lbx.GetSummaryInformation().Author, "Shelf", 1033, service.GetPrinterCountryCode()));
         Assert.True(service.Transfer(pd3));
-        var stored = Assert.Single(service.GetPd3InformationList());
+        var stored = Assert.Single(service.GetPd3InformationList(), f => f.KeyNo != 0);
         Assert.Equal((5, "Shelf", Pd3Type.Layout), (stored.KeyNo, stored.Name, stored.Type));
         Assert.Contains("key=5", File.ReadAllLines(Path.Combine(_dir, "out", "transfer-1.txt")));
+        Assert.True(service.DeletePd3Contents([stored]));
+        Assert.Empty(service.GetPd3InformationList());
     }
 
     [Fact]

@@ -65,9 +65,10 @@ namespace liblbx
             return true;
         }
 
-        public bool Delete(IEnumerable<int> keys)
+        /// <summary>Removes the stored-files of the given keys and types, as Transfer replaces them.</summary>
+        public bool Delete(IEnumerable<(int Key, string Type)> files)
         {
-            lock (stored) return Contents.RemoveAll(c => keys.Contains(c.Key)) > 0;
+            lock (stored) return Contents.RemoveAll(c => files.Contains((c.Key, c.Type))) > 0;
         }
     }
 

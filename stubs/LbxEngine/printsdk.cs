@@ -128,7 +128,7 @@ namespace printsdk
 
         /// <summary>
         /// Prints the pages copies times: writes each page image once and a job record. After each
-        /// copy the progress callback gets the count printed so far; false from it stops the job.
+        /// printed page the progress callback gets the count printed so far; false from it stops the job.
         /// </summary>
         public int Print(IList<byte[]> pages, int copies, string settings, Func<int, bool> progress, out bool canceled)
         {
@@ -136,7 +136,7 @@ namespace printsdk
             for (int i = 0; i < pages.Count; i++) File.WriteAllBytes($"{prefix}-page{i + 1}.png", pages[i]);
             int printed = 0;
             canceled = false;
-            while (printed < copies && !canceled)
+            while (printed < copies * pages.Count && !canceled)
             {
                 printed++;
                 canceled = progress != null && !progress(printed);

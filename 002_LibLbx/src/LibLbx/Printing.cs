@@ -22,8 +22,9 @@ namespace LibLbx
 
         /// <summary>
         /// Prints the current sheet (or every sheet), once per database record where a database is
-        /// given, on the label's printer. After each copy the callback gets the number printed so
-        /// far; false from it cancels the job.
+        /// given, on the label's printer; a label with numbered text prints NumberingCount stamps,
+        /// the number advancing by one each. After each page the callback gets the number printed
+        /// so far; false from it cancels the job. A printer with no media loaded prints nothing.
         /// </summary>
         public static PrintResult? Print(ILbx lbx, LbxPrintSettings? settings, DatabasePrintSettings? databaseSettings, Func<int, bool>? callback)
         {
@@ -32,23 +33,42 @@ namespace LibLbx
             var info = printsdk.Catalogue.FindPrinter(document.PrinterName);
             if (info == null || !info.Online)
                 return new PrintResult { Code = PrintResult.ErrorCode.UnknownError, Message = info == null ? "unknown printer " + document.PrinterName : info.Name + " is offline" };
+            var printer = new printsdk.IPrinter(info);
+            if (printer.Media == null)
+                return new PrintResult { Code = PrintResult.ErrorCode.NoPaper, Message = info.Name + " has no media" };
+            bool numbered = document.AllObjects().Any(o => o.Props.ContainsKey("Numbering"));
+            int stamps = numbered ? Math.Max(1, settings.NumberingCount) : 1, increased = 0;
             var sheets = settings.TargetSheet == LbxPrintTargetSheet.Current ? new[] { document.CurrentSheet } : Enumerable.Range(0, document.Sheets.Count).ToArray();
             var pages = new List<byte[]>();
             int current = document.CurrentSheet;
             try
             {
                 foreach (var record in Records(databaseSettings))
-                    foreach (int sheet in sheets)
+                {
+                    if (settings.CanResetNumberingByRecord && increased > 0)
                     {
-                        document.CurrentSheet = sheet;
-                        pages.Add(Merge(document, lbx, record, () => document.Rasterize(document.Sheet.SheetRect, -1).ToPng()));
+                        lbx.IncreaseNumbering(-increased);
+                        increased = 0;
                     }
+                    for (int stamp = 0; stamp < stamps; stamp++)
+                    {
+                        foreach (int sheet in sheets)
+                        {
+                            document.CurrentSheet = sheet;
+                            pages.Add(Merge(document, lbx, record, () => document.Rasterize(document.Sheet.SheetRect, -1).ToPng()));
+                        }
+                        if (!numbered) continue;
+                        lbx.IncreaseNumbering(1);
+                        increased++;
+                    }
+                }
             }
             finally
             {
                 document.CurrentSheet = current;
+                if (settings.CanResetNumberingAfterPrinting) lbx.IncreaseNumbering(-increased);
             }
-            int jobId = new printsdk.IPrinter(info).Print(pages, (int)Math.Max(1, settings.Copies), Printer.Record(settings), callback, out bool canceled);
+            int jobId = printer.Print(pages, (int)Math.Max(1, settings.Copies), Printer.Record(settings), callback, out bool canceled);
             document.LastPrint = DateTime.Now.ToString("s");
             return new PrintResult { Code = canceled ? PrintResult.ErrorCode.Canceled : PrintResult.ErrorCode.NoError, JobId = jobId };
         }

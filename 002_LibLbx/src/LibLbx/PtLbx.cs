@@ -200,15 +200,17 @@ namespace LibLbx
 
         public Rectangle GetObjectsRect(IPtObj[] objects) => lbxcore.ILbx.Union(Native(objects));
 
-        /// <summary>Adds num to the last number in the text of each numbered object.</summary>
+        /// <summary>Adds num to the numbered digits in the text of each numbered object, keeping their width.</summary>
         public void IncreaseNumbering(int num)
         {
             foreach (var obj in lbx.AllObjects().Where(o => o.Props.ContainsKey("Numbering")))
             {
-                var match = System.Text.RegularExpressions.Regex.Match(obj.Text, @"\d+(?!.*\d)");
-                if (!match.Success) continue;
-                var next = (long.Parse(match.Value) + num).ToString().PadLeft(match.Length, '0');
-                obj.Text = obj.Text.Substring(0, match.Index) + next + obj.Text.Substring(match.Index + match.Length);
+                var digits = obj.Props["Numbering"].Trim('"');
+                int at = obj.Text.LastIndexOf(digits, StringComparison.Ordinal);
+                if (digits.Length == 0 || at < 0) continue;
+                var next = Math.Max(0, long.Parse(digits) + num).ToString().PadLeft(digits.Length, '0');
+                obj.Text = obj.Text.Substring(0, at) + next + obj.Text.Substring(at + digits.Length);
+                obj.Props["Numbering"] = $"\"{next}\"";
             }
         }
 

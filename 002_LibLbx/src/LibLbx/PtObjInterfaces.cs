@@ -52,7 +52,7 @@ namespace LibLbx
     bool IsEditing { get; set; }
     bool IsUnsettled { get; set; }
     bool CanNumbering { get; }
-    bool IsNumberingWithinSelection { get; }
+    bool IsNumberingWithinSelection { get; set; }
     KumiPossibility CanKumimoji { get; }
     string EditOnPrintFormat { get; set; }
     int EditOnPrintOrder { get; set; }

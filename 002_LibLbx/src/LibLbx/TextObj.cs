@@ -67,7 +67,12 @@ namespace LibLbx
             set => text.Unsettled = value;
         }
         public bool CanNumbering => SelectedText.Length > 0 && SelectedText.All(char.IsAsciiDigit);
-        public bool IsNumberingWithinSelection => text.Props.TryGetValue("Numbering", out var n) && SelectedText.Contains(n.Trim('"'));
+        /// <summary>Numbering on keeps the selected digits as the number that printing advances.</summary>
+        public bool IsNumberingWithinSelection
+        {
+            get => text.Props.TryGetValue("Numbering", out var n) && SelectedText.Contains(n.Trim('"'));
+            set { if (value) text.Props["Numbering"] = $"\"{SelectedText}\""; else text.Props.Remove("Numbering"); }
+        }
         public KumiPossibility CanKumimoji => SelectedText.Length >= 2 && SelectedText.Length <= 5 ? KumiPossibility.CanKumi : KumiPossibility.Unset;
 
         public string EditOnPrintFormat

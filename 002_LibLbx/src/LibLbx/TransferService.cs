@@ -107,7 +107,7 @@ namespace LibLbx
 
     public bool DeletePd3Contents(Pd3Information[] contents)
     {
-      return p.Delete(contents.Select(c => c.KeyNo));
+      return p.Delete(contents.Select(c => (c.KeyNo, c.Type.ToString())));
     }
 
     public PhoenixTransferErrorCode DeletePd3ContentsViaPhoenix(Pd3Information[] contents, string user, string password)
@@ -116,9 +116,12 @@ namespace LibLbx
       return DeletePd3Contents(contents) ? PhoenixTransferErrorCode.Success : PhoenixTransferErrorCode.AuthError;
     }
 
+    /// <summary>
+    /// An online printer that keeps transfers takes them over port 9100; the engine holds no printer password.
+    /// </summary>
     public CommandAccessStatus GetCommandAccessStatus()
     {
-      return p.Model == null || p.Model.TransferKeys == 0 ? CommandAccessStatus.Unsupported : p.Printer.Online ? CommandAccessStatus.Enabled : CommandAccessStatus.Unknown;
+      return p.Model == null || p.Model.TransferKeys == 0 ? CommandAccessStatus.Unsupported : p.Printer.Online ? CommandAccessStatus.Port9100Access : CommandAccessStatus.Unknown;
     }
 
     public PhoenixCapabilityStatus GetPhoenixCapabilityStatus(PhoenixCapabilityType type)

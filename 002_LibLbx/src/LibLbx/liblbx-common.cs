@@ -512,7 +512,10 @@ namespace LibLbx
         Enabled,
         Disabled,
         Unsupported,
-        Unknown
+        Unknown,
+        Port9100Access,
+        PasswordAccess,
+        NoAccess
     }
 
     /// <summary>
