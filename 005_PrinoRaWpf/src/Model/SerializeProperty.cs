@@ -92,6 +92,80 @@ public class SerializeProperty : BindableBase
         return range1.Start + range1.End <= range2.Start || range2.Start + range2.End <= range1.Start;
     }
 
+    /// <summary>
+    /// Writes the numbered series into DataTable, starting at the first cell. Range 1 counts up
+    /// count1 times by step1, down the rows (across the columns when horizontal). With
+    /// multi, range 2 counts by step2 as well: together with range 1 when simultaneous, else
+    /// count2 times along the other direction, each time with a fresh range-1 series. Values
+    /// that fall outside the table are left out.
+    /// </summary>
+    public void Serialize(int step1, int count1, int step2, int count2, bool multi, bool simultaneous, bool horizontal)
+    {
+        var table = DataTable.Clone();
+        foreach (var _ in DataTable.Rows)
+        {
+            table.Rows.Add(table.NewRow());
+        }
+        var outer = multi && !simultaneous ? count2 : 1;
+        for (var j = 0; j < outer; j++)
+        {
+            for (var i = 0; i < count1; i++)
+            {
+                var row = horizontal ? j : i;
+                var col = horizontal ? i : j;
+                if (row >= table.Rows.Count || col >= table.Columns.Count)
+                {
+                    continue;
+                }
+                var count2Index = simultaneous ? i : j;
+                table.Rows[row][col] = NumberText(step1 * i, multi ? step2 * count2Index : 0);
+            }
+        }
+        DataTable = table;
+    }
+
+    /// <summary>
+    /// The initial text with range 1 counted up by add1 and range 2 by add2; the later range is
+    /// replaced first so the earlier one's position still holds.
+    /// </summary>
+    private string NumberText(int add1, int add2)
+    {
+        var ranges = new[] { (Range: Range1, Add: add1), (Range: Range2, Add: add2) }
+            .Where(r => r.Range.End > 0).OrderByDescending(r => r.Range.Start);
+        var text = InitialText;
+        foreach (var (range, add) in ranges)
+        {
+            var part = text.Substring(range.Start, range.End);
+            text = text[..range.Start] + CountUp(part, add) + text[(range.Start + range.End)..];
+        }
+        return text;
+    }
+
+    /// <summary>
+    /// Digits count as a number keeping their width with leading zeros; letters count as
+    /// A..Z, AA.. (the case of the first letter is kept).
+    /// </summary>
+    private static string CountUp(string part, int add)
+    {
+        if (part.All(char.IsAsciiDigit))
+        {
+            return (long.Parse(part) + add).ToString(new string('0', part.Length));
+        }
+        var upper = char.IsAsciiLetterUpper(part[0]);
+        long value = 0;
+        foreach (var c in part.ToUpperInvariant())
+        {
+            value = value * 26 + (c - 'A' + 1);
+        }
+        value += add;
+        var letters = "";
+        for (; value > 0; value = (value - 1) / 26)
+        {
+            letters = (char)('A' + (value - 1) % 26) + letters;
+        }
+        return upper ? letters : letters.ToLowerInvariant();
+    }
+
     private bool IsCountable((int Start, int End) range)
     {
         if (range.End == 0)

@@ -47,9 +47,10 @@ public static class DatabaseConnectFlow
             ShowMergeFieldDialogDeferred(dialogService, lbxObjectHandler, tableSourceLoader, mergeFieldProperty,
                 pending, true, () => ShowNewDatabaseFlow(dialogService, lbxObjectHandler, tableSourceLoader,
                     mergeFieldProperty, onCommitted, reopenFrom: pending), onCommitted);
-            // This runs as soon as ShowMergeFieldDialogDeferred returns. It relies on that dialog
-            // having finished or committed before then.
-            DeleteTempConnectionFile(pending);
+            // This runs as soon as ShowMergeFieldDialogDeferred returns. A committed file is now
+            // the loader's open database and stays; one left uncommitted is deleted.
+            if (tableSourceLoader.FilePath != pending.FilePath)
+                DeleteTempConnectionFile(pending);
         });
     }
 
@@ -67,7 +68,9 @@ public static class DatabaseConnectFlow
             { "TableSourceLoader", tableSourceLoader },
             { "HasMergedObjs", lbxObjectHandler.HasMergedObjs() },
             { "deferConnect", true },
-            { "hasMergeableObjs", lbxObjectHandler.GetMergeableObjs().Count > 0 }
+            { "hasMergeableObjs", lbxObjectHandler.GetMergeableObjs().Count > 0 },
+            { "CurrentDatabaseFilePath", lbxObjectHandler.Lbx.DatabaseFileName },
+            { "CurrentDatabaseTableName", DatabaseConverter.GetDisplaySheetName(lbxObjectHandler.Lbx.DatabaseTableName) }
         };
         if (!string.IsNullOrEmpty(initialFile))
         {

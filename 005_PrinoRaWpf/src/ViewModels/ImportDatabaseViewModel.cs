@@ -322,7 +322,7 @@ public class ImportDatabaseViewModel : BindableBase, IDialogAware
         // If the source folder is not writable, the copy goes to the configured database folder.
         if (!FileUtil.IsDirectoryWriteable(directoryName))
         {
-            if (!FileUtil.IsDirectoryWriteable(_optionData.BasePath.LayoutPath))
+            if (!FileUtil.IsDirectoryWriteable(_optionData.BasePath.DatabasePath))
             {
                 _windowService.ShowSaveErrorDialog();
                 return false;

@@ -44,6 +44,8 @@ internal partial class MenuBarViewModel
         _imageProperty.PropertyChanged += ImagePropertyChanged;
         _dateTimeProperty.PropertyChanged += DateTimePropertyChanged;
         _drawingProperty.PropertyChanged += DrawingPropertyChanged;
+        _mergeFieldProperty.JoinedFieldList.CollectionChanged += JoinedFieldsChangeHandler;
+        UpdateJoinedFieldMenuCollection(_mergeFieldProperty.JoinedFieldList);
     }
     #endregion
 }

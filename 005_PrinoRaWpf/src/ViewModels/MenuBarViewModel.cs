@@ -1144,6 +1144,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         _imageProperty.PropertyChanged -= ImagePropertyChanged;
         _dateTimeProperty.PropertyChanged -= DateTimePropertyChanged;
         _drawingProperty.PropertyChanged -= DrawingPropertyChanged;
+        _mergeFieldProperty.JoinedFieldList.CollectionChanged -= JoinedFieldsChangeHandler;
         // Disposing here also unsubscribes the file-access event and the preference event, and
         // disposes the reactive properties added with AddTo.
         _disposables.Dispose();

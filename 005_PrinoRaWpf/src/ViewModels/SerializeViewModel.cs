@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Reactive.Linq;
 using System.Windows.Controls;
 using Reactive.Bindings;
 using System.Reactive.Disposables;
@@ -93,6 +94,38 @@ public class SerializeViewModel : BindableBase, IDialogAware
     public event Action<(int Start, int End)> Range1SelectionChanged;
     public event Action<(int Start, int End)> Range2SelectionChanged;
 
+    public SerializeViewModel()
+    {
+        _serializeProperty = new SerializeProperty();
+        _disposables = new CompositeDisposable();
+        DatabaseSource = new ReactiveProperty<DataTable>().AddTo(_disposables);
+        Range1Step = new ReactiveProperty<int>(1).AddTo(_disposables);
+        Range1Count = new ReactiveProperty<int>(1).AddTo(_disposables);
+        Range2Step = new ReactiveProperty<int>(1).AddTo(_disposables);
+        Range2Count = new ReactiveProperty<int>(1).AddTo(_disposables);
+        MultiSerializeChecked = new ReactiveProperty<bool>(false).AddTo(_disposables);
+        SimultaneousChecked = new ReactiveProperty<bool>(false).AddTo(_disposables);
+        IsHorizontalOutput = new ReactiveProperty<bool>(false).AddTo(_disposables);
+        RangeButton1Checked = new ReactiveProperty<bool>(false).AddTo(_disposables);
+        RangeButton2Checked = new ReactiveProperty<bool>(false).AddTo(_disposables);
+        IsRangeButtonEnabled = new ReactiveProperty<bool>(true).AddTo(_disposables);
+        // A second series needs a second range.
+        MultiSerializeEnabled = _serializeProperty.ObserveProperty(p => p.Range2).Select(r => r.End > 0)
+            .ToReadOnlyReactiveProperty().AddTo(_disposables);
+        IsChangingRange = RangeButton1Checked.CombineLatest(RangeButton2Checked, (r1, r2) => r1 || r2)
+            .ToReadOnlyReactiveProperty().AddTo(_disposables);
+        // Pressing a range button shows its committed range in its text box again.
+        RangeButton1Checked.Where(x => x).Subscribe(_ => SelectionChanged1(Range1)).AddTo(_disposables);
+        RangeButton2Checked.Where(x => x).Subscribe(_ => SelectionChanged2(Range2)).AddTo(_disposables);
+        _serializeProperty.PropertyChanged += (_, e) => PropertyChanged(e.PropertyName);
+        _serializeProperty.ObserveProperty(p => p.DataTable).Subscribe(t => DatabaseSource.Value = t).AddTo(_disposables);
+
+        CancelCommand = new DelegateCommand(Cancel);
+        OKCommand = new DelegateCommand(Ok);
+        SerializeCommand = new DelegateCommand(Serialize);
+        LoadingRowCommand = new DelegateCommand<DataGridRowEventArgs>(LoadingRow);
+    }
+
     public bool CanCloseDialog() => true;
 
     public void OnDialogClosed()
@@ -130,6 +163,17 @@ public class SerializeViewModel : BindableBase, IDialogAware
     private void SelectionChanged2((int Start, int End) range)
     {
         Range2SelectionChanged?.Invoke(range);
+    }
+
+    /// <summary>
+    /// Releasing the range buttons commits the ranges being chosen before the series is made.
+    /// </summary>
+    private void Serialize()
+    {
+        RangeButton1Checked.Value = false;
+        RangeButton2Checked.Value = false;
+        _serializeProperty.Serialize(Range1Step.Value, Range1Count.Value, Range2Step.Value, Range2Count.Value,
+            MultiSerializeChecked.Value && MultiSerializeEnabled.Value, SimultaneousChecked.Value, IsHorizontalOutput.Value);
     }
 
     private void Cancel()
