@@ -114,7 +114,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
             }
             return;
         }
-        _undoManager.RegisterUndoPoint();
+        // RemoveSelectedObjects takes the one undo point of the cut.
         ClipboardUtil.CopyPtObjects(_clipboard, _lbx, GetSelectedPtObjs(), isCut: true);
         RemoveSelectedObjects();
     }

@@ -121,9 +121,15 @@ public class PtCellObjectProperty : BindableBase, IDisposable
       return true;
     }
 
-    // The enum value is cast directly, so CellContentType values must match the corresponding
-    // LibLbx.ObjectType values.
-    LibLbx.IPtObj ptObj = InitPtObjUtil.CreateCellNewObj((LibLbx.ObjectType)type, _lbxObjectHandler, _applicationInfoService);
+    // CellContentType numbers are not LibLbx.ObjectType numbers, so each kind is named.
+    LibLbx.ObjectType objectType = type switch
+    {
+      CellContentType.Barcode => LibLbx.ObjectType.Barcode,
+      CellContentType.Image => LibLbx.ObjectType.Image,
+      CellContentType.ClipArt => LibLbx.ObjectType.Clipart,
+      _ => LibLbx.ObjectType.DateTime,
+    };
+    LibLbx.IPtObj ptObj = InitPtObjUtil.CreateCellNewObj(objectType, _lbxObjectHandler, _applicationInfoService);
     // Creating the object bumps the document's object count, but the object lives in a cell rather
     // than on the page, so the count is decremented; this runs even when creation returned null.
     _lbxObjectHandler.Lbx.SetPtObjectsCount(_lbxObjectHandler.Lbx.GetPtObjectsCount() - 1);

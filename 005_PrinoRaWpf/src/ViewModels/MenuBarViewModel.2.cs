@@ -44,6 +44,29 @@ internal partial class MenuBarViewModel
         _imageProperty.PropertyChanged += ImagePropertyChanged;
         _dateTimeProperty.PropertyChanged += DateTimePropertyChanged;
         _drawingProperty.PropertyChanged += DrawingPropertyChanged;
+
+        // The View menu shows and sets the editor's own ruler, grid and panel states.
+        IsRulerVisible = _operationDelegate.IsRulerVisible;
+        IsGridVisible = _operationDelegate.IsGridVisible;
+        IsLeftPanelExpanded = _operationDelegate.IsLeftPanelExpanded;
+        IsRightPanelExpanded = _operationDelegate.IsRightPanelExpanded;
+        IsObjectListPanelExpanded = _operationDelegate.IsObjectListPanelExpanded;
+        RaisePropertyChanged(nameof(IsRulerVisible));
+        RaisePropertyChanged(nameof(IsGridVisible));
+        RaisePropertyChanged(nameof(IsLeftPanelExpanded));
+        RaisePropertyChanged(nameof(IsRightPanelExpanded));
+        RaisePropertyChanged(nameof(IsObjectListPanelExpanded));
+
+        // Selection and z-order changes refresh the edit, layout and table commands.
+        _lbxObjectHandler.SelectedObjects.CollectionChanged += SelectedObjectsChangedHandler;
+        _lbxObjectHandler.SelectedCells.CollectionChanged += SelectedCellsChangedHandler;
+        _lbxObjectHandler.ObjectsZOrderChanged += ObjectsZOrderChanged;
+        _disposables.Add(System.Reactive.Disposables.Disposable.Create(() =>
+        {
+            _lbxObjectHandler.SelectedObjects.CollectionChanged -= SelectedObjectsChangedHandler;
+            _lbxObjectHandler.SelectedCells.CollectionChanged -= SelectedCellsChangedHandler;
+            _lbxObjectHandler.ObjectsZOrderChanged -= ObjectsZOrderChanged;
+        }));
     }
     #endregion
 }

@@ -101,10 +101,10 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
     // オブジェクトのセル内挿入
     public DelegateCommand<string> CellInsertObjectCommand { get; }
 
-    // 定規⇒未対応
+    // 定規
     public ReactiveProperty<bool> IsRulerVisible { get; private set; }
 
-    // 目盛⇒未対応
+    // 目盛
     public ReactiveProperty<bool> IsGridVisible { get; private set; }
 
     // プロパティパネルを開く
@@ -113,7 +113,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
     // オブジェクト画像パネルを開く
     public ReactiveProperty<bool> IsRightPanelExpanded { get; private set; }
 
-    // DBパネルを開く⇒未対応
+    // DBパネルを開く
     public ReactiveProperty<bool> IsObjectListPanelExpanded { get; private set; }
 
     //セルが選択状態か否か
@@ -676,12 +676,6 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
             _mergeFieldProperty.RemoveJoinedField(fieldName);
         });
 
-        // 定規⇒未対応
-        IsRulerVisible = new ReactiveProperty<bool>(true).AddTo(_disposables);
-
-        // 目盛⇒未対応
-        IsGridVisible = new ReactiveProperty<bool>(false).AddTo(_disposables);
-
         // セルが選択状態か否か
         IsCellEnable = new ReactiveProperty<bool>(false).AddTo(_disposables);
 
@@ -702,6 +696,16 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
             // on an unknown or null name.
             _cellProperty.ChangeContent(Enum.Parse<CellContentType>(type));
         });
+
+        // 表 (rows and columns of the selected cells)
+        TableInsertRow = new DelegateCommand(() => _tableProperty.InsertCells(PtTableObjectProperty.TableDataType.Row), () => _lbxObjectHandler?.SelectedCells.Count > 0);
+        TableInsertColumn = new DelegateCommand(() => _tableProperty.InsertCells(PtTableObjectProperty.TableDataType.Column), () => _lbxObjectHandler?.SelectedCells.Count > 0);
+        TableInsertDeleteRow = new DelegateCommand(() => _tableProperty.DeleteCells(PtTableObjectProperty.TableDataType.Row), () => _lbxObjectHandler?.SelectedCells.Count > 0);
+        TableInsertDeleteColumn = new DelegateCommand(() => _tableProperty.DeleteCells(PtTableObjectProperty.TableDataType.Column), () => _lbxObjectHandler?.SelectedCells.Count > 0);
+        TableDistributeWidth = new DelegateCommand(() => _tableProperty.EqualizeCellSize(PtTableObjectProperty.TableDataType.Column), () => _lbxObjectHandler?.SelectedCells.Count > 1);
+        TableDistributeHeight = new DelegateCommand(() => _tableProperty.EqualizeCellSize(PtTableObjectProperty.TableDataType.Row), () => _lbxObjectHandler?.SelectedCells.Count > 1);
+        TableMergeCells = new DelegateCommand(() => _tableProperty.MergeOrUnMergeCells(true), () => _lbxObjectHandler?.SelectedCells.Count > 1 && _tableProperty.SelectedCellRangeIsRect());
+        TableUnmergeCells = new DelegateCommand(() => _tableProperty.MergeOrUnMergeCells(false), () => _lbxObjectHandler?.SelectedCells.Count > 0);
 
         // 固定テキスト追加
         InsertTextCommand = new DelegateCommand<PopupObjectInfo>((info) =>
@@ -749,7 +753,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         InsertLineCommand = new DelegateCommand(() =>
         {
             InitPtObjUtil.AddNewObj(LibLbx.ObjectType.Line, _lbxObjectHandler,
-                ILbxObjectHandler.ShapeObjectType.Rectangle, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
+                ILbxObjectHandler.ShapeObjectType.Line, PopupObjectInfo.ObjectId.Fixed_Text, applicationInfoService);
         });
 
         // 四角形追加
