@@ -37,13 +37,9 @@ public class SoftwareInfoScanViewModel : BindableBase, IDialogAware
     private SoftwareScanInformation SoftwareScanInfo { get; set; }
 
     /// <summary>
-    /// The dialog never asks to close itself, so subscribers to RequestClose are ignored.
+    /// The dialog never asks to close itself; it is closed by its window.
     /// </summary>
-    public event Action<IDialogResult> RequestClose
-    {
-        add { }
-        remove { }
-    }
+    public event Action<IDialogResult> RequestClose;
 
     public DelegateCommand SaveCommand { get; }
     public DelegateCommand RetrieveInfoCommand { get; }

@@ -117,9 +117,9 @@ public class TaxPriceViewModel : BindableBase, IDialogAware
         // Runs after the bindings exist so restored values reach the view through them.
         _taxPriceProperty.RestoreSettingsFromScript();
         
-        // An empty property name tells bindings that every property changed, since the bound
+        // A null property name tells bindings that every property changed, since the bound
         // properties were all replaced after the view attached.
-        RaisePropertyChanged();
+        RaisePropertyChanged(null);
     }
     
     public event Action<IDialogResult>? RequestClose;

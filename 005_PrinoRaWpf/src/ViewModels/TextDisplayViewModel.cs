@@ -40,8 +40,8 @@ public class TextDisplayViewModel : BindableBase,IDialogAware
         // A blank line is added before and after the content.
         Content = "\n" + parameters.GetValue<string>("Content") + "\n";
 
-        // An empty property name refreshes every binding, since Title and Content raise no change
+        // A null property name refreshes every binding, since Title and Content raise no change
         // of their own.
-        RaisePropertyChanged();
+        RaisePropertyChanged(null);
     }
 }

@@ -464,6 +464,24 @@ namespace PrinoRa.Wpf.ViewModels
             return isTaxMethod || FeatherScriptUtil.RestoreTaxSettingsFromFeatherScript(_lbxObjectHandler, obj, script) != null;
         }
 
+        /// <summary>
+        /// Takes the file operator and job name the tax price dialog is opened with, and follows
+        /// the handler's selection so the tax command is re-evaluated on every change.
+        /// </summary>
+        public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
+        {
+            base.OnNavigatedTo(navigationContext);
+            _lbxFileOperator = navigationContext.Parameters["LbxFileOperator"] as LbxFileOperator;
+            _jobName = navigationContext.Parameters["DefaultJobName"] as string;
+            if (_lbxObjectHandler is { } lbxObjectHandler)
+            {
+                lbxObjectHandler.SelectedObjects.CollectionChanged -= OnSelectedObjectsChanged;
+                lbxObjectHandler.SelectedObjects.CollectionChanged += OnSelectedObjectsChanged;
+                _disposables.Add(System.Reactive.Disposables.Disposable.Create(() => lbxObjectHandler.SelectedObjects.CollectionChanged -= OnSelectedObjectsChanged));
+                TaxPriceSettingCommand.RaiseCanExecuteChanged();
+            }
+        }
+
         public void OnSelectedObjectsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // Only changes to the collection of selected objects are handled; events from other
