@@ -37,9 +37,10 @@ public interface IApplicationInfoService
     List<LbxFileAccessInfo> GetLatestPrintInfo();
 
     /// <summary>
-    /// 保存したラベルのパスと印刷者情報、設定しい単位、UDLの使用プリンターフラグ情報を取得する。
+    /// 保存したラベルのパスと印刷者情報、設定しい単位を取得する。
     /// </summary>
-    /// <returns>保存したラベルのパスと印刷者情報、設定しい単位、UDLの使用プリンターフラグ情報</returns>
+    /// <returns>保存したラベルのパスと印刷者情報、設定しい単位、and whether unsupported entries were dropped and
+    /// written back (LbxFileAccessInfoChanged has then been raised)</returns>
     (List<LbxFileAccessInfo>? latestAccess, List<LbxFileAccessInfo>? printed, DisplayUnit? unit, bool isChanged) GetCreatedLabel();
 
     /// <summary>

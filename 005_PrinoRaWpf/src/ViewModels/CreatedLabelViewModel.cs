@@ -235,21 +235,22 @@ public class CreatedLabelViewModel : BindableBase, INavigationAware, IDestructib
     {
         List<LbxFileAccessInfo> latestFileAccessInfoFromjson;
         List<LbxFileAccessInfo> latestPrintInfoFromjson;
-        bool shouldCancel;
+        bool isChanged;
         DisplayUnit unit;
-        // Without shouldUpdate, the three values are read separately and never cancel. The forced
-        // path takes them together from GetCreatedLabel, which can report cancellation.
+        // Without shouldUpdate, the three values are read separately. The forced path takes them
+        // together from GetCreatedLabel, which first drops unsupported entries; when it did, it has
+        // already raised LbxFileAccessInfoChanged, whose handler rebuilt the list, so this call stops.
         if (!shouldUpdate)
         {
-            (latestFileAccessInfoFromjson, latestPrintInfoFromjson, unit, shouldCancel) = (_applicationInfoService.GetLatestFileAccessInfo(),
+            (latestFileAccessInfoFromjson, latestPrintInfoFromjson, unit, isChanged) = (_applicationInfoService.GetLatestFileAccessInfo(),
           _applicationInfoService.GetLatestPrintInfo(), _applicationInfoService.GetUnit(), false);
         }
         else
         {
-            (latestFileAccessInfoFromjson, latestPrintInfoFromjson, unit, shouldCancel) = _applicationInfoService.GetCreatedLabel();
+            (latestFileAccessInfoFromjson, latestPrintInfoFromjson, unit, isChanged) = _applicationInfoService.GetCreatedLabel();
         }
 
-        if (shouldCancel)
+        if (isChanged)
         {
             return false;
         }

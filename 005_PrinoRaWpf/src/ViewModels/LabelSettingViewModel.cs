@@ -7,6 +7,7 @@ using Prism.Regions;
 using Prism.Services.Dialogs;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.DisplayModel;
+using PrinoRa.Wpf.Provider;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
 using LbxViewBase.Wpf.Models;
@@ -112,6 +113,29 @@ namespace PrinoRa.Wpf.ViewModels
         public ReadOnlyReactiveProperty<bool> CanCutline { get; }
 
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
+
+        /// <summary>
+        /// Builds the label settings model. Of the window-wide label events, only those naming this
+        /// window's handler are answered: "new from the current label" stages the settings for the
+        /// next window, and closing records them as the last edited label.
+        /// </summary>
+        public LabelSettingViewModel(IDirectoryPathService directoryPathService, IPrinterInfoProvider printerInfoProvider, IAddMediaColorService addMediaService, IWindowService windowService, IApplicationInfoService applicationInfoService, IPendingLabelSettingService pendingLabelSettingService, IEventAggregator eventAggregator)
+        {
+            _windowService = windowService;
+            _displayUnit = applicationInfoService.GetUnit();
+            LabelSettingProperty = new LabelSettingProperty(directoryPathService, printerInfoProvider, addMediaService, windowService, applicationInfoService, pendingLabelSettingService).AddTo(_disposables);
+
+            eventAggregator.GetEvent<CaptureCurrentLabelForNewEvent>().Subscribe(handler =>
+            {
+                if (handler == _lbxObjectHandler)
+                    LabelSettingProperty.CaptureCurrentLabelForNew();
+            }).AddTo(_disposables);
+            eventAggregator.GetEvent<SaveLastEditLabelEvent>().Subscribe(handler =>
+            {
+                if (handler == _lbxObjectHandler)
+                    LabelSettingProperty.SaveLastEditLabel();
+            }).AddTo(_disposables);
+        }
 
         public void FocusView()
         {

@@ -367,6 +367,9 @@ namespace PrinoRa.Wpf.ViewModels
                     {
                         _lbxObjectHandler.CurrentState = LbxViewBase.Wpf.Models.ILbxObjectHandler.State.SelectingObjects;
                     }
+                    // The saved path becomes the current one, for the print job name and the
+                    // recent-files entry.
+                    _currentLayoutPath = _lbxFileOperator.CurrentLbxfilePath;
                     UpdateTitle(filePath);
                 };
 

@@ -44,6 +44,10 @@ internal partial class MenuBarViewModel
         _imageProperty.PropertyChanged += ImagePropertyChanged;
         _dateTimeProperty.PropertyChanged += DateTimePropertyChanged;
         _drawingProperty.PropertyChanged += DrawingPropertyChanged;
+
+        // A save can change whether Export is enabled; the operator lives as long as the window.
+        _lbxFileOperator.Saved += LbxFileSaved;
+        ExportCommand.RaiseCanExecuteChanged();
     }
     #endregion
 }

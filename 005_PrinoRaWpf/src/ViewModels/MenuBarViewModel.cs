@@ -367,7 +367,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
                     launcher.ShowSaveErrorDialog();
                 }
             },
-            () => _lbxFileOperator.IsExportEnabled);
+            () => _lbxFileOperator?.IsExportEnabled ?? false);
 
         // 印刷
         PrintCommand = new DelegateCommand(() =>
@@ -492,7 +492,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
                 _lbxObjectHandler,
                 _tableSourceLoader,
                 _mergeFieldProperty);
-        }, () => !_tableSourceLoader.IsConnected);
+        }, () => !(_tableSourceLoader?.IsConnected ?? true));
 
         // データベースから取り込み2
         OpenAnotherCommand = new DelegateCommand(() =>
@@ -502,7 +502,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
                 _lbxObjectHandler,
                 _tableSourceLoader,
                 _mergeFieldProperty);
-        }, () => _tableSourceLoader.IsConnected && _lbxFileOperator.IsOpenDatabaseEnabled);
+        }, () => (_tableSourceLoader?.IsConnected ?? false) && _lbxFileOperator.IsOpenDatabaseEnabled);
 
         //データベースを作成
         NewDatabaseCommand = new DelegateCommand(() =>
@@ -513,7 +513,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
                 _tableSourceLoader,
                 _mergeFieldProperty,
                 () => _lbxFileOperator.SaveTempLbxsFile());
-        }, () => _lbxFileOperator.IsNewDatabaseEnabled);
+        }, () => _lbxFileOperator?.IsNewDatabaseEnabled ?? false);
 
         //データベースを編集
         EditDatabaseCommand = new DelegateCommand(() =>
@@ -533,7 +533,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
                 {"IsEditDatabase", true }
             };
             dialogService.ShowDialog("EditDatabaseView", param, null);
-        }, () => _lbxFileOperator.IsEditDatabaseEnabled);
+        }, () => _lbxFileOperator?.IsEditDatabaseEnabled ?? false);
 
         //データベースを閉じる
         CloseDatabaseCommand = new DelegateCommand(() =>
@@ -555,13 +555,13 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
                 // fields that no longer exist.
                 _undoManager.Clear();
             }
-        }, () => _tableSourceLoader.IsConnected);
+        }, () => _tableSourceLoader?.IsConnected ?? false);
 
         // フィルタダイアログを開く
         OpenFilterDialogCommand = new DelegateCommand(() =>
         {
             eventAggregator.GetEvent<OpenDatabaseFilterEvent>().Publish(_tableSourceLoader);
-        }, () => _tableSourceLoader.IsConnected);
+        }, () => _tableSourceLoader?.IsConnected ?? false);
 
         // データベースメニュー表示時
         DatabaseMenuOpenedCommand = new DelegateCommand(() =>
@@ -655,7 +655,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
                 _lbxObjectHandler,
                 _mergeFieldProperty
             );
-        }, () => _tableSourceLoader.IsConnected);
+        }, () => _tableSourceLoader?.IsConnected ?? false);
 
         // 差込フィールド設定
         SetJoinedFieldCommand = new DelegateCommand<string>((fieldName) =>
