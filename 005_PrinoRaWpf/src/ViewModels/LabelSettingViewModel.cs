@@ -7,6 +7,7 @@ using Prism.Regions;
 using Prism.Services.Dialogs;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.DisplayModel;
+using PrinoRa.Wpf.Provider;
 using PrinoRa.Wpf.Services;
 using PrinoRa.Wpf.Utils;
 using LbxViewBase.Wpf.Models;
@@ -193,6 +194,20 @@ namespace PrinoRa.Wpf.ViewModels
                 _displayUnit = unit;
                 LabelSettingProperty.Unit = unit;
                 RaisePropertyChanged(null);
+            }).AddTo(_disposables);
+
+            // Of the window-wide label events, only those naming this window's handler are answered:
+            // "new from the current label" stages the settings for the next window, and closing
+            // records them as the last edited label.
+            eventAggregator.GetEvent<CaptureCurrentLabelForNewEvent>().Subscribe(handler =>
+            {
+                if (handler == _lbxObjectHandler)
+                    LabelSettingProperty.CaptureCurrentLabelForNew();
+            }).AddTo(_disposables);
+            eventAggregator.GetEvent<SaveLastEditLabelEvent>().Subscribe(handler =>
+            {
+                if (handler == _lbxObjectHandler)
+                    LabelSettingProperty.SaveLastEditLabel();
             }).AddTo(_disposables);
         }
 

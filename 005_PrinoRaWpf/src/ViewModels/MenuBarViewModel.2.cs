@@ -69,6 +69,10 @@ internal partial class MenuBarViewModel
             _lbxObjectHandler.SelectedCells.CollectionChanged -= SelectedCellsChangedHandler;
             _lbxObjectHandler.ObjectsZOrderChanged -= ObjectsZOrderChanged;
         }));
+
+        // A save can change whether Export is enabled; the operator lives as long as the window.
+        _lbxFileOperator.Saved += LbxFileSaved;
+        ExportCommand.RaiseCanExecuteChanged();
     }
     #endregion
 }
