@@ -162,6 +162,57 @@ public class DateTimePropertyViewModel : ObjectPropertyViewModel
 
   public DateTimePropertyViewModel(OptionModel optionModel) : base(false) => _optionModel = optionModel;
 
+  public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
+  {
+    base.OnNavigatedTo(navigationContext);
+    _ptDateTimeObjectProperty = navigationContext.Parameters["DateTimeProperty"] as PtDateTimeObjectProperty;
+    _mergeFieldProperty = navigationContext.Parameters["MergeFieldProperty"] as MergeFieldProperty;
+    var property = _ptDateTimeObjectProperty!;
+
+    FormatList = property.FormatList;
+    IsDateRadioButtonChecked = new ReactiveProperty<bool>(property.DateOrTime == DateTimeType.Date).AddTo(_disposables);
+    IsTimeRadioButtonChecked = new ReactiveProperty<bool>(property.DateOrTime == DateTimeType.Time).AddTo(_disposables);
+    IsDateRadioButtonChecked.Subscribe(OnDateRadioButtonChecked).AddTo(_disposables);
+    IsTimeRadioButtonChecked.Subscribe(OnTimeRadioButtonChecked).AddTo(_disposables);
+    SelectedFormatIndex = property.ToReactivePropertyAsSynchronized(x => x.FormatIndex).AddTo(_disposables);
+    IsPrintCurrentDateTimeChecked = property.ToReactivePropertyAsSynchronized(x => x.IsPrintCurrentDateTime).AddTo(_disposables);
+    IsHalfWidthDigitsChecked = property.ToReactivePropertyAsSynchronized(x => x.IsHalfWidthDigits).AddTo(_disposables);
+    IsHalfWidthDigitsDisplayed = property.ToReactivePropertyAsSynchronized(x => x.DisplayedHalfWidthDigits).AddTo(_disposables);
+    IsHalfWidthDigitsEnabled = property.ObserveProperty(x => x.IsHalfWidthDigitsEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
+    IsPrintCurrentDateTimeChecked.Skip(1).Subscribe(FocusViewOnChanged).AddTo(_disposables);
+    IsHalfWidthDigitsDisplayed.Skip(1).Subscribe(FocusViewOnChanged).AddTo(_disposables);
+    SelectedDate = property.ToReactivePropertyAsSynchronized(x => x.DateTime, x => x, CombineWithCurrentTime).AddTo(_disposables);
+    SelectedHourIndex = property.ToReactivePropertyAsSynchronized(x => x.Hour).AddTo(_disposables);
+    SelectedMinuteIndex = property.ToReactivePropertyAsSynchronized(x => x.Minute).AddTo(_disposables);
+
+    // Addition: the source list marks the database entry selectable only while merge fields exist.
+    AdditionPeriodSourceList.Clear();
+    AdditionPeriodSourceList.AddRange(_additionPeriodSourceList.Select(ToInputMethodInfo));
+    _mergeFieldProperty!.IsMergeFieldVisible.Subscribe(UpdateDBMethodSelectability).AddTo(_disposables);
+    SelectedAdditionPeriodSourceIndex = property.ToReactivePropertyAsSynchronized(x => x.AdditionPeriodSource,
+      AdditionPeriodSourceToIndex, IndexToAdditionPeriodSource).AddTo(_disposables);
+    AdditionMergeFieldList = property.AdditionMergeFieldList;
+    AdditionMergeFieldName = property.ToReactivePropertyAsSynchronized(x => x.AdditionMergeFieldName).AddTo(_disposables);
+    IsAdditionMergeFieldVisible = property.ObserveProperty(x => x.AdditionPeriodSource)
+      .Select(x => x == DateTimeAdditionPeriodSource.DatabaseField).ToReadOnlyReactiveProperty().AddTo(_disposables);
+    AdditionPeriod = property.ToReactivePropertyAsSynchronized(x => x.AdditionPeriod, x => x, ClampAdditionPeriod).AddTo(_disposables);
+    // Adding or subtracting means something only with a period to add, typed or from a field.
+    EnableAdditionSubtraction = property.PropertyChangedAsObservable().Select(_ => Unit.Default).StartWith(Unit.Default)
+      .Select(_ => property.AdditionPeriod != 0 || property.AdditionPeriodSource == DateTimeAdditionPeriodSource.DatabaseField)
+      .ToReactiveProperty().AddTo(_disposables);
+    AdditionSubtraction.Clear();
+    AdditionSubtraction.AddRange(LocalizedEnum.CreateList(_additionSubtraction));
+    SelectedAdditionSubstactionIndex = property.ToReactivePropertyAsSynchronized(x => x.AdditionSubtraction,
+      AdditionSubtractionToIndex, IndexToAdditionSubtraction).AddTo(_disposables);
+    // OnDateOrTimeChanged fills AdditionUnits before the unit index is joined to the model.
+    property.ObserveProperty(x => x.DateOrTime).Subscribe(OnDateOrTimeChanged).AddTo(_disposables);
+    SelectedAdditionUnitsIndex = property.ToReactivePropertyAsSynchronized(x => x.AdditionUnit,
+      AdditionUnitToIndex, IndexToAdditionUnit).AddTo(_disposables);
+
+    property.PropertyChangedAsObservable().Select(_ => Unit.Default).Subscribe(OnSetAsDefaultConditionChanged).AddTo(_disposables);
+    RaisePropertyChanged(null);
+  }
+
   private void UpdateDBMethodSelectability(bool isSelectable)
   {
     // Marks the database-field entry as selectable or not; nothing changes when that entry is not

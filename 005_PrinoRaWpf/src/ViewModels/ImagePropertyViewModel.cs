@@ -1,6 +1,7 @@
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Properties.Resx;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 
 namespace PrinoRa.Wpf.ViewModels
 {
@@ -36,6 +37,21 @@ namespace PrinoRa.Wpf.ViewModels
         public ReactiveCommand ChangeImagePathCommand { get; set; }
 
         public ImagePropertyViewModel() : base(false) {
+        }
+
+        public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
+        {
+            base.OnNavigatedTo(navigationContext);
+            _imageObjectProperty = navigationContext.Parameters["ImageProperty"] as PtImageObjectProperty;
+
+            // Brightness and contrast apply to bitmaps only.
+            IsEffectEnabled = _imageObjectProperty.ObserveProperty(x => x.IsBitmap).ToReactiveProperty().AddTo(_disposables);
+            SelectedImageName = _imageObjectProperty.ToReactivePropertyAsSynchronized(x => x.ImageName).AddTo(_disposables);
+            SelectedImagePath = _imageObjectProperty.ToReactivePropertyAsSynchronized(x => x.ImagePath).AddTo(_disposables);
+            SelectedBrightness = _imageObjectProperty.ToReactivePropertyAsSynchronized(x => x.Brightness).AddTo(_disposables);
+            SelectedContrast = _imageObjectProperty.ToReactivePropertyAsSynchronized(x => x.Contrast).AddTo(_disposables);
+            ChangeImagePathCommand = new ReactiveCommand().WithSubscribe(_imageObjectProperty.ChangeImage).AddTo(_disposables);
+            RaisePropertyChanged(null);
         }
     }
 }

@@ -354,6 +354,21 @@ namespace PrinoRa.Wpf.ViewModels
                 {
                     _lbxObjectHandler.CutlineDoubleClicked -= onCutlineDoubleClick;
                 }));
+
+                // Every printer change of this label (label settings, load, undo) passes through
+                // the handler; it is published once here for the panels and this window. A name
+                // that matches no supported printer is not published.
+                EventHandler<PrinterChangedEventArgs> onPrinterChanged = (_, e) =>
+                {
+                    var printerInfo = PrinterUtil.FindPrinterByName(_printerInfoProvider.SupportPrinters(), e.PrinterName);
+                    if (printerInfo != null)
+                        eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, LbxViewBase.Wpf.Models.ILbxObjectHandler)>>().Publish((printerInfo, _lbxObjectHandler));
+                };
+                _lbxObjectHandler.PrinterChanged += onPrinterChanged;
+                _disposables.Add(Disposable.Create(() =>
+                {
+                    _lbxObjectHandler.PrinterChanged -= onPrinterChanged;
+                }));
                  
                 _saveLbxsFileAgent = new SaveLbxsFileAgent(_lbxsHelperService, _lbxFactoryService, _lbxObjectHandler, _lbx, _tableSourceLoader, optionModel.OptionData.Database, _lbxsTempDirPath);
                 // The operator receives the path, title and load-path values as they are at this
@@ -403,6 +418,7 @@ namespace PrinoRa.Wpf.ViewModels
                 PtDateTimeObjectProperty dateTimeProperty;
                 dateTimeProperty = new PtDateTimeObjectProperty().AddTo(_disposables);
                 dateTimeProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                dateTimeProperty.SetUndoManager(_undoManager);
                 // Both font and date-time properties can request an automatic font change. They
                 // share one handler, which is detached on dispose.
                 _fontProperty.FontAutoChangeRequested += OnFontAutoChangeRequested;
@@ -447,8 +463,16 @@ namespace PrinoRa.Wpf.ViewModels
                 var selectedTextInsertMethod = new ReactiveProperty<PopupObjectInfo.ObjectId>(_applicationInfoService.GetTextInsertMethod()).AddTo(_disposables);
                 var selectedShapeInsertMethod = new ReactiveProperty<PopupObjectInfo.ObjectId>(_applicationInfoService.GetShapeInsertMethod()).AddTo(_disposables);
                 
-                _tableProperty = new PtTableObjectProperty();
+                _tableProperty = new PtTableObjectProperty().AddTo(_disposables);
                 _tableProperty.Unit = _applicationInfoService.GetUnit();
+                _tableProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                _tableProperty.SetUndoManager(_undoManager);
+                var imageProperty = new PtImageObjectProperty(heavyProcessService).AddTo(_disposables);
+                imageProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                imageProperty.SetUndoManager(_undoManager);
+                var drawingProperty = new DrawingProperty().AddTo(_disposables);
+                drawingProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                drawingProperty.SetUndoManager(_undoManager);
                 _tableProperty.SelectedCellsChanged += OnTableSelectedCellsChanged;
                 _disposables.Add(Disposable.Create(() =>
                 {
@@ -473,12 +497,12 @@ namespace PrinoRa.Wpf.ViewModels
                     {"FontProperty", _fontProperty},
                     {"TextProperty", _textProperty},
                     {"ColorProperty", _colorProperty},
-                    {"ImageProperty", new PtImageObjectProperty(heavyProcessService)},
+                    {"ImageProperty", imageProperty},
                     {"TableProperty", _tableProperty},
                     {"MergeFieldProperty", _mergeFieldProperty},
                     {"DateTimeProperty", dateTimeProperty},
                     {"NumberingProperty", _numberingProperty},
-                    {"DrawingProperty", new DrawingProperty()},
+                    {"DrawingProperty", drawingProperty},
                     {"CellProperty", cellProperty},
                     {"CableProperty", cableProperty},
                     {"DefaultJobName", Title.Value},

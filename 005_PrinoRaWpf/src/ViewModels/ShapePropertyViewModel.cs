@@ -116,6 +116,39 @@ namespace PrinoRa.Wpf.ViewModels
             _optionModel = optionModel;
         }
 
+        public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
+        {
+            base.OnNavigatedTo(navigationContext);
+            _drawingProperty = navigationContext.Parameters["DrawingProperty"] as DrawingProperty;
+            _colorProperty = navigationContext.Parameters["ColorProperty"] as PtObjectColorProperty;
+
+            WeightList = _drawingProperty.WeightList;
+            LineStyleList = _drawingProperty.LineStyleList;
+            StartEdgeStyleList = _drawingProperty.StartEdgeStyleList;
+            EndEdgeStyleList = _drawingProperty.EndEdgeStyleList;
+            FillPatternList = _drawingProperty.FillPatternList;
+            SelectedWeight = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.Weight, ToDisplayWeight, x => x?.Width).AddTo(_disposables);
+            SelectedLineStyle = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.LineStyle, ToDisplayLineStyle, x => x?.Style).AddTo(_disposables);
+            SelectedStartEdgeStyle = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.StartEdgeStyle, ToDisplayStartEdgeStyle, x => x?.Style).AddTo(_disposables);
+            SelectedEndEdgeStyle = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.EndEdgeStyle, ToDisplayEndEdgeStyle, x => x?.Style).AddTo(_disposables);
+            SelectedFillPattern = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.FillPatternId, ToDisplayPattern, x => x?.PatternId).AddTo(_disposables);
+            // Pattern id -1 is no fill, so the fill colours apply only to other patterns.
+            IsPatternFilled = _drawingProperty.ObserveProperty(x => x.FillPatternId).Select(x => x is not null and not -1).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            FillIsVisible = _drawingProperty.ObserveProperty(x => x.IsFillPatternEnabled).ToReactiveProperty().AddTo(_disposables);
+            EdgeIsVisible = _drawingProperty.ObserveProperty(x => x.IsEdgeEnabled).ToReactiveProperty().AddTo(_disposables);
+            IsCellEnabled = _drawingProperty.ObserveProperty(x => x.IsCellEnabled).ToReactiveProperty().AddTo(_disposables);
+
+            ObjectColorList = _colorProperty.ObjectSupportColors;
+            IsObjectColorVisible = _colorProperty.ObserveProperty(x => x.IsObjectColorVisible).ToReactiveProperty().AddTo(_disposables);
+            SelectedObjectPenColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectPenColor).AddTo(_disposables);
+            SelectedObjectBrushColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectBrushColor).AddTo(_disposables);
+            SelectedObjectBackgroundColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectBackgroundColor).AddTo(_disposables);
+
+            // Any drawing change re-checks whether set-as-default is offered.
+            _drawingProperty.PropertyChangedAsObservable().Select(_ => System.Reactive.Unit.Default).Subscribe(UpdateSetAsDefaultButtonVisibility).AddTo(_disposables);
+            RaisePropertyChanged(null);
+        }
+
         public bool SelectedObjectIsSupported()
         {
             // True only if every selected object is a rectangle object or a polygon whose shape is

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Reactive.Linq;
 using LibLbx;
 using LbxViewBase.Wpf.Models;
 using PrinoRa.Wpf.Model;
@@ -151,6 +152,61 @@ public class TablePropertyViewModel : ObjectPropertyViewModel
     }
 
     #endregion
+
+    public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
+    {
+        base.OnNavigatedTo(navigationContext);
+        _ptTableObjectProperty = navigationContext.Parameters["TableProperty"] as PtTableObjectProperty;
+        _drawingProperty = navigationContext.Parameters["DrawingProperty"] as DrawingProperty;
+        _colorProperty = navigationContext.Parameters["ColorProperty"] as PtObjectColorProperty;
+        _ptTableObjectProperty.Unit = _displayUnit;
+        _ptTableObjectProperty.SelectedCellsChanged += SelectedCellsChanged;
+        _disposables.Add(System.Reactive.Disposables.Disposable.Create(UnsubscribeSelectedCellsChanged));
+
+        FixTableSizeIsChecked = _ptTableObjectProperty.ToReactivePropertyAsSynchronized(x => x.CanKeepSize).AddTo(_disposables);
+        FixCellSizeIsChecked = _ptTableObjectProperty.ToReactivePropertyAsSynchronized(x => x.IsAutoSize, x => !x, x => !x).AddTo(_disposables);
+        CanKeepSizeIsChecked = FixTableSizeIsChecked;
+        IsAutoSizeIsChecked = _ptTableObjectProperty.ToReactivePropertyAsSynchronized(x => x.IsAutoSize).AddTo(_disposables);
+        FixTableSizeIsChecked.Skip(1).Subscribe(FixTableSizeCheckChanged).AddTo(_disposables);
+        FixCellSizeIsChecked.Skip(1).Subscribe(FixCellSizeCheckChanged).AddTo(_disposables);
+        CellWidth = _ptTableObjectProperty.ToReactivePropertyAsSynchronized(x => x.CellWidth).AddTo(_disposables);
+        CellHeight = _ptTableObjectProperty.ToReactivePropertyAsSynchronized(x => x.CellHeight).AddTo(_disposables);
+        InsertRowsCommand = new DelegateCommand(InsertRows);
+        InsertColumnsCommand = new DelegateCommand(InsertColumns);
+        EqualizeRowsCommand = new DelegateCommand(Rows);
+        EqualizeColumnsCommand = new DelegateCommand(Columns);
+        DeleteRowsCommand = new DelegateCommand(DeleteRows);
+        DeleteColumnsCommand = new DelegateCommand(DeleteColumns);
+        MergeCommand = new DelegateCommand(Merge);
+        UnMergeCommand = new DelegateCommand(UnMerge);
+
+        // Lines and fill of the table are the shared drawing model's.
+        WeightList = _drawingProperty.WeightList;
+        LineStyleList = _drawingProperty.LineStyleList;
+        StartEdgeStyleList = _drawingProperty.StartEdgeStyleList;
+        EndEdgeStyleList = _drawingProperty.EndEdgeStyleList;
+        FillPatternList = _drawingProperty.FillPatternList;
+        SelectedWeight = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.Weight, SetWeight, x => x?.Width).AddTo(_disposables);
+        SelectedWeight.Subscribe(WeightChanged).AddTo(_disposables);
+        SelectedLineStyle = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.LineStyle, SetLineStyle, x => x?.Style).AddTo(_disposables);
+        SelectedStartEdgeStyle = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.StartEdgeStyle, SetStartEdgeStyle, x => x?.Style).AddTo(_disposables);
+        SelectedEndEdgeStyle = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.EndEdgeStyle, SetEndEdgeStyle, x => x?.Style).AddTo(_disposables);
+        SelectedFillPattern = _drawingProperty.ToReactivePropertyAsSynchronized(x => x.FillPatternId, SetFillPattern, x => x?.PatternId).AddTo(_disposables);
+        // Pattern id -1 is no fill.
+        IsPatternFilled = _drawingProperty.ObserveProperty(x => x.FillPatternId).Select(x => x is not null and not -1).ToReadOnlyReactiveProperty().AddTo(_disposables);
+        FillIsVisible = _drawingProperty.ObserveProperty(x => x.IsFillPatternEnabled).ToReactiveProperty().AddTo(_disposables);
+        EdgeIsVisible = _drawingProperty.ObserveProperty(x => x.IsEdgeEnabled).ToReactiveProperty().AddTo(_disposables);
+        IsCellEnabled = _drawingProperty.ObserveProperty(x => x.IsCellEnabled).ToReactiveProperty().AddTo(_disposables);
+
+        ObjectColorList = _colorProperty.ObjectSupportColors;
+        IsObjectColorVisible = _colorProperty.ObserveProperty(x => x.IsObjectColorVisible).ToReactiveProperty().AddTo(_disposables);
+        SelectedObjectPenColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectPenColor).AddTo(_disposables);
+        SelectedObjectBrushColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectBrushColor).AddTo(_disposables);
+        SelectedObjectBackgroundColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectBackgroundColor).AddTo(_disposables);
+        SelectedCellBrushColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.CellBrushColor).AddTo(_disposables);
+        SelectedCellBackgroundColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.CellBackgroundColor).AddTo(_disposables);
+        RaisePropertyChanged(null);
+    }
 
     #region Public Method
     #endregion

@@ -464,6 +464,115 @@ namespace PrinoRa.Wpf.ViewModels
             return isTaxMethod || FeatherScriptUtil.RestoreTaxSettingsFromFeatherScript(_lbxObjectHandler, obj, script) != null;
         }
 
+        public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
+        {
+            base.OnNavigatedTo(navigationContext);
+            _fontProperty = navigationContext.Parameters["FontProperty"] as PtFontObjectProperty;
+            _textProperty = navigationContext.Parameters["TextProperty"] as PtTextObjectProperty;
+            _colorProperty = navigationContext.Parameters["ColorProperty"] as PtObjectColorProperty;
+            _mergeFieldProperty = navigationContext.Parameters["MergeFieldProperty"] as MergeFieldProperty;
+            _inputMethodProperty = navigationContext.Parameters["InputMethodProperty"] as InputMethodProperty;
+            _numberingProperty = navigationContext.Parameters["NumberingProperty"] as NumberingProperty;
+            _lbxFileOperator = navigationContext.Parameters["LbxFileOperator"] as LbxFileOperator;
+            _jobName = navigationContext.Parameters["DefaultJobName"] as string;
+
+            // Font: every control is joined to the shared font model, which writes the selection.
+            FontNameList = _fontProperty.FontNameList;
+            FontSizeList = _fontProperty.FontSizeList;
+            FontStyleList = _fontProperty.FontStyleList;
+            SelectedFontNameIndex = _fontProperty.ToReactivePropertyAsSynchronized(x => x.FontName,
+                name => FontNameList.IndexOf(name), index => index < 0 ? null : FontNameList[index]).AddTo(_disposables);
+            SelectedFontStyleIndex = _fontProperty.ToReactivePropertyAsSynchronized(x => x.FontStyle,
+                style => FontStyleList.IndexOf(style), index => index < 0 ? null : FontStyleList[index]).AddTo(_disposables);
+            SelectedFontSize = _fontProperty.ToPropertyWrapper(x => x.FontSize,
+                size => size?.ToString(), text => double.TryParse(text, out var size) ? size : null).AddTo(_disposables);
+            IsChangeFontStyleEnabled = _fontProperty.ObserveProperty(x => x.IsChangeFontStyleEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            FontLargerCommand = IsChangeFontStyleEnabled.ToReactiveCommand().WithSubscribe(_fontProperty.LargerFontSize).AddTo(_disposables);
+            FontSmallerCommand = IsChangeFontStyleEnabled.ToReactiveCommand().WithSubscribe(_fontProperty.SmallerFontSize).AddTo(_disposables);
+            IsBoldButtonChecked = _fontProperty.ToReactivePropertyAsSynchronized(x => x.IsBold).AddTo(_disposables);
+            IsItalicButtonChecked = _fontProperty.ToReactivePropertyAsSynchronized(x => x.IsItalic).AddTo(_disposables);
+            IsUnderLineButtonChecked = _fontProperty.ToReactivePropertyAsSynchronized(x => x.IsUnderLine).AddTo(_disposables);
+            IsBackgroundFillChecked = _fontProperty.ToReactivePropertyAsSynchronized(x => x.IsBackgroundFillChecked).AddTo(_disposables);
+            IsBackgroundFillEnabled = _fontProperty.ObserveProperty(x => x.IsBackgroundFillEditable).ToReactiveProperty().AddTo(_disposables);
+            IsBrushColorEnabled = _fontProperty.ObserveProperty(x => x.IsBrushColorEditable).ToReactiveProperty().AddTo(_disposables);
+            IsBackgroundColorEnabled = _fontProperty.ObserveProperty(x => x.IsBackgroundColorEditable).ToReactiveProperty().AddTo(_disposables);
+            // The three list selections read the model directly, so they are re-read on its changes.
+            _fontProperty.PropertyChangedAsObservable().Subscribe(_ =>
+            {
+                RaisePropertyChanged(nameof(SelectedUnderLineStyle));
+                RaisePropertyChanged(nameof(SelectedStrikeThroughLineStyle));
+                RaisePropertyChanged(nameof(SelectedFontEffect));
+            }).AddTo(_disposables);
+            IsPrinterFontChecked.Subscribe(x => _fontProperty.IsPrinterFontChecked = x).AddTo(_disposables);
+
+            // Colours
+            ObjectColorList = _colorProperty.ObjectSupportColors;
+            IsObjectColorVisible = _colorProperty.ObserveProperty(x => x.IsObjectColorVisible).ToReactiveProperty().AddTo(_disposables);
+            SelectedObjectFontColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.FontColor).AddTo(_disposables);
+            SelectedObjectBrushColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectBrushColor).AddTo(_disposables);
+            SelectedObjectBackgroundColor = _colorProperty.ToReactivePropertyAsSynchronized(x => x.ObjectBackgroundColor).AddTo(_disposables);
+
+            // Paragraph: each button is checked while the model holds its value; unchecking keeps the value.
+            IsLeftAlignButtonChecked = SyncAlignment(PtTextObjectProperty.HorizontalAlignment.Left);
+            IsHorizontalCenterAlignButtonChecked = SyncAlignment(PtTextObjectProperty.HorizontalAlignment.Center);
+            IsRightAlignButtonChecked = SyncAlignment(PtTextObjectProperty.HorizontalAlignment.Right);
+            IsEqualAlignButtonChecked = SyncAlignment(PtTextObjectProperty.HorizontalAlignment.Equal);
+            IsTopAlignButtonChecked = SyncAlignment(PtTextObjectProperty.VerticalAlignment.Top);
+            IsVerticalCenterAlignButtonChecked = SyncAlignment(PtTextObjectProperty.VerticalAlignment.Center);
+            IsBottomAlignButtonChecked = SyncAlignment(PtTextObjectProperty.VerticalAlignment.Bottom);
+            IsTextDirectionHorizon = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsVertical,
+                v => v == false, b => b ? false : _textProperty.IsVertical).AddTo(_disposables);
+            IsTextDirectionVertical = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsVertical,
+                v => v == true, b => b ? true : _textProperty.IsVertical).AddTo(_disposables);
+            IsKumimoji = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsKumimoji).AddTo(_disposables);
+            IsKumimojiEnabled = _textProperty.ObserveProperty(x => x.IsKumimojiEnabled).ToReactiveProperty().AddTo(_disposables);
+            SelectedCharacterSpacing = _textProperty.ToReactivePropertyAsSynchronized(x => x.CharacterSpace).AddTo(_disposables);
+            SelectedLineSpacing = _textProperty.ToReactivePropertyAsSynchronized(x => x.LineSpace).AddTo(_disposables);
+            IsLineSpacingEnabled = _textProperty.ObserveProperty(x => x.IsLineSpacingEnabled).ToReactiveProperty().AddTo(_disposables);
+            // Free size is always offered; the fixed styles follow IsTextBoxFixedSizeEnabled.
+            TextBoxList = new ObservableCollection<TextBoxListItem>(EnumUtil.GetValues<PtTextObjectProperty.TextBoxStyle>().Select(style =>
+                new TextBoxListItem(style, style == PtTextObjectProperty.TextBoxStyle.FreeSize ? new ReactiveProperty<bool>(true) : IsTextBoxFixedSizeEnabled)));
+            SelectedTextBoxStyle = _textProperty.ToReactivePropertyAsSynchronized(x => x.TextBox,
+                style => LocalizedEnum.From(TextBoxList, style), item => item?.ModelValue).AddTo(_disposables);
+            IsTextBoxFixedWidthChecked = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsTextBoxFixedWidth).AddTo(_disposables);
+            IsTextBoxFixedHeightChecked = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsTextBoxFixedHeight).AddTo(_disposables);
+            IsTextBoxWrapTextChecked = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsTextBoxWrapText).AddTo(_disposables);
+            // Wrapping fixes the width itself, so it is offered whenever the text box style is known.
+            IsTextBoxWrapTextEnabled = _textProperty.ObserveProperty(x => x.TextBox).Select(x => x != null).ToReactiveProperty().AddTo(_disposables);
+            IsFixedFrameChecked = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsFixedFrame).AddTo(_disposables);
+            IsKeepAspectRatioChecked = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsKeepAspectRatio).AddTo(_disposables);
+
+            // Merge field, input method and numbering are the shared models' own properties.
+            IsMergeFieldVisible = _mergeFieldProperty.IsMergeFieldVisible;
+            MergeFieldList = _mergeFieldProperty.MergeFieldList;
+            IsMergeFieldEnabled = _mergeFieldProperty.IsMergeFieldEnabled;
+            SelectedMergeFieldIndex = _mergeFieldProperty.ToReactivePropertyAsSynchronized(x => x.SelectedMergeFieldIndex).AddTo(_disposables);
+            InputDataMethodList = _inputMethodProperty.InputDataMethodList;
+            SelectedInputMethod = _inputMethodProperty.ToReactivePropertyAsSynchronized(x => x.SelectedInputMethod).AddTo(_disposables);
+            IsInputMethodEnabled = _inputMethodProperty.IsInputMethodEnabled;
+            DatabaseFieldList = _inputMethodProperty.DatabaseFieldList;
+            SelectedDatabaseFieldIndex = _inputMethodProperty.ToReactivePropertyAsSynchronized(x => x.SelectedDatabaseFieldIndex).AddTo(_disposables);
+            IsDatabaseFieldVisible = _inputMethodProperty.IsDatabaseFieldVisible;
+            IsTaxPriceVisible = _inputMethodProperty.IsTaxPriceVisible;
+            IsNumberingChecked = _numberingProperty.IsNumberingChecked;
+            NumberingCount = _numberingProperty.NumberingCount;
+            MaxCopies = _numberingProperty.MaxCopies;
+            NumberingCheckEnable = _numberingProperty.NumberingCheckEnable;
+
+            IsPrinterFontVisible.Value = PrinterUtil.IsSolutionModePrinter(_lbxObjectHandler.Lbx.CurrentModelName);
+            IsCustomCommandSupported.Value = PrinterUtil.IsCustomCommandSupportedPrinter(_lbxObjectHandler.Lbx.CurrentModelName);
+            _lbxObjectHandler.SelectedObjects.CollectionChanged += OnSelectedObjectsChanged;
+            _disposables.Add(System.Reactive.Disposables.Disposable.Create(() => _lbxObjectHandler.SelectedObjects.CollectionChanged -= OnSelectedObjectsChanged));
+            // The properties are replaced, so every binding is read again.
+            RaisePropertyChanged(null);
+        }
+
+        private ReactiveProperty<bool> SyncAlignment(PtTextObjectProperty.HorizontalAlignment alignment) =>
+            _textProperty.ToReactivePropertyAsSynchronized(x => x.HAlignment, a => a == alignment, b => b ? alignment : _textProperty.HAlignment).AddTo(_disposables);
+
+        private ReactiveProperty<bool> SyncAlignment(PtTextObjectProperty.VerticalAlignment alignment) =>
+            _textProperty.ToReactivePropertyAsSynchronized(x => x.VAlignment, a => a == alignment, b => b ? alignment : _textProperty.VAlignment).AddTo(_disposables);
+
         public void OnSelectedObjectsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // Only changes to the collection of selected objects are handled; events from other
