@@ -7,6 +7,7 @@ using System.Windows;
 using LibLbx;
 using LbxViewBase.Wpf.Models;
 using LbxViewBase.Wpf.Util;
+using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using PrinoRa.Wpf.Model.DisplayModel;
@@ -92,6 +93,14 @@ namespace PrinoRa.Wpf.Model;
             UpdatePrinterSpecs();
 
             _lbxObjectHandler.LabelSizeMayChanged += LabelSizeMayChangedEventHandler;
+            // The object colour palette follows the label colour: every notification that covers
+            // SelectedColor (load, label settings, undo) publishes it for this label's panels.
+            PropertyChanged += (_, e) =>
+            {
+                if ((string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(SelectedColor)) && SelectedColor is { } color)
+                    ContainerLocator.Container.Resolve<Prism.Events.IEventAggregator>()
+                        .GetEvent<Prism.Events.PubSubEvent<(LabelColorCombination, ILbxObjectHandler)>>().Publish((color, _lbxObjectHandler));
+            };
             // The observable emits the current sheet index on subscribe, so specs and media status
             // are refreshed once at start-up as well as on later sheet changes.
             _lbxObjectHandler.ObserveProperty(x => x.CurrentLayoutSheetIndex)
@@ -1019,6 +1028,7 @@ namespace PrinoRa.Wpf.Model;
                 // flag is set explicitly here.
                 _lbxObjectHandler.SetModified(false);  // 裏でドキュメントを変更
                 _lbxObjectHandler.IsRerenderRequired.Value = true;
+                RaisePropertyChanged(nameof(SelectedColor));
 
                 var printer = PrinterFactory.Get(SelectedPrinter!);
 

@@ -721,8 +721,9 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
 
             dialogService.ShowDialog("BarcodeProtocolView", d, result =>
             {
-                // A dialog closed without a selection returns no index and changes nothing.
-                if (result.Parameters.TryGetValue("SelectedProtocolIndex", out int x))
+                // A dialog closed without a selection returns no index, or -1 when confirmed with
+                // nothing selected, and changes nothing.
+                if (result.Parameters.TryGetValue("SelectedProtocolIndex", out int x) && x >= 0)
                 {
                     _barcodeProperty.Protocol = _barcodeProperty.SupportedProtocols[x];
 

@@ -70,6 +70,35 @@ public class ExtendedPropertyViewModel : ObjectPropertyViewModel
       }).AddTo(_disposables);
   }
 
+  public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
+  {
+    base.OnNavigatedTo(navigationContext);
+    _mergeFieldProperty = navigationContext.Parameters["MergeFieldProperty"] as MergeFieldProperty;
+    _extendedProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+    if (navigationContext.Parameters["UndoManager"] is IUndoManager undoManager)
+      _extendedProperty.SetUndoManager(undoManager);
+    _extendedProperty.SelectedObjectActuallyChanged += OnSelectedObjectActuallyChanged;
+    _disposables.Add(System.Reactive.Disposables.Disposable.Create(UnsubscribeSelectedObjectActuallyChanged));
+
+    IsLockEditEnabled = _extendedProperty.ObserveProperty(x => x.IsLockEditEnabled).ToReactiveProperty().AddTo(_disposables);
+    IsLockEditChecked = _extendedProperty.ToReactivePropertyAsSynchronized(x => x.IsLockEditChecked).AddTo(_disposables);
+    IsLockMoveChecked = _extendedProperty.ToReactivePropertyAsSynchronized(x => x.IsLockMoveChecked).AddTo(_disposables);
+    ObjectName = _extendedProperty.ToReactivePropertyAsSynchronized(x => x.ObjectName).AddTo(_disposables);
+    IsAllowOutOfBoundsTransfer = _extendedProperty.ToReactivePropertyAsSynchronized(x => x.IsAllowOutOfBoundsTransfer).AddTo(_disposables);
+    IsThousandSeparatorEnabled = _extendedProperty.ObserveProperty(x => x.IsThousandSeparatorEnabled).ToReactiveProperty().AddTo(_disposables);
+    IsThousandSeparatorChecked = _extendedProperty.ToReactivePropertyAsSynchronized(x => x.IsThousandSeparatorChecked).AddTo(_disposables);
+    SeparatorCharactersList = _extendedProperty.SeparatorCharactersList;
+    SelectedSeparatorCharacters = _extendedProperty.ToReactivePropertyAsSynchronized(x => x.SelectedSeparatorCharacters).AddTo(_disposables);
+    // Each toggle returns focus to the label; a lock change also changes whether merge fields can be edited.
+    IsLockEditChecked.Skip(1).Subscribe(FocusViewOnChanged1).AddTo(_disposables);
+    IsLockEditChecked.Skip(1).Subscribe(UpdateMergeFieldProperties).AddTo(_disposables);
+    IsLockMoveChecked.Skip(1).Subscribe(FocusViewOnChanged2).AddTo(_disposables);
+    IsAllowOutOfBoundsTransfer.Skip(1).Subscribe(FocusViewOnChanged3).AddTo(_disposables);
+    IsThousandSeparatorChecked.Skip(1).Subscribe(FocusViewOnChanged4).AddTo(_disposables);
+    IsCustomCommandSupported.Value = PrinterUtil.IsCustomCommandSupportedPrinter(_lbxObjectHandler.Lbx.CurrentModelName);
+    RaisePropertyChanged(null);
+  }
+
   public void ApplyObjectNameTemplate(ObjectNameTemplate? template)
   {
     if (template is null)

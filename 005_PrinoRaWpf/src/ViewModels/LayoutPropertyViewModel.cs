@@ -100,6 +100,7 @@ namespace PrinoRa.Wpf.ViewModels
         public override void OnNavigatedTo(Prism.Regions.NavigationContext navigationContext)
         {
             base.OnNavigatedTo(navigationContext);
+            _ptObjectLayoutProperty = navigationContext.Parameters["PtObjectLayoutProperty"] as PtObjectLayoutProperty;
             var handler = navigationContext.Parameters["LbxObjectHandler"] as ILbxObjectHandler;
             if (handler != null)
             {
@@ -134,28 +135,30 @@ namespace PrinoRa.Wpf.ViewModels
             // 印刷エリアに合わせるチェック
             IsFitToPrintAreaChecked = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty.IsFitToPrintableAreaEnabled, x => x.Value, Reactive.Bindings.ReactivePropertyMode.DistinctUntilChanged).AddTo(_disposables);
 
+            // The limits are get-only on the model and are read by the position and size setters below.
+            MaxPositionX = _ptObjectLayoutProperty.ObserveProperty(x => x.MaxPositionX).ToReactiveProperty().AddTo(_disposables);
+            MinPositionX = _ptObjectLayoutProperty.ObserveProperty(x => x.MinPositionX).ToReactiveProperty().AddTo(_disposables);
+            MaxPositionY = _ptObjectLayoutProperty.ObserveProperty(x => x.MaxPositionY).ToReactiveProperty().AddTo(_disposables);
+            MinPositionY = _ptObjectLayoutProperty.ObserveProperty(x => x.MinPositionY).ToReactiveProperty().AddTo(_disposables);
+            MaxSizeW = _ptObjectLayoutProperty.ObserveProperty(x => x.MaxSizeW).ToReactiveProperty().AddTo(_disposables);
+            MinSizeW = _ptObjectLayoutProperty.ObserveProperty(x => x.MinSizeW).ToReactiveProperty().AddTo(_disposables);
+            MaxSizeH = _ptObjectLayoutProperty.ObserveProperty(x => x.MaxSizeH).ToReactiveProperty().AddTo(_disposables);
+            MinSizeH = _ptObjectLayoutProperty.ObserveProperty(x => x.MinSizeH).ToReactiveProperty().AddTo(_disposables);
+
             // 位置設定
             PositionX = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x =>
              x.PositionX, x => x, x => PrinoRa.Wpf.Utils.LimitValueUtil.LimitValue(x, MaxPositionX.Value, MinPositionX.Value)).AddTo(_disposables);
             PositionY = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x =>
              x.PositionY, x => x, x => PrinoRa.Wpf.Utils.LimitValueUtil.LimitValue(x, MaxPositionY.Value, MinPositionY.Value)).AddTo(_disposables);
-            MaxPositionX = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MaxPositionX).AddTo(_disposables);
-            MaxPositionY = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MaxPositionY).AddTo(_disposables);
-            MinPositionX = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MinPositionX).AddTo(_disposables);
-            MinPositionY = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MinPositionY).AddTo(_disposables);
 
             SizeW = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x =>
             x.SizeW, x => x, x => PrinoRa.Wpf.Utils.LimitValueUtil.LimitValue(x, MaxSizeW.Value, MinSizeW.Value)).AddTo(_disposables);
             SizeH = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x =>
              x.SizeH, x => x, x => PrinoRa.Wpf.Utils.LimitValueUtil.LimitValue(x, MaxSizeH.Value, MinSizeH.Value)).AddTo(_disposables);
 
-            MaxSizeW = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MaxSizeW).AddTo(_disposables);
-            MaxSizeH = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MaxSizeH).AddTo(_disposables);
-            MinSizeW = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MinSizeW).AddTo(_disposables);
-            MinSizeH = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.MinSizeH).AddTo(_disposables);
 
             // 印刷設定が出力範囲: 切り出しならばfalse。*1
-            IsSizeEnabled = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty, x => x.IsSizeEnabled).AddTo(_disposables);
+            IsSizeEnabled = _ptObjectLayoutProperty.ObserveProperty(x => x.IsSizeEnabled).ToReactiveProperty().AddTo(_disposables);
 
             // Unit: mm/inchのReactivePropertyを作成
             // 小数点以下桁数と刻み幅の更新購読
@@ -166,6 +169,8 @@ namespace PrinoRa.Wpf.ViewModels
                 1d : 0.1).ToReactiveProperty().AddTo(_disposables);
             Decimal = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ObserveProperty(_ptObjectLayoutProperty, x => x.Unit).Select(x => x == PrinoRa.Wpf.Model.DisplayUnit.Mm ?
                 1 : 2).ToReactiveProperty().AddTo(_disposables);
+            // The properties are replaced, so every binding is read again.
+            RaisePropertyChanged(null);
         }
 
         // レイアウトコマンド

@@ -55,11 +55,11 @@ public class SetAsDefaultViewModel : BindableBase, IDialogAware
         OkCommand = new DelegateCommand(() =>
         {
             var settings = optionModel.OptionData.DefaultSettings;
-            // A date-time object updates two default sets, and both 1D and 2D barcodes share the
-            // shape defaults.
+            // A date-time object updates two default sets; rectangles and rectangle polygons (the
+            // shape tab's objects) share the shape defaults.
             DefaultSettingBase[] applyTargets = _objectType switch
             {
-                ObjectType.Barcode =>
+                ObjectType.Rect or ObjectType.Poly =>
                     [settings.ShapeObject],
                 ObjectType.DateTime =>
                     [settings.DateTimeObject, settings.DateTimeTextObject],
