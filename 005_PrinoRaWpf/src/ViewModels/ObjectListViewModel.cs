@@ -26,7 +26,7 @@ namespace PrinoRa.Wpf.ViewModels;
 /// Shows the label's objects front-most first and the favourites list; edits go back through the
 /// handler and the favourite service.
 /// </summary>
-public class ObjectListViewModel : BindableBase, INavigationAware, IDisposable
+public class ObjectListViewModel : BindableBase, INavigationAware, IDisposable, Prism.Navigation.IDestructible
 {
     /// <summary>
     /// Index of the favourites tab in the view's tab control.
@@ -69,6 +69,9 @@ public class ObjectListViewModel : BindableBase, INavigationAware, IDisposable
         ReorderFavoriteCommand = new DelegateCommand<ListReorderRequest?>(ReorderFavorite, WillReorderFavorite);
         eventAggregator.GetEvent<FavoriteItemChangedEvent>().Subscribe(RefreshFavoriteList).AddTo(_disposables);
     }
+
+    // Prism releases region view models through IDestructible only.
+    public void Destroy() => Dispose();
 
     public void Dispose()
     {
