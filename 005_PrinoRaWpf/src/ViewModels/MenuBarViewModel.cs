@@ -587,39 +587,39 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         {
             _undoManager.Undo();
             _lbxObjectHandler.IsRerenderRequired.Value = true;
-        }, () => _undoManager.CanUndo);
+        }, () => _undoManager?.CanUndo == true);
 
         // やり直し
         RedoCommand = new DelegateCommand(() =>
         {
             _undoManager.Redo();
             _lbxObjectHandler.IsRerenderRequired.Value = true;
-        }, () => _undoManager.CanRedo);
+        }, () => _undoManager?.CanRedo == true);
 
         // 切り取り
         CutCommand = new DelegateCommand(
             () => _lbxObjectHandler.CutSelectedObjects(),
-            () => _lbxObjectHandler.CanCutDelete);
+            () => _lbxObjectHandler?.CanCutDelete == true);
 
         // コピー
         CopyCommand = new DelegateCommand(
             () => _lbxObjectHandler.CopySelectedObjects(),
-            () => _lbxObjectHandler.CanCopy);
+            () => _lbxObjectHandler?.CanCopy == true);
 
         // 貼り付け
         PasteCommand = new DelegateCommand(
             ()=> _lbxObjectHandler.PasteSelectedObjects(),
-            ()=> _lbxObjectHandler.CanPaste);
+            ()=> _lbxObjectHandler?.CanPaste == true);
 
         // 削除
         DeleteCommand = new DelegateCommand(
             () => _lbxObjectHandler.RemoveSelectedObjects(),
-            () => _lbxObjectHandler.CanCutDelete);
+            () => _lbxObjectHandler?.CanCutDelete == true);
 
         // すべて選択
         SelectAllCommand = new DelegateCommand(
             () => _lbxObjectHandler.SelectAllObjects(),
-            () => _lbxObjectHandler.Lbx.GetPtObjects().Any());
+            () => _lbxObjectHandler?.Lbx.GetPtObjects().Any() == true);
 
         // 編集メニュー表示時
         EditMenuOpenedCommand = new DelegateCommand(() =>
@@ -869,27 +869,27 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         });
 
         //グループ化
-        GroupCommand = new DelegateCommand(()=>_lbxObjectHandler.GroupSelectedObjects(), ()=>_lbxObjectHandler.IsGroupEnabled);
+        GroupCommand = new DelegateCommand(()=>_lbxObjectHandler.GroupSelectedObjects(), ()=>_lbxObjectHandler?.IsGroupEnabled == true);
 
         //グループ解除
-        UngroupCommand = new DelegateCommand(() =>_lbxObjectHandler.UngroupSelectedObjects(), () => _lbxObjectHandler.IsUngroupEnabled);
+        UngroupCommand = new DelegateCommand(() =>_lbxObjectHandler.UngroupSelectedObjects(), () => _lbxObjectHandler?.IsUngroupEnabled == true);
 
         // リンク処理
-        LinkCommand = new DelegateCommand(() => _lbxObjectHandler.LinkSelectedObjects(), () => _lbxObjectHandler.IsLinkEnabled);
+        LinkCommand = new DelegateCommand(() => _lbxObjectHandler.LinkSelectedObjects(), () => _lbxObjectHandler?.IsLinkEnabled == true);
 
         // リンク解除
-        UnlinkCommand = new DelegateCommand(() => _lbxObjectHandler.UnlinkSelectedObjects(), () => _lbxObjectHandler.IsUnlinkEnabled);
+        UnlinkCommand = new DelegateCommand(() => _lbxObjectHandler.UnlinkSelectedObjects(), () => _lbxObjectHandler?.IsUnlinkEnabled == true);
 
         // テキストを含んだリンク作成
         CreateLinkTextCommand = new DelegateCommand(
             () => InitPtObjUtil.CreateLinkTextObject(_lbxObjectHandler, applicationInfoService),
-            () => _lbxObjectHandler.IsCreateLinkEnabled
+            () => _lbxObjectHandler?.IsCreateLinkEnabled == true
         );
 
         // バーコードリンク作成
         CreateLinkBarcodeCommand = new DelegateCommand(() =>
         LinkBarcodeObjectCreator.Create(_lbxObjectHandler, directoryPathService),
-        () => _lbxObjectHandler.IsCreateLinkEnabled);
+        () => _lbxObjectHandler?.IsCreateLinkEnabled == true);
 
         // 最前面へ
         ForegroundCommand = new DelegateCommand(() => _ptObjectLayoutProperty.MoveZOrderForeground(), () => _ptObjectLayoutProperty?.CanMoveZOrderForeground() ?? false);
