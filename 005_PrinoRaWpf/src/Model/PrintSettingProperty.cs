@@ -768,7 +768,7 @@ public class PrintSettingProperty : BindableBase, IDisposable
             // free length counts.
             var freeLengthChanged = shouldReset && selectedPaper.Type != PaperType.Tube && printSettings.FreeLength != currentFreeLength;
             printSettings.ModelName = _lbxObjectHandlerForPreview.Lbx.CurrentModelName;
-            _eventAggregator.GetEvent<PubSubEvent<(PrintSettings PrintSettings, bool FreeLengthChanged)>>().Publish((printSettings, freeLengthChanged));
+            _eventAggregator.GetEvent<PubSubEvent<(PrintSettings PrintSettings, byte MulticolorMediaId, bool FreeLengthChanged)>>().Publish((printSettings, printSettings.TwoColorMode, freeLengthChanged));
         }
         finally
         {

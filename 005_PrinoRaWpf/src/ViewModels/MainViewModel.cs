@@ -354,6 +354,19 @@ namespace PrinoRa.Wpf.ViewModels
                 {
                     _lbxObjectHandler.CutlineDoubleClicked -= onCutlineDoubleClick;
                 }));
+
+                // The printer event (transfer support, firmware log, printer-dependent panels) is
+                // published for this document's printer once now and after each printer change.
+                Action publishPrinter = () =>
+                {
+                    var printerInfo = PrinterUtil.FindPrinterByName(_printerInfoProvider.SupportPrinters(), _lbxObjectHandler.Lbx.CurrentPrinterName);
+                    if (printerInfo != null)
+                        eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, LbxViewBase.Wpf.Models.ILbxObjectHandler)>>().Publish((printerInfo, _lbxObjectHandler));
+                };
+                EventHandler<PrinterChangedEventArgs> onPrinterChanged = (_, _) => publishPrinter();
+                _lbxObjectHandler.PrinterChanged += onPrinterChanged;
+                _disposables.Add(Disposable.Create(() => _lbxObjectHandler.PrinterChanged -= onPrinterChanged));
+                publishPrinter();
                  
                 _saveLbxsFileAgent = new SaveLbxsFileAgent(_lbxsHelperService, _lbxFactoryService, _lbxObjectHandler, _lbx, _tableSourceLoader, optionModel.OptionData.Database, _lbxsTempDirPath);
                 // The operator receives the path, title and load-path values as they are at this

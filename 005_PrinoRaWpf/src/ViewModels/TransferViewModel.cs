@@ -121,6 +121,82 @@ namespace PrinoRa.Wpf.ViewModels
 
         private void OnZoomPercentChanged(int percent) => _applicationInfoService.UpdateLatestTransferPreviewZoomPercent(percent);
 
+        public TransferViewModel(
+            IWindowService windowService,
+            IWin32Service win32Service,
+            IDialogService dialogService,
+            ITransferInfoService transferInfoService,
+            ITransferFactoryService transferFactoryService,
+            ITableSourceLoader tableSourceLoader,
+            OptionModel optionModel,
+            ILbxFactoryService lbxFactoryService,
+            ILogManager logManager,
+            ILbxsHelperService lbxsHelperService,
+            IPrinterFactoryService printerFactoryService,
+            IApplicationInfoService applicationInfoService,
+            IEventAggregator eventAggregator,
+            IDirectoryPathService directoryPathService)
+        {
+            _windowService = windowService;
+            _win32Service = win32Service;
+            _dialogService = dialogService;
+            _transferInfoService = transferInfoService;
+            _transferFactoryService = transferFactoryService;
+            _tableSourceLoader = tableSourceLoader;
+            _optionModel = optionModel;
+            _lbxFactoryService = lbxFactoryService;
+            _logManager = logManager;
+            _lbxsHelperService = lbxsHelperService;
+            _printerFactoryService = printerFactoryService;
+            _applicationInfoService = applicationInfoService;
+            _eventAggregator = eventAggregator;
+            _passwordOperator = new PasswordOperator(directoryPathService);
+            // Each window has its own folder: a transfer still running after its dialog closed keeps
+            // reading from it while another window tears down its own.
+            _transferDirPath = Path.Combine(directoryPathService.GetTransferTempDirPath(), Guid.NewGuid().ToString("N"));
+            _transferProperty = new TransferProperty(windowService, win32Service, transferInfoService, transferFactoryService,
+                lbxFactoryService, eventAggregator, lbxsHelperService, directoryPathService);
+
+            TransferPrinters = new ObservableCollection<PrinterInfoDisplayModel>();
+            SelectedPrinter = new ReactiveProperty<PrinterInfoDisplayModel>().AddTo(_disposables);
+            TransferList = _transferProperty.TransferList;
+            PrinterFileList = _transferProperty.PrinterFileList;
+            SelectedItems = _transferProperty.SelectedItems;
+            SelectedPrinterFiles = new ObservableCollectionExtended<PrinterFileListContent>();
+            PrinterName = new ReactiveProperty<string>().AddTo(_disposables);
+            IsTransferTemplate = new ReactiveProperty<bool>().AddTo(_disposables);
+            TransferFileCount = _transferProperty.ObserveProperty(x => x.TransferFileCount).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            IsSelectedFiles = _transferProperty.IsSelectedFiles;
+            IsAllTransferFilesSelected = _transferProperty.ToReactivePropertyAsSynchronized(x => x.IsAllTransferFilesSelected).AddTo(_disposables);
+            IsShowDatabase = _transferProperty.IsShowDatabase;
+            IsShowImage = _transferProperty.IsShowImage;
+            IsSelectedExist = _transferProperty.IsSelectedExist;
+            DatabaseSource = _transferProperty.DatabaseSource;
+            PreviewImage = _transferProperty.PreviewImage;
+            ContainsCustomCommand = _transferProperty.ContainsCustomCommand;
+            IsWarningAreaVisible = _transferProperty.ObserveProperty(x => x.IsWarningAreaVisible).ToReadOnlyReactiveProperty().AddTo(_disposables);
+            IsUpdateButtonVisible = new ReactiveProperty<bool>().AddTo(_disposables);
+            IsCurrentWindowGettingPrinterInfo = new ReactiveProperty<bool>().AddTo(_disposables);
+            Zoom = new ZoomControlViewModel(applicationInfoService.GetLatestTransferPreviewZoomPercent(), OnZoomPercentChanged).AddTo(_disposables);
+            // One width per sized column of the list headers and rows (Grid.Column in TransferView.xaml).
+            ColumnSizes = new ObservableCollection<double> { 0.0 };
+
+            CancelCommand = new DelegateCommand(Cancel);
+            TransferCommand = new DelegateCommand(Transfer, CanTransfer);
+            ExportCommand = new DelegateCommand(Export, CanExport);
+            OpenFileCommand = new DelegateCommand(ShowFileOpen);
+            UpdatePrinterFilesCommand = new DelegateCommand(UpdatePrinterFiles, () => !IsTransferring.Value);
+            DeletePrinterFileCommand = new DelegateCommand<PrinterFileListContent>(DeletePrinterFile, CanDeletePrinterFile);
+            DeleteSelectedPrinterFilesCommand = new DelegateCommand(DeleteSelectedPrinterFiles, CanDeleteSelectedPrinterFiles);
+            ContextMenu_Remove = new DelegateCommand(RemoveSelectedFiles);
+            FileDragOverCommand = new DelegateCommand<DragEventArgs>(FileDragOver);
+            FileDropCommand = new DelegateCommand<DragEventArgs>(FileDrop);
+
+            IsSelectedFiles.Subscribe(RaiseTransferCanExecuteChanged).AddTo(_disposables);
+            IsTransferring.Subscribe(RaiseAllCommandsCanExecuteChanged).AddTo(_disposables);
+            IsCurrentWindowGettingPrinterInfo.Subscribe(RaiseTransferAndDeleteCanExecuteChanged).AddTo(_disposables);
+        }
+
         private async void Export()
         {
             WindowService.ChangeCursor(Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == this)?.Owner, Cursors.Wait);
