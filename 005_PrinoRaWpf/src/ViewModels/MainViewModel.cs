@@ -355,18 +355,20 @@ namespace PrinoRa.Wpf.ViewModels
                     _lbxObjectHandler.CutlineDoubleClicked -= onCutlineDoubleClick;
                 }));
 
-                // The printer event (transfer support, firmware log, printer-dependent panels) is
-                // published for this document's printer once now and after each printer change.
-                Action publishPrinter = () =>
+                // Every printer change of this label (label settings, load, undo) passes through
+                // the handler; it is published once here for the panels and this window. A name
+                // that matches no supported printer is not published.
+                EventHandler<PrinterChangedEventArgs> onPrinterChanged = (_, e) =>
                 {
-                    var printerInfo = PrinterUtil.FindPrinterByName(_printerInfoProvider.SupportPrinters(), _lbxObjectHandler.Lbx.CurrentPrinterName);
+                    var printerInfo = PrinterUtil.FindPrinterByName(_printerInfoProvider.SupportPrinters(), e.PrinterName);
                     if (printerInfo != null)
                         eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, LbxViewBase.Wpf.Models.ILbxObjectHandler)>>().Publish((printerInfo, _lbxObjectHandler));
                 };
-                EventHandler<PrinterChangedEventArgs> onPrinterChanged = (_, _) => publishPrinter();
                 _lbxObjectHandler.PrinterChanged += onPrinterChanged;
-                _disposables.Add(Disposable.Create(() => _lbxObjectHandler.PrinterChanged -= onPrinterChanged));
-                publishPrinter();
+                _disposables.Add(Disposable.Create(() =>
+                {
+                    _lbxObjectHandler.PrinterChanged -= onPrinterChanged;
+                }));
                  
                 _saveLbxsFileAgent = new SaveLbxsFileAgent(_lbxsHelperService, _lbxFactoryService, _lbxObjectHandler, _lbx, _tableSourceLoader, optionModel.OptionData.Database, _lbxsTempDirPath);
                 // The operator receives the path, title and load-path values as they are at this
@@ -515,6 +517,14 @@ namespace PrinoRa.Wpf.ViewModels
                     RegionManager.RequestNavigate("ContentRegion_SheetSettingView", "SheetSettingView", param);
                     RegionManager.RequestNavigate("ContentRegion_ObjectListView", "ObjectListView", param);
                 });
+                // The printer the label opened with is published once the panels are navigated, as
+                // the handler's PrinterChanged publishes later changes (transfer support, panels).
+                Application.Current.Dispatcher.BeginInvoke(() =>
+                {
+                    var printerInfo = PrinterUtil.FindPrinterByName(_printerInfoProvider.SupportPrinters(), _lbxObjectHandler.Lbx.CurrentPrinterName);
+                    if (printerInfo != null)
+                        eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, LbxViewBase.Wpf.Models.ILbxObjectHandler)>>().Publish((printerInfo, _lbxObjectHandler));
+                }, DispatcherPriority.Loaded);
 
                 // Queued at Loaded priority so it runs after the region views have loaded. The
                 // flag stops the restored value from being written back as the user's latest zoom.
@@ -715,6 +725,7 @@ namespace PrinoRa.Wpf.ViewModels
                 printData.Add("LoadFileModel", _loadFile);
                 dialogService.ShowDialog("TransferView", printData);
             }, () => IsTransferSupported.Value);
+            IsTransferSupported.Subscribe(_ => KeyGesture_TransferTemplate.RaiseCanExecuteChanged()).AddTo(_disposables);
 
             KeyGesture_Preferences = new DelegateCommand(() =>
             {
