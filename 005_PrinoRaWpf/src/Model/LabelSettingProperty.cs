@@ -7,6 +7,8 @@ using System.Windows;
 using LibLbx;
 using LbxViewBase.Wpf.Models;
 using LbxViewBase.Wpf.Util;
+using Prism.Events;
+using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using PrinoRa.Wpf.Model.DisplayModel;
@@ -31,6 +33,7 @@ namespace PrinoRa.Wpf.Model;
 
         private readonly IPrinterInfoProvider _printerInfoProvider;
         private readonly IAddMediaColorService _addMediaService;
+        private readonly IEventAggregator _eventAggregator;
 
         public string SelectedPrinterImagePath { get; set; }
 
@@ -69,8 +72,9 @@ namespace PrinoRa.Wpf.Model;
 
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
 
-        public LabelSettingProperty(IDirectoryPathService directoryPathService, IPrinterInfoProvider printerInfoProvider, IAddMediaColorService addMediaService, IWindowService windowService, IApplicationInfoService applicationInfoService, IPendingLabelSettingService pendingLabelSettingService)
+        public LabelSettingProperty(IDirectoryPathService directoryPathService, IPrinterInfoProvider printerInfoProvider, IAddMediaColorService addMediaService, IWindowService windowService, IApplicationInfoService applicationInfoService, IPendingLabelSettingService pendingLabelSettingService, IEventAggregator eventAggregator)
         {
+            _eventAggregator = eventAggregator;
             _directoryPathService = directoryPathService;
             _printerInfoProvider = printerInfoProvider;
             _windowService = windowService;
@@ -91,7 +95,19 @@ namespace PrinoRa.Wpf.Model;
 
             UpdatePrinterSpecs();
 
+            // The window and the property panels follow the label's printer through this event:
+            // once now, then on every printer change the handler reports.
+            PrinterChangedEventHandler(this, EventArgs.Empty);
+            _lbxObjectHandler.PrinterChanged += PrinterChangedEventHandler;
             _lbxObjectHandler.LabelSizeMayChanged += LabelSizeMayChangedEventHandler;
+            // The object colour palette follows the label colour: every notification that covers
+            // SelectedColor (load, label settings, undo) publishes it for this label's panels.
+            PropertyChanged += (_, e) =>
+            {
+                if ((string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(SelectedColor)) && SelectedColor is { } color)
+                    ContainerLocator.Container.Resolve<Prism.Events.IEventAggregator>()
+                        .GetEvent<Prism.Events.PubSubEvent<(LabelColorCombination, ILbxObjectHandler)>>().Publish((color, _lbxObjectHandler));
+            };
             // The observable emits the current sheet index on subscribe, so specs and media status
             // are refreshed once at start-up as well as on later sheet changes.
             _lbxObjectHandler.ObserveProperty(x => x.CurrentLayoutSheetIndex)
@@ -108,6 +124,7 @@ namespace PrinoRa.Wpf.Model;
             // detaches this model from the handler and the undo manager.
             _disposables.Add(Disposable.Create(() =>
             {
+                _lbxObjectHandler.PrinterChanged -= PrinterChangedEventHandler;
                 _lbxObjectHandler.LabelSizeMayChanged -= LabelSizeMayChangedEventHandler;
                 _undoManager.AfterUndo -= AfterUndoRedo;
                 _undoManager.AfterRedo -= AfterUndoRedo;
@@ -217,6 +234,11 @@ namespace PrinoRa.Wpf.Model;
             // Undo or redo can change printer or media in the document, so the lists and image are
             // reloaded from it.
             UpdatePrinterSpecs();
+        }
+
+        private void PrinterChangedEventHandler(object? sender, EventArgs e)
+        {
+            _eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, ILbxObjectHandler)>>().Publish((SelectedPrinter!, _lbxObjectHandler!));
         }
 
         private void LabelSizeMayChangedEventHandler(object? sender, EventArgs e)
@@ -986,9 +1008,9 @@ namespace PrinoRa.Wpf.Model;
             {
                 if (_lbxObjectHandler?.Lbx == null || value == null) return;
 
-                var multi = _lbxObjectHandler.Lbx.EnumMulticolorMediaInfo().FirstOrDefault(x => x.Id == 129);
-                // The setter expects the id 129 entry to exist whenever a colour is assigned.
-                var multiColor = multi!.Rgbs[1];
+                var multi = _lbxObjectHandler.Lbx.EnumMulticolorMediaInfo()?.FirstOrDefault(x => x.Id == 129);
+                // As in the getter, red is assumed when there is no id 129 entry.
+                var multiColor = multi != null ? multi.Rgbs[1] : LabelColorGenerator.GenerateInkColor(InkColor.Red).Color;
 
                 // Undo戻りでUI操作しなくても発生する前提。その場合は、下の処理を中断し、カラー設定を触らない
                 var layoutSheet = _lbxObjectHandler.Lbx.GetLayoutSheet();
@@ -1019,6 +1041,7 @@ namespace PrinoRa.Wpf.Model;
                 // flag is set explicitly here.
                 _lbxObjectHandler.SetModified(false);  // 裏でドキュメントを変更
                 _lbxObjectHandler.IsRerenderRequired.Value = true;
+                RaisePropertyChanged(nameof(SelectedColor));
 
                 var printer = PrinterFactory.Get(SelectedPrinter!);
 

@@ -355,20 +355,6 @@ namespace PrinoRa.Wpf.ViewModels
                     _lbxObjectHandler.CutlineDoubleClicked -= onCutlineDoubleClick;
                 }));
 
-                // Every printer change of this label (label settings, load, undo) passes through
-                // the handler; it is published once here for the panels and this window. A name
-                // that matches no supported printer is not published.
-                EventHandler<PrinterChangedEventArgs> onPrinterChanged = (_, e) =>
-                {
-                    var printerInfo = PrinterUtil.FindPrinterByName(_printerInfoProvider.SupportPrinters(), e.PrinterName);
-                    if (printerInfo != null)
-                        eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, LbxViewBase.Wpf.Models.ILbxObjectHandler)>>().Publish((printerInfo, _lbxObjectHandler));
-                };
-                _lbxObjectHandler.PrinterChanged += onPrinterChanged;
-                _disposables.Add(Disposable.Create(() =>
-                {
-                    _lbxObjectHandler.PrinterChanged -= onPrinterChanged;
-                }));
                  
                 _saveLbxsFileAgent = new SaveLbxsFileAgent(_lbxsHelperService, _lbxFactoryService, _lbxObjectHandler, _lbx, _tableSourceLoader, optionModel.OptionData.Database, _lbxsTempDirPath);
                 // The operator receives the path, title and load-path values as they are at this
@@ -382,6 +368,9 @@ namespace PrinoRa.Wpf.ViewModels
                     {
                         _lbxObjectHandler.CurrentState = LbxViewBase.Wpf.Models.ILbxObjectHandler.State.SelectingObjects;
                     }
+                    // The saved path becomes the current one, for the print job name and the
+                    // recent-files entry.
+                    _currentLayoutPath = _lbxFileOperator.CurrentLbxfilePath;
                     UpdateTitle(filePath);
                 };
 
@@ -418,6 +407,7 @@ namespace PrinoRa.Wpf.ViewModels
                 PtDateTimeObjectProperty dateTimeProperty;
                 dateTimeProperty = new PtDateTimeObjectProperty().AddTo(_disposables);
                 dateTimeProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                dateTimeProperty.SetUndoManager(_undoManager);
                 // Both font and date-time properties can request an automatic font change. They
                 // share one handler, which is detached on dispose.
                 _fontProperty.FontAutoChangeRequested += OnFontAutoChangeRequested;
@@ -462,8 +452,16 @@ namespace PrinoRa.Wpf.ViewModels
                 var selectedTextInsertMethod = new ReactiveProperty<PopupObjectInfo.ObjectId>(_applicationInfoService.GetTextInsertMethod()).AddTo(_disposables);
                 var selectedShapeInsertMethod = new ReactiveProperty<PopupObjectInfo.ObjectId>(_applicationInfoService.GetShapeInsertMethod()).AddTo(_disposables);
                 
-                _tableProperty = new PtTableObjectProperty();
+                _tableProperty = new PtTableObjectProperty().AddTo(_disposables);
                 _tableProperty.Unit = _applicationInfoService.GetUnit();
+                _tableProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                _tableProperty.SetUndoManager(_undoManager);
+                var imageProperty = new PtImageObjectProperty(heavyProcessService).AddTo(_disposables);
+                imageProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                imageProperty.SetUndoManager(_undoManager);
+                var drawingProperty = new DrawingProperty().AddTo(_disposables);
+                drawingProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
+                drawingProperty.SetUndoManager(_undoManager);
                 _tableProperty.SelectedCellsChanged += OnTableSelectedCellsChanged;
                 _disposables.Add(Disposable.Create(() =>
                 {
@@ -488,12 +486,12 @@ namespace PrinoRa.Wpf.ViewModels
                     {"FontProperty", _fontProperty},
                     {"TextProperty", _textProperty},
                     {"ColorProperty", _colorProperty},
-                    {"ImageProperty", new PtImageObjectProperty(heavyProcessService)},
+                    {"ImageProperty", imageProperty},
                     {"TableProperty", _tableProperty},
                     {"MergeFieldProperty", _mergeFieldProperty},
                     {"DateTimeProperty", dateTimeProperty},
                     {"NumberingProperty", _numberingProperty},
-                    {"DrawingProperty", new DrawingProperty()},
+                    {"DrawingProperty", drawingProperty},
                     {"CellProperty", cellProperty},
                     {"CableProperty", cableProperty},
                     {"DefaultJobName", Title.Value},
@@ -517,14 +515,6 @@ namespace PrinoRa.Wpf.ViewModels
                     RegionManager.RequestNavigate("ContentRegion_SheetSettingView", "SheetSettingView", param);
                     RegionManager.RequestNavigate("ContentRegion_ObjectListView", "ObjectListView", param);
                 });
-                // The printer the label opened with is published once the panels are navigated, as
-                // the handler's PrinterChanged publishes later changes (transfer support, panels).
-                Application.Current.Dispatcher.BeginInvoke(() =>
-                {
-                    var printerInfo = PrinterUtil.FindPrinterByName(_printerInfoProvider.SupportPrinters(), _lbxObjectHandler.Lbx.CurrentPrinterName);
-                    if (printerInfo != null)
-                        eventAggregator.GetEvent<PubSubEvent<(PrinterInfo, LbxViewBase.Wpf.Models.ILbxObjectHandler)>>().Publish((printerInfo, _lbxObjectHandler));
-                }, DispatcherPriority.Loaded);
 
                 // Queued at Loaded priority so it runs after the region views have loaded. The
                 // flag stops the restored value from being written back as the user's latest zoom.

@@ -44,6 +44,35 @@ internal partial class MenuBarViewModel
         _imageProperty.PropertyChanged += ImagePropertyChanged;
         _dateTimeProperty.PropertyChanged += DateTimePropertyChanged;
         _drawingProperty.PropertyChanged += DrawingPropertyChanged;
+        _mergeFieldProperty.JoinedFieldList.CollectionChanged += JoinedFieldsChangeHandler;
+        UpdateJoinedFieldMenuCollection(_mergeFieldProperty.JoinedFieldList);
+
+        // The View menu shows and sets the editor's own ruler, grid and panel states.
+        IsRulerVisible = _operationDelegate.IsRulerVisible;
+        IsGridVisible = _operationDelegate.IsGridVisible;
+        IsLeftPanelExpanded = _operationDelegate.IsLeftPanelExpanded;
+        IsRightPanelExpanded = _operationDelegate.IsRightPanelExpanded;
+        IsObjectListPanelExpanded = _operationDelegate.IsObjectListPanelExpanded;
+        RaisePropertyChanged(nameof(IsRulerVisible));
+        RaisePropertyChanged(nameof(IsGridVisible));
+        RaisePropertyChanged(nameof(IsLeftPanelExpanded));
+        RaisePropertyChanged(nameof(IsRightPanelExpanded));
+        RaisePropertyChanged(nameof(IsObjectListPanelExpanded));
+
+        // Selection and z-order changes refresh the edit, layout and table commands.
+        _lbxObjectHandler.SelectedObjects.CollectionChanged += SelectedObjectsChangedHandler;
+        _lbxObjectHandler.SelectedCells.CollectionChanged += SelectedCellsChangedHandler;
+        _lbxObjectHandler.ObjectsZOrderChanged += ObjectsZOrderChanged;
+        _disposables.Add(System.Reactive.Disposables.Disposable.Create(() =>
+        {
+            _lbxObjectHandler.SelectedObjects.CollectionChanged -= SelectedObjectsChangedHandler;
+            _lbxObjectHandler.SelectedCells.CollectionChanged -= SelectedCellsChangedHandler;
+            _lbxObjectHandler.ObjectsZOrderChanged -= ObjectsZOrderChanged;
+        }));
+
+        // A save can change whether Export is enabled; the operator lives as long as the window.
+        _lbxFileOperator.Saved += LbxFileSaved;
+        ExportCommand.RaiseCanExecuteChanged();
     }
     #endregion
 }
