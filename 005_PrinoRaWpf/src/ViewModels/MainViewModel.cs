@@ -715,6 +715,7 @@ namespace PrinoRa.Wpf.ViewModels
                 printData.Add("LoadFileModel", _loadFile);
                 dialogService.ShowDialog("TransferView", printData);
             }, () => IsTransferSupported.Value);
+            IsTransferSupported.Subscribe(_ => KeyGesture_TransferTemplate.RaiseCanExecuteChanged()).AddTo(_disposables);
 
             KeyGesture_Preferences = new DelegateCommand(() =>
             {
