@@ -44,42 +44,7 @@ public class InstallationInfoService : MutexHandlingBase, IInstallationInfoServi
     /// <summary>
     /// A missing or unreadable file gives null, which means nothing was recorded yet.
     /// </summary>
-    private InstallationInfo? GetInstallationInfo()
-    {
-        if (!File.Exists(_filePath))
-        {
-            return null;
-        }
-        InstallationInfo? info = null;
-        WaitSignal(() =>
-        {
-            try
-            {
-                info = JsonSerializer.Deserialize<InstallationInfo>(File.ReadAllText(_filePath));
-            }
-            catch
-            {
-                info = null;
-            }
-        });
-        return info;
-    }
+    private InstallationInfo? GetInstallationInfo() => ReadJsonFile<InstallationInfo>(_filePath);
 
-    private bool WriteInstallationInfo(InstallationInfo info)
-    {
-        var ret = false;
-        WaitSignal(() =>
-        {
-            try
-            {
-                File.WriteAllText(_filePath, JsonSerializer.Serialize(info));
-                ret = true;
-            }
-            catch
-            {
-                ret = false;
-            }
-        });
-        return ret;
-    }
+    private bool WriteInstallationInfo(InstallationInfo info) => WriteJsonFile(_filePath, info);
 }

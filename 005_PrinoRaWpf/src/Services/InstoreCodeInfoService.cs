@@ -58,42 +58,7 @@ public class InstoreCodeInfoService : MutexHandlingBase, IInstoreCodeInfoService
         return WriteInstoreCodeFormatInfo(allInfo);
     }
 
-    private InstoreCodeFormatInfo? GetInstoreCodeFormatInfo()
-    {
-        if (!File.Exists(_filePath))
-        {
-            return null;
-        }
-        InstoreCodeFormatInfo? info = null;
-        WaitSignal(() =>
-        {
-            try
-            {
-                info = JsonSerializer.Deserialize<InstoreCodeFormatInfo>(File.ReadAllText(_filePath));
-            }
-            catch
-            {
-                info = null;
-            }
-        });
-        return info;
-    }
+    private InstoreCodeFormatInfo? GetInstoreCodeFormatInfo() => ReadJsonFile<InstoreCodeFormatInfo>(_filePath);
 
-    private bool WriteInstoreCodeFormatInfo(InstoreCodeFormatInfo info)
-    {
-        var ret = false;
-        WaitSignal(() =>
-        {
-            try
-            {
-                File.WriteAllText(_filePath, JsonSerializer.Serialize(info));
-                ret = true;
-            }
-            catch
-            {
-                ret = false;
-            }
-        });
-        return ret;
-    }
+    private bool WriteInstoreCodeFormatInfo(InstoreCodeFormatInfo info) => WriteJsonFile(_filePath, info);
 }

@@ -94,6 +94,52 @@ namespace PrinoRa.Wpf.Services
         }
 
 
+            /// <summary>
+        /// Reads a JSON settings file while holding the mutex; a missing or unreadable file gives
+        /// null.
+        /// </summary>
+        protected T? ReadJsonFile<T>(string filePath) where T : class
+        {
+            if (!System.IO.File.Exists(filePath))
+            {
+                return null;
+            }
+            T? value = null;
+            WaitSignal(() =>
+            {
+                try
+                {
+                    value = System.Text.Json.JsonSerializer.Deserialize<T>(System.IO.File.ReadAllText(filePath));
+                }
+                catch
+                {
+                    value = null;
+                }
+            });
+            return value;
+        }
+
+        /// <summary>
+        /// Writes a JSON settings file while holding the mutex; false when it could not be written.
+        /// </summary>
+        protected bool WriteJsonFile<T>(string filePath, T value)
+        {
+            var ret = false;
+            WaitSignal(() =>
+            {
+                try
+                {
+                    System.IO.File.WriteAllText(filePath, System.Text.Json.JsonSerializer.Serialize(value));
+                    ret = true;
+                }
+                catch
+                {
+                    ret = false;
+                }
+            });
+            return ret;
+        }
+
     }
 
 }
