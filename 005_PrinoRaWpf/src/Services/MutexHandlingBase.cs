@@ -94,7 +94,7 @@ namespace PrinoRa.Wpf.Services
         }
 
 
-            /// <summary>
+        /// <summary>
         /// Reads a JSON settings file while holding the mutex; a missing or unreadable file gives
         /// null.
         /// </summary>
