@@ -412,6 +412,9 @@ namespace PrinoRa.Wpf
         private void ConfigureHttpClients(IServiceCollection serviceCollection)
         {
             var assemblyService = Container.Resolve<IAssemblyInfoService>();
+            // A BaseAddress in a server settings file sends that client to another server (see README).
+            var escloudServer = new EscloudServerEnvSettings().BaseAddress;
+            var updateServer = new UpdateServerEnvSettings().BaseAddress;
 
             serviceCollection.AddHttpClient<IEscloudService, EscloudService>(
                     client =>
@@ -425,7 +428,8 @@ namespace PrinoRa.Wpf
                     {
                         var proxy = WebRequest.GetSystemWebProxy();
                         proxy.Credentials = CredentialCache.DefaultNetworkCredentials;
-                        return new HttpClientHandler { Proxy = proxy, UseProxy = true };
+                        var handler = new HttpClientHandler { Proxy = proxy, UseProxy = true };
+                        return escloudServer == null ? handler : new ServerRedirectHandler(new Uri(escloudServer), handler);
                     });
 
             serviceCollection.AddHttpClient<IUpdateServerService, UpdateServerService>(
@@ -435,6 +439,9 @@ namespace PrinoRa.Wpf
                         // Added without validation, so the raw name and version are sent as given.
                         // Requests time out after 30 seconds.
                         client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", assemblyService.AppNameVersion);
+                        // UpdateServerService puts the BaseAddress's scheme, host and port in place of its own.
+                        if (updateServer != null)
+                            client.BaseAddress = new Uri(updateServer);
                     })
                 .ConfigurePrimaryHttpMessageHandler(
                     () =>

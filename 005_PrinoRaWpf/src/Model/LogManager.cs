@@ -238,6 +238,11 @@ public class LogManager : ILogManager
 
     public Task SendLog(Dictionary<string, string> logInformation)
     {
+        if (!_applicationInfoService.GetAllowSendUsageInfomation())
+        {
+            return Task.CompletedTask;
+        }
+
         // Empty logs are never written, so callers need not check before calling.
         if (logInformation == null || logInformation.Count == 0)
         {
@@ -261,13 +266,13 @@ public class LogManager : ILogManager
             return Task.CompletedTask;
         }
 
-        return Task.Run(() =>
+        return Task.Run(async () =>
         {
             try
             {
-                // The staging task is started here, and exceptions thrown while creating or
-                // starting it are swallowed so logging never disturbs the caller.
-                _loggerService.StageLog(logInformation, logCategory).Start();
+                // The staging task is awaited here, and exceptions thrown while staging are
+                // swallowed so logging never disturbs the caller.
+                await _loggerService.StageLog(logInformation, logCategory).ConfigureAwait(false);
             }
             catch { }
         });
@@ -939,6 +944,11 @@ public class LogManager : ILogManager
 
     public void StageDatabaseEditLog(DatabaseMode mode, int rows, int columns, bool isPasteFormattedTable, string result, int serializeCount)
     {
+        if (!_applicationInfoService.GetAllowSendUsageInfomation())
+        {
+            return;
+        }
+
         // Database edit logs are dropped when no connected printer can be resolved, since the
         // common entries need one.
         var printerName = _applicationInfoService.GetLatestPrinterName();

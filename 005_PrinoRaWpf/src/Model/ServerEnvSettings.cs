@@ -21,6 +21,11 @@ namespace PrinoRa.Wpf.Model
     public ServerEnvXml.ModeEnum Mode { get; }
 
     /// <summary>
+    /// 接続先サーバーの置き換え(null なら組み込みのサーバー)
+    /// </summary>
+    public string? BaseAddress { get; }
+
+    /// <summary>
     /// 設定ファイルを読込む
     /// </summary>
     /// <param name="filename">設定ファイル名</param>
@@ -39,6 +44,7 @@ namespace PrinoRa.Wpf.Model
       {
         Environment = xml.Environment;
         Mode = xml.Mode;
+        BaseAddress = xml.BaseAddress;
       }
     }
   }

@@ -40,6 +40,13 @@ namespace PrinoRa.Wpf.Model
     public ModeEnum Mode { get; set; }
 
     /// <summary>
+    /// Optional address of a server that takes the place of the built-in one (a local test server,
+    /// for example); absent, the built-in server is used.
+    /// </summary>
+    [XmlElement("BaseAddress")]
+    public string? BaseAddress { get; set; }
+
+    /// <summary>
     /// ServerEnvのXMLをシリアライズする処理
     /// </summary>
     /// <param name="obj">シリアライズするServerEnvXmlオブジェクト</param>

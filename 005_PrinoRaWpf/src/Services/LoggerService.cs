@@ -75,7 +75,7 @@ public class LoggerService : ILoggerService
 
         // The server is chosen from the BfirstServerEnv.xml settings: the development URL when
         // that file marks a test environment, otherwise the release URL.
-        var baseUrl = environment.IsTestEnv() ? BfLogger.BfConstParam.BFIRST_SERVER_BASE_URL_FOR_DEVELOPMENT : BfLogger.BfConstParam.BFIRST_SERVER_BASE_URL_FOR_RELEASE;
+        var baseUrl = environment.BaseAddress ?? (environment.IsTestEnv() ? BfLogger.BfConstParam.BFIRST_SERVER_BASE_URL_FOR_DEVELOPMENT : BfLogger.BfConstParam.BFIRST_SERVER_BASE_URL_FOR_RELEASE);
 
 
 

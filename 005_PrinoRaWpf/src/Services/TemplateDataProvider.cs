@@ -356,7 +356,8 @@ namespace PrinoRa.Wpf.Services
             foreach (var categoryData in categoryList)
             {
                 var categoryDirPath = Path.Combine(_baseStorageDirPath, categoryData.CategoryId);
-                categoryThumbnailTaskTable.Add(categoryData.CategoryId, _escloudDownloader.DownloadCategoryThumbnailAsync(new Uri(categoryData.ThumbnailUrl), categoryDirPath));
+                // A category without a thumbnail address gets no thumbnail (null), as content thumbnails do.
+                categoryThumbnailTaskTable.Add(categoryData.CategoryId, categoryData.ThumbnailUrl == null ? Task.FromResult<string>(null) : _escloudDownloader.DownloadCategoryThumbnailAsync(new Uri(categoryData.ThumbnailUrl), categoryDirPath));
 
                 contentListTaskTable.Add(categoryData.CategoryId, _escloudDownloader.GetContentListAsync(categoryData.CategoryId, cloudLangId, _market, _paperType));
             }
