@@ -31,7 +31,7 @@ public class LibLbxTests : IDisposable
     public void CreateEditSaveAndLoadRoundTrip()
     {
         var lbx = Label(out var text, out var barcode);
-        Assert.Equal(("LP-100", 259, "12mm"), (lbx.CurrentModelName, lbx.MediaId, lbx.GetMediaName()));
+        Assert.Equal(("Brother PT-E560BT", 259, "12mm"), (lbx.CurrentModelName, lbx.MediaId, lbx.GetMediaName()));
         text.SetFontName("Courier New");
         text.SetFontSize(20);
         text.SetTextUnderLine(2); // the line kind: double

@@ -7,7 +7,7 @@ public class UpdateCheckTests
     // As UpdateAppService calls it, with the client's BaseAddress pointing at the local server.
     private static Task<List<LatestInfo>> Check(Uri server, CancellationToken ct, params List<GetLatestInfoParam.SoftInfo> soft) =>
         new UpdateServerClient(new UpdateServerService(new HttpClient { BaseAddress = server }))
-            .GetLatestInfoListAsync(new GetLatestInfoParam("PT-P710BT", "ALL_ALL", false, soft), ct);
+            .GetLatestInfoListAsync(new GetLatestInfoParam("Brother PT-E560BT", "ALL_ALL", false, soft), ct);
 
     [Fact]
     public async Task NewerVersionGivesInstallerUrl_UnlistedIdIsUnsupported()
