@@ -1,3 +1,4 @@
+using Prism.Common;
 using Prism.Events;
 using Prism.Regions;
 using PrinoRa.Wpf.Model;
@@ -6,6 +7,7 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System;
 using System.Collections.ObjectModel;
+using System.Reactive.Linq;
 
 namespace PrinoRa.Wpf.ViewModels;
 public class CableWrapPropertyViewModel : CablePropertyViewModel
@@ -92,6 +94,28 @@ public class CableWrapPropertyViewModel : CablePropertyViewModel
     public CableWrapPropertyViewModel(IEventAggregator eventAggregator)
         : base(eventAggregator)
     {
+        UomList.AddRange(LocalizedEnum.CreateList<CableWrapUomType>());
+        AwgList.AddRange(LocalizedEnum.CreateList<CableWrapAwgType>());
+    }
+
+    public override void OnNavigatedTo(NavigationContext navigationContext)
+    {
+        base.OnNavigatedTo(navigationContext);
+
+        IsRepeatTextChecked = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.WrapIsRepeat).AddTo(_disposables);
+        IsFixedLengthChecked = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.WrapIsFixedLength).AddTo(_disposables);
+        SelectedUomType = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.UomType, UomFrom, x => x.ModelValue).AddTo(_disposables);
+        SelectedAwgType = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.AwgType, AwgFrom, x => x.ModelValue).AddTo(_disposables);
+        IsAwgSelected = SelectedUomType.Select(x => x?.ModelValue == CableWrapUomType.AWG).ToReadOnlyReactiveProperty().AddTo(_disposables);
+        CableWrapType = _ptCableObjectProperty.ObserveProperty(x => x.CableWrapType).ToReadOnlyReactiveProperty().AddTo(_disposables);
+        IsVerticalLayout = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.WrapIsVertical).AddTo(_disposables);
+        // The size is the label's own width, held by the layout property.
+        SizeW = (navigationContext.Parameters["PtObjectLayoutProperty"] as PtObjectLayoutProperty)
+            .ToReactivePropertyAsSynchronized(x => x.SizeW).AddTo(_disposables);
+        // SelectedSize is worked out from these three, so the view reads it again when one changes.
+        SizeW.Select(_ => 0).Merge(SelectedUomType.Select(_ => 0)).Merge(IsVerticalLayout.Select(_ => 0))
+            .Subscribe(_ => RaisePropertyChanged(nameof(SelectedSize))).AddTo(_disposables);
+        RaisePropertyChanged(null); // バインド先を更新する
     }
 
     private LocalizedEnum<CableWrapUomType> UomFrom(CableWrapUomType x)

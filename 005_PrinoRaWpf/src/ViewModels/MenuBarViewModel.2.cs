@@ -4,6 +4,7 @@ using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Services;
 using Prism.Regions;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 
 namespace PrinoRa.Wpf.ViewModels;
 
@@ -46,6 +47,21 @@ internal partial class MenuBarViewModel
         _drawingProperty.PropertyChanged += DrawingPropertyChanged;
         _mergeFieldProperty.JoinedFieldList.CollectionChanged += JoinedFieldsChangeHandler;
         UpdateJoinedFieldMenuCollection(_mergeFieldProperty.JoinedFieldList);
+
+        // The menu's check marks follow the same property objects as the text, numbering and
+        // layout panels.
+        IsKumimoji = _textProperty.ToReactivePropertyAsSynchronized(x => x.IsKumimoji).AddTo(_disposables);
+        IsKumimojiEnabled = _textProperty.ObserveProperty(x => x.IsKumimojiEnabled).ToReactiveProperty().AddTo(_disposables);
+        IsChangeFontStyleEnabled = _fontProperty.ObserveProperty(x => x.IsChangeFontStyleEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
+        IsNumberingChecked = _numberingProperty.IsNumberingChecked;
+        NumberingEnable = _numberingProperty.NumberingCheckEnable;
+        IsFitToPrintAreaChecked = _ptObjectLayoutProperty.IsFitToPrintableAreaEnabled;
+        RaisePropertyChanged(nameof(IsKumimoji));
+        RaisePropertyChanged(nameof(IsKumimojiEnabled));
+        RaisePropertyChanged(nameof(IsChangeFontStyleEnabled));
+        RaisePropertyChanged(nameof(IsNumberingChecked));
+        RaisePropertyChanged(nameof(NumberingEnable));
+        RaisePropertyChanged(nameof(IsFitToPrintAreaChecked));
 
         // The View menu shows and sets the editor's own ruler, grid and panel states.
         IsRulerVisible = _operationDelegate.IsRulerVisible;

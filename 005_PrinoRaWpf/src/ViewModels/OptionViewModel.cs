@@ -229,6 +229,7 @@ namespace PrinoRa.Wpf.ViewModels
 
             Alignment = _optionData.ToReactivePropertyAsSynchronized(x => x.General.Alignment).AddTo(_disposables);
             IsAutoResizeChecked = _optionData.ToReactivePropertyAsSynchronized(x => x.General.IsAutoResize).AddTo(_disposables);
+            IsAlignToGuidesChecked = _optionData.ToReactivePropertyAsSynchronized(x => x.General.IsAlignToGuides).AddTo(_disposables);
             IsShowObjBorderChecked = _optionData.ToReactivePropertyAsSynchronized(x => x.General.IsShowObjBorder).AddTo(_disposables);
             IsShowAttributeIconChecked = _optionData.ToReactivePropertyAsSynchronized(x => x.General.IsShowAttributeIcon).AddTo(_disposables);
             IsShowGridChecked = _optionData.ToReactivePropertyAsSynchronized(x => x.General.IsShowGrid).AddTo(_disposables);

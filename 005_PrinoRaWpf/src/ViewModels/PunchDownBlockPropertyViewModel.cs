@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using System.Reactive.Linq;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Model.DisplayModel;
 using PrinoRa.Wpf.Properties.Resx;
@@ -110,6 +111,22 @@ namespace PrinoRa.Wpf.ViewModels
                     Text = Resource.ELblObjPnlCablePunchDownBlockSequenceTypeBackbone
                 },
             };
+        }
+
+        public override void OnNavigatedTo(NavigationContext navigationContext)
+        {
+            base.OnNavigatedTo(navigationContext);
+
+            // The module width is the label's own width, held by the layout property.
+            _ptObjectLayoutProperty = navigationContext.Parameters["PtObjectLayoutProperty"] as PtObjectLayoutProperty;
+            SelectedModulewidth = _ptObjectLayoutProperty.ToReactivePropertyAsSynchronized(x => x.SizeW).AddTo(_disposables);
+            SelectedSequenceType = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.PunchDownSequence,
+                x => (int)x, x => x.ToEnumOrZero<PunchDownSequenceType>()).AddTo(_disposables);
+            SelectedBlockType = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.PunchDownBlock).AddTo(_disposables);
+            // Skip(1) leaves out the current value pushed on subscribe, so opening the panel edits nothing.
+            SelectedBlockType.Skip(1).Subscribe(SelectedBlockTypeValueChanged).AddTo(_disposables);
+            SelectedStartValue = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.PunchDownStartValue).AddTo(_disposables);
+            RaisePropertyChanged(null); // バインド先を更新する
         }
 
         /// <summary>

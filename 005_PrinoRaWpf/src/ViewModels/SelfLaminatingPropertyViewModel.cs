@@ -1,4 +1,5 @@
 using System.Linq.Expressions;
+using System.Reactive.Linq;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Utils;
 using Prism.Commands;
@@ -24,6 +25,19 @@ namespace PrinoRa.Wpf.ViewModels
 
         public SelfLaminatingPropertyViewModel(IEventAggregator eventAggregator) : base(eventAggregator)
         {
+        }
+
+        public override void OnNavigatedTo(NavigationContext navigationContext)
+        {
+            base.OnNavigatedTo(navigationContext);
+
+            IsFixedLengthChecked = _ptCableObjectProperty.ToReactivePropertyAsSynchronized(x => x.SelfLamiIsFixedLength)
+                .AddTo(_disposables);
+            // Skip(1) leaves out the current value pushed on subscribe, so only a toggle moves focus.
+            IsFixedLengthChecked.Skip(1).Subscribe(IsFixedLengthCheckedValueChanged).AddTo(_disposables);
+            SelfLaminatingType = _ptCableObjectProperty.ObserveProperty(x => x.SelfLaminatingType).ToReadOnlyReactiveProperty()
+                .AddTo(_disposables);
+            RaisePropertyChanged(null); // バインド先を更新する
         }
 
         /// <summary>
