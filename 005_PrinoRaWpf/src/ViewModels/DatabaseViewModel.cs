@@ -205,7 +205,7 @@ namespace PrinoRa.Wpf.ViewModels
                         // DB接続時にundopoint入るのでsave
                         _lbxFileOperator.SaveTempLbxsFile();
                     });
-            }, () => _lbxFileOperator.IsNewDatabaseEnabled);
+            }, () => _lbxFileOperator?.IsNewDatabaseEnabled == true);
             EditDatabaseCommand = new DelegateCommand(() =>
             {
                 var param = new DialogParameters
@@ -215,7 +215,7 @@ namespace PrinoRa.Wpf.ViewModels
                     { "IsEditDatabase", true }
                 };
                 dialogService.ShowDialog(nameof(EditDatabaseView), param);
-            },() => _lbxFileOperator.IsEditDatabaseEnabled);
+            },() => _lbxFileOperator?.IsEditDatabaseEnabled == true);
             OpenMergeFieldCommand = new DelegateCommand(() =>
             {
                 DatabaseConnectFlow.ShowMergeFieldDialog(dialogService, _lbxObjectHandler, _mergeFieldProperty,
@@ -240,7 +240,7 @@ namespace PrinoRa.Wpf.ViewModels
             {
                 DatabaseConnectFlow.ShowImportDatabaseFlow(dialogService, _lbxObjectHandler,
                     _tableSourceLoader, _mergeFieldProperty);
-            }, () => _lbxFileOperator.IsOpenDatabaseEnabled);
+            }, () => _lbxFileOperator?.IsOpenDatabaseEnabled == true);
             CloseDatabaseCommand = new DelegateCommand(() =>
             {
                 if (windowService.ShowSimpleQuestionDialog(Resource.MsgCloseDb, null, Resource.MsgDbFieldReset) ==

@@ -771,22 +771,22 @@ namespace PrinoRa.Wpf.ViewModels
             KeyGesture_MoveForeground = new DelegateCommand(() =>
             {
                 _ptObjectLayoutProperty.MoveZOrderForeground();
-            }, () => _ptObjectLayoutProperty.CanMoveZOrderForeground());
+            }, () => _ptObjectLayoutProperty?.CanMoveZOrderForeground() == true);
 
             KeyGesture_MoveBackground = new DelegateCommand(() =>
             {
                 _ptObjectLayoutProperty.MoveZOrderBackground();
-            }, () => _ptObjectLayoutProperty.CanMoveZOrderBackground());
+            }, () => _ptObjectLayoutProperty?.CanMoveZOrderBackground() == true);
 
             KeyGesture_MoveForward = new DelegateCommand(() =>
             {
                 _ptObjectLayoutProperty.MoveZOrderForward();
-            }, () => _ptObjectLayoutProperty.CanMoveZOrderForward());
+            }, () => _ptObjectLayoutProperty?.CanMoveZOrderForward() == true);
 
             KeyGesture_MoveBackward = new DelegateCommand(() =>
             {
                 _ptObjectLayoutProperty.MoveZOrderBackward();
-            }, () => _ptObjectLayoutProperty.CanMoveZOrderBackward());
+            }, () => _ptObjectLayoutProperty?.CanMoveZOrderBackward() == true);
 
             KeyGesture_LayoutLarger = new DelegateCommand(() =>
             {
@@ -802,12 +802,12 @@ namespace PrinoRa.Wpf.ViewModels
             KeyGesture_TextLargerSize = new DelegateCommand(() =>
             {
                 _fontProperty.LargerFontSize();
-            }, () => _fontProperty.IsChangeFontStyleEnabled);
+            }, () => _fontProperty?.IsChangeFontStyleEnabled == true);
 
             KeyGesture_TextSmallerSize = new DelegateCommand(() =>
             {
                 _fontProperty.SmallerFontSize();
-            }, () => _fontProperty.IsChangeFontStyleEnabled);
+            }, () => _fontProperty?.IsChangeFontStyleEnabled == true);
 
             KeyGesture_TextAlignLeft = new DelegateCommand(() =>
             {
@@ -827,17 +827,17 @@ namespace PrinoRa.Wpf.ViewModels
             KeyGesture_TextBold = new DelegateCommand(() =>
             {
                 _fontProperty.IsBold = !_fontProperty.IsBold;
-            }, () => _fontProperty.IsChangeFontStyleEnabled);
+            }, () => _fontProperty?.IsChangeFontStyleEnabled == true);
 
             KeyGesture_TextItalic = new DelegateCommand(() =>
             {
                 _fontProperty.IsItalic = !_fontProperty.IsItalic;
-            }, () => _fontProperty.IsChangeFontStyleEnabled);
+            }, () => _fontProperty?.IsChangeFontStyleEnabled == true);
 
             KeyGesture_TextUnderline = new DelegateCommand(() =>
             {
                 _fontProperty.IsUnderLine = !_fontProperty.IsUnderLine;
-            }, () => _fontProperty.IsChangeFontStyleEnabled);
+            }, () => _fontProperty?.IsChangeFontStyleEnabled == true);
 
             // Opening a database is offered only while nothing is connected; UpdateDataEvent
             // refreshes this state.
@@ -857,7 +857,7 @@ namespace PrinoRa.Wpf.ViewModels
             {
                _lbxObjectHandler.RemoveSelectedObjects();
 
-            }, () => _lbxObjectHandler.CanCutDelete);
+            }, () => _lbxObjectHandler?.CanCutDelete == true);
 
             // Starts at the default. The saved zoom is applied later in LoadedCommand.
             SelectedLbxViewScalePercent = new ReactiveProperty<int>(DefaultZoomPercent).AddTo(_disposables);
@@ -895,65 +895,65 @@ namespace PrinoRa.Wpf.ViewModels
             {
                _lbxObjectHandler.CutSelectedObjects();
 
-            }, () => _lbxObjectHandler.CanCutDelete);
+            }, () => _lbxObjectHandler?.CanCutDelete == true);
 
             ContextMenu_Copy = new DelegateCommand(() =>
             {
                _lbxObjectHandler.CopySelectedObjects();
 
-            }, () => _lbxObjectHandler.CanCopy);
+            }, () => _lbxObjectHandler?.CanCopy == true);
 
             ContextMenu_Paste = new DelegateCommand(() =>
             {
                _lbxObjectHandler.PasteSelectedObjects();
-            }, () => _lbxObjectHandler.CanPaste);
+            }, () => _lbxObjectHandler?.CanPaste == true);
 
             ContextMenu_Group = new DelegateCommand(() =>
             {
                _lbxObjectHandler.GroupSelectedObjects();
 
-            }, () => _lbxObjectHandler.IsGroupEnabled);
+            }, () => _lbxObjectHandler?.IsGroupEnabled == true);
 
             ContextMenu_Ungroup = new DelegateCommand(() =>
             {
                _lbxObjectHandler.UngroupSelectedObjects();
 
-            }, () => _lbxObjectHandler.IsUngroupEnabled);
+            }, () => _lbxObjectHandler?.IsUngroupEnabled == true);
 
             ContextMenu_BringFront = new DelegateCommand(() =>
             {
                _ptObjectLayoutProperty.MoveZOrderForeground();
 
-            }, () => _ptObjectLayoutProperty.CanMoveZOrderForeground());
+            }, () => _ptObjectLayoutProperty?.CanMoveZOrderForeground() == true);
 
             ContextMenu_SendBack = new DelegateCommand(() =>
             {
                _ptObjectLayoutProperty.MoveZOrderBackground();
 
-            }, () => _ptObjectLayoutProperty.CanMoveZOrderBackground());
+            }, () => _ptObjectLayoutProperty?.CanMoveZOrderBackground() == true);
             ContextMenu_CreateLinkText = new DelegateCommand(() =>
             {
                InitPtObjUtil.CreateLinkTextObject(_lbxObjectHandler, _applicationInfoService);
 
-            }, () => _lbxObjectHandler.IsCreateLinkEnabled);
+            }, () => _lbxObjectHandler?.IsCreateLinkEnabled == true);
 
             ContextMenu_CreateLinkBarcode = new DelegateCommand(() =>
             {
                LinkBarcodeObjectCreator.Create(_lbxObjectHandler, _directoryPathService);
 
-            }, () => _lbxObjectHandler.IsCreateLinkEnabled);
+            }, () => _lbxObjectHandler?.IsCreateLinkEnabled == true);
 
             ContextMenu_Link = new DelegateCommand(() =>
             {
                _lbxObjectHandler.LinkSelectedObjects();
 
-            }, () => _lbxObjectHandler.IsLinkEnabled);
+            }, () => _lbxObjectHandler?.IsLinkEnabled == true);
 
             ContextMenu_Unlink = new DelegateCommand(() =>
             {
                _lbxObjectHandler.UnlinkSelectedObjects();
 
-            }, () => _lbxObjectHandler.IsUnlinkEnabled);
+            }, () => _lbxObjectHandler?.IsUnlinkEnabled == true);
 
             // The cutline is added at the last right-click position. A false result means there is
             // not enough space.
@@ -1221,7 +1221,7 @@ namespace PrinoRa.Wpf.ViewModels
         private bool CanRemoveCutline()
         {
 	        var mousePoint = this._operationDelegate.MouseRightPosition.Value;
-	        return _lbxObjectHandler.HasCutline(mousePoint);
+	        return _lbxObjectHandler?.HasCutline(mousePoint) == true;
         }
         
         private bool CanAddToFavorite()

@@ -237,7 +237,7 @@ namespace PrinoRa.Wpf.ViewModels
                         _tableSourceLoader,
                         _mergeFieldProperty);
                 },
-                () => _lbxFileOperator.IsOpenDatabaseEnabled);
+                () => _lbxFileOperator?.IsOpenDatabaseEnabled == true);
 
             NewDatabaseCommand = new DelegateCommand(() =>
                 {
@@ -248,7 +248,7 @@ namespace PrinoRa.Wpf.ViewModels
                         _mergeFieldProperty,
                         () => { _lbxFileOperator.SaveTempLbxsFile(); });
                 },
-                () => _lbxFileOperator.IsNewDatabaseEnabled);
+                () => _lbxFileOperator?.IsNewDatabaseEnabled == true);
 
             // The menu refreshes both commands on opening because their availability has no change
             // notification here.
