@@ -19,6 +19,7 @@ public partial class HomeView : Window
 	{
 		InitializeComponent();
 		RegionManager = regionManager;
+		Prism.Regions.RegionManager.SetRegionManager(this, regionManager);
 		_launcher = launcher;
 
 		(DataContext as IWindowViewModel)!.RegionManager = regionManager;
