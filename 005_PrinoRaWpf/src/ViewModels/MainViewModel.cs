@@ -591,6 +591,8 @@ namespace PrinoRa.Wpf.ViewModels
             // only then is the table source closed and the temp folder deleted recursively.
             ClosedCommand = new DelegateCommand(() =>
             {
+                if (_lbxObjectHandler == null)
+                    return;
                 var shouldCloseApp = _launcher.ShouldCloseApp();
                 eventAggregator.GetEvent<SaveLastEditLabelEvent>().Publish(_lbxObjectHandler);
                 eventAggregator.GetEvent<LastEditLabelSavedEvent>().Publish();
@@ -610,6 +612,8 @@ namespace PrinoRa.Wpf.ViewModels
             // cancels the close, and window bounds are saved only when the close goes ahead.
             ClosingCommand = new DelegateCommand<CancelEventArgs>(e =>
             {
+                if (_lbxObjectHandler == null)
+                    return;
                 var isPrinterAvailable = _printerFactoryService.Get(_lbxObjectHandler.Lbx.CurrentPrinterName).IsAvailableNow();
                 if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.MovingObjects)
                 {
