@@ -202,13 +202,17 @@ namespace PrinoRa.Wpf
             // agreeing (OK) shuts down.
             if (!installationInfoService.EulaAgreedAppVersionSameWithCurrentAppVersion())
             {
+                var isRefused = false;
                 windowService.ShowEndUserLicenseAgreementDialog(X =>
                 {
                     if (X.Result != Prism.Services.Dialogs.ButtonResult.OK)
                     {
                         Shutdown();
+                        isRefused = true;
                     }
                 });
+                if (isRefused)
+                    return;
             }
 
             if(!installationInfoService.ModeSelectedAppVersionSameWithCurrentAppVersion() ||
