@@ -585,10 +585,9 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
         // selected, so nothing is merged.
         int index = _lbx.DatabaseRecordNo - 1;
         if (index == -1) { return; }
-        // Turns a database cell into its integer text: null or empty becomes "0", so "007" becomes
-        // "7". Non-numeric text makes int.Parse throw FormatException, which the catch below does
-        // not handle.
-        string Read(object? o) => (string.IsNullOrEmpty(o?.ToString()) ? 0 : int.Parse(o?.ToString() ?? "0")).ToString();
+        // A merged object shows its database cell's text as it is; dates and numbers take the
+        // formats set by SetOption.
+        string Read(object o) => DatabaseConverter.FormatData(o, _dateType, _timeType, _isNumberSeparator);
         foreach (var obj in GetMergedObjs())
         {
             string? mergeField = GetMergeFieldName(obj);
