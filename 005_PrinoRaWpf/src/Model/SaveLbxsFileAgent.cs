@@ -51,17 +51,33 @@ public class SaveLbxsFileAgent
         var configPath = Path.Combine(_workDirPath, "config.json");
         try
         {
-            if (!_lbx.Save(lbxPath))
-            {
-                return false;
-            }
-
             if (isDBSave && _tableSourceLoader.IsConnected
                 && _tableSourceLoader.GetDataSource(_tableSourceLoader.CurrentSheetName) is { } table)
             {
                 config.CurrentCsv = name + ".csv";
                 csvPath = Path.Combine(_workDirPath, config.CurrentCsv);
-                File.WriteAllText(csvPath, ToCsv(table), Encoding.UTF8);
+                // A reopened bundle's own CSV is already this file, held open by the loader.
+                if (csvPath != _tableSourceLoader.FilePath)
+                {
+                    File.WriteAllText(csvPath, ToCsv(table), Encoding.UTF8);
+                }
+            }
+
+            // The label inside refers to its bundled CSV by the name it has there, so reopening the
+            // bundle finds it beside the label; the open label keeps its own database.
+            var (dbFileName, dbTableName) = (_lbx.DatabaseFileName, _lbx.DatabaseTableName);
+            if (csvPath != string.Empty)
+            {
+                _lbxObjectHandler.ChangeDatabaseFileNameWithoutCheck(config.CurrentCsv, config.CurrentCsv);
+            }
+            var saved = _lbx.Save(lbxPath);
+            if (csvPath != string.Empty)
+            {
+                _lbxObjectHandler.ChangeDatabaseFileNameWithoutCheck(dbFileName, dbTableName);
+            }
+            if (!saved)
+            {
+                return false;
             }
 
             File.WriteAllText(configPath, JsonSerializer.Serialize(config));
@@ -71,7 +87,7 @@ public class SaveLbxsFileAgent
         {
             if (!isExporting)
             {
-                foreach (var path in new[] { lbxPath, csvPath, configPath }.Where(File.Exists))
+                foreach (var path in new[] { lbxPath, csvPath, configPath }.Where(path => File.Exists(path) && path != _tableSourceLoader.FilePath))
                 {
                     File.Delete(path);
                 }
