@@ -24,13 +24,13 @@ namespace LibLbx
         }
 
         /// <summary>
-        /// The label in the file; null if the file is missing or no label. With the CurrentPrinter
-        /// operation it is put on the given printer.
+        /// The label in the file, put on the given printer if one is given; null if the file is
+        /// missing or no label.
         /// </summary>
         public static ILbx CreateFromPath(string path, ILbx.SerializeOperation op, PrinterInfo printer)
         {
             var lbx = new PtLbx(printer == null ? lbxcore.ILbx.Create("", 0) : lbxcore.ILbx.Create(printer.Name, 0));
-            return lbx.Load(path, op) ? lbx : null;
+            return lbx.Load(path, printer == null ? op : op | ILbx.SerializeOperation.CurrentPrinter) ? lbx : null;
         }
     }
 }
