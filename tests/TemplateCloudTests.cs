@@ -51,8 +51,9 @@ public class TemplateCloudTests : IDisposable
         Assert.Equal(new[] { "X1", "X2" }, contents.Select(c => c.ContentId));
         Assert.Equal(("Name tag", "2", "261", "DK-1201", null), (contents[0].DisplayName, contents[0].Version, contents[0].PaperId, contents[0].PaperModelNum, contents[0].UsagePicUrl));
 
-        Assert.Equal("png-c1", File.ReadAllText(await Image(category.ThumbnailUrl)));
-        Assert.Equal("png-x1", File.ReadAllText(await Image(contents[0].ThumbnailUrl)));
+        // Both into one folder, as 005 stores a category with its contents: each keeps its own image.
+        var thumbnails = new[] { await Image(category.ThumbnailUrl), await Image(contents[0].ThumbnailUrl) };
+        Assert.Equal(new[] { "png-c1", "png-x1" }, thumbnails.Select(File.ReadAllText));
     }
 
     [Fact]

@@ -136,7 +136,9 @@ public sealed class TemplateServer : IDisposable
             response.StatusCode = 404;
             return;
         }
-        WriteFile(response, file, Path.GetFileName(file), "image/" + Path.GetExtension(file).TrimStart('.'));
+        // Named by its path ("C1/X1/thumbnail.png" as "C1_X1_thumbnail.png"): 005 keeps a category's
+        // images and its contents' in one folder.
+        WriteFile(response, file, relativePath.Replace('/', '_'), "image/" + Path.GetExtension(file).TrimStart('.'));
     }
 
     private IEnumerable<(string Id, Dictionary<string, string> Info)> Categories(System.Collections.Specialized.NameValueCollection query)
