@@ -124,7 +124,11 @@ public class UndoManager : IUndoManager
             {
                 _undoList.RemoveFirst();
             }
-            OnUndoRedoHistoryChanged(UndoRedoHistoryChangedEventArgs.TriggerType.Register);
+            // A redo reports itself once, as Redo.
+            if (!isFromRedo)
+            {
+                OnUndoRedoHistoryChanged(UndoRedoHistoryChangedEventArgs.TriggerType.Register);
+            }
         }
 
         if (!isFromRedo)
