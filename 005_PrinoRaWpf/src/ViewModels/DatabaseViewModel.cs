@@ -307,6 +307,16 @@ namespace PrinoRa.Wpf.ViewModels
             }
 
             UpdateJoinedFieldMenuCollection(_mergeFieldProperty.JoinedFieldList);
+            RaiseDatabaseCommandsCanExecuteChanged();
+        }
+
+        // The file operator is set only in OnNavigatedTo and its database state has no change
+        // notification, so these commands are asked again then and whenever the database changes.
+        private void RaiseDatabaseCommandsCanExecuteChanged()
+        {
+            NewDatabaseCommand.RaiseCanExecuteChanged();
+            EditDatabaseCommand.RaiseCanExecuteChanged();
+            SwitchDatabaseCommand.RaiseCanExecuteChanged();
         }
 
         private void JoinedFieldsChangeHandler(object sender, NotifyCollectionChangedEventArgs e)
@@ -351,6 +361,7 @@ namespace PrinoRa.Wpf.ViewModels
         private void DatabaseChanged(bool databaseDataChanged)
         {
             SetTableSource(databaseDataChanged);
+            RaiseDatabaseCommandsCanExecuteChanged();
             if (databaseDataChanged)
             {
                 // A data change invalidates earlier undo points, so the history is dropped.
