@@ -2,9 +2,11 @@ using LbxViewBase.Wpf.Interface;
 using LbxViewBase.Wpf.Models;
 using PrinoRa.Wpf.Model;
 using PrinoRa.Wpf.Services;
+using PrinoRa.Wpf.Utils;
 using Prism.Regions;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using System.Collections.ObjectModel;
 
 namespace PrinoRa.Wpf.ViewModels;
 
@@ -47,6 +49,22 @@ internal partial class MenuBarViewModel
         _drawingProperty.PropertyChanged += DrawingPropertyChanged;
         _mergeFieldProperty.JoinedFieldList.CollectionChanged += JoinedFieldsChangeHandler;
         UpdateJoinedFieldMenuCollection(_mergeFieldProperty.JoinedFieldList);
+
+        // The Format menu has one item per entry of the property objects' lists and per name of
+        // the item enums; the font items are (re)built from FontNameList by FontNameListChanged,
+        // which also sets every item's enabled state for the current selection.
+        SizeList.AddRange(_fontProperty.FontSizeList.Select((_, i) => new TextSize(_fontProperty, i)));
+        StyleList.AddRange(EnumUtil.GetValues<TextStyleName>().Select(x => new TextStyle(x, _fontProperty)));
+        AlignmentList.AddRange(EnumUtil.GetValues<TextAlignmentName>().Select(x => new TextAlignment(x, _textProperty)));
+        OrientationList.AddRange(EnumUtil.GetValues<OrientationName>().Select(x => new TextOrientation(x, _textProperty)));
+        CharSpacingList.AddRange(EnumUtil.GetValues<NumericUpDownName>().Select(x => new TextCharSpacing(x, _textProperty)));
+        LineSpacingList.AddRange(EnumUtil.GetValues<NumericUpDownName>().Select(x => new TextLineSpacing(x, _textProperty)));
+        TextBoxList.AddRange(EnumUtil.GetValues<TextBoxName>().Select(x => new TextBoxNameItem(x, _textProperty)));
+        FillPatternList.AddRange(_drawingProperty.FillPatternList.Select(x => new FillPattern(_drawingProperty, x)));
+        SetImageMenuItem(EnumUtil.GetValues<ImageCtrlName>());
+        SetDateTimeMenuItem();
+        _fontProperty.FontNameList.CollectionChanged += FontNameListChanged;
+        FontNameListChanged(null, null);
 
         // The menu's check marks follow the same property objects as the text, numbering and
         // layout panels.

@@ -985,6 +985,15 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         UpdateOptionsEnable();
     }
 
+    private void FontNameListChanged(object sender, NotifyCollectionChangedEventArgs e)
+    {
+        // TextFont reads FontNameList by index, so the font items are rebuilt whenever the list is
+        // swapped (printer fonts on or off); the new items take the enabled state of the selection.
+        FontList.Clear();
+        FontList.AddRange(_fontProperty.FontNameList.Select((_, i) => new TextFont(_fontProperty, i)));
+        SetFormatMenuEnabled();
+    }
+
     /// <summary>
     /// フォントの値が変更された時に実行されるイベント
     /// </summary>
@@ -1148,6 +1157,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
         _imageProperty.PropertyChanged -= ImagePropertyChanged;
         _dateTimeProperty.PropertyChanged -= DateTimePropertyChanged;
         _drawingProperty.PropertyChanged -= DrawingPropertyChanged;
+        _fontProperty.FontNameList.CollectionChanged -= FontNameListChanged;
         _mergeFieldProperty.JoinedFieldList.CollectionChanged -= JoinedFieldsChangeHandler;
         // Disposing here also unsubscribes the file-access event and the preference event, and
         // disposes the reactive properties added with AddTo.
