@@ -130,7 +130,7 @@ namespace PrinoRa.Wpf.ViewModels
             }).AddTo(_disposables);
 
             // Ctrlキー押下時の通知
-            IsFixAspectRatioChecked = _ptObjectLayoutProperty.IsFixAspectRatioEnabled.ObserveProperty(x => x.Value, true).ToReactiveProperty().AddTo(_disposables);
+            IsFixAspectRatioChecked = _ptObjectLayoutProperty.IsFixAspectRatioEnabled.ToReactivePropertyAsSynchronized(x => x.Value).AddTo(_disposables);
 
             // 印刷エリアに合わせるチェック
             IsFitToPrintAreaChecked = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty.IsFitToPrintableAreaEnabled, x => x.Value, Reactive.Bindings.ReactivePropertyMode.DistinctUntilChanged).AddTo(_disposables);

@@ -178,11 +178,20 @@ namespace PrinoRa.Wpf.Views
         }
 
         /// <summary>
-        /// Collapses the caret to the start when a different barcode is selected, so the old
-        /// barcode's selection is not carried over.
+        /// Fills the boxes with the newly selected barcode's data (the model is updated before this
+        /// event) and collapses the caret to the start, so neither the old barcode's text nor its
+        /// selection is carried over. The boxes are not focused, so their TextChanged handlers skip
+        /// these writes; the combined box is written last, so its caret is the one reported.
         /// </summary>
         private void SelectedBarcodeChanged(object? sender, EventArgs e)
         {
+            LinearDataTextBox.Text = ViewModel!.LinearData;
+            CompositeDataTextBox.Text = ViewModel.CompositeData;
+            PostCodeTextBox.Text = ViewModel.PostCodeData;
+            CountryCodeTextBox.Text = ViewModel.CountryCodeData;
+            ServiceClassTextBox.Text = ViewModel.ServiceClassData;
+            MaxicodeDataTextBox.Text = ViewModel.MaxiCodeData;
+            BarcodeDataTextBox.Text = ViewModel.BarcodeData.Value;
             BarcodeDataTextBox.Select(0, 0);
         }
 
