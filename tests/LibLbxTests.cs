@@ -63,6 +63,41 @@ public class LibLbxTests : IDisposable
         Assert.False(text.IsNumbering);
     }
 
+    // As 004's EditTextObjectHandler edits: DeleteText(n, true) only asks, DeleteText(n) deletes,
+    // SetCurrentFont follows each key, and Enter arrives as "\r".
+    [Fact]
+    public void BackspaceDeleteAndLineBreakWhileTyping()
+    {
+        var lbx = Label(out var text, out _);
+        lbx.DefaultFontSB = "Arial";
+        text.SetFontName("Courier New");
+        bool Key(int n) { bool can = text.DeleteText(n, true); if (can) text.DeleteText(n); text.SetCurrentFont(); return can; }
+        Assert.True(Key(-1));
+        Assert.Equal("Hell", text.Text);
+        (text.SelectionStart, text.SelectionEnd) = (1, 3);
+        Assert.True(Key(1));
+        Assert.Equal(("Hl", "Courier New"), (text.Text, text.GetFontProperty().FontName));
+        text.SetCaretPos(null, 0);
+        Assert.False(Key(-1));
+        int oneLine = text.Position.Height;
+        text.AddText("\r");
+        Assert.Equal(2 * oneLine, text.Position.Height);
+        text.MoveCaret(null, InputKey.Up, false, false);
+        Assert.Equal(0, text.GetCaretPos());
+    }
+
+    [Fact]
+    public void CombinedCharactersCanBeTakenOff()
+    {
+        Label(out var text, out _);
+        (text.SelectionStart, text.SelectionEnd) = (0, 3);
+        Assert.True(text.SetKumimoji(null));
+        text.ResetSelect();
+        Assert.Equal(KumiPossibility.Set, text.CanKumimoji);
+        Assert.True(text.SetKumimoji(null));
+        Assert.Equal(KumiPossibility.Unset, text.CanKumimoji);
+    }
+
     [Fact]
     public void GroupUngroupAndZOrder()
     {
@@ -80,6 +115,33 @@ public class LibLbxTests : IDisposable
         lbx.MoveZOrder(MoveZOrderType.AbsoluteBackground, [barcode]);
         Assert.Equal([barcode, text], lbx.GetPtObjects());
         Assert.False(lbx.CanMoveZOrder(MoveZOrderType.RelativeBackground, [barcode]));
+    }
+
+    // As 004 drags out a new shape by its Center handle; 004 makes negative sizes positive on release.
+    [Fact]
+    public void NewShapeSpansFromThePressPointToThePointer()
+    {
+        var shape = LbxFactory.Create("Label Printer 100", 0).AddNewObject(ObjectType.Shape, new Rectangle(100, 100, 1, 1), false, true);
+        shape.MoveHandleTo(null, HandleNumber.Center, new Point(400, 250), SelectMode.Start, false);
+        shape.MoveHandleTo(null, HandleNumber.CenterPointForRoundedCorners, new Point(120, 120));
+        Assert.Equal(new Rectangle(100, 100, 300, 150), shape.Position);
+        shape.MoveHandleTo(null, HandleNumber.Center, new Point(50, 40), SelectMode.Start, false);
+        Assert.Equal(new Rectangle(100, 100, -50, -60), shape.Position);
+    }
+
+    // As PtTableObjectProperty.InsertCells: the row goes in at the selected cell, whose handle is
+    // passed as index, and the new row is read back at addresses 1..Size.
+    [Fact]
+    public void NewTableFillsItsBoxAndTakesARowAtAMiddleCell()
+    {
+        var box = new Rectangle(100, 100, 900, 300);
+        var table = (ITableObj)LbxFactory.Create("Label Printer 100", 0).AddNewObject(ObjectType.Table, box, false);
+        table.SetTableProperty(new TableProperty { Size = new Size(3, 3), CanKeepSize = true });
+        Assert.Equal(box, table.Position);
+        var cell = table.GetCell(new Point(2, 2));
+        table.InsertRow(table.AdrToHandle(cell.Address), new Rectangle(1, cell.Address.Y, 1, cell.Span.Height));
+        Assert.Equal((new Size(3, 4), new Point(2, 3), 400), (table.Size, cell.Address, table.Position.Height));
+        Assert.All(Enumerable.Range(1, 3), x => Assert.Equal(new Point(x, 2), table.GetCell(new Point(x, cell.Address.Y - 1)).Address));
     }
 
     [Fact]

@@ -92,6 +92,7 @@ namespace lbxcore
             var obj = IPtObj.New(type);
             obj.Id = NewId();
             obj.Position = rect;
+            if (obj is ITableObj t) t.Layout();
             into.Insert(index < 0 || index > into.Count ? into.Count : index, obj);
             Modified = true;
             return obj;
@@ -362,7 +363,6 @@ namespace lbxcore
                 _ => new IPtObj(),
             };
             obj.Type = type;
-            if (obj is ITableObj t) t.Layout();
             return obj;
         }
 
@@ -448,7 +448,7 @@ namespace lbxcore
         public override void Draw(IPtCanvas canvas)
         {
             base.Draw(canvas);
-            var lines = Text.Split('\n');
+            var lines = Text.Split('\r');
             int h = Position.Height / Math.Max(1, lines.Length);
             for (int i = 0; i < lines.Length; i++)
             {
@@ -533,7 +533,7 @@ namespace lbxcore
         public IPtObj Object;
     }
 
-    /// <summary>A grid of cells; column widths and row heights in LBX units.</summary>
+    /// <summary>A grid of cells addressed from (1, 1); column widths and row heights in LBX units.</summary>
     public class ITableObj : IPtObj
     {
         public int Rows, Columns;
@@ -549,9 +549,9 @@ namespace lbxcore
             Heights.RemoveRange(Rows, Heights.Count - Rows);
             for (int i = 0; i < Columns; i++) if (Widths[i] <= 0) Widths[i] = Math.Max(1, Position.Width / Columns);
             for (int i = 0; i < Rows; i++) if (Heights[i] <= 0) Heights[i] = Math.Max(1, Position.Height / Rows);
-            Cells.RemoveAll(c => c.Address.X >= Columns || c.Address.Y >= Rows);
-            for (int y = 0; y < Rows; y++)
-                for (int x = 0; x < Columns; x++)
+            Cells.RemoveAll(c => c.Address.X > Columns || c.Address.Y > Rows);
+            for (int y = 1; y <= Rows; y++)
+                for (int x = 1; x <= Columns; x++)
                     if (CellAt(new Point(x, y)) == null) Cells.Add(new ITableCell { Address = new Point(x, y) });
             Cells.Sort((a, b) => a.Address.Y != b.Address.Y ? a.Address.Y - b.Address.Y : a.Address.X - b.Address.X);
             Position.Size = new Size(Widths.Sum(), Heights.Sum());
@@ -562,8 +562,8 @@ namespace lbxcore
 
         public Rectangle CellRect(ITableCell cell)
         {
-            int x = Position.X + Widths.Take(cell.Address.X).Sum(), y = Position.Y + Heights.Take(cell.Address.Y).Sum();
-            return new Rectangle(x, y, Widths.Skip(cell.Address.X).Take(cell.Span.Width).Sum(), Heights.Skip(cell.Address.Y).Take(cell.Span.Height).Sum());
+            int x = Position.X + Widths.Take(cell.Address.X - 1).Sum(), y = Position.Y + Heights.Take(cell.Address.Y - 1).Sum();
+            return new Rectangle(x, y, Widths.Skip(cell.Address.X - 1).Take(cell.Span.Width).Sum(), Heights.Skip(cell.Address.Y - 1).Take(cell.Span.Height).Sum());
         }
 
         public ITableCell CellAtPoint(Point point) => Cells.Where(c => CellAt(c.Address) == c).FirstOrDefault(c => CellRect(c).Contains(point));

@@ -41,7 +41,7 @@ namespace LibLbx
     public ITableCell GetCableCellAt(Point point, CellSide side) => AsTableObj().GetCellAt(point, side);
     public ITableCell GetCell(Point adr) => AsTableObj().GetCell(adr);
     public ITableCell GetCell(Point adr, bool bSpan) => bSpan ? GetCell(adr) : ((TableObj)AsTableObj()).Wrap(table.Cells.FirstOrDefault(c => c.Address == adr));
-    public ITableCell GetCell(int Handle) => GetCell(new Point(Handle % table.Columns, Handle / table.Columns));
+    public ITableCell GetCell(int Handle) => GetCell(new Point(Handle % table.Columns + 1, Handle / table.Columns + 1));
     public Size Size => AsTableObj().Size;
     public void UpdateSize() => AsTableObj().UpdateSize();
 

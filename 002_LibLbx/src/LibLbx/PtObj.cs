@@ -113,9 +113,10 @@ namespace LibLbx
             Modified();
         }
 
+        /// <summary>Callers pass the rounded-corner handle here; the engine keeps no corner radius, so the box stays.</summary>
         public void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point)
         {
-            MoveHandleTo(canvas, handle, point, SelectMode.Select, false);
+            if (handle != HandleNumber.CenterPointForRoundedCorners) MoveHandleTo(canvas, handle, point, SelectMode.Select, false);
         }
 
         public virtual void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point, SelectMode mode, bool isCtrlDown)
@@ -123,13 +124,16 @@ namespace LibLbx
             MoveTo(Resized(handle, point, isCtrlDown));
         }
 
-        /// <summary>The box with the handle dragged to the point; with ctrl the opposite side moves too.</summary>
+        /// <summary>
+        /// The box with the handle dragged to the point; with ctrl the opposite side moves too. The
+        /// Center handle, by which a new shape is dragged out, spans the box from its location.
+        /// </summary>
         protected Rectangle Resized(HandleNumber handle, Point point, bool isCtrlDown)
         {
             var r = Position;
             int l = r.Left, t = r.Top, rt = r.Right, b = r.Bottom;
             int h = (int)handle;
-            if (h == 9) return new Rectangle(point.X - r.Width / 2, point.Y - r.Height / 2, r.Width, r.Height);
+            if (h == 9) return new Rectangle(r.X, r.Y, point.X - r.X, point.Y - r.Y);
             int cx = r.Left + r.Right, cy = r.Top + r.Bottom;
             if (h == 1 || h == 4 || h == 6) { l = point.X; if (isCtrlDown) rt = cx - l; }
             if (h == 3 || h == 5 || h == 8) { rt = point.X; if (isCtrlDown) l = cx - rt; }

@@ -85,7 +85,7 @@ namespace LibLbx
     void ShowCaret(IPtCanvas canvas);
     void AddText(string text);
     bool DeleteText(int count);
-    bool DeleteText(int count, bool isSelection);
+    bool DeleteText(int count, bool isCheck);
     void ResetSelect();
     void DrawSelect(IPtCanvas canvas);
     void DrawRubberBand(IPtCanvas canvas);

@@ -32,11 +32,11 @@ namespace LibLbx
         public ITableCell GetCellAt(Point point) => Wrap(table.CellAtPoint(point));
         public ITableCell GetCellAt(Point point, CellSide side) => GetCellAt(point);
 
-        /// <summary>A cell's handle is its number counted row by row.</summary>
-        public Rectangle GetCellRect(int handle) => table.CellRect(table.CellAt(new Point(handle % table.Columns, handle / table.Columns)));
+        /// <summary>A cell's handle is its number counted row by row from 0; addresses count from 1.</summary>
+        public Rectangle GetCellRect(int handle) => table.CellRect(table.CellAt(new Point(handle % table.Columns + 1, handle / table.Columns + 1)));
         public Rectangle GetCellRect(int handle, CellSide side) => GetCellRect(handle);
         public Size GetCellSize(ITableCell cell) => table.CellRect(Native(cell)).Size;
-        public int AdrToHandle(Point adr) => adr.Y * table.Columns + adr.X;
+        public int AdrToHandle(Point adr) => (adr.Y - 1) * table.Columns + adr.X - 1;
 
         public int GetCellHandleHasObj(IPtObj obj)
         {
@@ -51,6 +51,7 @@ namespace LibLbx
             return properties;
         }
 
+        /// <summary>A new grid size keeps the column widths and row heights; with CanKeepSize it is spread over the box.</summary>
         public void SetTableProperty(TableProperty properties)
         {
             table.Set("Table", properties);
@@ -58,6 +59,7 @@ namespace LibLbx
             {
                 table.Columns = properties.Size.Width;
                 table.Rows = properties.Size.Height;
+                if (properties.CanKeepSize) { table.Widths.Clear(); table.Heights.Clear(); }
                 table.Layout();
             }
             Modified();
@@ -106,43 +108,44 @@ namespace LibLbx
                 int row = border - table.Columns - 2;
                 if (row < 0) return;
                 int top = Position.Top + table.Heights.Take(row).Sum();
-                SetCellHeight(Rectangle.FromLTRB(0, row, table.Columns, row + 1), Math.Max(1, point.Y - top));
+                SetCellHeight(Rectangle.FromLTRB(1, row + 1, table.Columns + 1, row + 2), Math.Max(1, point.Y - top));
             }
             else if (border > 0)
             {
                 int left = Position.Left + table.Widths.Take(border - 1).Sum();
-                SetCellWidth(Rectangle.FromLTRB(border - 1, 0, border, table.Rows), Math.Max(1, point.X - left));
+                SetCellWidth(Rectangle.FromLTRB(border, 1, border + 1, table.Rows + 1), Math.Max(1, point.X - left));
             }
         }
 
         public void SetCellWidth(Rectangle range, int width)
         {
-            for (int x = range.Left; x < range.Right; x++) table.Widths[x] = width;
+            for (int x = range.Left; x < range.Right; x++) table.Widths[x - 1] = width;
             UpdateSize();
             Modified();
         }
 
         public void SetCellHeight(Rectangle range, int height)
         {
-            for (int y = range.Top; y < range.Bottom; y++) table.Heights[y] = height;
+            for (int y = range.Top; y < range.Bottom; y++) table.Heights[y - 1] = height;
             UpdateSize();
             Modified();
         }
 
+        /// <summary>Inserts the range's rows before its top row; index is the caller's cell handle.</summary>
         public void InsertRow(int index, Rectangle range)
         {
-            foreach (var c in table.Cells.Where(c => c.Address.Y >= index)) c.Address.Y++;
-            table.Heights.Insert(index, table.Heights[Math.Min(index, table.Rows - 1)]);
-            table.Rows++;
+            foreach (var c in table.Cells.Where(c => c.Address.Y >= range.Top)) c.Address.Y += range.Height;
+            table.Heights.InsertRange(range.Top - 1, Enumerable.Repeat(table.Heights[range.Top - 1], range.Height));
+            table.Rows += range.Height;
             UpdateSize();
             Modified();
         }
 
         public void InsertClm(int index, Rectangle range)
         {
-            foreach (var c in table.Cells.Where(c => c.Address.X >= index)) c.Address.X++;
-            table.Widths.Insert(index, table.Widths[Math.Min(index, table.Columns - 1)]);
-            table.Columns++;
+            foreach (var c in table.Cells.Where(c => c.Address.X >= range.Left)) c.Address.X += range.Width;
+            table.Widths.InsertRange(range.Left - 1, Enumerable.Repeat(table.Widths[range.Left - 1], range.Width));
+            table.Columns += range.Width;
             UpdateSize();
             Modified();
         }
@@ -152,7 +155,7 @@ namespace LibLbx
             if (range.Height >= table.Rows) return;
             table.Cells.RemoveAll(c => c.Address.Y >= range.Top && c.Address.Y < range.Bottom);
             foreach (var c in table.Cells.Where(c => c.Address.Y >= range.Bottom)) c.Address.Y -= range.Height;
-            table.Heights.RemoveRange(range.Top, range.Height);
+            table.Heights.RemoveRange(range.Top - 1, range.Height);
             table.Rows -= range.Height;
             UpdateSize();
             Modified();
@@ -163,7 +166,7 @@ namespace LibLbx
             if (range.Width >= table.Columns) return;
             table.Cells.RemoveAll(c => c.Address.X >= range.Left && c.Address.X < range.Right);
             foreach (var c in table.Cells.Where(c => c.Address.X >= range.Right)) c.Address.X -= range.Width;
-            table.Widths.RemoveRange(range.Left, range.Width);
+            table.Widths.RemoveRange(range.Left - 1, range.Width);
             table.Columns -= range.Width;
             UpdateSize();
             Modified();
@@ -172,13 +175,13 @@ namespace LibLbx
         /// <summary>Gives the rows of the range the same height, their average.</summary>
         public void EquRow(Rectangle range)
         {
-            int h = (int)table.Heights.Skip(range.Top).Take(range.Height).Average();
+            int h = (int)table.Heights.Skip(range.Top - 1).Take(range.Height).Average();
             SetCellHeight(range, h);
         }
 
         public void EquClm(Rectangle range)
         {
-            int w = (int)table.Widths.Skip(range.Left).Take(range.Width).Average();
+            int w = (int)table.Widths.Skip(range.Left - 1).Take(range.Width).Average();
             SetCellWidth(range, w);
         }
 

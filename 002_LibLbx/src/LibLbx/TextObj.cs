@@ -77,7 +77,7 @@ namespace LibLbx
                 else text.Props.Remove("Numbering");
             }
         }
-        public KumiPossibility CanKumimoji => SelectedText.Length >= 2 && SelectedText.Length <= 5 ? KumiPossibility.CanKumi : KumiPossibility.Unset;
+        public KumiPossibility CanKumimoji => text.Props.ContainsKey("Kumimoji") ? KumiPossibility.Set : SelectedText.Length >= 2 && SelectedText.Length <= 5 ? KumiPossibility.CanKumi : KumiPossibility.Unset;
 
         public string EditOnPrintFormat
         {
@@ -111,7 +111,10 @@ namespace LibLbx
             FitText();
         }
 
-        /// <summary>Makes the font of the document's default the object's font.</summary>
+        /// <summary>
+        /// Makes the font at the caret the one GetFontProperty reports; the object keeps one font
+        /// for all its text, so it already is.
+        /// </summary>
         public void SetCurrentFont()
         {
             SetCurrentFont(true);
@@ -119,7 +122,6 @@ namespace LibLbx
 
         public void SetCurrentFont(bool isAll)
         {
-            ChangeFont(f => f.FontName = lbx?.Values.GetValueOrDefault("DefaultFontSB") ?? f.FontName);
         }
 
         public void SetFontName(string name) { ChangeFont(f => f.FontName = name); FitText(); }
@@ -138,10 +140,11 @@ namespace LibLbx
         public void SetInitOption(TextInitOption option) => text.Props["InitOption"] = ((int)option).ToString();
         public void SetResizebyInput(bool isResize) => text.Props["ResizeByInput"] = isResize.ToString();
 
+        /// <summary>Combines the selected characters, or takes the combining off where it is set.</summary>
         public bool SetKumimoji(IPtCanvas canvas)
         {
-            if (CanKumimoji != KumiPossibility.CanKumi) return false;
-            text.Props["Kumimoji"] = SelectedText;
+            if (CanKumimoji == KumiPossibility.Unset) return false;
+            if (!text.Props.Remove("Kumimoji")) text.Props["Kumimoji"] = SelectedText;
             Modified();
             return true;
         }
@@ -151,7 +154,7 @@ namespace LibLbx
         /// <summary>The character position nearest the point, from the line and the character width.</summary>
         public int GetCaretPos(IPtCanvas canvas, Point point)
         {
-            var lines = text.Text.Split('\n');
+            var lines = text.Text.Split('\r');
             int lineHeight = Math.Max(1, Position.Height / lines.Length), charWidth = Math.Max(1, CharWidth);
             int line = Math.Clamp((point.Y - Position.Y) / lineHeight, 0, lines.Length - 1);
             int column = Math.Clamp((point.X - Position.X + charWidth / 2) / charWidth, 0, lines[line].Length);
@@ -165,9 +168,9 @@ namespace LibLbx
 
         public void MoveCaret(IPtCanvas canvas, InputKey key, bool shift, bool ctrl)
         {
-            int lineStart = text.Text.LastIndexOf('\n', Math.Max(0, text.Caret - 1)) + 1;
+            int lineStart = text.Text.LastIndexOf('\r', Math.Max(0, text.Caret - 1)) + 1;
             if (text.Caret == 0) lineStart = 0;
-            int lineEnd = text.Text.IndexOf('\n', text.Caret) is int e && e >= 0 ? e : text.Text.Length;
+            int lineEnd = text.Text.IndexOf('\r', text.Caret) is int e && e >= 0 ? e : text.Text.Length;
             int column = text.Caret - lineStart;
             int caret = key switch
             {
@@ -175,8 +178,8 @@ namespace LibLbx
                 InputKey.Right => text.Caret + 1,
                 InputKey.Home => ctrl ? 0 : lineStart,
                 InputKey.End => ctrl ? text.Text.Length : lineEnd,
-                InputKey.Up => lineStart == 0 ? text.Caret : Math.Min(text.Text.LastIndexOf('\n', Math.Max(0, lineStart - 2)) + 1 + column, lineStart - 1),
-                InputKey.Down => lineEnd == text.Text.Length ? text.Caret : Math.Min(lineEnd + 1 + column, text.Text.IndexOf('\n', lineEnd + 1) is int n && n >= 0 ? n : text.Text.Length),
+                InputKey.Up => lineStart == 0 ? text.Caret : Math.Min(text.Text.LastIndexOf('\r', Math.Max(0, lineStart - 2)) + 1 + column, lineStart - 1),
+                InputKey.Down => lineEnd == text.Text.Length ? text.Caret : Math.Min(lineEnd + 1 + column, text.Text.IndexOf('\r', lineEnd + 1) is int n && n >= 0 ? n : text.Text.Length),
                 _ => text.Caret,
             };
             text.Caret = text.SelEnd = Math.Clamp(caret, 0, text.Text.Length);
@@ -185,8 +188,8 @@ namespace LibLbx
 
         public void ShowCaret(IPtCanvas canvas)
         {
-            var lines = text.Text.Substring(0, Math.Clamp(text.Caret, 0, text.Text.Length)).Split('\n');
-            int lineHeight = Math.Max(1, Position.Height / Math.Max(1, text.Text.Split('\n').Length));
+            var lines = text.Text.Substring(0, Math.Clamp(text.Caret, 0, text.Text.Length)).Split('\r');
+            int lineHeight = Math.Max(1, Position.Height / Math.Max(1, text.Text.Split('\r').Length));
             text.Editing = true;
             PtCanvas.Native(canvas).Caret = new Rectangle(Position.X + lines[^1].Length * CharWidth, Position.Y + (lines.Length - 1) * lineHeight, 10, lineHeight);
         }
@@ -199,12 +202,14 @@ namespace LibLbx
 
         public bool DeleteText(int count)
         {
-            return DeleteText(count, true);
+            return DeleteText(count, false);
         }
 
-        public bool DeleteText(int count, bool isSelection)
+        /// <summary>With isCheck it only answers whether there is a selection or a character to delete.</summary>
+        public bool DeleteText(int count, bool isCheck)
         {
-            bool deleted = isSelection && text.DeleteSelection() || text.Delete(count);
+            if (isCheck) return SelectedText.Length > 0 || Math.Clamp(text.Caret + count, 0, text.Text.Length) != Math.Clamp(text.Caret, 0, text.Text.Length);
+            bool deleted = text.DeleteSelection() || text.Delete(count);
             if (deleted) FitText();
             return deleted;
         }
@@ -252,7 +257,7 @@ namespace LibLbx
         {
             get
             {
-                var lines = text.Text.Split('\n');
+                var lines = text.Text.Split('\r');
                 int size = Font.FontSize;
                 return new Size(Math.Max(size * 6, lines.Max(l => l.Length) * CharWidth), lines.Length * (size * 12 + TextProp.LineSpaceInt));
             }
