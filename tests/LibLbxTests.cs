@@ -1,3 +1,4 @@
+using System.Data;
 using System.Drawing;
 using System.IO.Compression;
 using LibLbx;
@@ -136,12 +137,43 @@ public class LibLbxTests : IDisposable
     }
 
     [Fact]
+    public void DatabasePrintGivesEachMarkedRecordItsCopies()
+    {
+        var lbx = Label(out var text, out _);
+        text.SetDbMergeProperty(new DbMergeProperty { MergeFieldStyle = "Name" });
+        var table = new DataTable();
+        table.Columns.Add("Name");
+        foreach (var name in new[] { "A", "BBBB", "CCCCCCC" }) table.Rows.Add(name);
+        var done = Printing.Print(lbx, new LbxPrintSettings(), new DatabasePrintSettings(DatabasePrintMode.Select, 0, 0, 0, 1, table, [1, 0, 2]), n => true);
+        var pages = Directory.GetFiles(Path.Combine(_dir, "out"), $"job-{done.JobId}-page*.png").Order().Select(File.ReadAllBytes).ToArray();
+        Assert.Equal(3, pages.Length);
+        Assert.Equal(pages[1], pages[2]);
+        Assert.NotEqual(pages[0], pages[1]);
+    }
+
+    [Fact]
+    public void CutPageRangePrintsItsPieceAndUsesUpTheRoll_NearClickRemovesCutline()
+    {
+        var lbx = Label(out _, out _, "Label Printer 200");
+        Assert.True(lbx.ChangeLength(8504) && lbx.AddFreeCutline(2835) && lbx.AddFreeCutline(5669)); // 300 mm, cut at 100 and 200 mm
+        var printer = PrinterFactory.Get("Label Printer 200");
+        int Remaining() { using var status = new Status(); Assert.True(printer.GetStatus(status)); return status.PaperRemainingRatio; }
+        int before = Remaining();
+        var done = Printing.Print(lbx, new LbxPrintSettings { CutPageMode = LbxPrintCutPageMode.Range, StartCutPageIndex = 1, EndCutPageIndex = 1 }, null, n => true);
+        var png = File.ReadAllBytes(Assert.Single(Directory.GetFiles(Path.Combine(_dir, "out"), $"job-{done.JobId}-page*.png")));
+        Assert.Equal((5669 - 2835) * 300 / 720, png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23]);
+        Assert.Equal(20, Remaining() - before); // 100 mm of the 1000 mm roll: 10 %, counted down in half-percent steps
+        Assert.True(lbx.RemoveFreeCutline(2840));
+        Assert.Equal([5669], lbx.GetFreeCutlines());
+    }
+
+    [Fact]
     public void TransferSavedLabelThenListAndDeleteIt()
     {
         var path = Path.Combine(_dir, "t.lbx");
         Assert.True(Label(out _, out _, "Label Printer 200").Save(path));
         var service = TransferServiceFactory.Get(PrinterFactory.EnumPrinterInfo().Single(p => p.Name == "Label Printer 200"));
-        Assert.Equal(CommandAccessStatus.Port9100Access, service.GetCommandAccessStatus());
+        Assert.Equal(CommandAccessStatus.Enabled, service.GetCommandAccessStatus());
         var lbx = LbxFactory.CreateFromPath(path);
         string pd3 = string.Empty;
         Assert.Equal(ConvertResult.NOT_ERROR, service.ConvertLbxToPd3(ref pd3, lbx, 5, lbx.Generator, lbx.GetSummaryInformation().Author, "Shelf", 1033, service.GetPrinterCountryCode()));
@@ -151,6 +183,23 @@ public class LibLbxTests : IDisposable
         Assert.Contains("key=5", File.ReadAllLines(Path.Combine(_dir, "out", "transfer-1.txt")));
         Assert.True(service.DeletePd3Contents([stored]));
         Assert.Empty(service.GetPd3InformationList());
+    }
+
+    [Fact]
+    public void PasswordPrinterTakesTransfersAndDeletesOnlyWithItsPassword()
+    {
+        var lbx = Label(out _, out _, "Label Printer 600");
+        var service = TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 600" });
+        Assert.Equal(CommandAccessStatus.Disabled, service.GetCommandAccessStatus());
+        string pd3 = "", blf = Path.Combine(_dir, "p.blf");
+        Assert.Equal(ConvertResult.NOT_ERROR, service.ConvertLbxToPd3(ref pd3, lbx, 3, "", "", "Shelf", 1033, 0));
+        Assert.True(service.SaveBlf(blf, [pd3]));
+        Assert.Equal(PhoenixTransferErrorCode.AuthError, service.TransferViaPhoenix(blf, "admin", "wrong-password"));
+        Assert.Empty(service.GetPd3InformationList());
+        Assert.Equal(PhoenixTransferErrorCode.Success, service.TransferViaPhoenix(blf, "admin", "label600"));
+        var stored = Assert.Single(service.GetPd3InformationList());
+        Assert.Equal(PhoenixTransferErrorCode.AuthError, service.DeletePd3ContentsViaPhoenix([stored], "admin", "wrong-password"));
+        Assert.Equal(PhoenixTransferErrorCode.Success, service.DeletePd3ContentsViaPhoenix([stored], "admin", "label600"));
     }
 
     [Fact]

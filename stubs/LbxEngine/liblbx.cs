@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
 
@@ -47,10 +48,14 @@ namespace liblbx
             return File.ReadLines(path).TakeWhile(l => l != "---").Select(l => l.Split('=', 2)).Where(a => a.Length == 2).ToDictionary(a => a[0], a => a[1]);
         }
 
-        /// <summary>Sends a stored-file to the printer: copied with a record into the output folder.</summary>
+        /// <summary>
+        /// Sends a stored-file to the printer: copied with a record into the output folder. A package
+        /// (.blf, a zip of stored-files) sends each stored-file in it.
+        /// </summary>
         public bool Transfer(string path)
         {
             if (!File.Exists(path) || Model == null || Model.TransferKeys == 0) return false;
+            if (Path.GetExtension(path) == ".blf") return TransferPackage(path);
             var header = ReadHeader(path);
             if (!header.ContainsKey("type")) return false;
             var (_, prefix) = printsdk.Catalogue.NewJob("transfer");
@@ -63,6 +68,20 @@ namespace liblbx
                 Contents.Add(content);
             }
             return true;
+        }
+
+        bool TransferPackage(string path)
+        {
+            var folder = Directory.CreateTempSubdirectory("blf").FullName;
+            try
+            {
+                ZipFile.ExtractToDirectory(path, folder);
+                return Directory.GetFiles(folder).All(Transfer);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         /// <summary>Removes the stored-files of the given keys and types, as Transfer replaces them.</summary>

@@ -15,7 +15,11 @@ namespace printsdk
     public class PrinterData
     {
         public string Name, Model, Port, Firmware;
+        /// <summary>The password its web service takes; null where it asks for none.</summary>
+        public string Password;
         public int MediaId;
+        /// <summary>Paper used from the loaded roll (LBX units); the roll is the media's maximum length.</summary>
+        public int Used;
         public bool Online;
     }
 
@@ -60,7 +64,7 @@ namespace printsdk
                 {
                     case "parts": Parts[f[1] + ":" + f[2]] = int.Parse(f[3]); break;
                     case "font": Fonts.Add((f[1], f[2].Split(','), f.Length > 3 && f[3] == "symbol")); break;
-                    case "printer": Printers.Add(new PrinterData { Name = f[1], Model = f[2], Port = f[3], MediaId = int.Parse(f[4]), Online = f[5] == "online", Firmware = f[6] }); break;
+                    case "printer": Printers.Add(new PrinterData { Name = f[1], Model = f[2], Port = f[3], MediaId = int.Parse(f[4]), Online = f[5] == "online", Firmware = f[6], Password = f.Length > 7 ? f[7] : null }); break;
                     case "model":
                         Models.Add(new ModelData
                         {
@@ -124,13 +128,18 @@ namespace printsdk
             Model = Catalogue.FindModel(info.Model);
         }
 
-        public PaperData Media => Model?.Papers.FirstOrDefault(p => p.Id == Info.MediaId);
+        /// <summary>The loaded media: a paper of the model, else one of another model's (a roll the model does not list).</summary>
+        public PaperData Media => Model?.Papers.FirstOrDefault(p => p.Id == Info.MediaId) ?? Catalogue.Models.SelectMany(m => m.Papers).FirstOrDefault(p => p.Id == Info.MediaId);
+
+        /// <summary>Paper left on the loaded roll, LBX units.</summary>
+        public int Remaining => Math.Max(0, (Media?.MaxLength ?? 0) - Info.Used);
 
         /// <summary>
         /// Prints the pages copies times: writes each page image once and a job record. After each
         /// printed page the progress callback gets the count printed so far; false from it stops the job.
+        /// Each printed page uses its length (LBX units, where given) from the loaded roll.
         /// </summary>
-        public int Print(IList<byte[]> pages, int copies, string settings, Func<int, bool> progress, out bool canceled)
+        public int Print(IList<byte[]> pages, int copies, string settings, Func<int, bool> progress, out bool canceled, IList<int> lengths = null)
         {
             var (id, prefix) = Catalogue.NewJob("job");
             for (int i = 0; i < pages.Count; i++) File.WriteAllBytes($"{prefix}-page{i + 1}.png", pages[i]);
@@ -139,6 +148,7 @@ namespace printsdk
             while (printed < copies * pages.Count && !canceled)
             {
                 printed++;
+                if (lengths != null) Info.Used += lengths[(printed - 1) % pages.Count];
                 canceled = progress != null && !progress(printed);
             }
             var record = new StringBuilder()

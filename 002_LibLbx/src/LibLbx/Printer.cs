@@ -84,6 +84,7 @@ internal class Printer : IPrinter, IDisposable
 
     /// <summary>
     /// Fills in the loaded media, widths and lengths in millimetres; false while the printer is offline.
+    /// The remaining ratio counts down from 255 (empty) in half-percent steps of the roll (55: full).
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool GetStatus(Status status)
@@ -93,7 +94,7 @@ internal class Printer : IPrinter, IDisposable
         status.PaperWidth = (int)Math.Round(media.Width * 25.4 / 720);
         status.PaperLength = (int)Math.Round(media.Length * 25.4 / 720);
         status.PaperType = Enum.TryParse<PaperType>(media.Type, out var type) ? type : PaperType.NoType;
-        status.PaperRemainingRatio = 100;
+        status.PaperRemainingRatio = 255 - (int)Math.Round(200.0 * p.Remaining / media.MaxLength);
         status.PaperColorId = 0;
         status.InkColorId = 0;
         status.InkColorNum = 1;
@@ -147,13 +148,14 @@ internal class Printer : IPrinter, IDisposable
     }
 
     /// <summary>
-    /// Only QL2 media carry a memory chip; it tells the loaded media's size.
+    /// Only QL2 media carry a memory chip; it tells the loaded media's size and colours (the
+    /// catalogue's media are black on white).
     /// </summary>
     public virtual GetMemoryChipInfoResult GetMediaMemoryChipInfo(ref MediaMemoryChipInfo mediaMemoryChipInfo)
     {
         if (!HasMediaMemoryChip || p.Media == null) return GetMemoryChipInfoResult.NoMediaMemory;
         if (!p.Info.Online) return GetMemoryChipInfoResult.CommunicationError;
-        mediaMemoryChipInfo = new MediaMemoryChipInfoQl2 { SkuId = p.Media.Id, MediaTotalLengthMM = (int)Math.Round(p.Media.MaxLength * 25.4 / 720) };
+        mediaMemoryChipInfo = new MediaMemoryChipInfoQl2 { SkuId = p.Media.Id, MediaTotalLengthMM = (int)Math.Round(p.Media.MaxLength * 25.4 / 720), InkColors = new ValueType[] { System.Drawing.Color.Black }, PaperColor = System.Drawing.Color.White };
         return GetMemoryChipInfoResult.Success;
     }
 

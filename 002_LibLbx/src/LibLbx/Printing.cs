@@ -22,9 +22,11 @@ namespace LibLbx
 
         /// <summary>
         /// Prints the current sheet (or every sheet), once per database record where a database is
-        /// given, on the label's printer; a label with numbered text prints NumberingCount stamps,
-        /// the number advancing by one each. After each page the callback gets the number printed
-        /// so far; false from it cancels the job. A printer with no media loaded prints nothing.
+        /// given (its CopiesPerRecord times where the settings give them), on the label's printer;
+        /// each piece between the cutlines (those of the cut page range) is a page. A label with
+        /// numbered text prints NumberingCount stamps, the number advancing by one each. After each
+        /// page the callback gets the number printed so far; false from it cancels the job. A
+        /// printer with no media loaded prints nothing.
         /// </summary>
         public static PrintResult? Print(ILbx lbx, LbxPrintSettings? settings, DatabasePrintSettings? databaseSettings, Func<int, bool>? callback)
         {
@@ -40,10 +42,11 @@ namespace LibLbx
             int stamps = numbered ? Math.Max(1, settings.NumberingCount) : 1, increased = 0;
             var sheets = settings.TargetSheet == LbxPrintTargetSheet.Current ? new[] { document.CurrentSheet } : Enumerable.Range(0, document.Sheets.Count).ToArray();
             var pages = new List<byte[]>();
+            var lengths = new List<int>();
             int current = document.CurrentSheet;
             try
             {
-                foreach (var record in Records(databaseSettings))
+                foreach (var (record, copies) in Records(databaseSettings))
                 {
                     if (settings.CanResetNumberingByRecord && increased > 0)
                     {
@@ -55,7 +58,12 @@ namespace LibLbx
                         foreach (int sheet in sheets)
                         {
                             document.CurrentSheet = sheet;
-                            pages.Add(Merge(document, lbx, record, () => document.Rasterize(document.Sheet.SheetRect, -1).ToPng()));
+                            foreach (var rect in CutPages(lbx, settings))
+                            {
+                                var page = Merge(document, lbx, record, () => document.Rasterize(rect, -1).ToPng());
+                                pages.AddRange(Enumerable.Repeat(page, copies));
+                                lengths.AddRange(Enumerable.Repeat(document.Sheet.IsPortrait ? rect.Height : rect.Width, copies));
+                            }
                         }
                         if (!numbered) continue;
                         lbx.IncreaseNumbering(1);
@@ -68,25 +76,38 @@ namespace LibLbx
                 document.CurrentSheet = current;
                 if (settings.CanResetNumberingAfterPrinting) lbx.IncreaseNumbering(-increased);
             }
-            int jobId = printer.Print(pages, (int)Math.Max(1, settings.Copies), Printer.Record(settings), callback, out bool canceled);
+            int jobId = printer.Print(pages, (int)Math.Max(1, settings.Copies), Printer.Record(settings), callback, out bool canceled, lengths);
             document.LastPrint = DateTime.Now.ToString("s");
             return new PrintResult { Code = canceled ? PrintResult.ErrorCode.Canceled : PrintResult.ErrorCode.NoError, JobId = jobId };
         }
 
         /// <summary>
-        /// The records to print: none means one page without merging.
+        /// The records to print with their copies: none means one page without merging. With copies
+        /// per record, Select prints the records that have copies (the marked ones), else the
+        /// current record; a record with 0 copies is left out.
         /// </summary>
-        static IEnumerable<DataRow?> Records(DatabasePrintSettings? databaseSettings)
+        static IEnumerable<(DataRow? Row, int Copies)> Records(DatabasePrintSettings? databaseSettings)
         {
             var table = databaseSettings?.GetTable();
-            if (table == null || table.Rows.Count == 0) return new DataRow?[] { null };
-            var rows = table.Rows.Cast<DataRow>().ToList();
-            return databaseSettings!.Mode switch
+            if (table == null || table.Rows.Count == 0) return new (DataRow?, int)[] { (null, 1) };
+            var copies = databaseSettings!.CopiesPerRecord;
+            var rows = table.Rows.Cast<DataRow?>().Select((row, i) => (Row: row, Copies: copies?[i] ?? 1)).ToList();
+            return (databaseSettings.Mode switch
             {
-                DatabasePrintMode.Select => rows.Skip(databaseSettings.CurrentIndex).Take(1),
+                DatabasePrintMode.Select when copies == null => rows.Skip(databaseSettings.CurrentIndex).Take(1),
                 DatabasePrintMode.Range => rows.Skip(databaseSettings.StartIndex).Take(databaseSettings.EndIndex - databaseSettings.StartIndex + 1),
                 _ => rows,
-            };
+            }).Where(r => r.Copies > 0);
+        }
+
+        /// <summary>
+        /// The pieces of the current sheet between its cutlines: all, or those from the start to the
+        /// end index of the cut page range.
+        /// </summary>
+        static IEnumerable<System.Drawing.Rectangle> CutPages(ILbx lbx, LbxPrintSettings settings)
+        {
+            var rects = lbx.GetCutlineRects(false);
+            return settings.CutPageMode == LbxPrintCutPageMode.Range ? rects.Skip(settings.StartCutPageIndex).Take(settings.EndCutPageIndex - settings.StartCutPageIndex + 1) : rects;
         }
 
         /// <summary>

@@ -654,9 +654,10 @@ namespace LibLbx
             return true;
         }
 
+        /// <summary>Removes the free cutline nearest the position (the canvas asks with the clicked one).</summary>
         public bool RemoveFreeCutline(int pos)
         {
-            bool removed = Sheet.FreeCutlines.Remove(pos);
+            bool removed = Sheet.FreeCutlines.Count > 0 && Sheet.FreeCutlines.Remove(Sheet.FreeCutlines.MinBy(c => Math.Abs(c - pos)));
             lbx.Modified |= removed;
             return removed;
         }

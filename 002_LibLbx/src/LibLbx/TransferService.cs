@@ -26,7 +26,7 @@ namespace LibLbx
 
     public string[] GetTransferableExtensions()
     {
-      return new[] { ".lbx", ".bmp", ".csv", ".blf" };
+      return new[] { "lbx", "bmp", "csv" };
     }
 
     public ConvertResult ConvertLbxToPd3(ref string pd3FilePath, ILbx lbx, uint key, string generator, string author, string name, int lcid, uint countryCode)
@@ -92,11 +92,11 @@ namespace LibLbx
     }
 
     /// <summary>
-    /// Transfer through the printer's web service, which needs a user and a password.
+    /// Transfer through the printer's web service, which needs a user and the printer's password.
     /// </summary>
     public PhoenixTransferErrorCode TransferViaPhoenix(string pd3FilePath, string user, string password)
     {
-      if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(password)) return PhoenixTransferErrorCode.AuthError;
+      if (string.IsNullOrEmpty(user) || password != p.Printer.Password) return PhoenixTransferErrorCode.AuthError;
       return Transfer(pd3FilePath) ? PhoenixTransferErrorCode.Success : PhoenixTransferErrorCode.AuthError;
     }
 
@@ -112,16 +112,17 @@ namespace LibLbx
 
     public PhoenixTransferErrorCode DeletePd3ContentsViaPhoenix(Pd3Information[] contents, string user, string password)
     {
-      if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(password)) return PhoenixTransferErrorCode.AuthError;
+      if (string.IsNullOrEmpty(user) || password != p.Printer.Password) return PhoenixTransferErrorCode.AuthError;
       return DeletePd3Contents(contents) ? PhoenixTransferErrorCode.Success : PhoenixTransferErrorCode.AuthError;
     }
 
     /// <summary>
-    /// An online printer that keeps transfers takes them over port 9100; the engine holds no printer password.
+    /// An online printer that keeps transfers takes them over port 9100 (Enabled), or, where it has a
+    /// password, only through its web service (Disabled).
     /// </summary>
     public CommandAccessStatus GetCommandAccessStatus()
     {
-      return p.Model == null || p.Model.TransferKeys == 0 ? CommandAccessStatus.Unsupported : p.Printer.Online ? CommandAccessStatus.Port9100Access : CommandAccessStatus.Unknown;
+      return p.Model == null || p.Model.TransferKeys == 0 ? CommandAccessStatus.Unsupported : !p.Printer.Online ? CommandAccessStatus.Unknown : p.Printer.Password != null ? CommandAccessStatus.Disabled : CommandAccessStatus.Enabled;
     }
 
     public PhoenixCapabilityStatus GetPhoenixCapabilityStatus(PhoenixCapabilityType type)

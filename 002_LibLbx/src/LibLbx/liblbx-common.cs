@@ -516,10 +516,7 @@ namespace LibLbx
         Enabled,
         Disabled,
         Unsupported,
-        Unknown,
-        Port9100Access,
-        PasswordAccess,
-        NoAccess
+        Unknown
     }
 
     /// <summary>

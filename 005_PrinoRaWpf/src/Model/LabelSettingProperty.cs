@@ -509,7 +509,7 @@ namespace PrinoRa.Wpf.Model;
                         return (MediaInfoType.Unknown, null);
                     }
 
-                    // Chip-equipped printers whose chip read fails or is not QL series fall
+                    // Chip-equipped printers whose chip read fails or is not QL2 series fall
                     // through to the final Unknown result; they are not also queried through
                     // Status.
                     if (printer.HasMediaMemoryChip)
@@ -522,7 +522,7 @@ namespace PrinoRa.Wpf.Model;
                         // blocking device call returns before any lookup work is done.
                         token.ThrowIfCancellationRequested();
 
-                        if (ret == GetMemoryChipInfoResult.Success && mediaMemoryChipInfo!.Series == ProductSeries.Ql)
+                        if (ret == GetMemoryChipInfoResult.Success && mediaMemoryChipInfo!.Series == ProductSeries.QL2)
                         {
                             MediaMemoryChipInfoQl2 ql2info = (MediaMemoryChipInfoQl2)mediaMemoryChipInfo;
 
