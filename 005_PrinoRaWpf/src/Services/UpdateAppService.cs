@@ -11,6 +11,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows;
+using System.Windows.Threading;
 using UpdateServerClientLibrary;
 
 namespace PrinoRa.Wpf.Services
@@ -58,9 +59,10 @@ namespace PrinoRa.Wpf.Services
                         if (result != ButtonResult.Yes) return;
 
                         // The download runs in the background while the progress dialog is open;
-                        // the dialog's cancel action cancels this token.
+                        // the dialog's cancel action cancels this token. It starts once the dialog
+                        // is up (queued behind it), so its finish event cannot come first.
                         var cancelTokenSource = new CancellationTokenSource();
-                        _ = Task.Run(async () =>
+                        _ = Application.Current.Dispatcher.InvokeAsync(() => Task.Run(async () =>
                         {
                             try
                             {
@@ -93,7 +95,7 @@ namespace PrinoRa.Wpf.Services
                                 await Task.Delay(500);
                                 _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(Model.Enums.ProgressResult.Error, e, ProgressType.UpdateDownload));
                             }
-                        });
+                        }), DispatcherPriority.Background);
 
                         ShowProgressDialog(downloadPath, owner, cancel: () =>
                         {

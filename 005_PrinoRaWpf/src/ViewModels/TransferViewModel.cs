@@ -981,16 +981,17 @@ namespace PrinoRa.Wpf.ViewModels
                     _isCurrentWindowTransferring = true;
                     RequestClose.Invoke(null!);
 
-                    // The transfer keeps running after the dialog has closed. Logs are sent first,
-                    // then the flag is cleared, and only then is cleanup done, because SendLogs
-                    // still reads the convert and transfer result dictionaries from
-                    // _transferProperty.
-                    _ = _transferProperty.TransferFile(list, _communicationType, owner).ContinueWith((_) =>
+                    // The transfer starts once the progress dialog below is up (queued behind it),
+                    // so its finish event cannot come before the dialog listens for it. It keeps
+                    // running after the dialog has closed. Logs are sent first, then the flag is
+                    // cleared, and only then is cleanup done, because SendLogs still reads the
+                    // convert and transfer result dictionaries from _transferProperty.
+                    _ = Application.Current.Dispatcher.InvokeAsync(() => _transferProperty.TransferFile(list, _communicationType, owner).ContinueWith((_) =>
                     {
                         SendLogs();
                         _isCurrentWindowTransferring = false;
                         ReleaseTransferResource();
-                    });
+                    }), DispatcherPriority.Background);
 
                     var p = new DialogParameters
                     {

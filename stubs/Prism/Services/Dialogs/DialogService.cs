@@ -26,9 +26,9 @@ namespace Prism.Services.Dialogs
     /// <summary>
     /// Puts the registered view, with its view model as DataContext, into a new registered
     /// IDialogWindow owned by the active window. The view model's RequestClose closes the window
-    /// (CanCloseDialog can refuse); on close the view model gets OnDialogClosed, view and view
-    /// model are destroyed if IDestructible, and the callback gets the result (None when the
-    /// window was closed without one).
+    /// (CanCloseDialog can refuse); one that comes before the window has loaded closes it once
+    /// loaded. On close the view model gets OnDialogClosed, view and view model are destroyed if
+    /// IDestructible, and the callback gets the result (None when the window was closed without one).
     /// </summary>
     public class DialogService : IDialogService
     {
@@ -47,16 +47,19 @@ namespace Prism.Services.Dialogs
             MvvmHelpers.AutowireViewModel(content);
             var viewModel = (IDialogAware)content.DataContext;
 
+            bool isLoaded = false, closeWhenLoaded = false;
             Action<IDialogResult> requestClose = result =>
             {
                 window.Result = result;
-                window.Close();
+                if (isLoaded) window.Close();
+                else closeWhenLoaded = true;
             };
             RoutedEventHandler loaded = null;
             loaded = (sender, e) =>
             {
                 window.Loaded -= loaded;
-                viewModel.RequestClose += requestClose;
+                isLoaded = true;
+                if (closeWhenLoaded) window.Close();
             };
             CancelEventHandler closing = (sender, e) =>
             {
@@ -79,6 +82,7 @@ namespace Prism.Services.Dialogs
                 window.Content = null;
             };
             window.Loaded += loaded;
+            viewModel.RequestClose += requestClose;
             window.Closing += closing;
             window.Closed += closed;
 
