@@ -49,6 +49,9 @@ public class SaveLbxsFileAgent
         var lbxPath = Path.Combine(_workDirPath, config.CurrentLbx);
         var csvPath = string.Empty;
         var configPath = Path.Combine(_workDirPath, "config.json");
+        // The label inside refers to its bundled CSV by the name it has there, so reopening the
+        // bundle finds it beside the label; the open label keeps its own database.
+        var (dbFileName, dbTableName) = (_lbx.DatabaseFileName, _lbx.DatabaseTableName);
         try
         {
             if (isDBSave && _tableSourceLoader.IsConnected
@@ -61,15 +64,9 @@ public class SaveLbxsFileAgent
                 {
                     File.WriteAllText(csvPath, ToCsv(table), Encoding.UTF8);
                 }
-            }
-
-            // The label inside refers to its bundled CSV by the name it has there, so reopening the
-            // bundle finds it beside the label; the open label keeps its own database.
-            var (dbFileName, dbTableName) = (_lbx.DatabaseFileName, _lbx.DatabaseTableName);
-            if (csvPath != string.Empty)
-            {
                 _lbxObjectHandler.ChangeDatabaseFileNameWithoutCheck(config.CurrentCsv, config.CurrentCsv);
             }
+
             var saved = _lbx.Save(lbxPath);
             if (csvPath != string.Empty)
             {
