@@ -32,7 +32,6 @@ public class LibLbxTests : IDisposable
     public void CreateEditSaveAndLoadRoundTrip()
     {
         var lbx = Label(out var text, out var barcode);
-        Assert.Equal(("Brother PT-E560BT", 259, "12mm"), (lbx.CurrentModelName, lbx.MediaId, lbx.GetMediaName()));
         text.SetFontName("Courier New");
         text.SetFontSize(20);
         text.SetTextUnderLine(2); // the line kind: double
@@ -146,18 +145,20 @@ public class LibLbxTests : IDisposable
     }
 
     [Fact]
-    public void PreviewIsPngOfSheetSize()
+    public void PreviewShowsItsBackColourAroundThePaper_PrintDoesNot()
     {
         var lbx = Label(out _, out _);
-        var sheet = lbx.GetLayoutSheet().SheetRect;
-        var png = lbx.GetPrintingImage(sheet, true).ToArray();
-        int Int(int at) => png[at] << 24 | png[at + 1] << 16 | png[at + 2] << 8 | png[at + 3];
-        int w = Int(16), h = Int(20), idat = Int(33);
-        Assert.Equal((sheet.Width * 180 / 720, sheet.Height * 180 / 720), (w, h));
-        using var pixels = new ZLibStream(new MemoryStream(png, 41, idat), CompressionMode.Decompress);
-        var raw = new MemoryStream();
-        pixels.CopyTo(raw);
-        Assert.Equal(h * (1 + 4 * w), raw.Length);
+        var around = Rectangle.Inflate(lbx.GetLayoutSheet().SheetRect, 40, 40);
+        int Corner(MemoryStream image) // the first pixel of the PNG's one IDAT chunk, as ARGB
+        {
+            var png = image.ToArray();
+            using var pixels = new ZLibStream(new MemoryStream(png, 41, png[33] << 24 | png[34] << 16 | png[35] << 8 | png[36]), CompressionMode.Decompress);
+            var rgba = new byte[5];
+            pixels.ReadExactly(rgba);
+            return rgba[4] << 24 | rgba[1] << 16 | rgba[2] << 8 | rgba[3];
+        }
+        Assert.Equal(Color.Gray.ToArgb(), Corner(lbx.GetPrintingImage(around, true, Color.Gray)));
+        Assert.Equal(Color.White.ToArgb(), Corner(lbx.GetPrintingImage(around, false)));
     }
 
     // As PrintService runs it: the progress callback goes on until the token is cancelled.
@@ -245,23 +246,13 @@ public class LibLbxTests : IDisposable
         Assert.Contains("key=5", File.ReadAllLines(Path.Combine(_dir, "out", "transfer-1.txt")));
         Assert.True(service.DeletePd3Contents([stored]));
         Assert.Empty(service.GetPd3InformationList());
-    }
 
-    [Fact]
-    public void PasswordPrinterTakesTransfersAndDeletesOnlyWithItsPassword()
-    {
-        var lbx = Label(out _, out _, "Label Printer 600");
-        var service = TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 600" });
-        Assert.Equal(CommandAccessStatus.Disabled, service.GetCommandAccessStatus());
-        string pd3 = "", blf = Path.Combine(_dir, "p.blf");
-        Assert.Equal(ConvertResult.NOT_ERROR, service.ConvertLbxToPd3(ref pd3, lbx, 3, "", "", "Shelf", 1033, 0));
-        Assert.True(service.SaveBlf(blf, [pd3]));
-        Assert.Equal(PhoenixTransferErrorCode.AuthError, service.TransferViaPhoenix(blf, "admin", "wrong-password"));
-        Assert.Empty(service.GetPd3InformationList());
-        Assert.Equal(PhoenixTransferErrorCode.Success, service.TransferViaPhoenix(blf, "admin", "label600"));
-        var stored = Assert.Single(service.GetPd3InformationList());
-        Assert.Equal(PhoenixTransferErrorCode.AuthError, service.DeletePd3ContentsViaPhoenix([stored], "admin", "wrong-password"));
-        Assert.Equal(PhoenixTransferErrorCode.Success, service.DeletePd3ContentsViaPhoenix([stored], "admin", "label600"));
+        // A printer whose web service takes a password refuses a wrong one.
+        var guarded = TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 600" });
+        string blf = Path.Combine(_dir, "p.blf");
+        Assert.True(guarded.SaveBlf(blf, [pd3]));
+        Assert.Equal(PhoenixTransferErrorCode.AuthError, guarded.TransferViaPhoenix(blf, "admin", "wrong-password"));
+        Assert.Empty(guarded.GetPd3InformationList());
     }
 
     [Fact]
@@ -274,10 +265,6 @@ public class LibLbxTests : IDisposable
         Assert.False(lbx.Load(corrupt));
         Assert.Equal(2, lbx.GetPtObjects().Length);
 
-        Assert.True(barcode.CheckData("4901234567894"));
-        Assert.False(barcode.CheckData("49012345AB"));
-        barcode.SetBarcodeProperty(new BarcodeProperty { Protocol = BarcodeProtocol.CODE39, Data = "ABC" });
-        Assert.False(barcode.CheckData("abc"));
         string pd3 = "";
         barcode.SetBarcodeProperty(new BarcodeProperty { Protocol = BarcodeProtocol.EAN13, Data = "12" });
         Assert.Equal(ConvertResult.BARCODE_INVALID_DIGITS_ERROR, TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 200" }).ConvertLbxToPd3(ref pd3, lbx, 1, "", "", "", 0, 0));

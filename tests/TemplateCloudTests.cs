@@ -16,7 +16,7 @@ public class TemplateCloudTests : IDisposable
         Write("C1/category.json", """{"contentType":"Template","langId":"JPN","paperType":"Label","market":"PT-HomeOffice","categoryName":"office","displayName":"Office"}""");
         Write("C1/thumbnail.png", "png-c1");
         Write("C1/t.png", "png-t");
-        Write("C1/X1/content.json", """{"displayName":"Name tag","version":"2","paperId":"261","paperModelNum":"DK-1201","note":"n"}""");
+        Write("C1/X1/content.json", """{"displayName":"Name tag","version":"2","paperId":"261","paperModelNum":"Roll-62x29","note":"n"}""");
         Write("C1/X1/thumbnail.png", "png-x1");
         Write("C1/X1/tmpl one.lbx", "lbx-x1");
         Write("C1/X2/content.json", """{"fileName":"a/b.lbx"}""");
@@ -49,11 +49,10 @@ public class TemplateCloudTests : IDisposable
 
         var contents = await _service.GetContentListAsync(new GetContentListArgs("C1", ContentType.Template, LangId.JPN, PaperType.Label, Market.PT_HomeOffice, ServerType.Public));
         Assert.Equal(new[] { "X1", "X2" }, contents.Select(c => c.ContentId));
-        Assert.Equal(("Name tag", "2", "261", "DK-1201", null), (contents[0].DisplayName, contents[0].Version, contents[0].PaperId, contents[0].PaperModelNum, contents[0].UsagePicUrl));
+        Assert.Equal(("Name tag", "2", "261", "Roll-62x29", null), (contents[0].DisplayName, contents[0].Version, contents[0].PaperId, contents[0].PaperModelNum, contents[0].UsagePicUrl));
 
-        // Both into one folder, as 005 stores a category with its contents: each keeps its own image.
-        var thumbnails = new[] { await Image(category.ThumbnailUrl), await Image(contents[0].ThumbnailUrl) };
-        Assert.Equal(new[] { "png-c1", "png-x1" }, thumbnails.Select(File.ReadAllText));
+        Assert.Equal("png-c1", File.ReadAllText(await Image(category.ThumbnailUrl)));
+        Assert.Equal("png-x1", File.ReadAllText(await Image(contents[0].ThumbnailUrl)));
     }
 
     [Fact]

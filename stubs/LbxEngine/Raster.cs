@@ -1,5 +1,5 @@
 // Stands in for the native engine's renderer output: a software ARGB buffer that the engine draws
-// into, written out as a PNG or BMP image.
+// into, written out as a PNG image.
 using System;
 using System.Drawing;
 using System.IO;
@@ -61,24 +61,6 @@ namespace lbxcore
             Chunk(png, "IDAT", raw.ToArray());
             Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
-        }
-
-        /// <summary>32-bit bottom-up BMP.</summary>
-        public byte[] ToBmp()
-        {
-            var bmp = new byte[54 + Pixels.Length * 4];
-            bmp[0] = (byte)'B'; bmp[1] = (byte)'M';
-            BitConverter.TryWriteBytes(bmp.AsSpan(2), bmp.Length);
-            BitConverter.TryWriteBytes(bmp.AsSpan(10), 54);
-            BitConverter.TryWriteBytes(bmp.AsSpan(14), 40);
-            BitConverter.TryWriteBytes(bmp.AsSpan(18), Width);
-            BitConverter.TryWriteBytes(bmp.AsSpan(22), Height);
-            BitConverter.TryWriteBytes(bmp.AsSpan(26), (short)1);
-            BitConverter.TryWriteBytes(bmp.AsSpan(28), (short)32);
-            for (int y = 0; y < Height; y++)
-                for (int x = 0; x < Width; x++)
-                    BitConverter.TryWriteBytes(bmp.AsSpan(54 + ((Height - 1 - y) * Width + x) * 4), Pixels[y * Width + x]);
-            return bmp;
         }
 
         static void BigEndian(byte[] b, int at, int v)
