@@ -141,10 +141,13 @@ internal class Printer : IPrinter, IDisposable
         return p.Model?.TransferKeys > 0;
     }
 
+    /// <summary>
+    /// The printer is still among the engine's printers, online or not: a label is designed for it either way.
+    /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsAvailableNow()
     {
-        return p.Info.Online;
+        return printsdk.Catalogue.FindPrinter(p.Info.Name) != null;
     }
 
     /// <summary>
