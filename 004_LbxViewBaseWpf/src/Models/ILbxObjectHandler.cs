@@ -38,11 +38,12 @@ public interface ILbxObjectHandler : INotifyPropertyChanged, IDisposable
         DraggingEditingTextToResize,
         SelectedToInsertHorizontalText,
         SelectedToInsertVerticalText,
-        // States of the app's sheet renaming and print flow; the handler does not enter them itself.
+        // States of the app's sheet renaming, print flow and database import; the handler does not enter them itself.
         Rename,
         SheetSetting,
         HasBeenPrinted,
         IsEditing,
+        ImportingDatabase,
     }
 
     enum TapeState

@@ -752,6 +752,8 @@ namespace PrinoRa.Wpf.ViewModels
                 // Undo and redo are ignored during database import and while the tape or cutline
                 // image is being dragged, so the undo history is not changed mid-operation. A
                 // redraw follows each one.
+                if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.ImportingDatabase)
+                    return;
                 
                 if (_lbxObjectHandler.CurrentTapeState == LbxViewBase.Wpf.Models.ILbxObjectHandler.TapeState.ResizingTapeLength)
                     return;
@@ -763,6 +765,8 @@ namespace PrinoRa.Wpf.ViewModels
             });
             KeyGesture_Redo = new DelegateCommand(() =>
             {
+                if (_lbxObjectHandler.CurrentState == LbxViewBase.Wpf.Models.ILbxObjectHandler.State.ImportingDatabase)
+                    return;
                 
                 if (_lbxObjectHandler.CurrentTapeState == LbxViewBase.Wpf.Models.ILbxObjectHandler.TapeState.ResizingTapeLength)
                     return;
