@@ -198,11 +198,13 @@ public class LibLbxTests : IDisposable
         Assert.Equal(PrintResult.ErrorCode.NoPaper, Printing.Print(saved, new LbxPrintSettings(), null, n => true).Code);
     }
 
+    // The merged field sits in a table cell, so the records differ only there.
     [Fact]
-    public void DatabasePrintGivesEachMarkedRecordItsCopies()
+    public void DatabasePrintMergesATableCellAndGivesEachMarkedRecordItsCopies()
     {
-        var lbx = Label(out var text, out _);
-        text.SetDbMergeProperty(new DbMergeProperty { MergeFieldStyle = "Name" });
+        var lbx = Label(out _, out _);
+        var cells = (ITableObj)lbx.AddNewObject(ObjectType.Table, new Rectangle(100, 100, 600, 200), false);
+        cells.GetCell(new Point(1, 1)).GetTextObject(true).SetDbMergeProperty(new DbMergeProperty { MergeFieldStyle = "Name" });
         var table = new DataTable();
         table.Columns.Add("Name");
         foreach (var name in new[] { "A", "BBBB", "CCCCCCC" }) table.Rows.Add(name);
@@ -245,6 +247,9 @@ public class LibLbxTests : IDisposable
         Assert.Contains("key=5", File.ReadAllLines(Path.Combine(_dir, "out", "transfer-1.txt")));
         Assert.True(service.DeletePd3Contents([stored]));
         Assert.Empty(service.GetPd3InformationList());
+        var offline = TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 300" });
+        Assert.False(offline.Transfer(pd3));
+        Assert.Null(offline.GetPd3InformationList());
     }
 
     [Fact]

@@ -479,8 +479,8 @@ namespace lbxcore
                 6 => data.All(c => char.IsAsciiDigit(c) || "-$:/.+ABCD".Contains(c)),
                 7 or 8 => data.All(c => c < 128),
                 9 or 22 => Digits(5, 9, 11, 20, 25, 29, 31),
-                11 => Digits(2),
-                12 => Digits(5),
+                11 => Digits(14, 15),
+                12 => Digits(17, 18),
                 _ => true,
             };
         }

@@ -31,9 +31,10 @@ namespace liblbx
             Model = printsdk.Catalogue.FindModel(printer.Model);
         }
 
+        /// <summary>The printer's stored-files; null while it is offline.</summary>
         public List<StoredContent> Contents
         {
-            get { lock (stored) return stored.TryGetValue(Printer.Name, out var list) ? list : stored[Printer.Name] = new List<StoredContent>(); }
+            get { lock (stored) return !Printer.Online ? null : stored.TryGetValue(Printer.Name, out var list) ? list : stored[Printer.Name] = new List<StoredContent>(); }
         }
 
         /// <summary>Writes a stored-file: a header of key=value lines, a --- line, then the content.</summary>
@@ -49,12 +50,13 @@ namespace liblbx
         }
 
         /// <summary>
-        /// Sends a stored-file to the printer: copied with a record into the output folder. A package
-        /// (.blf, a zip of stored-files) sends each stored-file in it.
+        /// Sends a stored-file to an online printer: copied with a record into the output folder. A package
+        /// (.blf, a zip of stored-files) sends each stored-file in it. A database (sent under key 0)
+        /// gets a key of its own among the databases and replaces the one of its name.
         /// </summary>
         public bool Transfer(string path)
         {
-            if (!File.Exists(path) || Model == null || Model.TransferKeys == 0) return false;
+            if (!File.Exists(path) || Model == null || Model.TransferKeys == 0 || !Printer.Online) return false;
             if (Path.GetExtension(path) == ".blf") return TransferPackage(path);
             var header = ReadHeader(path);
             if (!header.ContainsKey("type")) return false;
@@ -64,7 +66,9 @@ namespace liblbx
             var content = new StoredContent { Name = header["name"], Type = header["type"], Database = header.GetValueOrDefault("database", ""), Key = int.Parse(header.GetValueOrDefault("key", "0")), Size = (int)new FileInfo(path).Length, Updated = DateTime.Now };
             lock (stored)
             {
-                Contents.RemoveAll(c => c.Key == content.Key && c.Type == content.Type);
+                bool database = content.Type == "VariableData";
+                Contents.RemoveAll(c => c.Type == content.Type && (database ? c.Name == content.Name : c.Key == content.Key));
+                if (database) content.Key = Contents.Where(c => c.Type == content.Type).Select(c => c.Key).DefaultIfEmpty(0).Max() + 1;
                 Contents.Add(content);
             }
             return true;
@@ -84,10 +88,10 @@ namespace liblbx
             }
         }
 
-        /// <summary>Removes the stored-files of the given keys and types, as Transfer replaces them.</summary>
+        /// <summary>Removes the stored-files of the given keys and types from an online printer.</summary>
         public bool Delete(IEnumerable<(int Key, string Type)> files)
         {
-            lock (stored) return Contents.RemoveAll(c => files.Contains((c.Key, c.Type))) > 0;
+            lock (stored) return Printer.Online && Contents.RemoveAll(c => files.Contains((c.Key, c.Type))) > 0;
         }
     }
 

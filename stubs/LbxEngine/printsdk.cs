@@ -21,6 +21,8 @@ namespace printsdk
         /// <summary>Paper used from the loaded roll (LBX units); the roll is the media's maximum length.</summary>
         public int Used;
         public bool Online;
+        /// <summary>Whether a QL2 printer was switched from its lite mode to the editor's mode.</summary>
+        public bool EditorMode;
     }
 
     public class PaperData

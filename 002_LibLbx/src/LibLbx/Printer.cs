@@ -84,6 +84,8 @@ internal class Printer : IPrinter, IDisposable
 
     /// <summary>
     /// Fills in the loaded media, widths and lengths in millimetres; false while the printer is offline.
+    /// A QL or QL2 printer (the model id's low byte 52 or 68) gives its paper type as 10 (continuous)
+    /// or 11 (die-cut), as 005 looks its media up.
     /// The remaining ratio counts down from 255 (empty) in half-percent steps of the roll (55: full).
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
@@ -93,7 +95,7 @@ internal class Printer : IPrinter, IDisposable
         if (!p.Info.Online || media == null) return false;
         status.PaperWidth = (int)Math.Round(media.Width * 25.4 / 720);
         status.PaperLength = (int)Math.Round(media.Length * 25.4 / 720);
-        status.PaperType = Enum.TryParse<PaperType>(media.Type, out var type) ? type : PaperType.NoType;
+        status.PaperType = (p.Model?.Id & 0xFF) is 52 or 68 ? (PaperType)(media.Length == 0 ? 10 : 11) : Enum.TryParse<PaperType>(media.Type, out var type) ? type : PaperType.NoType;
         status.PaperRemainingRatio = 255 - (int)Math.Round(200.0 * p.Remaining / media.MaxLength);
         status.PaperColorId = 0;
         status.InkColorId = 0;
@@ -113,7 +115,8 @@ internal class Printer : IPrinter, IDisposable
     }
 
     /// <summary>
-    /// Printers of the QL2 series start in a lite mode and can be switched to the editor's mode.
+    /// Printers of the QL2 series start in a lite mode and can be switched to the editor's mode,
+    /// which the printer keeps.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsAvailableSwitchToEditorModeCommand()
@@ -124,14 +127,14 @@ internal class Printer : IPrinter, IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsEditorLiteMode()
     {
-        return IsAvailableSwitchToEditorModeCommand() && !switchedToEditorMode;
+        return IsAvailableSwitchToEditorModeCommand() && !p.Info.EditorMode;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool SwitchToEditorMode([MarshalAs(UnmanagedType.U1)] bool isWaitOnline)
     {
         if (!IsAvailableSwitchToEditorModeCommand() || !p.Info.Online) return false;
-        switchedToEditorMode = true;
+        p.Info.EditorMode = true;
         return true;
     }
 
@@ -215,6 +218,4 @@ internal class Printer : IPrinter, IDisposable
     bool isMulticolorMediaSupported;
 
     PrintSettings? printSettings;
-
-    bool switchedToEditorMode;
 }

@@ -111,14 +111,14 @@ namespace LibLbx
         }
 
         /// <summary>
-        /// Draws with each merged object showing its field of the record.
+        /// Draws with each merged object, in groups and table cells too, showing its field of the record.
         /// </summary>
         static byte[] Merge(lbxcore.ILbx document, ILbx lbx, DataRow? record, Func<byte[]> draw)
         {
             if (record == null) return draw();
             var styles = lbx.GetDatabaseMergeFieldStyles();
             var merged = new List<(lbxcore.IPtObj Obj, string Text)>();
-            foreach (var obj in document.Sheet.Objects)
+            foreach (var obj in document.AllObjects())
             {
                 var style = PtObj.Wrap(obj, document).GetDbMergeProperty().MergeFieldStyle;
                 var field = styles.FirstOrDefault(s => s.Name == style)?.FieldName ?? style;

@@ -200,7 +200,10 @@ namespace LibLbx
 
         public Rectangle GetObjectsRect(IPtObj[] objects) => lbxcore.ILbx.Union(Native(objects));
 
-        /// <summary>Adds num to the numbered digits in the text of each numbered object, keeping their width.</summary>
+        /// <summary>
+        /// Adds num to the numbered digits in the text of each numbered object, padded to the width
+        /// they were numbered with (kept with the digits written here), so going back gives them again.
+        /// </summary>
         public void IncreaseNumbering(int num)
         {
             foreach (var obj in lbx.AllObjects().Where(o => o.Props.ContainsKey("Numbering")))
@@ -208,9 +211,12 @@ namespace LibLbx
                 var digits = obj.Props["Numbering"].Trim('"');
                 int at = obj.Text.LastIndexOf(digits, StringComparison.Ordinal);
                 if (digits.Length == 0 || at < 0) continue;
-                var next = Math.Max(0, long.Parse(digits) + num).ToString().PadLeft(digits.Length, '0');
+                var kept = obj.Props.GetValueOrDefault("NumberingWidth", "").Split(':');
+                int width = kept.Length == 2 && kept[1] == digits ? int.Parse(kept[0]) : digits.Length;
+                var next = Math.Max(0, long.Parse(digits) + num).ToString().PadLeft(width, '0');
                 obj.Text = obj.Text.Substring(0, at) + next + obj.Text.Substring(at + digits.Length);
                 obj.Props["Numbering"] = $"\"{next}\"";
+                obj.Props["NumberingWidth"] = $"{width}:{next}";
             }
         }
 
@@ -377,10 +383,11 @@ namespace LibLbx
             set { Sheet.IsAuto = value; lbx.Modified = true; }
         }
 
+        /// <summary>The margins turn with the label: the feed margins are top and bottom in portrait, left and right in landscape.</summary>
         public bool IsPortrait
         {
             get => Sheet.IsPortrait;
-            set { Sheet.IsPortrait = value; lbx.Modified = true; }
+            set { if (Sheet.IsPortrait != value) Sheet.Margin = new[] { Sheet.Margin[1], Sheet.Margin[0], Sheet.Margin[3], Sheet.Margin[2] }; Sheet.IsPortrait = value; lbx.Modified = true; }
         }
 
         public byte MulticolorMediaId { get => lbx.MulticolorMediaId; set => lbx.MulticolorMediaId = value; }

@@ -35,7 +35,8 @@ namespace LibLbx
     }
 
     /// <summary>
-    /// A barcode whose data its protocol cannot encode stops the conversion.
+    /// A barcode whose data its protocol cannot encode stops the conversion. The database is recorded
+    /// by its file's name, the name a CSV is stored under.
     /// </summary>
     public ConvertResult ConvertLbxToPd3(ref string pd3FilePath, ILbx lbx, uint key, string generator, string author, string name, int lcid, uint countryCode, string databasePath)
     {
@@ -46,7 +47,7 @@ namespace LibLbx
       try
       {
         lbx.Save(temp);
-        return Convert(ref pd3FilePath, Pd3Type.Layout, key, name, databasePath, File.ReadAllBytes(temp));
+        return Convert(ref pd3FilePath, Pd3Type.Layout, key, name, Path.GetFileName(databasePath), File.ReadAllBytes(temp));
       }
       finally
       {
@@ -102,7 +103,7 @@ namespace LibLbx
 
     public Pd3Information[] GetPd3InformationList()
     {
-      return p.Contents.Select(c => new Pd3Information { Name = c.Name, Size = c.Size, LastUpdated = c.Updated, Type = Enum.Parse<Pd3Type>(c.Type), KeyNo = c.Key, DatabaseName = c.Database }).ToArray();
+      return p.Contents?.Select(c => new Pd3Information { Name = c.Name, Size = c.Size, LastUpdated = c.Updated, Type = Enum.Parse<Pd3Type>(c.Type), KeyNo = c.Key, DatabaseName = c.Database }).ToArray();
     }
 
     public bool DeletePd3Contents(Pd3Information[] contents)
