@@ -166,7 +166,7 @@ public class PtFrameObjectProperty : BindableBase, IDisposable
             x.FrameItemPreviews.Exists(a => a.Index == _frameProperty.FrameIndex));
 
         if (!_isChangingFrameProperty)
-            _selectedFrameRowIndex = FrameCategoryPreviewsCollection.IndexOf(categoryPreviews);
+            SelectedFrameRowIndex = FrameCategoryPreviewsCollection.IndexOf(categoryPreviews);
 
         var matchedItem =
             categoryPreviews?.FrameItemPreviews.FirstOrDefault(x => x.Index == _frameProperty.FrameIndex);

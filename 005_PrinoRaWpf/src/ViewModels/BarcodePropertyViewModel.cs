@@ -956,6 +956,8 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
                                 convertBack: x => x.ModelValue).AddTo(_disposables);
 
         SelectedStartStopCode.Subscribe(x => SetCharactersAndNumberOfDigitsValue(_barcodeProperty.Protocol)).AddTo(_disposables);
+        // The captions also follow the protocol, which the model raises for each barcode it loads.
+        _barcodeProperty.ObserveProperty(x => x.Protocol).Subscribe(SetCharactersAndNumberOfDigitsValue).AddTo(_disposables);
 
         QrCodeVersion = _barcodeProperty.ToReactivePropertyAsSynchronized(x => x.QrCodeVersion).AddTo(_disposables);
         QrCodeVersionMax = _barcodeProperty.ObserveProperty(x => x.QrCodeVersionMax).ToReadOnlyReactiveProperty().AddTo(_disposables);

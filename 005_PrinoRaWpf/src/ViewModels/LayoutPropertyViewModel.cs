@@ -134,6 +134,8 @@ namespace PrinoRa.Wpf.ViewModels
 
             // 印刷エリアに合わせるチェック
             IsFitToPrintAreaChecked = Reactive.Bindings.Extensions.INotifyPropertyChangedExtensions.ToReactivePropertyAsSynchronized(_ptObjectLayoutProperty.IsFitToPrintableAreaEnabled, x => x.Value, Reactive.Bindings.ReactivePropertyMode.DistinctUntilChanged).AddTo(_disposables);
+            // Align and Justify need fewer objects against the print area, so the tick asks again.
+            _ptObjectLayoutProperty.IsFitToPrintableAreaEnabled.Subscribe(_ => UpdateLayoutCommands()).AddTo(_disposables);
 
             // The limits are get-only on the model and are read by the position and size setters below.
             MaxPositionX = _ptObjectLayoutProperty.ObserveProperty(x => x.MaxPositionX).ToReactiveProperty().AddTo(_disposables);

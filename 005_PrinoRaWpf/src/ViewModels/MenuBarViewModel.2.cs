@@ -74,6 +74,8 @@ internal partial class MenuBarViewModel
         IsNumberingChecked = _numberingProperty.IsNumberingChecked;
         NumberingEnable = _numberingProperty.NumberingCheckEnable;
         IsFitToPrintAreaChecked = _ptObjectLayoutProperty.IsFitToPrintableAreaEnabled;
+        // Align and Justify read the tick, so they are asked again when it changes.
+        IsFitToPrintAreaChecked.Subscribe(_ => UpdateOptionsEnable()).AddTo(_disposables);
         RaisePropertyChanged(nameof(IsKumimoji));
         RaisePropertyChanged(nameof(IsKumimojiEnabled));
         RaisePropertyChanged(nameof(IsChangeFontStyleEnabled));

@@ -371,6 +371,8 @@ namespace PrinoRa.Wpf.ViewModels
                     if (result.Result == ButtonResult.OK)
                     {
                         UpdateDefinedFormatList();
+                        // The open in-store code dialog lists the new format too.
+                        _instoreCodeProperty?.UpdateFormatInfo();
                     }
                 });
             }, () => DefinedFormatList.Count < MaxInstoreCodeCount);

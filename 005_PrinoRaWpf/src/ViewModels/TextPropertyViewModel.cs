@@ -484,8 +484,10 @@ namespace PrinoRa.Wpf.ViewModels
                 name => FontNameList.IndexOf(name), index => index < 0 ? null : FontNameList[index]).AddTo(_disposables);
             SelectedFontStyleIndex = _fontProperty.ToReactivePropertyAsSynchronized(x => x.FontStyle,
                 style => FontStyleList.IndexOf(style), index => index < 0 ? null : FontStyleList[index]).AddTo(_disposables);
+            // Shown and read back as a float, as the menu's size items show sizes: 10.3 reads "10.3",
+            // and a box left as it was writes back the value it holds.
             SelectedFontSize = _fontProperty.ToPropertyWrapper(x => x.FontSize,
-                size => size?.ToString(), text => double.TryParse(text, out var size) ? size : null).AddTo(_disposables);
+                size => ((float?)size)?.ToString(), text => float.TryParse(text, out var size) ? size : null).AddTo(_disposables);
             IsChangeFontStyleEnabled = _fontProperty.ObserveProperty(x => x.IsChangeFontStyleEnabled).ToReadOnlyReactiveProperty().AddTo(_disposables);
             FontLargerCommand = IsChangeFontStyleEnabled.ToReactiveCommand().WithSubscribe(_fontProperty.LargerFontSize).AddTo(_disposables);
             FontSmallerCommand = IsChangeFontStyleEnabled.ToReactiveCommand().WithSubscribe(_fontProperty.SmallerFontSize).AddTo(_disposables);
