@@ -34,9 +34,9 @@ public class LibLbxTests : IDisposable
         var lbx = Label(out var text, out var barcode);
         Assert.Equal(("Brother PT-E560BT", 259, "12mm"), (lbx.CurrentModelName, lbx.MediaId, lbx.GetMediaName()));
         text.SetFontName("Courier New");
-        text.SetFontSize(20);
+        text.SetFontSize(200); // tenths of a point
         text.SetTextUnderLine(2); // the line kind: double
-        Assert.Equal(new Size(600, 240), text.Position.Size); // auto length follows text and font
+        Assert.Equal(new Size(600, 360), text.Position.Size); // auto length: the width follows text and font
         text.MoveTo(30, 20);
         var path = Path.Combine(_dir, "a.lbx");
         Assert.True(lbx.Save(path));
@@ -45,7 +45,7 @@ public class LibLbxTests : IDisposable
         var objs = loaded.GetPtObjects();
         Assert.Equal(lbx.ExportObjects(lbx.GetPtObjects()), loaded.ExportObjects(objs));
         var t = Assert.IsAssignableFrom<ITextObj>(objs[0]);
-        Assert.Equal(("Hello", "Courier New", 20, 2, text.Position), (t.Text, t.GetFontProperty().FontName, t.GetFontProperty().FontSize, t.GetFontProperty().Underline, t.Position));
+        Assert.Equal(("Hello", "Courier New", 200, 2, text.Position), (t.Text, t.GetFontProperty().FontName, t.GetFontProperty().FontSize, t.GetFontProperty().Underline, t.Position));
         Assert.Equal("4901234567894", ((IBarcodeObj)objs[1]).GetBarcodeProperty().Data);
         Assert.Same(objs[0], loaded.GetPtObjects()[0]);
     }
@@ -64,15 +64,17 @@ public class LibLbxTests : IDisposable
         Assert.False(text.IsNumbering);
     }
 
-    // As 004's EditTextObjectHandler edits: DeleteText(n, true) only asks, DeleteText(n) deletes,
-    // SetCurrentFont follows each key, and Enter arrives as "\r".
+    // As 004's EditTextObjectHandler edits a clicked-in text: DeleteText(n, true) only asks,
+    // DeleteText(n) deletes, ResizeBlock and SetCurrentFont follow each key, Enter arrives as "\r"
+    // and a pasted line break as "\r\n".
     [Fact]
     public void BackspaceDeleteAndLineBreakWhileTyping()
     {
         var lbx = Label(out var text, out _);
         lbx.DefaultFontSB = "Arial";
         text.SetFontName("Courier New");
-        bool Key(int n) { bool can = text.DeleteText(n, true); if (can) text.DeleteText(n); text.SetCurrentFont(); return can; }
+        text.SetTextControl(TextControl.TextWithFreePosition);
+        bool Key(int n) { bool can = text.DeleteText(n, true); if (can) text.DeleteText(n); text.ResizeBlock(true, true, 0); text.SetCurrentFont(); return can; }
         Assert.True(Key(-1));
         Assert.Equal("Hell", text.Text);
         (text.SelectionStart, text.SelectionEnd) = (1, 3);
@@ -81,10 +83,52 @@ public class LibLbxTests : IDisposable
         text.SetCaretPos(null, 0);
         Assert.False(Key(-1));
         int oneLine = text.Position.Height;
-        text.AddText("\r");
-        Assert.Equal(2 * oneLine, text.Position.Height);
+        text.AddText("\r\n");
+        text.ResizeBlock(true, true, 0);
+        Assert.Equal(("\rHl", 2 * oneLine), (text.Text, text.Position.Height));
         text.MoveCaret(null, InputKey.Up, false, false);
         Assert.Equal(0, text.GetCaretPos());
+    }
+
+    // A clicked-in text grows both ways, in the direction it runs; 004 passes tenths of a point.
+    [Fact]
+    public void TypedTextTakesItsSizeFromTenthsOfAPointAlongItsDirection()
+    {
+        var text = (ITextObj)LbxFactory.Create("Label Printer 100", 0).AddNewObject(ObjectType.Text);
+        text.SetTextControl(TextControl.TextWithFreePosition);
+        text.SetFontSize(240);
+        text.AddText("Hello");
+        text.ResizeBlock(true, true, 0);
+        Assert.Equal(new Size(720, 288), text.Position.Size);
+        text.IsVertical = true;
+        text.ResizeBlock(true, true, 0);
+        Assert.Equal(new Size(288, 720), text.Position.Size);
+        text.SetCaretPos(null, 0);
+        text.MoveCaret(null, InputKey.Down, false, false);
+        Assert.Equal(1, text.GetCaretPos());
+    }
+
+    // A dragged frame (TextWithFrame) and a fixed frame keep their box; long text keeps its width.
+    [Fact]
+    public void FixedFrameKeepsItsBoxWhileTypedInto()
+    {
+        var text = (ITextObj)LbxFactory.Create("Label Printer 100", 0).AddNewObject(ObjectType.Text, new Rectangle(100, 100, 1500, 300), false);
+        text.SetTextControl(TextControl.FixedFrame);
+        text.AddText("AB");
+        text.ResizeBlock(true, true, 0);
+        Assert.Equal(new Rectangle(100, 100, 1500, 300), text.Position);
+        text.SetTextControl(TextControl.AutoFixed);
+        text.ResizeBlock(true, true, 0);
+        Assert.Equal(new Rectangle(100, 100, 1500, 144), text.Position);
+    }
+
+    // Under "Click on text: Edit" 004 starts editing where the body of a text not yet edited hits as Nowhere.
+    [Fact]
+    public void ClickOnTextBodyHitsNowhereBeforeEditing()
+    {
+        var lbx = Label(out var text, out _);
+        var body = new Point(text.Position.X + text.Position.Width / 2, text.Position.Y + text.Position.Height / 2);
+        Assert.Equal(0, text.HitTest(body, null, lbx.HandleSize));
     }
 
     [Fact]

@@ -6,13 +6,14 @@ using System.Text.Json;
 namespace LibLbx
 {
     /// <summary>
-    /// Font of a text run. Underline and Strikeout hold the line kind: 0 none, 1 single, 2 double.
+    /// Font of a text run, its size in tenths of a point. Underline and Strikeout hold the line kind:
+    /// 0 none, 1 single, 2 double.
     /// </summary>
     public class FontProperty
     {
         public string FontName { get; set; }
         public string FontStyle { get; set; }
-        public int FontSize { get; set; } = 12;
+        public int FontSize { get; set; } = 120;
         public bool Bold { get; set; }
         public bool Italic { get; set; }
         public int Underline { get; set; }

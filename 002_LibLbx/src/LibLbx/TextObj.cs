@@ -21,7 +21,7 @@ namespace LibLbx
             get => text.Text;
             set
             {
-                text.Text = value ?? "";
+                text.Text = (value ?? "").Replace("\r\n", "\r");
                 text.Caret = text.SelStart = text.SelEnd = text.Text.Length;
                 FitText();
             }
@@ -91,11 +91,11 @@ namespace LibLbx
             set => text.Props["EditOnPrintOrder"] = value.ToString();
         }
 
-        /// <summary>While the text is edited, its body is no handle (0), so a press there sets the caret.</summary>
+        /// <summary>The text's body is no handle (0), so a press there sets the caret or starts editing.</summary>
         public override int HitTest(Point point, IPtCanvas canvas, Size handleSize)
         {
             int hit = base.HitTest(point, canvas, handleSize);
-            if (hit != (int)HandleNumber.Center || !text.Editing) return hit;
+            if (hit != (int)HandleNumber.Center) return hit;
             var body = Position;
             body.Inflate(-handleSize.Width / 2, -handleSize.Height / 2);
             return body.Contains(point) ? 0 : hit;
@@ -155,9 +155,11 @@ namespace LibLbx
         public int GetCaretPos(IPtCanvas canvas, Point point)
         {
             var lines = text.Text.Split('\r');
-            int lineHeight = Math.Max(1, Position.Height / lines.Length), charWidth = Math.Max(1, CharWidth);
-            int line = Math.Clamp((point.Y - Position.Y) / lineHeight, 0, lines.Length - 1);
-            int column = Math.Clamp((point.X - Position.X + charWidth / 2) / charWidth, 0, lines[line].Length);
+            var (along, across) = Flow;
+            var start = At(0, 0);
+            int x = point.X - start.X, y = point.Y - start.Y, charWidth = Math.Max(1, CharWidth);
+            int line = Math.Clamp((x * across.X + y * across.Y) / Math.Max(1, LineHeight), 0, lines.Length - 1);
+            int column = Math.Clamp((x * along.X + y * along.Y + charWidth / 2) / charWidth, 0, lines[line].Length);
             return lines.Take(line).Sum(l => l.Length + 1) + column;
         }
 
@@ -172,15 +174,17 @@ namespace LibLbx
             if (text.Caret == 0) lineStart = 0;
             int lineEnd = text.Text.IndexOf('\r', text.Caret) is int e && e >= 0 ? e : text.Text.Length;
             int column = text.Caret - lineStart;
+            // An arrow key steps along the text's own direction: a character along a line, a line across.
+            var (along, across) = Flow;
+            var arrow = key switch { InputKey.Left => new Point(-1, 0), InputKey.Right => new Point(1, 0), InputKey.Up => new Point(0, -1), InputKey.Down => new Point(0, 1), _ => Point.Empty };
+            int step = arrow.X * along.X + arrow.Y * along.Y, lineStep = arrow.X * across.X + arrow.Y * across.Y;
             int caret = key switch
             {
-                InputKey.Left => text.Caret - 1,
-                InputKey.Right => text.Caret + 1,
                 InputKey.Home => ctrl ? 0 : lineStart,
                 InputKey.End => ctrl ? text.Text.Length : lineEnd,
-                InputKey.Up => lineStart == 0 ? text.Caret : Math.Min(text.Text.LastIndexOf('\r', Math.Max(0, lineStart - 2)) + 1 + column, lineStart - 1),
-                InputKey.Down => lineEnd == text.Text.Length ? text.Caret : Math.Min(lineEnd + 1 + column, text.Text.IndexOf('\r', lineEnd + 1) is int n && n >= 0 ? n : text.Text.Length),
-                _ => text.Caret,
+                _ when lineStep < 0 => lineStart == 0 ? text.Caret : Math.Min(text.Text.LastIndexOf('\r', Math.Max(0, lineStart - 2)) + 1 + column, lineStart - 1),
+                _ when lineStep > 0 => lineEnd == text.Text.Length ? text.Caret : Math.Min(lineEnd + 1 + column, text.Text.IndexOf('\r', lineEnd + 1) is int n && n >= 0 ? n : text.Text.Length),
+                _ => text.Caret + step,
             };
             text.Caret = text.SelEnd = Math.Clamp(caret, 0, text.Text.Length);
             if (!shift) text.SelStart = text.Caret;
@@ -189,14 +193,14 @@ namespace LibLbx
         public void ShowCaret(IPtCanvas canvas)
         {
             var lines = text.Text.Substring(0, Math.Clamp(text.Caret, 0, text.Text.Length)).Split('\r');
-            int lineHeight = Math.Max(1, Position.Height / Math.Max(1, text.Text.Split('\r').Length));
+            int along = lines[^1].Length * CharWidth, across = (lines.Length - 1) * LineHeight;
             text.Editing = true;
-            PtCanvas.Native(canvas).Caret = new Rectangle(Position.X + lines[^1].Length * CharWidth, Position.Y + (lines.Length - 1) * lineHeight, 10, lineHeight);
+            PtCanvas.Native(canvas).Caret = Rectangle.Union(new Rectangle(At(along, across), Size.Empty), new Rectangle(At(along + 10, across + LineHeight), Size.Empty));
         }
 
         public void AddText(string input)
         {
-            text.Insert(input ?? "");
+            text.Insert((input ?? "").Replace("\r\n", "\r"));
             FitText();
         }
 
@@ -230,10 +234,17 @@ namespace LibLbx
             PtCanvas.Native(canvas).Frame(Position, unchecked((int)0xFF808080));
         }
 
+        /// <summary>
+        /// The box takes the text's size where its style lets it, as 005's TextEffectEnumUtil maps the
+        /// styles: free size both ways, auto length the width, long text the height; fixed frames keep it.
+        /// </summary>
         public void ResizeBlock(bool isWidth, bool isHeight, HandleNumber handle)
         {
             var need = TextSize;
             var r = Position;
+            var control = TextProp.Control;
+            isWidth &= control is TextControl.TextWithFreePosition or TextControl.AutoLen;
+            isHeight &= control is TextControl.TextWithFreePosition or TextControl.AutoFixed;
             ptobj.MoveTo(new Rectangle(r.X, r.Y, isWidth ? need.Width : r.Width, isHeight ? need.Height : r.Height));
             Modified();
         }
@@ -249,21 +260,44 @@ namespace LibLbx
         /// <summary>Text objects hold no inner objects in this engine.</summary>
         public IPtObj[] GetInnerObjects() => new IPtObj[0];
 
-        // A character is taken as 0.6 of the font size wide and a line as 1.2 high; LBX units are
-        // ten to the point.
-        int CharWidth => Font.FontSize * 6 + TextProp.CharSpaceInt;
+        // A character is taken as 0.6 of the font size wide and a line as 1.2 high; the font size is
+        // in tenths of a point and LBX units are ten to the point, so one font unit is one LBX unit.
+        int CharWidth => Font.FontSize * 6 / 10 + TextProp.CharSpaceInt;
+        int LineHeight => Font.FontSize * 12 / 10 + TextProp.LineSpaceInt;
+
+        /// <summary>
+        /// The directions of the characters along a line and of the lines across: vertical text runs
+        /// down with its lines from right to left, and each quarter of the angle turns both to the left.
+        /// </summary>
+        (Point Along, Point Across) Flow
+        {
+            get
+            {
+                var flow = TextProp.IsVertical ? (Along: new Point(0, 1), Across: new Point(-1, 0)) : (Along: new Point(1, 0), Across: new Point(0, 1));
+                for (int turn = ptobj.Angle / 90 % 4; turn > 0; turn--) flow = (new Point(flow.Along.Y, -flow.Along.X), new Point(flow.Across.Y, -flow.Across.X));
+                return flow;
+            }
+        }
+
+        /// <summary>The point so far along the first line and so far across the lines, from the corner where the text starts.</summary>
+        Point At(int along, int across)
+        {
+            var (a, c) = Flow;
+            var r = Position;
+            return new Point((a.X + c.X < 0 ? r.Right : r.Left) + along * a.X + across * c.X, (a.Y + c.Y < 0 ? r.Bottom : r.Top) + along * a.Y + across * c.Y);
+        }
 
         Size TextSize
         {
             get
             {
                 var lines = text.Text.Split('\r');
-                int size = Font.FontSize;
-                return new Size(Math.Max(size * 6, lines.Max(l => l.Length) * CharWidth), lines.Length * (size * 12 + TextProp.LineSpaceInt));
+                var size = new Size(Math.Max(Font.FontSize * 6 / 10, lines.Max(l => l.Length) * CharWidth), lines.Length * LineHeight);
+                return Flow.Along.X != 0 ? size : new Size(size.Height, size.Width);
             }
         }
 
-        /// <summary>With auto length the box takes the size of the text.</summary>
+        /// <summary>With auto length the box takes the length of the text.</summary>
         protected void FitText()
         {
             if (IsAutoLen) ResizeBlock(true, true, HandleNumber.BottomRight);
