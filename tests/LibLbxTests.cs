@@ -214,6 +214,19 @@ public class LibLbxTests : IDisposable
     }
 
     [Fact]
+    public void ReopenedLabelsMergeStylesMatchThoseBuiltFromItsDatabaseColumns()
+    {
+        // As 005 InitializeDatabase builds styles from the loaded columns and 004 compares them with
+        // the reopened label's (IsDatabaseSameAsCurrent); unequal, the label opens unconnected.
+        DatabaseMergeFieldStyle[] FromColumns() => new[] { "Name", "Price" }.Select(f => new DatabaseMergeFieldStyle { FieldName = f, Name = f }).ToArray();
+        var lbx = Label(out _, out _);
+        lbx.SetDatabaseMergeFieldStyles(FromColumns());
+        var path = Path.Combine(_dir, "db.lbx");
+        Assert.True(lbx.Save(path));
+        Assert.Equal(FromColumns(), LbxFactory.CreateFromPath(path).GetDatabaseMergeFieldStyles());
+    }
+
+    [Fact]
     public void CutPageRangePrintsItsPieceAndUsesUpTheRoll_NearClickRemovesCutline()
     {
         var lbx = Label(out _, out _, "Label Printer 200");

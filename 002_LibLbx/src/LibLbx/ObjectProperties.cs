@@ -274,7 +274,7 @@ namespace LibLbx
         public bool IsJoinedField { get; set; }
     }
 
-    public class DatabaseMergeFieldStyle
+    public record DatabaseMergeFieldStyle
     {
         public string Name { get; set; }
         public string FieldName { get; set; }
