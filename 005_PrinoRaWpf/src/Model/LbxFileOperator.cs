@@ -220,6 +220,8 @@ public class LbxFileOperator : IDisposable
         var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".lbxs");
         this._saveLbxsFileAgent.SaveLbxsFile(path, isExporting: false, isDBSave: false);
         File.Delete(path);
+        // The save left the database in the work folder, where the label now finds it by its name.
+        _lbx.DatabaseFileName = Path.GetFileName(_lbx.DatabaseFileName);
         IsLbxs = true;
     }
 

@@ -37,8 +37,9 @@ public class SaveLbxsFileAgent
     }
 
     /// <summary>
-    /// Writes the bundle to <paramref name="filePath"/>. With <paramref name="isDBSave"/> the connected
-    /// sheet goes in as CSV. When exporting, the label, CSV and config.json stay in the work folder for
+    /// Writes the bundle to <paramref name="filePath"/> with the connected sheet as CSV: named after
+    /// the bundle with <paramref name="isDBSave"/>, otherwise after the label's database and kept in
+    /// the work folder. When exporting, the label, CSV and config.json stay in the work folder for
     /// the caller to read; otherwise they are removed once packed.
     /// </summary>
     public bool SaveLbxsFile(string filePath, bool isExporting, bool isDBSave)
@@ -54,10 +55,10 @@ public class SaveLbxsFileAgent
         var (dbFileName, dbTableName) = (_lbx.DatabaseFileName, _lbx.DatabaseTableName);
         try
         {
-            if (isDBSave && _tableSourceLoader.IsConnected
+            if (_tableSourceLoader.IsConnected
                 && _tableSourceLoader.GetDataSource(_tableSourceLoader.CurrentSheetName) is { } table)
             {
-                config.CurrentCsv = name + ".csv";
+                config.CurrentCsv = isDBSave ? name + ".csv" : Path.ChangeExtension(Path.GetFileName(_tableSourceLoader.FilePath), ".csv");
                 csvPath = Path.Combine(_workDirPath, config.CurrentCsv);
                 // A reopened bundle's own CSV is already this file, held open by the loader.
                 if (csvPath != _tableSourceLoader.FilePath)
@@ -84,7 +85,7 @@ public class SaveLbxsFileAgent
         {
             if (!isExporting)
             {
-                foreach (var path in new[] { lbxPath, csvPath, configPath }.Where(path => File.Exists(path) && path != _tableSourceLoader.FilePath))
+                foreach (var path in new[] { lbxPath, isDBSave ? csvPath : "", configPath }.Where(path => File.Exists(path) && path != _tableSourceLoader.FilePath))
                 {
                     File.Delete(path);
                 }

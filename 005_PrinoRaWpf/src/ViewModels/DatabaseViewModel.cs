@@ -204,6 +204,8 @@ namespace PrinoRa.Wpf.ViewModels
                     {
                         // DB接続時にundopoint入るのでsave
                         _lbxFileOperator.SaveTempLbxsFile();
+                        // The database is now in the work folder, so Edit is asked again.
+                        RaiseDatabaseCommandsCanExecuteChanged();
                     });
             }, () => _lbxFileOperator?.IsNewDatabaseEnabled == true);
             EditDatabaseCommand = new DelegateCommand(() =>
