@@ -62,7 +62,7 @@ public class PtDatabase
                 for (var i = 0; i < reader.FieldCount; i++)
                 {
                     var header = hdr ? Convert.ToString(reader.GetValue(i)) : null;
-                    table.Columns.Add(string.IsNullOrEmpty(header) || table.Columns.Contains(header) ? $"F{i + 1}" : header);
+                    table.Columns.Add(string.IsNullOrEmpty(header) || table.Columns.Contains(header) ? $"F{i + 1}" : header, typeof(object));
                 }
                 first = false;
                 if (hdr)
@@ -73,10 +73,30 @@ public class PtDatabase
             var row = table.NewRow();
             for (var i = 0; i < Math.Min(reader.FieldCount, table.Columns.Count); i++)
             {
-                row[i] = Convert.ToString(reader.GetValue(i)) ?? "";
+                row[i] = reader.GetValue(i);
             }
             table.Rows.Add(row);
         }
-        return table;
+        return Typed(table);
+    }
+
+    /// <summary>
+    /// Cells keep the values the reader gives (double, DateTime, bool, string; an empty cell is
+    /// DBNull), and a column whose cells share one type takes that type, as OLE DB types a
+    /// worksheet's columns; a column of mixed cells stays object.
+    /// </summary>
+    private static DataTable Typed(DataTable table)
+    {
+        var typed = table.Clone();
+        foreach (DataColumn column in typed.Columns)
+        {
+            var types = table.Rows.Cast<DataRow>().Select(r => r[column.Ordinal]).Where(v => v != DBNull.Value).Select(v => v.GetType()).Distinct().ToList();
+            column.DataType = types.Count == 1 ? types[0] : typeof(object);
+        }
+        foreach (DataRow row in table.Rows)
+        {
+            typed.ImportRow(row);
+        }
+        return typed;
     }
 }
