@@ -253,11 +253,20 @@ public class LibLbxTests : IDisposable
         var table = new DataTable();
         table.Columns.Add("Name");
         foreach (var name in new[] { "A", "BBBB", "CCCCCCC" }) table.Rows.Add(name);
-        var done = Printing.Print(lbx, new LbxPrintSettings(), new DatabasePrintSettings(DatabasePrintMode.Select, 0, 0, 0, 1, table, [1, 0, 2]), n => true);
-        var pages = Directory.GetFiles(Path.Combine(_dir, "out"), $"job-{done.JobId}-page*.png").Order().Select(File.ReadAllBytes).ToArray();
+        byte[][] Pages(DatabasePrintSettings settings) => Directory.GetFiles(Path.Combine(_dir, "out"), $"job-{Printing.Print(lbx, new LbxPrintSettings(), settings, n => true).JobId}-page*.png").Order().Select(File.ReadAllBytes).ToArray();
+        var pages = Pages(new DatabasePrintSettings(DatabasePrintMode.Select, 0, 0, 0, 1, table, [1, 0, 2]));
         Assert.Equal(3, pages.Length);
         Assert.Equal(pages[1], pages[2]);
         Assert.NotEqual(pages[0], pages[1]);
+
+        // An Excel date merges in the chosen date format (3: yyyy-MM-dd), as the canvas shows it.
+        ((ITextObj)lbx.AddNewObject(ObjectType.Text, new Rectangle(0, 500, 340, 20), false)).SetDbMergeProperty(new DbMergeProperty { MergeFieldStyle = "Name" });
+        var dates = new DataTable();
+        dates.Columns.Add("Name", typeof(object));
+        dates.Rows.Add(new DateTime(2023, 3, 15));
+        dates.Rows.Add("2023-03-15");
+        pages = Pages(new DatabasePrintSettings(DatabasePrintMode.All, 0, 0, 0, 1, dates, null, 3, 0, true));
+        Assert.Equal(pages[0], pages[1]);
     }
 
     [Fact]

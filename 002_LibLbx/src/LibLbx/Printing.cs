@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime;
@@ -60,7 +61,7 @@ namespace LibLbx
                             document.CurrentSheet = sheet;
                             foreach (var rect in CutPages(lbx, settings))
                             {
-                                var page = Merge(document, lbx, record, () => document.Rasterize(rect, -1).ToPng());
+                                var page = Merge(document, lbx, record, databaseSettings, () => document.Rasterize(rect, -1).ToPng());
                                 pages.AddRange(Enumerable.Repeat(page, copies));
                                 lengths.AddRange(Enumerable.Repeat(document.Sheet.IsPortrait ? rect.Height : rect.Width, copies));
                             }
@@ -113,7 +114,7 @@ namespace LibLbx
         /// <summary>
         /// Draws with each merged object, in groups and table cells too, showing its field of the record.
         /// </summary>
-        static byte[] Merge(lbxcore.ILbx document, ILbx lbx, DataRow? record, Func<byte[]> draw)
+        static byte[] Merge(lbxcore.ILbx document, ILbx lbx, DataRow? record, DatabasePrintSettings? settings, Func<byte[]> draw)
         {
             if (record == null) return draw();
             var styles = lbx.GetDatabaseMergeFieldStyles();
@@ -124,7 +125,7 @@ namespace LibLbx
                 var field = styles.FirstOrDefault(s => s.Name == style)?.FieldName ?? style;
                 if (style == "" || !record.Table.Columns.Contains(field)) continue;
                 merged.Add((obj, obj.Text));
-                obj.Text = record[field]?.ToString() ?? "";
+                obj.Text = Format(record[field], settings!);
             }
             try
             {
@@ -134,6 +135,27 @@ namespace LibLbx
             {
                 foreach (var (obj, text) in merged) obj.Text = text;
             }
+        }
+
+        /// <summary>
+        /// A field as the canvas shows it: a date and time in the chosen formats (a time alone where
+        /// the day is empty, the date alone at midnight), a number with thousands separators where chosen.
+        /// </summary>
+        static string Format(object value, DatabasePrintSettings settings)
+        {
+            if (value is DateTime dateTime)
+            {
+                double day = dateTime.ToOADate();
+                string time = settings.TimeFormat < 0 ? dateTime.ToString(settings.TimeFormatString) : liblbx.DateTimeFormats.Format(false, settings.TimeFormat, dateTime);
+                string date = settings.DateFormat < 0 ? dateTime.ToString(settings.DateFormatString) : liblbx.DateTimeFormats.Format(true, settings.DateFormat, dateTime);
+                return (long)day <= 0 || (long)day == 2 ? time : day > (long)day ? date + " " + time : date;
+            }
+            if (value is double number && settings.UseThousandsSeparatorsInNumbers)
+            {
+                var digits = number.ToString(CultureInfo.InvariantCulture).Split('.');
+                return number.ToString("N" + (digits.Length > 1 ? digits[1].Length : 0));
+            }
+            return value.ToString() ?? "";
         }
     }
 }
