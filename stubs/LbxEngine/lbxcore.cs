@@ -606,6 +606,37 @@ namespace lbxcore
     /// <summary>A cable label: a table of one or more cells with the cable's settings.</summary>
     public class ICableObj : ITableObj { }
 
+    /// <summary>A rectangle, ellipse or rounded rectangle (Shape 1), whose corner radius runs across and down.</summary>
+    public class IRectObj : IPtObj
+    {
+        public int Shape;
+        public Size Radius;
+
+        /// <summary>The corner radius as drawn: at most half the box.</summary>
+        [JsonIgnore] public Size Corner => new Size(Math.Min(Radius.Width, Math.Abs(Position.Width) / 2), Math.Min(Radius.Height, Math.Abs(Position.Height) / 2));
+
+        /// <summary>A rounded rectangle is drawn row by row; in the corners each row's ends are set in along a quarter ellipse.</summary>
+        public override void Draw(IPtCanvas canvas)
+        {
+            var c = Corner;
+            if (Shape != 1 || c.Width == 0 || c.Height == 0) { base.Draw(canvas); return; }
+            var p = Position;
+            var r = Rectangle.FromLTRB(Math.Min(p.Left, p.Right), Math.Min(p.Top, p.Bottom), Math.Max(p.Left, p.Right), Math.Max(p.Top, p.Bottom));
+            int last = c.Width;
+            for (int y = r.Top; y < r.Bottom; y++)
+            {
+                int d = Math.Max(Math.Max(r.Top + c.Height - y, y + 1 - r.Bottom + c.Height), 0);
+                int i = c.Width - (int)(c.Width * Math.Sqrt(1 - Math.Pow(d / (double)c.Height, 2))), a = Math.Min(i, last), w = Math.Abs(i - last) + 1;
+                if (BackColor != 0) canvas.Fill(new Rectangle(r.Left + i, y, r.Width - 2 * i, 1), BackColor);
+                canvas.Fill(new Rectangle(r.Left + a, y, w, 1), PenColor);
+                canvas.Fill(new Rectangle(r.Right - a - w, y, w, 1), PenColor);
+                last = i;
+            }
+            canvas.Fill(new Rectangle(r.Left + c.Width, r.Top, r.Width - 2 * c.Width, 1), PenColor);
+            canvas.Fill(new Rectangle(r.Left + c.Width, r.Bottom - 1, r.Width - 2 * c.Width, 1), PenColor);
+        }
+    }
+
     // Wrapper-facing names for the kinds that need no state of their own.
     public class IArrangeObj : ITextObj { }
     public class IBitmapObj : IPtObj { }
@@ -614,7 +645,6 @@ namespace lbxcore
     public class IClipartObj : IPtObj { }
     public class IDateTimeObj : IPtObj { }
     public class IFrameObj : IPtObj { }
-    public class IRectObj : IPtObj { public int Shape; }
     public class ISymbolObj : IPtObj { }
     public class IPictObj : IPtObj { }
     public class IMontageObj : IPtObj { }

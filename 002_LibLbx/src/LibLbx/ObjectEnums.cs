@@ -74,7 +74,8 @@ namespace LibLbx
     {
         Square,
         Round,
-        RoundRectangle,
+        // 004 names the rounded rectangle both ways; one shape takes one value.
+        RoundRectangle = Round,
         Ellipse,
     }
 

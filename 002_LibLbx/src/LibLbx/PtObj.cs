@@ -113,8 +113,8 @@ namespace LibLbx
             Modified();
         }
 
-        /// <summary>Callers pass the rounded-corner handle here; the engine keeps no corner radius, so the box stays.</summary>
-        public void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point)
+        /// <summary>Callers pass the rounded-corner handle here; only a rounded rectangle takes it (RectObj), other boxes stay.</summary>
+        public virtual void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point)
         {
             if (handle != HandleNumber.CenterPointForRoundedCorners) MoveHandleTo(canvas, handle, point, SelectMode.Select, false);
         }
@@ -181,7 +181,7 @@ namespace LibLbx
         public void DrawHandle(IPtCanvas canvas, SelectMode mode)
         {
             var c = PtCanvas.Native(canvas);
-            for (int h = 1; h <= 8; h++)
+            for (int h = 1; h <= (this is IRectObj { Shape: RectShape.Round } ? 9 : 8); h++)
             {
                 var p = GetHandle((HandleNumber)h);
                 c.Frame(new Rectangle(p.X - 20, p.Y - 20, 40, 40), unchecked((int)0xFF0078D7));
