@@ -46,16 +46,17 @@ namespace LibLbx
             return base.HitTest(point, canvas, handleSize);
         }
 
+        /// <summary>A line's ends are its StartPoint and EndPoint (TopLeft and Top); other shapes answer their box.</summary>
         public override Point GetHandle(HandleNumber handle)
         {
-            if (handle == HandleNumber.StartPoint && poly.Points.Count > 0) return poly.Points[0];
-            if (handle == HandleNumber.EndPoint && poly.Points.Count > 0) return poly.Points[^1];
+            if (Shape == PolyShape.Line && handle == HandleNumber.StartPoint && poly.Points.Count > 0) return poly.Points[0];
+            if (Shape == PolyShape.Line && handle == HandleNumber.EndPoint && poly.Points.Count > 0) return poly.Points[^1];
             return base.GetHandle(handle);
         }
 
         public override void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point, SelectMode mode, bool isCtrlDown)
         {
-            if ((handle == HandleNumber.StartPoint || handle == HandleNumber.EndPoint) && poly.Points.Count > 0)
+            if (Shape == PolyShape.Line && (handle == HandleNumber.StartPoint || handle == HandleNumber.EndPoint) && poly.Points.Count > 0)
             {
                 poly.Points[handle == HandleNumber.StartPoint ? 0 : poly.Points.Count - 1] = point;
                 poly.Position = Rectangle.FromLTRB(poly.Points.Min(p => p.X), poly.Points.Min(p => p.Y), poly.Points.Max(p => p.X), poly.Points.Max(p => p.Y));

@@ -29,11 +29,12 @@ namespace LibLbx
         BaseMax = 8,
         Center = 9,
         CenterPointForRoundedCorners = 9,
-        // The two ends of a line, and the first border and first cell handle of a table: border
-        // handles count up from FirstHandleOfTable (vertical borders first), cell handles from
+        // The two ends of a line share the values of TopLeft and Top, where 004's line resize
+        // reads them; then the first border and first cell handle of a table: border handles
+        // count up from FirstHandleOfTable (vertical borders first), cell handles from
         // FirstHandleOfTableCell.
-        StartPoint = 10,
-        EndPoint = 11,
+        StartPoint = TopLeft,
+        EndPoint = Top,
         FirstHandleOfTable = 100,
         FirstHandleOfTableCell = 1000,
     }
