@@ -637,9 +637,51 @@ namespace lbxcore
         }
     }
 
+    /// <summary>A picture; taking one, its box keeps its width and takes the picture's proportions.</summary>
+    public class IBitmapObj : IPtObj
+    {
+        public void Import(byte[] picture)
+        {
+            var size = PictureSize(picture);
+            if (size.Width > 0 && size.Height > 0) Position.Height = (int)((long)Position.Width * size.Height / size.Width);
+        }
+
+        /// <summary>The size in a PNG, GIF, BMP, ICO, JPEG, TIFF, EMF or placeable WMF header; empty for anything else.</summary>
+        static Size PictureSize(byte[] d)
+        {
+            bool le = d.Length > 0 && d[0] != 'M';
+            int U16(int at) => le ? d[at] | d[at + 1] << 8 : d[at] << 8 | d[at + 1];
+            int I32(int at) => le ? U16(at) | U16(at + 2) << 16 : U16(at) << 16 | U16(at + 2);
+            try
+            {
+                if (d[0] == 0x89 && d[1] == 'P') { le = false; return new Size(I32(16), I32(20)); }
+                if (d[0] == 'G' && d[1] == 'I' && d[2] == 'F') return new Size(U16(6), U16(8));
+                if (d[0] == 'B' && d[1] == 'M') return new Size(I32(18), Math.Abs(I32(22)));
+                if (I32(0) == 0x10000) return new Size(d[6] == 0 ? 256 : d[6], d[7] == 0 ? 256 : d[7]);
+                if (I32(0) == 1 && I32(40) == 0x464D4520) return new Size(I32(32) - I32(24), I32(36) - I32(28));
+                if (I32(0) == unchecked((int)0x9AC6CDD7)) return new Size((short)U16(10) - (short)U16(6), (short)U16(12) - (short)U16(8));
+                if ((d[0] == 'I' && d[1] == 'I' || d[0] == 'M' && d[1] == 'M') && U16(2) == 42)
+                {
+                    int ifd = I32(4), w = 0, h = 0;
+                    for (int e = ifd + 2; e < ifd + 2 + 12 * U16(ifd); e += 12)
+                    {
+                        int value = U16(e + 2) == 3 ? U16(e + 8) : I32(e + 8);
+                        if (U16(e) == 256) w = value;
+                        if (U16(e) == 257) h = value;
+                    }
+                    return new Size(w, h);
+                }
+                le = false;
+                for (int at = 2; d[0] == 0xFF && d[1] == 0xD8 && d[at] == 0xFF; at += 2 + U16(at + 2))
+                    if (d[at + 1] >= 0xC0 && d[at + 1] <= 0xCF && d[at + 1] != 0xC4 && d[at + 1] != 0xC8 && d[at + 1] != 0xCC) return new Size(U16(at + 7), U16(at + 5));
+            }
+            catch (IndexOutOfRangeException) { }
+            return Size.Empty;
+        }
+    }
+
     // Wrapper-facing names for the kinds that need no state of their own.
     public class IArrangeObj : ITextObj { }
-    public class IBitmapObj : IPtObj { }
     public class IBkgrObj : IPtObj { }
     public class ICalendarObj : IPtObj { }
     public class IClipartObj : IPtObj { }

@@ -22,7 +22,7 @@ namespace LibLbx
       bitmap = bitmapObj;
     }
 
-    /// <summary>Takes the image from the data, or else from the file; false if neither can be read.</summary>
+    /// <summary>Takes the image from the data, or else from the file, with its proportions; false if neither can be read.</summary>
     public bool Import(string fileName, MemoryStream data)
     {
       if (data == null && !File.Exists(fileName)) return false;
@@ -30,6 +30,7 @@ namespace LibLbx
       properties.ImageName = Path.GetFileName(fileName);
       properties.ImageData = data != null ? new MemoryStream(data.ToArray()) : new MemoryStream(File.ReadAllBytes(fileName));
       SetBitmapProperty(properties);
+      bitmap.Import(properties.ImageData.ToArray());
       return true;
     }
 
