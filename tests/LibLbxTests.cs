@@ -145,6 +145,35 @@ public class LibLbxTests : IDisposable
         Assert.All(Enumerable.Range(1, 3), x => Assert.Equal(new Point(x, 2), table.GetCell(new Point(x, cell.Address.Y - 1)).Address));
     }
 
+    // As PtTableObjectProperty merges a column's rows 1-2 of a 3×3 table and then inserts or deletes
+    // the row of a cell in row 2.
+    private static ITableObj MergedTable()
+    {
+        var table = (ITableObj)LbxFactory.Create("Label Printer 100", 0).AddNewObject(ObjectType.Table, new Rectangle(100, 100, 900, 300), false);
+        table.SetTableProperty(new TableProperty { Size = new Size(3, 3), CanKeepSize = true });
+        table.CmbOn(new Rectangle(1, 1, 1, 2));
+        table.GetCell(new Point(1, 3)).GetTextObject(true).Text = "C";
+        return table;
+    }
+
+    [Fact]
+    public void MergedCellTakesInARowInsertedInsideIt()
+    {
+        var table = MergedTable();
+        table.InsertRow(table.AdrToHandle(new Point(2, 2)), new Rectangle(1, 2, 1, 1));
+        Assert.Equal((new Point(1, 1), new Size(1, 3)), (table.GetCell(new Point(1, 3)).Address, table.GetCell(new Point(1, 3)).Span));
+        Assert.Equal("C", table.GetCell(new Point(1, 4)).GetTextObject(false).Text);
+    }
+
+    [Fact]
+    public void MergedCellLosesADeletedRowAndTheRowUnderItStaysReachable()
+    {
+        var table = MergedTable();
+        table.DeleteRow(new Rectangle(1, 2, 1, 1));
+        Assert.Equal(new Size(1, 1), table.GetCell(new Point(1, 1)).Span);
+        Assert.Equal((new Point(1, 2), "C"), (table.GetCell(new Point(1, 2)).Address, table.GetCell(new Point(1, 2)).GetTextObject(false).Text));
+    }
+
     [Fact]
     public void PreviewIsPngOfSheetSize()
     {

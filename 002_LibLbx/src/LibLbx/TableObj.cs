@@ -94,7 +94,10 @@ namespace LibLbx
             return cell == null ? hit : (int)HandleNumber.FirstHandleOfTableCell + AdrToHandle(cell.Address);
         }
 
-        /// <summary>A border handle moves that border: the column or row before it takes the new size.</summary>
+        /// <summary>
+        /// A border handle moves that border: the column or row before it takes the new size; the
+        /// left and top edges move the table's edge, the first column or row taking the new size.
+        /// </summary>
         public override void MoveHandleTo(IPtCanvas canvas, HandleNumber handle, Point point, SelectMode mode, bool isCtrlDown)
         {
             int border = handle - HandleNumber.FirstHandleOfTable;
@@ -106,7 +109,13 @@ namespace LibLbx
             if (border > table.Columns)
             {
                 int row = border - table.Columns - 2;
-                if (row < 0) return;
+                if (row < 0)
+                {
+                    int height = Math.Max(1, Position.Top + table.Heights[0] - point.Y);
+                    table.Position.Y += table.Heights[0] - height;
+                    SetCellHeight(Rectangle.FromLTRB(1, 1, table.Columns + 1, 2), height);
+                    return;
+                }
                 int top = Position.Top + table.Heights.Take(row).Sum();
                 SetCellHeight(Rectangle.FromLTRB(1, row + 1, table.Columns + 1, row + 2), Math.Max(1, point.Y - top));
             }
@@ -114,6 +123,12 @@ namespace LibLbx
             {
                 int left = Position.Left + table.Widths.Take(border - 1).Sum();
                 SetCellWidth(Rectangle.FromLTRB(border, 1, border + 1, table.Rows + 1), Math.Max(1, point.X - left));
+            }
+            else
+            {
+                int width = Math.Max(1, Position.Left + table.Widths[0] - point.X);
+                table.Position.X += table.Widths[0] - width;
+                SetCellWidth(Rectangle.FromLTRB(1, 1, 2, table.Rows + 1), width);
             }
         }
 
@@ -131,9 +146,10 @@ namespace LibLbx
             Modified();
         }
 
-        /// <summary>Inserts the range's rows before its top row; index is the caller's cell handle.</summary>
+        /// <summary>Inserts the range's rows before its top row, inside the merged cells that cross it; index is the caller's cell handle.</summary>
         public void InsertRow(int index, Rectangle range)
         {
+            foreach (var c in table.Cells.Where(c => c.Address.Y < range.Top && c.Address.Y + c.Span.Height > range.Top)) c.Span.Height += range.Height;
             foreach (var c in table.Cells.Where(c => c.Address.Y >= range.Top)) c.Address.Y += range.Height;
             table.Heights.InsertRange(range.Top - 1, Enumerable.Repeat(table.Heights[range.Top - 1], range.Height));
             table.Rows += range.Height;
@@ -143,6 +159,7 @@ namespace LibLbx
 
         public void InsertClm(int index, Rectangle range)
         {
+            foreach (var c in table.Cells.Where(c => c.Address.X < range.Left && c.Address.X + c.Span.Width > range.Left)) c.Span.Width += range.Width;
             foreach (var c in table.Cells.Where(c => c.Address.X >= range.Left)) c.Address.X += range.Width;
             table.Widths.InsertRange(range.Left - 1, Enumerable.Repeat(table.Widths[range.Left - 1], range.Width));
             table.Columns += range.Width;
@@ -150,10 +167,16 @@ namespace LibLbx
             Modified();
         }
 
+        /// <summary>Deletes the range's rows; a merged cell that reaches past them loses only those rows.</summary>
         public void DeleteRow(Rectangle range)
         {
             if (range.Height >= table.Rows) return;
-            table.Cells.RemoveAll(c => c.Address.Y >= range.Top && c.Address.Y < range.Bottom);
+            table.Cells.RemoveAll(c => c.Address.Y >= range.Top && c.Address.Y + c.Span.Height <= range.Bottom);
+            foreach (var c in table.Cells.Where(c => c.Address.Y < range.Bottom && c.Address.Y + c.Span.Height > range.Top))
+            {
+                c.Span.Height -= Math.Min(range.Bottom, c.Address.Y + c.Span.Height) - Math.Max(range.Top, c.Address.Y);
+                c.Address.Y = Math.Min(c.Address.Y, range.Top);
+            }
             foreach (var c in table.Cells.Where(c => c.Address.Y >= range.Bottom)) c.Address.Y -= range.Height;
             table.Heights.RemoveRange(range.Top - 1, range.Height);
             table.Rows -= range.Height;
@@ -164,7 +187,12 @@ namespace LibLbx
         public void DeleteClm(Rectangle range)
         {
             if (range.Width >= table.Columns) return;
-            table.Cells.RemoveAll(c => c.Address.X >= range.Left && c.Address.X < range.Right);
+            table.Cells.RemoveAll(c => c.Address.X >= range.Left && c.Address.X + c.Span.Width <= range.Right);
+            foreach (var c in table.Cells.Where(c => c.Address.X < range.Right && c.Address.X + c.Span.Width > range.Left))
+            {
+                c.Span.Width -= Math.Min(range.Right, c.Address.X + c.Span.Width) - Math.Max(range.Left, c.Address.X);
+                c.Address.X = Math.Min(c.Address.X, range.Left);
+            }
             foreach (var c in table.Cells.Where(c => c.Address.X >= range.Right)) c.Address.X -= range.Width;
             table.Widths.RemoveRange(range.Left - 1, range.Width);
             table.Columns -= range.Width;
