@@ -186,6 +186,10 @@ public class LibLbxTests : IDisposable
         table.InsertRow(table.AdrToHandle(cell.Address), new Rectangle(1, cell.Address.Y, 1, cell.Span.Height));
         Assert.Equal((new Size(3, 4), new Point(2, 3), 400), (table.Size, cell.Address, table.Position.Height));
         Assert.All(Enumerable.Range(1, 3), x => Assert.Equal(new Point(x, 2), table.GetCell(new Point(x, cell.Address.Y - 1)).Address));
+        // As 004's EmptyTableCellCaret reads the handle of a cell's text: 0 is no cell, the first cell is a cell.
+        var first = table.GetCell(new Point(1, 1));
+        int handle = table.GetCellHandleHasObj(first.GetTextObject(true));
+        Assert.Equal((new Rectangle(100, 100, 300, 100), 0), (table.GetCellRect(handle, CellSide.Outside), table.GetCellHandleHasObj(table)));
     }
 
     // As PtTableObjectProperty merges a column's rows 1-2 of a 3×3 table and then inserts or deletes

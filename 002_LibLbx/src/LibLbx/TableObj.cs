@@ -32,16 +32,16 @@ namespace LibLbx
         public ITableCell GetCellAt(Point point) => Wrap(table.CellAtPoint(point));
         public ITableCell GetCellAt(Point point, CellSide side) => GetCellAt(point);
 
-        /// <summary>A cell's handle is its number counted row by row from 0; addresses count from 1.</summary>
-        public Rectangle GetCellRect(int handle) => table.CellRect(table.CellAt(new Point(handle % table.Columns + 1, handle / table.Columns + 1)));
+        /// <summary>A cell's handle is its number counted row by row from 1, 0 being no cell (as 004's EmptyTableCellCaret reads it); addresses count from 1.</summary>
+        public Rectangle GetCellRect(int handle) => table.CellRect(table.CellAt(new Point((handle - 1) % table.Columns + 1, (handle - 1) / table.Columns + 1)));
         public Rectangle GetCellRect(int handle, CellSide side) => GetCellRect(handle);
         public Size GetCellSize(ITableCell cell) => table.CellRect(Native(cell)).Size;
-        public int AdrToHandle(Point adr) => (adr.Y - 1) * table.Columns + adr.X - 1;
+        public int AdrToHandle(Point adr) => (adr.Y - 1) * table.Columns + adr.X;
 
         public int GetCellHandleHasObj(IPtObj obj)
         {
             var cell = table.Cells.FirstOrDefault(c => c.Object != null && c.Object == PtObj.Native(obj));
-            return cell == null ? -1 : AdrToHandle(cell.Address);
+            return cell == null ? 0 : AdrToHandle(cell.Address);
         }
 
         public TableProperty GetTableProperty()
