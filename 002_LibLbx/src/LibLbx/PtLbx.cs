@@ -202,7 +202,7 @@ namespace LibLbx
 
         /// <summary>
         /// Adds num to the numbered digits in the text of each numbered object, padded to the width
-        /// they were numbered with (kept with the digits written here), so going back gives them again.
+        /// they were numbered with, so going back gives them again.
         /// </summary>
         public void IncreaseNumbering(int num)
         {
@@ -211,12 +211,10 @@ namespace LibLbx
                 var digits = obj.Props["Numbering"].Trim('"');
                 int at = obj.Text.LastIndexOf(digits, StringComparison.Ordinal);
                 if (digits.Length == 0 || at < 0) continue;
-                var kept = obj.Props.GetValueOrDefault("NumberingWidth", "").Split(':');
-                int width = kept.Length == 2 && kept[1] == digits ? int.Parse(kept[0]) : digits.Length;
+                int width = obj.Props.TryGetValue("NumberingWidth", out var kept) ? int.Parse(kept) : digits.Length;
                 var next = Math.Max(0, long.Parse(digits) + num).ToString().PadLeft(width, '0');
                 obj.Text = obj.Text.Substring(0, at) + next + obj.Text.Substring(at + digits.Length);
                 obj.Props["Numbering"] = $"\"{next}\"";
-                obj.Props["NumberingWidth"] = $"{width}:{next}";
             }
         }
 

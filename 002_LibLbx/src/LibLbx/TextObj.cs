@@ -67,14 +67,14 @@ namespace LibLbx
             set => text.Unsettled = value;
         }
         public bool CanNumbering => SelectedText.Length > 0 && SelectedText.All(char.IsAsciiDigit);
-        /// <summary>Setting true numbers the selected text; false takes numbering off the object.</summary>
+        /// <summary>Setting true numbers the selected text, keeping its width; false takes numbering off the object.</summary>
         public bool IsNumberingWithinSelection
         {
             get => text.Props.TryGetValue("Numbering", out var n) && SelectedText.Contains(n.Trim('"'));
             set
             {
-                if (value) text.Set("Numbering", SelectedText);
-                else text.Props.Remove("Numbering");
+                if (value) { text.Set("Numbering", SelectedText); text.Set("NumberingWidth", SelectedText.Length); }
+                else { text.Props.Remove("Numbering"); text.Props.Remove("NumberingWidth"); }
             }
         }
         public KumiPossibility CanKumimoji => text.Props.ContainsKey("Kumimoji") ? KumiPossibility.Set : SelectedText.Length >= 2 && SelectedText.Length <= 5 ? KumiPossibility.CanKumi : KumiPossibility.Unset;
