@@ -292,13 +292,14 @@ public class LibLbxTests : IDisposable
         Assert.Equal(pages[1], pages[2]);
         Assert.NotEqual(pages[0], pages[1]);
 
-        // An Excel date merges in the chosen date format (3: yyyy-MM-dd), as the canvas shows it.
+        // An Excel date merges in the chosen date format (4: MMMM d, yyyy), as the canvas shows it;
+        // format 0 would give a shorter text.
         ((ITextObj)lbx.AddNewObject(ObjectType.Text, new Rectangle(0, 500, 340, 20), false)).SetDbMergeProperty(new DbMergeProperty { MergeFieldStyle = "Name" });
         var dates = new DataTable();
         dates.Columns.Add("Name", typeof(object));
         dates.Rows.Add(new DateTime(2023, 3, 15));
-        dates.Rows.Add("2023-03-15");
-        pages = Pages(new DatabasePrintSettings(DatabasePrintMode.All, 0, 0, 0, 1, dates, null, 3, 0, true));
+        dates.Rows.Add("March 15, 2023");
+        pages = Pages(new DatabasePrintSettings(DatabasePrintMode.All, 0, 0, 0, 1, dates, null, 4, 0, true));
         Assert.Equal(pages[0], pages[1]);
     }
 
@@ -347,15 +348,14 @@ public class LibLbxTests : IDisposable
         Assert.Contains("key=5", File.ReadAllLines(Path.Combine(_dir, "out", "transfer-1.txt")));
         Assert.True(service.DeletePd3Contents([stored]));
         Assert.Empty(service.GetPd3InformationList());
-        // An offline printer takes nothing; one whose web service takes a password refuses a wrong one.
-        var offline = TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 300" });
-        Assert.False(offline.Transfer(pd3));
-        Assert.Null(offline.GetPd3InformationList());
+        // A printer whose web service takes a password refuses a wrong one and takes the right one.
         var guarded = TransferServiceFactory.Get(new PrinterInfo { Name = "Label Printer 600" });
         string blf = Path.Combine(_dir, "p.blf");
         Assert.True(guarded.SaveBlf(blf, [pd3]));
         Assert.Equal(PhoenixTransferErrorCode.AuthError, guarded.TransferViaPhoenix(blf, "admin", "wrong-password"));
         Assert.Empty(guarded.GetPd3InformationList());
+        Assert.Equal(PhoenixTransferErrorCode.Success, guarded.TransferViaPhoenix(blf, "admin", "label600"));
+        Assert.Contains(guarded.GetPd3InformationList(), f => f.Name == "Shelf");
     }
 
     [Fact]

@@ -95,7 +95,11 @@ internal class Printer : IPrinter, IDisposable
         if (!p.Info.Online || media == null) return false;
         status.PaperWidth = (int)Math.Round(media.Width * 25.4 / 720);
         status.PaperLength = (int)Math.Round(media.Length * 25.4 / 720);
-        status.PaperType = (p.Model?.Id & 0xFF) is 52 or 68 ? (PaperType)(media.Length == 0 ? 10 : 11) : Enum.TryParse<PaperType>(media.Type, out var type) ? type : PaperType.NoType;
+        bool ql = (p.Model?.Id & 0xFF) is 52 or 68; // QL, QL2
+        if (ql)
+            status.PaperType = (PaperType)(media.Length == 0 ? 10 : 11); // continuous, die-cut
+        else
+            status.PaperType = Enum.TryParse<PaperType>(media.Type, out var type) ? type : PaperType.NoType;
         status.PaperRemainingRatio = 255 - (int)Math.Round(200.0 * p.Remaining / media.MaxLength);
         status.PaperColorId = 0;
         status.InkColorId = 0;

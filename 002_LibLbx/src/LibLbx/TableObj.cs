@@ -32,7 +32,10 @@ namespace LibLbx
         public ITableCell GetCellAt(Point point) => Wrap(table.CellAtPoint(point));
         public ITableCell GetCellAt(Point point, CellSide side) => GetCellAt(point);
 
-        /// <summary>A cell's handle is its number counted row by row from 1, 0 being no cell (as 004's EmptyTableCellCaret reads it); addresses count from 1.</summary>
+        /// <summary>
+        /// A cell's handle is its number counted row by row from 1, 0 being no cell (as 004's
+        /// EmptyTableCellCaret reads it); addresses count from 1.
+        /// </summary>
         public Rectangle GetCellRect(int handle) => table.CellRect(table.CellAt(new Point((handle - 1) % table.Columns + 1, (handle - 1) / table.Columns + 1)));
         public Rectangle GetCellRect(int handle, CellSide side) => GetCellRect(handle);
         public Size GetCellSize(ITableCell cell) => table.CellRect(Native(cell)).Size;

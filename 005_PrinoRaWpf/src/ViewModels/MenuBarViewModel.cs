@@ -1168,6 +1168,7 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
     {
         // Cell insertion is enabled only while at least one table cell is selected.
         IsCellEnable.Value = _lbxObjectHandler.SelectedCells.Count > 0;
+        // The table commands also depend on the selected cells, so they are refreshed here too.
         CanExecuteChanged();
         SetFormatMenuEnabled();
     }
@@ -1178,8 +1179,8 @@ internal partial class MenuBarViewModel : BindableBase, INavigationAware, IDestr
     /// </summary>
     private void CanExecuteChanged()
     {
-        // Table commands are refreshed on every change to the object or cell selection, because
-        // their enabled state depends on which objects and cells are selected.
+        // Table commands are refreshed on every change to the object selection, because their
+        // enabled state depends on which objects and cells are selected.
         TableInsertRow.RaiseCanExecuteChanged();
         TableInsertColumn.RaiseCanExecuteChanged();
         TableInsertDeleteRow.RaiseCanExecuteChanged();
