@@ -89,7 +89,8 @@ public class LibLbxTests : IDisposable
         Assert.Equal(0, text.GetCaretPos());
     }
 
-    // A clicked-in text grows both ways, in the direction it runs; 004 passes tenths of a point.
+    // A clicked-in text grows both ways, in the direction it runs, and turns its box when made
+    // vertical; auto length then grows downwards. 004 passes tenths of a point.
     [Fact]
     public void TypedTextTakesItsSizeFromTenthsOfAPointAlongItsDirection()
     {
@@ -100,11 +101,13 @@ public class LibLbxTests : IDisposable
         text.ResizeBlock(true, true, 0);
         Assert.Equal(new Size(720, 288), text.Position.Size);
         text.IsVertical = true;
-        text.ResizeBlock(true, true, 0);
         Assert.Equal(new Size(288, 720), text.Position.Size);
         text.SetCaretPos(null, 0);
         text.MoveCaret(null, InputKey.Down, false, false);
         Assert.Equal(1, text.GetCaretPos());
+        text.SetTextControl(TextControl.AutoLen);
+        text.AddText(" World!");
+        Assert.Equal(new Size(288, 1728), text.Position.Size);
     }
 
     // A dragged frame (TextWithFrame) and a fixed frame keep their box; long text keeps its width.
@@ -299,6 +302,13 @@ public class LibLbxTests : IDisposable
         dates.Rows.Add(new DateTime(2023, 3, 15));
         dates.Rows.Add("2023-03-15");
         pages = Pages(new DatabasePrintSettings(DatabasePrintMode.All, 0, 0, 0, 1, dates, null, 3, 0, true));
+        Assert.Equal(pages[0], pages[1]);
+
+        // An Excel time merges from its hour and minute (3: HH:mm:ss), as the canvas builds it; a
+        // barcode draws the characters, not just their count.
+        lbx.AddNewObject(ObjectType.Barcode, new Rectangle(0, 700, 340, 100), false).SetDbMergeProperty(new DbMergeProperty { MergeFieldStyle = "Name" });
+        (dates.Rows[0][0], dates.Rows[1][0]) = (new DateTime(1899, 12, 30, 17, 38, 45), "17:38:00");
+        pages = Pages(new DatabasePrintSettings(DatabasePrintMode.All, 0, 0, 0, 1, dates, null, 0, 3, true));
         Assert.Equal(pages[0], pages[1]);
     }
 

@@ -73,7 +73,8 @@ public class PtDatabase
             var row = table.NewRow();
             for (var i = 0; i < Math.Min(reader.FieldCount, table.Columns.Count); i++)
             {
-                row[i] = reader.GetValue(i);
+                // ExcelDataReader dates a time alone 1899-12-31; OLE DB hands it on as 1899-12-30 plus the time.
+                row[i] = reader.GetValue(i) is DateTime { Year: 1899 } time ? new DateTime(1899, 12, 30) + time.TimeOfDay : reader.GetValue(i);
             }
             table.Rows.Add(row);
         }

@@ -139,14 +139,15 @@ namespace LibLbx
 
         /// <summary>
         /// A field as the canvas shows it: a date and time in the chosen formats (a time alone where
-        /// the day is empty, the date alone at midnight), a number with thousands separators where chosen.
+        /// the day is empty, the date alone at midnight; the time from its hour and minute), a number with
+        /// thousands separators where chosen.
         /// </summary>
         static string Format(object value, DatabasePrintSettings settings)
         {
             if (value is DateTime dateTime)
             {
                 double day = dateTime.ToOADate();
-                string time = settings.TimeFormat < 0 ? dateTime.ToString(settings.TimeFormatString) : liblbx.DateTimeFormats.Format(false, settings.TimeFormat, dateTime);
+                string time = settings.TimeFormat < 0 ? dateTime.ToString(settings.TimeFormatString) : liblbx.DateTimeFormats.Format(false, settings.TimeFormat, dateTime.Date.AddHours(dateTime.Hour).AddMinutes(dateTime.Minute));
                 string date = settings.DateFormat < 0 ? dateTime.ToString(settings.DateFormatString) : liblbx.DateTimeFormats.Format(true, settings.DateFormat, dateTime);
                 return (long)day <= 0 || (long)day == 2 ? time : day > (long)day ? date + " " + time : date;
             }

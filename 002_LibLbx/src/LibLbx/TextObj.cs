@@ -51,7 +51,7 @@ namespace LibLbx
         public bool IsVertical
         {
             get => TextProp.IsVertical;
-            set => ChangeText(t => t.IsVertical = value);
+            set { ChangeText(t => t.IsVertical = value); ResizeBlock(true, true, HandleNumber.Nowhere); }
         }
 
         public bool IsAutoLen => TextProp.Control == TextControl.AutoLen;
@@ -236,15 +236,18 @@ namespace LibLbx
 
         /// <summary>
         /// The box takes the text's size where its style lets it, as 005's TextEffectEnumUtil maps the
-        /// styles: free size both ways, auto length the width, long text the height; fixed frames keep it.
+        /// styles: free size both ways, auto length the length along the text, long text the size across
+        /// it (the width and the height upright, the other way round where the text runs down); fixed
+        /// frames keep it.
         /// </summary>
         public void ResizeBlock(bool isWidth, bool isHeight, HandleNumber handle)
         {
             var need = TextSize;
             var r = Position;
             var control = TextProp.Control;
-            isWidth &= control is TextControl.TextWithFreePosition or TextControl.AutoLen;
-            isHeight &= control is TextControl.TextWithFreePosition or TextControl.AutoFixed;
+            bool down = Flow.Along.X == 0;
+            isWidth &= control == TextControl.TextWithFreePosition || control == (down ? TextControl.AutoFixed : TextControl.AutoLen);
+            isHeight &= control == TextControl.TextWithFreePosition || control == (down ? TextControl.AutoLen : TextControl.AutoFixed);
             ptobj.MoveTo(new Rectangle(r.X, r.Y, isWidth ? need.Width : r.Width, isHeight ? need.Height : r.Height));
             Modified();
         }

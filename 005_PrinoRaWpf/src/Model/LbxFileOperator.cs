@@ -223,6 +223,8 @@ public class LbxFileOperator : IDisposable
         // The save left the database in the work folder, where the label now finds it by its name.
         _lbx.DatabaseFileName = Path.GetFileName(_lbx.DatabaseFileName);
         IsLbxs = true;
+        // Under the same name, so listeners ask again what the database in the work folder enables.
+        this.Saved?.Invoke(this, this._currentLbxName);
     }
 
     public void ClearTempLbxsState()

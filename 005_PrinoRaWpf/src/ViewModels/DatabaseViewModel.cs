@@ -204,8 +204,6 @@ namespace PrinoRa.Wpf.ViewModels
                     {
                         // DB接続時にundopoint入るのでsave
                         _lbxFileOperator.SaveTempLbxsFile();
-                        // The database is now in the work folder, so Edit is asked again.
-                        RaiseDatabaseCommandsCanExecuteChanged();
                     });
             }, () => _lbxFileOperator?.IsNewDatabaseEnabled == true);
             EditDatabaseCommand = new DelegateCommand(() =>
@@ -285,6 +283,7 @@ namespace PrinoRa.Wpf.ViewModels
                 new DatabaseColumnHighlightController(_lbxObjectHandler).AddTo(_disposables);
 
             _tableSourceLoader.UpdateDataEvent += DatabaseChanged;
+            _lbxFileOperator.Saved += LbxFileSaved;
             _mergeFieldProperty.JoinedFieldList.CollectionChanged += JoinedFieldsChangeHandler;
             // This is the handler's own collection, not a copy. Clearing or adding here changes
             // the selection the handler sees.
@@ -298,6 +297,7 @@ namespace PrinoRa.Wpf.ViewModels
             _disposables.Add(System.Reactive.Disposables.Disposable.Create(() =>
             {
                 _tableSourceLoader.UpdateDataEvent -= DatabaseChanged;
+                _lbxFileOperator.Saved -= LbxFileSaved;
                 _highlightController.ShowHighlightOnDatabaseView -= OnDatabaseColumnHighlight;
                 _highlightController.ShowHighlightOnLbxView -= OnMergeFieldHighlight;
                 _mergeFieldProperty.JoinedFieldList.CollectionChanged -= JoinedFieldsChangeHandler;
@@ -313,13 +313,16 @@ namespace PrinoRa.Wpf.ViewModels
         }
 
         // The file operator is set only in OnNavigatedTo and its database state has no change
-        // notification, so these commands are asked again then and whenever the database changes.
+        // notification, so these commands are asked again then, whenever the database changes and
+        // after each save (the temporary one from any New Database puts the database in the work folder).
         private void RaiseDatabaseCommandsCanExecuteChanged()
         {
             NewDatabaseCommand.RaiseCanExecuteChanged();
             EditDatabaseCommand.RaiseCanExecuteChanged();
             SwitchDatabaseCommand.RaiseCanExecuteChanged();
         }
+
+        private void LbxFileSaved(object sender, string fileName) => RaiseDatabaseCommandsCanExecuteChanged();
 
         private void JoinedFieldsChangeHandler(object sender, NotifyCollectionChangedEventArgs e)
         {
