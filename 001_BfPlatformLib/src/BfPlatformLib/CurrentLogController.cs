@@ -201,7 +201,7 @@ namespace BfPlatformLib
 
             try
             {
-                var content = isFirstWrite ? newLine : ReadDecryptedLog(filePath) + newLine;
+                var content = isFirstWrite ? newLine : ReadDecryptedLogStrict(filePath) + newLine;
                 var encryptedBytes =
                     ProtectedData.Protect(Utf8_no_bom.GetBytes(content), null, DataProtectionScope.CurrentUser);
 
@@ -231,23 +231,32 @@ namespace BfPlatformLib
         {
             try
             {
-                var bytes = File.ReadAllBytes(filePath);
-
-                if (bytes.Length == 0)
-                {
-                    return "";
-                }
-
-                var decrypted = ProtectedData.Unprotect(bytes, null, DataProtectionScope.CurrentUser);
-                return Utf8_no_bom.GetString(decrypted);
-            }
-            catch (CryptographicException)
-            {
-                return Utf8_no_bom.GetString(File.ReadAllBytes(filePath));
+                return ReadDecryptedLogStrict(filePath);
             }
             catch
             {
                 return "";
+            }
+        }
+
+        /// <summary>
+        /// ReadDecryptedLog と同じだが、読み込みエラーは呼び出し元へ送出する
+        /// </summary>
+        private static string ReadDecryptedLogStrict(string filePath)
+        {
+            var bytes = File.ReadAllBytes(filePath);
+            if (bytes.Length == 0)
+            {
+                return "";
+            }
+
+            try
+            {
+                return Utf8_no_bom.GetString(ProtectedData.Unprotect(bytes, null, DataProtectionScope.CurrentUser));
+            }
+            catch (CryptographicException)
+            {
+                return Utf8_no_bom.GetString(bytes);
             }
         }
 
@@ -259,7 +268,7 @@ namespace BfPlatformLib
             var tempFilePath = $"{encryptedFilePath}.tmp";
             try
             {
-                var content = ReadDecryptedLog(encryptedFilePath);
+                var content = ReadDecryptedLogStrict(encryptedFilePath);
                 // WriteAllText writes UTF-8 without BOM, matching the encoding used elsewhere.
                 File.WriteAllText(tempFilePath, content);
                 File.Replace(tempFilePath, encryptedFilePath, null);
