@@ -9,7 +9,7 @@ namespace BfPlatformLib
 {
     public partial class SystemValues
     {
-        [StructLayout(LayoutKind.Sequential)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         private struct OSVERSIONINFOEX
         {
             public uint dwOSVersionInfoSize;
