@@ -149,9 +149,8 @@ namespace BfPlatformLib
                     }
 
                     string line;
-                    // Reading stops at the first empty line, so anything after a blank line in a
-                    // file is not uploaded.
-                    while (!string.IsNullOrEmpty(line = sr.ReadLine()))
+                    // Reading continues to the end of the file; blank lines are kept.
+                    while ((line = sr.ReadLine()) != null)
                     {
                         // StreamWriter.WriteLine uses the platform newline, so lines are
                         // re-terminated rather than kept as "\r\n".
