@@ -61,7 +61,7 @@ public class MediaMemoryChipInfoQl2
                 for (var i = 0; value.Length > i; i++)
                 {
                     var v = value[i];
-                    inkColors[Array.IndexOf(value, v)] =
+                    inkColors[i] =
                         v;
                 }
             }
@@ -131,13 +131,13 @@ public class MediaMemoryChipInfoQl2
             return false;
         }
 
-        if (inkColors.Length != other.inkColors.Length)
+        if ((inkColors?.Length ?? -1) != (other.inkColors?.Length ?? -1))
         {
             GC.KeepAlive(this);
             return false;
         }
 
-        for (var i = 0; inkColors.Length > i; i++)
+        for (var i = 0; (inkColors?.Length ?? 0) > i; i++)
         {
             // object.Equals compares boxed ink colors by content, not by reference.
             if (!object.Equals(inkColors[i], other.inkColors[i]))
