@@ -21,9 +21,9 @@ namespace LibLbx
             _UIType = other._UIType;
             _BlockLength = other._BlockLength;
             _BlockCount = other._BlockCount;
-            // The multiplier array is shared with the source rather than copied, so changing an
-            // element in one object changes it in the other.
-            _Multipliers = other._Multipliers;
+            // The multiplier array is copied, so changing an element in one object does not
+            // change it in the other.
+            _Multipliers = (int[])other._Multipliers?.Clone();
             _Separator = other._Separator;
             _Reverse = other._Reverse;
             _IsVertical = other._IsVertical;
@@ -113,13 +113,12 @@ namespace LibLbx
         }
 
         /// <summary>
-        /// Multipliers are compared by reference, so two separate arrays with identical contents
-        /// are unequal, while a copy made by the copy constructor is equal because it shares the
-        /// array.
+        /// Multipliers are compared element by element, so two separate arrays with identical
+        /// contents are equal.
         /// </summary>
         public bool Equals(PatchPanelData other)
 		{
-			return ((_UIType == other._UIType) && (_BlockLength == other._BlockLength) && (_BlockCount == other._BlockCount) && (_Multipliers == other._Multipliers) && (_Separator == other._Separator) && (_Reverse == other._Reverse) && (_IsVertical == other._IsVertical));
+			return ((_UIType == other._UIType) && (_BlockLength == other._BlockLength) && (_BlockCount == other._BlockCount) && (_Multipliers == other._Multipliers || (_Multipliers != null && other._Multipliers != null && _Multipliers.SequenceEqual(other._Multipliers))) && (_Separator == other._Separator) && (_Reverse == other._Reverse) && (_IsVertical == other._IsVertical));
 		}
     }
 }
