@@ -50,8 +50,8 @@ public class LbxLabelSizeProperty : BindableBase, IDisposable
     {
         _lbxObjectHandler = handler;
 
-        // This subscription is not added to _disposables, so Dispose does not end it.
-        _lbxObjectHandler.IsLbxPortrait.Subscribe(_ => UpdateProperties());
+        // This subscription is added to _disposables, so Dispose ends it.
+        _disposables.Add(_lbxObjectHandler.IsLbxPortrait.Subscribe(_ => UpdateProperties()));
 
         UpdateProperties();
     }
