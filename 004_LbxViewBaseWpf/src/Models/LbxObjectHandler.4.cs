@@ -71,13 +71,14 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                 _rectResized = ObjectResizeUtil.ResizedRectPosition(_labelResizeRect, _rectResized, _selectingHandle.Handle, point);
 
                 //ObjectRet最大値を超えないように制限する(Rev.2.23.2)
-                if (_rectResized.Width > _objectLpMaxSize.Width)
+                var dpMaxRect = _lpToDpConverter(new Rectangle(0, 0, _objectLpMaxSize.Width, _objectLpMaxSize.Height));
+                if (_rectResized.Width > dpMaxRect.Width)
                 {
-                    _rectResized.Width = _objectLpMaxSize.Width;
+                    _rectResized.Width = dpMaxRect.Width;
                 }
-                if (_rectResized.Height > _objectLpMaxSize.Height)
+                if (_rectResized.Height > dpMaxRect.Height)
                 {
-                    _rectResized.Height = _objectLpMaxSize.Height;
+                    _rectResized.Height = dpMaxRect.Height;
                 }
 
                 //Rev.2.22.7-2 IsRerenderRequired フラグを廃止。RectResizeEventArgs で Rect と TapeStateType と ShapeType を渡す
