@@ -395,13 +395,13 @@ namespace LbxViewBase.Wpf.Models {
 					currentAddress.Y -= 1;
 					break;
 				case MovingDirection.Down:
-					currentAddress.Y += 1;
+					currentAddress.Y += currentCell.Span.Height;
 					break;
 				case MovingDirection.Left:
 					currentAddress.X -= 1;
 					break;
 				case MovingDirection.Right:
-					currentAddress.X += 1;
+					currentAddress.X += currentCell.Span.Width;
 					break;
 			}
 
