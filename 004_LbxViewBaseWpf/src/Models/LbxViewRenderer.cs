@@ -579,11 +579,11 @@ namespace LbxViewBase.Wpf.Models
         var labelHeight = UnitConverter.ToWinDIPFromMm(labelSizeProperty.LabelWidth, CurrentScreenDpi.X) * RenderScale;
         // After the -90 degree rotation, the X axis points along the original negative Y. The X is
         // negated so the text centres along the label's vertical span.
-        indicatorPoint.X = -(float)(64 - offsetX + labelHeight / 2);
+        indicatorPoint.X = -(float)(64 - offsetY + labelHeight / 2);
         indicatorPoint.Height = 64 - _indicatorMargin;
         graphic.RotateTransform(-90);
       }
-      indicatorPoint.Y -= offsetY;
+      indicatorPoint.Y -= _lbxObjectHandler.Lbx.IsPortrait ? offsetY : offsetX;
 
       var font = new Font(_fontFamily, _fontSize, FontStyle.Bold);
       var format = new StringFormat()
