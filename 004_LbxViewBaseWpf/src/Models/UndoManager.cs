@@ -163,7 +163,7 @@ public class UndoManager : IUndoManager
 
     public bool MergeRegisterUndoPointAction(Action action)
     {
-        if (_mutex.WaitOne(0))
+        if (_ignoreRegisterUndoPointCount == 0 && _mutex.WaitOne(0))
         {
             // 指定アクション中にRegisterUndoPoint()が一度でも呼ばれたらundo対象として確定する
             // そうでなければ変更の無い操作として無視する
