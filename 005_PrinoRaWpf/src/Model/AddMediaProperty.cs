@@ -133,10 +133,15 @@ public class AddMediaProperty : BindableBase
     {
         return Task.Run(() =>
         {
-            // An empty driver directory ends the task before the tool is launched.
+            // An empty driver directory ends the task before the tool is launched. Its result is
+            // queued on the dispatcher, so it arrives once the progress dialog is open.
             string printDriverDirectory = GetPrinterDriverDirectory();
             if (string.IsNullOrEmpty(printDriverDirectory))
             {
+                Application.Current.Dispatcher.BeginInvoke(() => _eventAggregator.GetEvent<ProgressTaskFinishEvent>().Publish(new ProgressTaskResult(
+                    Enums.ProgressResult.Error,
+                    AddMediaResultType.ErrorGeneric,
+                    ProgressType.AddMedia)));
                 return;
             }
 
