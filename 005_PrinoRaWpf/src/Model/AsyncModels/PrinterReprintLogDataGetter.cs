@@ -61,9 +61,18 @@ namespace PrinoRa.Wpf.Model.AsyncModels
                 CustomHttpClientHandler.UpdateRequestMessageHeader(cors, request, accessToken);
 
                 log.LogTrace("送信前");
-                var response = await client.SendAsync(request);
-                log.LogTrace("送信後");
-                var content = await response.Content.ReadAsStringAsync();
+                string content;
+                try
+                {
+                    var response = await client.SendAsync(request);
+                    log.LogTrace("送信後");
+                    content = await response.Content.ReadAsStringAsync();
+                }
+                catch (HttpRequestException ex)
+                {
+                    log.LogError(ex, "送信に失敗しました。");
+                    return;
+                }
                 var arr = PrinterReprintLogGetterParser.Parse(content);
                 if (arr is null)
                 {
@@ -116,6 +125,11 @@ namespace PrinoRa.Wpf.Model.AsyncModels
             return ", " + query;
         }
 
+        private string BuildUrlQuery(Dictionary<string, string> queryParameters)
+        {
+            return string.Concat(queryParameters.Select(kvp => $"&{Uri.EscapeDataString(kvp.Key)}={Uri.EscapeDataString(kvp.Value)}"));
+        }
+
         public async void Set(IProgress<string> progressHandler)
         {
             if (_requestId is null || _requestId == string.Empty)
@@ -155,8 +169,16 @@ namespace PrinoRa.Wpf.Model.AsyncModels
 #endif
             CustomHttpClientHandler.UpdateRequestMessageHeader(cors, request, accessToken);
                                 
-            var response = await client.SendAsync(request);
-            var content = await response.Content.ReadAsStringAsync();
+            string content;
+            try
+            {
+                var response = await client.SendAsync(request);
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (HttpRequestException)
+            {
+                return;
+            }
             var result = PrinterReprintLogSetterParser.Parse(content);
             if (result is false)
             {
@@ -181,19 +203,28 @@ namespace PrinoRa.Wpf.Model.AsyncModels
             var request = new HttpRequestMessage()
             {
                 Method = HttpMethod.Get,
-                RequestUri = new Uri(@"https://api.reprint.example/test/instructions/v2?cl=PTeyesT" + BuildQuery(param)),
+                RequestUri = new Uri(@"https://api.reprint.example/test/instructions/v2?cl=PTeyesT" + BuildUrlQuery(param)),
         };
 #else
             var request = new HttpRequestMessage()
             {
                 Method = HttpMethod.Get,
-                RequestUri = new Uri(@"https://api.reprint.example/test/instructions/v2?cl=PTeyesP" + BuildQuery(param)),
+                RequestUri = new Uri(@"https://api.reprint.example/test/instructions/v2?cl=PTeyesP" + BuildUrlQuery(param)),
             };
 #endif
             CustomHttpClientHandler.UpdateRequestMessageHeader(cors, request, accessToken);
 
-            var response = await client.SendAsync(request);
-            var content = await response.Content.ReadAsStringAsync();
+            string content;
+            try
+            {
+                var response = await client.SendAsync(request);
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (HttpRequestException)
+            {
+                progressHandler.Report(new List<string?>());
+                return;
+            }
             var dataList = PrinterReprintLogGetterParser.Parse(content);
             if (dataList is null)
             {
