@@ -130,8 +130,8 @@ public class CutlineSettingProperty : BindableBase, IDisposable
         _cutlineMaxLpValue = cutlineMaxLpValue;
 
         var cutlines = GetCutlines();
-        // Adds to the existing items without clearing them, so calling this a second time would
-        // append the new cutlines after the old ones.
+        // Replaces any existing items, so calling this a second time shows only the new cutlines.
+        _cutlineItems.Clear();
         _cutlineItems.AddRange(cutlines);
 
         var freeCutlineDisplayValue = GetDefaultFreeCutlineDisplayValue();
