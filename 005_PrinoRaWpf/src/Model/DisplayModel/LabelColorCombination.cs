@@ -33,7 +33,7 @@ public class LabelColorCombination
                PtemctService.IsSameColor(PaperColor.Color, other.PaperColor.Color);
     }
 
-    public override int GetHashCode() => HashCode.Combine(InkColor, MultiInkColor, PaperColor);
+    public override int GetHashCode() => HashCode.Combine(InkColor?.Color.ToArgb(), MultiInkColor?.Color.ToArgb(), PaperColor?.Color.ToArgb());
 
     public static bool operator ==(LabelColorCombination lhs, LabelColorCombination rhs)
     {
