@@ -276,16 +276,15 @@ public class MergeFieldProperty : BindableBase, IDisposable
 
     public void RemoveJoinedField(string joinedField)
     {
-        if (SelectedMergeFieldIndex == -1)
-            return;
         // Read before removal so the selection can be found again by name once indices shift.
-        var oldName = MergeFieldList[SelectedMergeFieldIndex];
+        // A mixed selection (-1) has no name to restore.
+        var oldName = SelectedMergeFieldIndex == -1 ? null : MergeFieldList[SelectedMergeFieldIndex];
         JoinedFieldList.Remove(joinedField);
         MergeFieldList.ClearAndAddRange(_databaseColumns!.Prepend(string.Empty).Concat(JoinedFieldList));
         _lbxObjectHandler!.SetJoinedFields(JoinedFieldList.ToList());
         if (oldName == joinedField)
             SelectedMergeFieldIndex = 0;
-        else
+        else if (oldName is not null)
             SelectedMergeFieldIndex = MergeFieldList.IndexOf(oldName);
     }
 }
