@@ -541,7 +541,7 @@ namespace PrinoRa.Wpf.Model
 
                         if (itemPreviews.Count > 0)
                         {
-                            var emptyItemCount = _numberOfClipartItemInRow - itemPreviews.Count;
+                            var emptyItemCount = numberOfColumns - itemPreviews.Count;
                             for (var i = 0; i < emptyItemCount; i++)
                             {
                                 itemPreviews.Add(new FrameItemPreview());
