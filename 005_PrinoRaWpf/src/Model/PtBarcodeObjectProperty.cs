@@ -741,7 +741,7 @@ namespace PrinoRa.Wpf.Model
                         ? MaxiCodeData.Substring(0, Math.Min(new Regex("^[0-9]*$").IsMatch(MaxiCodeData) ? 138 : 93, MaxiCodeData.Length))
                         : BarcodeData,
                     AllBarcodesModelId.Maxicode_Mode4 or AllBarcodesModelId.Maxicode_Mode5 => (newModel == AllBarcodesModelId.Maxicode_Mode2 || newModel == AllBarcodesModelId.Maxicode_Mode3)
-                        ? string.Join(MaxiSep, ["", "", "", BarcodeData.Substring(0, Math.Min(new Regex("^[0-9]*$").IsMatch(BarcodeData) ? 126 : 83, MaxiCodeData.Length))])
+                        ? string.Join(MaxiSep, ["", "", "", BarcodeData.Substring(0, Math.Min(new Regex("^[0-9]*$").IsMatch(BarcodeData) ? 126 : 83, BarcodeData.Length))])
                         : BarcodeData,
                     _ => BarcodeData
                 };
@@ -2175,7 +2175,7 @@ namespace PrinoRa.Wpf.Model
             // protocol gets a single entry of 48.
             List<int> list = protocol switch
             {
-                LibLbx.BarcodeProtocol.CODE39 => [5, 9, 11],
+                LibLbx.BarcodeProtocol.POSTNET => [5, 9, 11],
                 LibLbx.BarcodeProtocol.IMB => [0, 5, 9, 11],
                 _ => [48]
             };
