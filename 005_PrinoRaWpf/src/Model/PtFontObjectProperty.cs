@@ -595,6 +595,7 @@ public class PtFontObjectProperty : BindableBase, IDisposable
     {
         EditFontProperty(p => p.SetFontSize(ToPtFontSize(fontSize)), true);
 
+        UpdatePropertiesFromSelectedTextObject();
         _editTextObjectHandler?.SetImeFont();
     }
 
