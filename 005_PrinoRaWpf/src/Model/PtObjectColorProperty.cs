@@ -212,7 +212,7 @@ public class PtObjectColorProperty : BindableBase, IDisposable
                 if (!IsObjectColorVisible) return;
 
                 GetObjectSupportColors(labelColorCombination);
-                var selectedObjs = objectHandler.GetSelectedPtObjs();
+                var selectedObjs = _lbxObjectHandler.GetSelectedPtObjs();
 
                 if (selectedObjs.Count == 0) return;
                 var cells = ExtractPtFontObject(selectedObjs);
