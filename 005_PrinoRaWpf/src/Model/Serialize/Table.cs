@@ -87,13 +87,13 @@ namespace PrinoRa.Wpf.Model.Serialize
                 , Math.Max(columnIndex - 1, columnIndex + currentCell.ParentCellWidth));
 
             // 上下に空白がないか判定する。
-            var topBottomCellSpace = CheckSpace(columnIndex, rowIndex
+            var topBottomCellSpace = CheckSpace(rowIndex, columnIndex
                 , tmpChildren.OrderBy(x => x.ColumnIndex).ThenBy(x => x.RowIndex).ThenBy(x => x.ParentCellHeight).ToList()
                 , Math.Min(rowIndex - 1, rowIndex + currentCell.ParentCellHeight)
                 , Math.Max(rowIndex - 1, rowIndex + currentCell.ParentCellHeight));
             // The horizontal search spans from the column before the cell to the column after its
-            // span: column 3 with ParentCellWidth 2 checks 2 to 5. The vertical call swaps the row
-            // and column arguments and passes the list sorted by column, then row. Space in either
+            // span: column 3 with ParentCellWidth 2 checks 2 to 5. The vertical call passes the
+            // list sorted by column, then row. Space in either
             // direction means outside.
             return leftRightCellSpace || topBottomCellSpace;
         }
@@ -145,19 +145,20 @@ namespace PrinoRa.Wpf.Model.Serialize
             ordered = ordered.Where(
                 x => x.ColumnIndex < Math.Min(
                     data.Master.NumColumn, columnIndex + x.ParentCellWidth + 1));
+            var firstRowIndex = first.RowIndex;
             var searchTarget = ordered.TakeWhile(
-                x => x.RowIndex == first.RowIndex);
+                x => (ReferenceEquals(x, first) ? firstRowIndex : x.RowIndex) == firstRowIndex);
             logger?.TraceLogAsync($"  特定後 searchTarget 件数: {searchTarget.Count()}");
 
-            // The queries below are lazy, so they see first.RowIndex after this assignment.
-            if (first.RowIndex == 0)
+            // The queries below are lazy, so they see firstRowIndex after this assignment.
+            if (firstRowIndex == 0)
             {
-                first.RowIndex = int.MinValue;
+                firstRowIndex = int.MinValue;
                 logger?.TraceLogAsync("  first.RowIndex が 0 だったため int.MinValue に設定しました。");
             }
 
             var searchSource = searchTarget.Where(
-                x => x.RowIndex == first.RowIndex
+                x => (ReferenceEquals(x, first) ? firstRowIndex : x.RowIndex) == firstRowIndex
                 && columnIndex <= x.ColumnIndex);
             logger?.TraceLogAsync($"  基準行抽出後 searchSource 件数: {searchSource.Count()}");
 
