@@ -15,12 +15,22 @@ public class SingleTaskQueue : IDisposable
 
   public async Task Enqueue(Func<CancellationToken, Task> taskCreator)
   {
-    if (_task != null)
+    while (_task != null)
     {
+      var task = _task;
       _tokenSource?.Cancel();
       // Waiting here keeps two tasks from ever running together.
-      await _task;
-      Reset();
+      try
+      {
+        await task;
+      }
+      catch (OperationCanceledException)
+      {
+      }
+      if (_task == task)
+      {
+        Reset();
+      }
     }
 
     _tokenSource = new CancellationTokenSource();
