@@ -915,6 +915,8 @@ public class TransferProperty : BindableBase, IDisposable
                 }
                 else
                 {
+                    try
+                    {
                     if (file.IsLbx)
                     {
                         if (!uint.TryParse(file.TransferListContentDetails[0].SelectedKey, out uint transferKey))
@@ -961,6 +963,11 @@ public class TransferProperty : BindableBase, IDisposable
                             convertResult = (ConvertResultType)ConvertBmp(file.SourceFilePath, transferKey, file.TransferListContentDetails[0].TransferName, pd3FileList, countryCode);
                         }
                     }
+                    }
+                    catch
+                    {
+                        convertResult = ConvertResultType.UNKNOWN_ERROR;
+                    }
 
                     // Only successful items get PD3 files to send. Every selected item, failed or
                     // not, gets an entry in ConvertResultDict.
@@ -986,6 +993,7 @@ public class TransferProperty : BindableBase, IDisposable
         var pd3FileCount = pd3FileDict.Sum(pair => pair.Value.Count);
         var progressType = ProgressType.Transfer;
         TransferResultDict.Clear();
+        _isCanceled = false;
 
         // Runs off the UI thread. Dialogs are awaited with the owner window so they appear while
         // the transfer is in progress.
