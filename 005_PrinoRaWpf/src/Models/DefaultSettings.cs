@@ -1438,7 +1438,7 @@ public partial class DefaultSettings
             get => Options is { } options && SelectedIndex is >= 0 && SelectedIndex < options.Count
                 ? options[SelectedIndex]
                 : null;
-            set => EnumValue = EnumHelper.ToEnum<PenStyle>(Options?.IndexOf(value) ?? -1);
+            set => SelectedIndex = Options?.IndexOf(value) ?? -1;
         }
         [JsonIgnore]
         public override int SelectedIndex
