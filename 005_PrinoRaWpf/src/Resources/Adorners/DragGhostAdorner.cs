@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
+using Point = System.Windows.Point;
 using Size = System.Windows.Size;
 
 namespace PrinoRa.Wpf.Resources.Adorners;
@@ -37,6 +38,7 @@ public class DragGhostAdorner : Adorner
         _left = left;
         _top = top;
 
+        InvalidateArrange();
         (Parent as AdornerLayer)?.Update(AdornedElement);
     }
 
@@ -48,9 +50,9 @@ public class DragGhostAdorner : Adorner
 
     protected override Size ArrangeOverride(Size finalSize)
     {
-        // The child is placed at its desired size from the origin, no matter what size the layer
+        // The child is placed at its desired size at the stored position, no matter what size the layer
         // gives.
-        _child.Arrange(new Rect(_child.DesiredSize));
+        _child.Arrange(new Rect(new Point(_left, _top), _child.DesiredSize));
         return finalSize;
     }
 
