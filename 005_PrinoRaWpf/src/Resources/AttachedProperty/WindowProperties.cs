@@ -47,17 +47,31 @@ public static class WindowProperties
 
     /// <summary>
     /// The system menu only exists once the window has a handle, so the state is applied at
-    /// SourceInitialized and again at Loaded. Each change of the property adds new handlers that
-    /// are never removed, so older values are also applied again when those events fire.
+    /// SourceInitialized and again at Loaded. The handlers are attached once per window and always
+    /// apply the current value; if the handle already exists, the value is applied immediately.
     /// </summary>
     private static void OnIsCloseButtonEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is Window window && e.NewValue is bool enabled)
         {
             // ウィンドウがロードされたときに実行
-            window.Loaded += (_, _) => UpdateCloseButtonState(window, enabled);
+            window.Loaded -= OnCloseButtonWindowEvent;
+            window.Loaded += OnCloseButtonWindowEvent;
             // ウィンドウのハンドルが初期化されたときに実行
-            window.SourceInitialized += (_, _) => UpdateCloseButtonState(window, enabled);
+            window.SourceInitialized -= OnCloseButtonWindowEvent;
+            window.SourceInitialized += OnCloseButtonWindowEvent;
+            if (new WindowInteropHelper(window).Handle != IntPtr.Zero)
+            {
+                UpdateCloseButtonState(window, enabled);
+            }
+        }
+    }
+
+    private static void OnCloseButtonWindowEvent(object? sender, EventArgs e)
+    {
+        if (sender is Window window)
+        {
+            UpdateCloseButtonState(window, GetIsCloseButtonEnabled(window));
         }
     }
 
