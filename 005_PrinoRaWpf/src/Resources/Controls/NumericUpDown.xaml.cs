@@ -418,13 +418,14 @@ namespace PrinoRa.Wpf.Resources.Controls
 
         /// <summary>
         /// Rebuilds the Value binding with the new Delay, copying only Path, Mode and
-        /// TargetNullValue. Value must already have a binding when Delay is set.
+        /// TargetNullValue. Without a Value binding, Delay has no effect.
         /// </summary>
         private static void DelayChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             int delay = (int)e.NewValue;
 
             Binding oldBinding = BindingOperations.GetBinding(d, ValueProperty);
+            if (oldBinding is null) return;
 
             BindingOperations.SetBinding(d, ValueProperty, new Binding(oldBinding.Path.Path)
             {
