@@ -140,6 +140,10 @@ public class AddMediaColorService : MutexHandlingBase, IAddMediaColorService
 				{
 					regColorInfo.Add(info);
 				}
+				else
+				{
+					regColorInfo[regColorInfo.FindIndex(x => x.DisplayName == info.DisplayName)] = info;
+				}
 			}
 		}
 		
