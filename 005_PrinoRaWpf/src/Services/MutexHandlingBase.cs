@@ -79,9 +79,14 @@ namespace PrinoRa.Wpf.Services
                     // The action runs only while the mutex is held. The mutex is released on this
                     // thread before the handle is closed, because ReleaseMutex has to come from
                     // the owning thread.
-                    action();        // Mutexを介して共有しているメモリに対する処理
-
-                    mutex.ReleaseMutex();
+                    try
+                    {
+                        action();        // Mutexを介して共有しているメモリに対する処理
+                    }
+                    finally
+                    {
+                        mutex.ReleaseMutex();
+                    }
 
                     mutex.Close();
 
