@@ -126,7 +126,14 @@ namespace PrinoRa.Wpf.Services
             // Unit changes wait for the running load, so widths are set only after TemplateList is
             // filled. Before any load has started, the event is ignored, and the load then reads
             // _unit itself.
-            await Task.WhenAll(_updateEscloudDataAsyncTask).ConfigureAwait(false);
+            try
+            {
+                await Task.WhenAll(_updateEscloudDataAsyncTask).ConfigureAwait(false);
+            }
+            catch (Exception)
+            {
+                // 読み込みが中断・失敗した場合も単位は反映する
+            }
             _unit = unit;
 
             _ = Task.Run(() => // コンバータを使うだけなのでUIManager侵食の心配は無い
@@ -318,8 +325,8 @@ namespace PrinoRa.Wpf.Services
         private async Task UpdateByCloudTemplatesAsync(CancellationToken ct)
         {
             var categoryList = await _escloudDownloader.GetCategoryListAsync(_market, _paperType);
-            // An empty list is not caught here. The overload below calls First() on it.
-            if (categoryList == null)
+            // An empty list is caught here too, because the overload below calls First() on it.
+            if (categoryList == null || categoryList.Count < 1)
             {
                 return;
             }
@@ -373,7 +380,7 @@ namespace PrinoRa.Wpf.Services
                 var categoryThumbnailPath = categoryThumbnailTaskTable[category.CategoryId].Result;
                 var contentList = contentListTaskTable[category.CategoryId].Result;
 
-                if (contentList != null)
+                if (contentList != null && contentList.Count > 0)
                 {
                     templatesTableDictionary.Add(
                         category.CategoryId,
