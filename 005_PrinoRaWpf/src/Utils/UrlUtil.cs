@@ -9,6 +9,7 @@ public static class UrlUtil
     /// <summary>
     /// Layout mirrors the native version structure; RtlGetVersion reads the real OS version.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     private struct OSVERSIONINFOEX
     {
         public uint dwOSVersionInfoSize;
