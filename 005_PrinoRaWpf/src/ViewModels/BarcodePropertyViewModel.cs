@@ -471,7 +471,7 @@ public class BarcodePropertyViewModel : ObjectPropertyViewModel
             // Uppercase only the first comma-separated field and keep the rest as typed; fields
             // from the fourth on are joined back with commas. For example, "ab,1,2,x,y" becomes
             // "AB,1,2,x,y".
-            string[] dataSplitToUpperCase = [dataSplitTemp[0].ToUpper(), dataSplitTemp[1],dataSplitTemp[2],string.Join(",", dataSplitTemp.Skip(3))];// have to convert array
+            string[] dataSplitToUpperCase = [dataSplitTemp[0].ToUpper(), .. dataSplitTemp.Skip(1)];// have to convert array
             var upperData = string.Join(",", dataSplitToUpperCase);
 
             // The uppercased text is checked instead of the raw input, because that is the value
