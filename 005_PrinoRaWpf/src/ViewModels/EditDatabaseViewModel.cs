@@ -285,6 +285,10 @@ namespace PrinoRa.Wpf.ViewModels
                     _tableSourceLoaderForEditView.CloseFile();
 
                     var tempFileName = SaveCSVFile(filePath);
+                    if (string.IsNullOrEmpty(tempFileName))
+                    {
+                        return;
+                    }
                     _tableSourceLoaderForEditView.SetDataSources(tempFileName, "-", _useFirstRowAsHeader, DelimiterType.Comma);
                     _history.Clear();
                     _buttonResult = ButtonResult.OK;
