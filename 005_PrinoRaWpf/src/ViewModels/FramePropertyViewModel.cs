@@ -83,7 +83,7 @@ namespace PrinoRa.Wpf.ViewModels
                     var frameCategoryEnumNames = ListUtil.FindIndex(FrameCategoryNames, x => x.ToString() == selectCategoryName);
                     // Set before assigning the index so the index subscriber skips its own scroll;
                     // without it, scrolling would snap the view back to the category's first row.
-                    _isScrollChangedByScrolling = true;
+                    _isScrollChangedByScrolling = SelectedFrameCategoryNamesIndex.Value != frameCategoryEnumNames;
                     SelectedFrameCategoryNamesIndex.Value = frameCategoryEnumNames;
                 }
             });
@@ -91,8 +91,8 @@ namespace PrinoRa.Wpf.ViewModels
             // コンボボックスの変更により、VerticalOffsetを１度だけ変更
             SelectedFrameCategoryNamesIndex.Subscribe(x =>
             {
-                // Consumes the flag once; if the new index equals the old one ReactiveProperty
-                // raises nothing and the flag stays set, swallowing the next combo change.
+                // Consumes the flag once; it is set only when the index actually changes, so
+                // ReactiveProperty always raises a notification that clears it.
                 if (_isScrollChangedByScrolling)
                 {
                     _isScrollChangedByScrolling = false;
