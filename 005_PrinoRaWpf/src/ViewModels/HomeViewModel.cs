@@ -318,6 +318,8 @@ public class HomeViewModel : BindableBase, IDisposable, IWindowViewModel
                 {
                     region.RemoveAll();
                 }
+
+                _disposables.Dispose();
             }
 
             _disposedValue = true;
