@@ -114,6 +114,8 @@ namespace PrinoRa.Wpf.ViewModels
 
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
 
+        private readonly SerialDisposable _viewSettingsSubscription = new SerialDisposable();
+
         /// <summary>
         /// Every bindable member mirrors LabelSettingProperty, which writes each change into the
         /// label through the handler that OnNavigatedTo hands it.
@@ -249,17 +251,15 @@ namespace PrinoRa.Wpf.ViewModels
             // bound even when the handler parameters are absent.
             if (viewSettingsObj is LbxViewSettings viewSettings)
             {
-                // Each navigation adds another subscription to _disposables, and none is removed
-                // in OnNavigatedFrom, because IsNavigationTarget returns true and the same
-                // instance is reused. Null media is skipped, so the indicator keeps the last
-                // non-null name.
-                SelectedMedia
+                // Each navigation replaces the previous subscription, because IsNavigationTarget
+                // returns true and the same instance is reused. Null media is skipped, so the
+                // indicator keeps the last non-null name.
+                _viewSettingsSubscription.Disposable = SelectedMedia
                     .Where(x => x != null)
                     .Subscribe(x =>
                     {
                         viewSettings.LabelInfoIndicatorString = x.ToString();
-                    })
-                    .AddTo(_disposables);
+                    });
             }
         }
 
