@@ -323,7 +323,14 @@ namespace PrinoRa.Wpf.ViewModels
 
                         // The media status is read again at print time, because the roll may have
                         // changed since the dialog opened.
-                        await UpdateMediaStatusAsync();
+                        try
+                        {
+                            await UpdateMediaStatusAsync();
+                        }
+                        catch (Exception)
+                        {
+                            // A failed read leaves the ratio at -1, so the length check is skipped.
+                        }
                         // A ratio of -1 means no usable reading, and the length check is skipped.
                         // Only a prompt answered with anything other than OK cancels the print.
                         if (_paperRemainingRatio != -1 && ShowLackMediaDialog(printTotalLength))
