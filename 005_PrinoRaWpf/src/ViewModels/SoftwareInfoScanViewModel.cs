@@ -132,7 +132,7 @@ public class SoftwareInfoScanViewModel : BindableBase, IDialogAware
             // The system node starts selected, so its details appear first.
             nodes.Add(new SoftwareScanInfoTreeNode("System information", TreeNodeType.SYSTEMINFO_ROOT) { IsSelected = true });
         }
-        if (SoftwareScanInfo != null)
+        if (SoftwareScanInfo.SoftwareInfo != null)
         {
             nodes.Add(new SoftwareScanInfoTreeNode("Application information", TreeNodeType.SOFTWAREINFO_ROOT));
         }
