@@ -136,13 +136,15 @@ public class TablePropertyViewModel : ObjectPropertyViewModel
         UnMergeIsEnabled = new ReactiveProperty<bool>(false, ReactivePropertyMode.Default).AddTo(_disposables);
 
         // When the display unit changes, the unit is pushed into the table property before the
-        // notifications, so the cell length limits are read in the new unit. This handler reads
-        // _ptTableObjectProperty without a null check, so it must be assigned before a unit change
-        // is published.
+        // notifications, so the cell length limits are read in the new unit. This handler skips
+        // _ptTableObjectProperty while none is assigned.
         eventAggregator.GetEvent<PubSubEvent<DisplayUnit>>().Subscribe(unit =>
              {
                  _displayUnit = unit;
-                 _ptTableObjectProperty.Unit = unit;
+                 if (_ptTableObjectProperty != null)
+                 {
+                     _ptTableObjectProperty.Unit = unit;
+                 }
                  RaisePropertyChanged(nameof(MaximumCellLength));
                  RaisePropertyChanged(nameof(MinimumCellLength));
                  RaisePropertyChanged(nameof(GeneralUnitText));
