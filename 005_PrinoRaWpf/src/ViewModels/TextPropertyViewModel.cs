@@ -385,7 +385,7 @@ namespace PrinoRa.Wpf.ViewModels
                     // The printer-font choice is cleared before the font list is reloaded, so the
                     // list is built from regular fonts after a printer change.
                     IsPrinterFontChecked.Value = false;
-                    _fontProperty.LoadFontNameList(IsPrinterFontChecked.Value);
+                    _fontProperty?.LoadFontNameList(IsPrinterFontChecked.Value);
                     // Printer fonts are offered only for solution-mode printer models; hiding them
                     // also clears the checkbox through the IsPrinterFontVisible subscription.
                     IsPrinterFontVisible.Value = PrinterUtil.IsSolutionModePrinter(printer.Model);
