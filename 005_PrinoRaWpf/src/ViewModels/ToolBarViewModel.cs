@@ -517,6 +517,7 @@ namespace PrinoRa.Wpf.ViewModels
             {
                 CancelContinuousLineInsertMode();
                 CancelContinuousShapeInsertMode();
+                SelectedTextObjectInfo.Value = info;
                 ActiveContinuousInsertMode.Value = ContinuousInsertMode.Text;
                 UpdateContinuousTextInsertState();
 
@@ -539,6 +540,7 @@ namespace PrinoRa.Wpf.ViewModels
 
             CancelContinuousTextInsertMode();
             CancelContinuousLineInsertMode();
+            SelectedShapeObjectInfo.Value = info;
             ActiveContinuousInsertMode.Value = ContinuousInsertMode.Shape;
 
             // If a shape is already being drawn, the next one is started when it finishes, through
