@@ -227,7 +227,9 @@ namespace PrinoRa.Wpf.ViewModels
                 }
 
                 // The dialog is closed before the save step, so SaveTransferFile runs with this
-                // window already gone.
+                // window already gone. The in-progress flag keeps OnDialogClosed from deleting the
+                // converted files before they are saved.
+                _isCurrentWindowTransferring = true;
                 RequestClose.Invoke(null!);
 
                 // The converted file lists from every source are merged into one flat list. A null
@@ -250,8 +252,9 @@ namespace PrinoRa.Wpf.ViewModels
             }
             finally
             {
-                // Teardown always runs at the end of an export. Because export does not set the
-                // in-progress flags, this deletes the transfer directory.
+                // Teardown always runs at the end of an export. The in-progress flag is cleared
+                // first, so this deletes the transfer directory.
+                _isCurrentWindowTransferring = false;
                 ReleaseTransferResource();
                 WindowService.ChangeCursor(Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == this)?.Owner, Cursors.Arrow);
             }
