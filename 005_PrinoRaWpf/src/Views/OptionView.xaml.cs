@@ -59,8 +59,11 @@ public partial class OptionView : UserControl
             _lastSelectedItem = selectedItem;
         }
 
-        // Throws if the first selection is a branch before any leaf has been selected.
-        _lastSelectedItem!.IsSelected = true;
+        // Nothing is re-selected if the first selection is a branch before any leaf has been selected.
+        if (_lastSelectedItem is not null)
+        {
+            _lastSelectedItem.IsSelected = true;
+        }
     }
 
     /// <summary>
