@@ -53,11 +53,15 @@ public partial class SerializeView : UserControl
     }
 
     /// <summary>
-    /// Handlers are added on every DataContext change and never removed, and a
-    /// non-SerializeViewModel context throws here.
+    /// Handlers are added on every DataContext change and never removed; a null or
+    /// non-SerializeViewModel context is ignored.
     /// </summary>
     private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
+        if (ViewModel is null)
+        {
+            return;
+        }
         ViewModel!.Range1SelectionChanged += range =>
         {
             RangeText1.SelectionStart = range.Item1;
