@@ -65,13 +65,13 @@ namespace BfPlatformLib
         {
             var content = new MultipartFormDataContent(boundary);
 
-            foreach (var (item1, item2) in CreateTextContent())
+            foreach (var (textContent, name) in CreateTextContent())
             {
                 // Cleared so text parts carry no Content-Type header, only Content-Disposition.
-                item1.Headers.ContentType = null;
+                textContent.Headers.ContentType = null;
                 // The name is quoted explicitly because MultipartFormDataContent writes it as
                 // given.
-                content.Add(item1, $"\"{item2}\"");
+                content.Add(textContent, $"\"{name}\"");
             }
 
             var fileContent = CreateFileContent();
