@@ -19,9 +19,9 @@ namespace BFirstDotNet.BfPlatformLib
         }
     }
 
-    internal sealed class ReleaseHandler(SemaphoreSlim disposable) : IDisposable
+    internal sealed class ReleaseHandler(SemaphoreSlim semaphore) : IDisposable
     {
-        private readonly SemaphoreSlim _semaphore = disposable;
+        private readonly SemaphoreSlim _semaphore = semaphore;
         private bool _disposed;
         
         public void Dispose()
