@@ -43,8 +43,8 @@ namespace UpdateServerClientLibrary
                 CheckParam(param);
                 // One version check is made per call and its response is shared by every firmware
                 // item, whatever the number of items.
-                Xml.VerCheckResponseXmlBody buff = await _service.PostVerCheckAsync(GetVerCheckRequestXmlBody(param.ModelName, param.LangLocale, param.InspectMode), ct).ConfigureAwait(false);
-                return await GetLatestInfoListAsync(param.ModelName, param.LangLocale, param.InspectMode, param.SoftInfoList, buff, ct).ConfigureAwait(false);
+                Xml.VerCheckResponseXmlBody verCheckResponse = await _service.PostVerCheckAsync(GetVerCheckRequestXmlBody(param.ModelName, param.LangLocale, param.InspectMode), ct).ConfigureAwait(false);
+                return await GetLatestInfoListAsync(param.ModelName, param.LangLocale, param.InspectMode, param.SoftInfoList, verCheckResponse, ct).ConfigureAwait(false);
             }
             catch (UsclException) { throw; }
             catch (OperationCanceledException ex) { throw new UsclException(string.Empty, ex, UsclErrorCode.Canceled); }
@@ -61,7 +61,7 @@ namespace UpdateServerClientLibrary
 
         private async Task<List<LatestInfo>> GetLatestInfoListAsync(string modelName, string langLocale, bool inspectMode, List<GetLatestInfoParam.SoftInfo> infoList, Xml.VerCheckResponseXmlBody xml, CancellationToken ct)
         {
-            List<LatestInfo> buff = [];
+            List<LatestInfo> latestInfoList = [];
             // Items are queried one after another in list order, and the result keeps that order,
             // one entry per item, duplicates included.
             foreach (GetLatestInfoParam.SoftInfo item in infoList)
@@ -70,10 +70,10 @@ namespace UpdateServerClientLibrary
                 // the next file update request.
                 ct.ThrowIfCancellationRequested();
 
-                buff.Add(await GetLatestInfoAsync(modelName, langLocale, inspectMode, item.Id, item.Version, xml, ct).ConfigureAwait(false));
+                latestInfoList.Add(await GetLatestInfoAsync(modelName, langLocale, inspectMode, item.Id, item.Version, xml, ct).ConfigureAwait(false));
             }
 
-            return buff;
+            return latestInfoList;
         }
 
         private async Task<LatestInfo> GetLatestInfoAsync(string modelName, string langLocale, bool inspectMode, string id, string version, Xml.VerCheckResponseXmlBody xml, CancellationToken ct)
@@ -89,11 +89,11 @@ namespace UpdateServerClientLibrary
             {
                 // A second request goes out only for ids the server listed, so the number of calls
                 // equals the number of matched items.
-                Xml.FileUpdateResponseXmlBody buff = await _service.PostFileUpdateAsync(GetFileUploadRequestXmlBody(modelName, langLocale, inspectMode, id, version), ct).ConfigureAwait(false);
+                Xml.FileUpdateResponseXmlBody fileUpdateResponse = await _service.PostFileUpdateAsync(GetFileUploadRequestXmlBody(modelName, langLocale, inspectMode, id, version), ct).ConfigureAwait(false);
                 isSupported = true;
                 // A URL is returned only when VersionCheck is 0; any other value means supported
                 // with no download.
-                url = buff.FirmUpdateInfo.VersionCheck == 0 ? buff.FirmUpdateInfo.Firm.Path : null;
+                url = fileUpdateResponse.FirmUpdateInfo.VersionCheck == 0 ? fileUpdateResponse.FirmUpdateInfo.Firm.Path : null;
             }
 
             return new LatestInfo(id, isSupported, url);
