@@ -89,7 +89,7 @@ namespace UpdateServerClientLibrary
             {
                 // A second request goes out only for ids the server listed, so the number of calls
                 // equals the number of matched items.
-                Xml.FileUpdateResponseXmlBody fileUpdateResponse = await _service.PostFileUpdateAsync(GetFileUploadRequestXmlBody(modelName, langLocale, inspectMode, id, version), ct).ConfigureAwait(false);
+                Xml.FileUpdateResponseXmlBody fileUpdateResponse = await _service.PostFileUpdateAsync(GetFileUpdateRequestXmlBody(modelName, langLocale, inspectMode, id, version), ct).ConfigureAwait(false);
                 isSupported = true;
                 // A URL is returned only when VersionCheck is 0; any other value means supported
                 // with no download.
@@ -125,7 +125,7 @@ namespace UpdateServerClientLibrary
         /// This builds the body for the file update request; Driver repeats the model name and
         /// LogNo and NeedResponse are fixed at 2 and 1.
         /// </summary>
-        private Xml.FileUpdateRequestXmlBody GetFileUploadRequestXmlBody(string modelName, string langLocale, bool inspectMode, string id, string version)
+        private Xml.FileUpdateRequestXmlBody GetFileUpdateRequestXmlBody(string modelName, string langLocale, bool inspectMode, string id, string version)
         {
             return new Xml.FileUpdateRequestXmlBody()
             {
