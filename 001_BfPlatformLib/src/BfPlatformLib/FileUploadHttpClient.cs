@@ -74,8 +74,7 @@ namespace BfPlatformLib
                 content.Add(textContent, $"\"{name}\"");
             }
 
-            var fileContent = CreateFileContent();
-            content.Add(fileContent);
+            content.Add(CreateFileContent());
             return content;
         }
 
