@@ -248,9 +248,9 @@ namespace LibLbx
 		/// Finalize is called only on the finalizer path, the opposite of the sibling classes. It
 		/// is empty, so both paths do nothing.
 		/// </summary>
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (!A_0)
+			if (!disposing)
 			{
 				this.Finalize();
 			}

@@ -13,9 +13,9 @@ namespace LibLbx
 			this.DestroyMyObject();
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.DestroyMyObject();
 				return;

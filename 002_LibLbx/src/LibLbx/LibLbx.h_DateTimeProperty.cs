@@ -210,9 +210,9 @@ namespace LibLbx
 			return this.year == other.year && this.month == other.month && this.day == other.day && this.hour == other.hour && this.minute == other.minute && this.isCurrentDateTimeWhenPrinting == other.isCurrentDateTimeWhenPrinting && this.mode == other.mode && this.isAddition == other.isAddition && this.additionUnit == other.additionUnit && this.additionPeriod == other.additionPeriod && this.format == other.format && this.additionPeriodSourceType == other.additionPeriodSourceType && this.additionMergeFieldName == other.additionMergeFieldName && this.isHalfWidthDigits == other.isHalfWidthDigits;
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.Finalize();
 			}

@@ -129,9 +129,9 @@ namespace LibLbx
 			return this.id == other.id && this.shortName == other.shortName && this.longName == other.longName && this.number == other.number;
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.Finalize();
 			}

@@ -140,9 +140,9 @@ namespace LibLbx
 			this.basePaperId = paper.Id;
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.Finalize();
 			}

@@ -57,9 +57,9 @@ namespace LibLbx
 			}
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.Finalize();
 			}

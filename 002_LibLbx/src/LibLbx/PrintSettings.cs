@@ -302,9 +302,9 @@ namespace LibLbx
 			return this.printerName == other.printerName && this.modelName == other.modelName && this.jobName == other.jobName && this.paperId == other.paperId && this.freeLength == other.freeLength && this.density == other.density && this.halftone == other.halftone && this.copies == other.copies && this.xResolution == other.xResolution && this.yResolution == other.yResolution && this.cutOption.Equals(other.cutOption) && this.isPrintQualityPriority == other.isPrintQualityPriority && this.isPortrait == other.isPortrait && this.feed == other.feed && this.isBottomToTop == other.isBottomToTop && this.isCollatePrint == other.isCollatePrint && this.isReversePrint == other.isReversePrint && this.twoColorMode == other.twoColorMode && this.outputFilePath == other.outputFilePath;
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.Finalize();
 			}

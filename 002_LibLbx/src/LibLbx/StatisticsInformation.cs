@@ -115,9 +115,9 @@ namespace LibLbx
 			return this.savedBy == other.savedBy && this.revNum == other.revNum && this.editTime == other.editTime && this.LastPrint == other.LastPrint && this.CreateDate == other.CreateDate && this.lastSave == other.lastSave && this.numPages == other.numPages;
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.Finalize();
 			}

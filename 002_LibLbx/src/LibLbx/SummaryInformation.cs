@@ -127,9 +127,9 @@ namespace LibLbx
 			return this.appName == other.appName && this.title == other.title && this.subTitle == other.subTitle && this.author == other.author && this.keyword == other.keyword && this.comment == other.comment && this.template == other.template && this.transferScript == other.transferScript;
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.Finalize();
 			}
