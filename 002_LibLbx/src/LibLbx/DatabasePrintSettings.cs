@@ -49,11 +49,11 @@ namespace LibLbx
 				// entries are dropped and missing ones stay 0, so with 5 rows and 3 copies the
 				// result is {c0, c1, c2, 0, 0}.
 				this._copiesPerRecord = new int[table.Rows.Count];
-				int num = 0;
-				while (num < this._copiesPerRecord.Length && num < copiesPerRecord.Length)
+				int i = 0;
+				while (i < this._copiesPerRecord.Length && i < copiesPerRecord.Length)
 				{
-					this._copiesPerRecord[num] = copiesPerRecord[num];
-					num++;
+					this._copiesPerRecord[i] = copiesPerRecord[i];
+					i++;
 				}
 			}
 		}
@@ -175,11 +175,11 @@ namespace LibLbx
 			}
 			set
 			{
-				int num = 0;
-				while (num < this._copiesPerRecord.Length && num < value.Length)
+				int i = 0;
+				while (i < this._copiesPerRecord.Length && i < value.Length)
 				{
-					this._copiesPerRecord[num] = value[num];
-					num++;
+					this._copiesPerRecord[i] = value[i];
+					i++;
 				}
 			}
 		}

@@ -17,16 +17,16 @@ namespace LibLbx
 			this.number = 0;
 			// Three slots, matching MaxColorNumber, all set to black.
 			this.rgbs = new Color[3];
-			int num = 0;
+			int i = 0;
 			if (0 < this.rgbs.Length)
 			{
 				do
 				{
 					Color black = Color.Black;
-					this.rgbs[num] = black;
-					num++;
+					this.rgbs[i] = black;
+					i++;
 				}
-				while (num < this.rgbs.Length);
+				while (i < this.rgbs.Length);
 			}
 		}
 
@@ -111,20 +111,20 @@ namespace LibLbx
 		/// </summary>
 		public bool Equals(MulticolorMediaInfo other)
 		{
-			int num = 0;
+			int i = 0;
 			if (0 < this.rgbs.Length)
 			{
 				do
 				{
 					Color[] array = this.rgbs;
 					Color[] array2 = other.rgbs;
-					if (array[num].ToArgb() != array2[num].ToArgb())
+					if (array[i].ToArgb() != array2[i].ToArgb())
 					{
 						return false;
 					}
-					num++;
+					i++;
 				}
-				while (num < this.rgbs.Length);
+				while (i < this.rgbs.Length);
 			}
 			return this.id == other.id && this.shortName == other.shortName && this.longName == other.longName && this.number == other.number;
 		}

@@ -49,27 +49,27 @@ namespace ModuleRuntime
     {
       // A null inner exception, null nested exception or null message becomes an empty string, so
       // the format never receives null.
-      string str1 = (string) null;
+      string innerText = (string) null;
       if (this.InnerException != null)
-        str1 = this.InnerException.ToString();
-      if (str1 == null)
-        str1 = string.Empty;
-      string str2 = (string) null;
+        innerText = this.InnerException.ToString();
+      if (innerText == null)
+        innerText = string.Empty;
+      string nestedText = (string) null;
       if (this.NestedException != null)
-        str2 = this.NestedException.ToString();
-      if (str2 == null)
-        str2 = string.Empty;
+        nestedText = this.NestedException.ToString();
+      if (nestedText == null)
+        nestedText = string.Empty;
       // Uses the same template as formatString: type, message, primary exception, then nested
       // exception.
-      string str3 = string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", new object[4]
+      string text = string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", new object[4]
       {
         (object) this.GetType(),
         this.Message == null ? (object) string.Empty : (object) this.Message,
-        (object) str1,
-        (object) str2
+        (object) innerText,
+        (object) nestedText
       });
       GC.KeepAlive((object) this);
-      return str3;
+      return text;
     }
 
     [SecurityCritical]
