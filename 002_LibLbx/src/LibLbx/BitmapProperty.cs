@@ -225,13 +225,11 @@ namespace LibLbx
 		/// </summary>
 		internal static bool IsEqualImageData(MemoryStream dataA, MemoryStream dataB)
 		{
-			bool result;
 			if (dataA == null)
 			{
 				if (dataB == null)
 				{
-					result = true;
-					return result;
+					return true;
 				}
 			}
 			else
@@ -240,8 +238,7 @@ namespace LibLbx
 				{
 					if (dataA.Length != dataB.Length)
 					{
-						result = false;
-						return result;
+						return false;
 					}
 					// Reading starts at offset 0 whatever Position the caller left.
 					dataA.Position = 0;
@@ -250,8 +247,7 @@ namespace LibLbx
 					{
 						if (dataA.ReadByte() != dataB.ReadByte())
 						{
-							result = false;
-							return result;
+							return false;
 						}
 					}
 					// Bytes 34 to 37 are skipped in both streams, so data differing only there
@@ -265,16 +261,13 @@ namespace LibLbx
 					{
 						if (dataA.ReadByte() != dataB.ReadByte())
 						{
-							result = false;
-							return result;
+							return false;
 						}
 					}
-					result = true;
-					return result;
+					return true;
 				}
 			}
-			result = false;
-			return result;
+			return false;
 		}
 	}
 }

@@ -25,8 +25,7 @@ public class LbxPrintSettings : IDisposable
         density = other.density;
         halftone = other.halftone;
         copies = other.copies;
-        var source = other.cutOption;
-        cutOption = new CutOption(source);
+        cutOption = new CutOption(other.cutOption);
         jobName = other.jobName;
         isPrintQualityPriority = other.isPrintQualityPriority;
         cutPageMode = other.cutPageMode;

@@ -60,9 +60,7 @@ public class MediaMemoryChipInfoQl2
             {
                 for (var i = 0; value.Length > i; i++)
                 {
-                    var v = value[i];
-                    inkColors[i] =
-                        v;
+                    inkColors[i] = value[i];
                 }
             }
             GC.KeepAlive(this);

@@ -22,8 +22,7 @@ namespace LibLbx
 			{
 				do
 				{
-					Color black = Color.Black;
-					this.rgbs[i] = black;
+					this.rgbs[i] = Color.Black;
 					i++;
 				}
 				while (i < this.rgbs.Length);
@@ -116,9 +115,7 @@ namespace LibLbx
 			{
 				do
 				{
-					Color[] array = this.rgbs;
-					Color[] array2 = other.rgbs;
-					if (array[i].ToArgb() != array2[i].ToArgb())
+					if (this.rgbs[i].ToArgb() != other.rgbs[i].ToArgb())
 					{
 						return false;
 					}

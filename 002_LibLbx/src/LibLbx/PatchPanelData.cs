@@ -37,8 +37,7 @@ namespace LibLbx
 
             // Fifty multipliers, each set to 10. BlockCount, which defaults to 4, is not checked
             // against this length.
-            int[] array = new int[50];
-            _Multipliers = array;
+            _Multipliers = new int[50];
             for (int i = 0; i < 50; i++)
             {
                 _Multipliers[i] = 10;
