@@ -15,8 +15,8 @@ namespace LibLbx
 			// The packed value is read as 0x00BBGGRR: the low byte is red, then green, then blue,
 			// and the top byte is ignored. For example, 0x0000FF00 gives (0, 255, 0), and alpha is
 			// always 255.
-			this.inkColor = Color.FromArgb((int)((byte)(ink_color & 255U)), (int)((byte)(ink_color >> 8 & 255U)), (int)((byte)(ink_color >> 16 & 255U)));
-			this.paperColor = Color.FromArgb((int)((byte)(paper_color & 255U)), (int)((byte)(paper_color >> 8 & 255U)), (int)((byte)(paper_color >> 16 & 255U)));
+			this.inkColor = Color.FromArgb((byte)(ink_color & 255U), (byte)(ink_color >> 8 & 255U), (byte)(ink_color >> 16 & 255U));
+			this.paperColor = Color.FromArgb((byte)(paper_color & 255U), (byte)(paper_color >> 8 & 255U), (byte)(paper_color >> 16 & 255U));
 			this.inkColorName = ink_color_name;
 			this.paperColorName = paper_color_name;
 			this.inkAddition = ink_addition;
@@ -30,8 +30,8 @@ namespace LibLbx
 		internal unsafe MediaColor(sbyte* name, uint ink_color, uint paper_color, sbyte* ink_color_name, sbyte* paper_color_name, sbyte* ink_addition, sbyte* paper_addition)
 		{
 			this.name = new string(name);
-			this.inkColor = Color.FromArgb((int)((byte)(ink_color & 255U)), (int)((byte)(ink_color >> 8 & 255U)), (int)((byte)(ink_color >> 16 & 255U)));
-			this.paperColor = Color.FromArgb((int)((byte)(paper_color & 255U)), (int)((byte)(paper_color >> 8 & 255U)), (int)((byte)(paper_color >> 16 & 255U)));
+			this.inkColor = Color.FromArgb((byte)(ink_color & 255U), (byte)(ink_color >> 8 & 255U), (byte)(ink_color >> 16 & 255U));
+			this.paperColor = Color.FromArgb((byte)(paper_color & 255U), (byte)(paper_color >> 8 & 255U), (byte)(paper_color >> 16 & 255U));
 			this.inkColorName = new string(ink_color_name);
 			this.paperColorName = new string(paper_color_name);
 			this.inkAddition = new string(ink_addition);

@@ -166,9 +166,9 @@ namespace LibLbx
     public void Dispose()
     {
       this.Dispose(true);
-      GC.SuppressFinalize((object) this);
+      GC.SuppressFinalize(this);
       // Keeps this object reachable until Dispose has returned.
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
     }
   }
 }

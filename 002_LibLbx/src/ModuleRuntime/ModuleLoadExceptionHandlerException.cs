@@ -24,7 +24,7 @@ namespace ModuleRuntime
       // Reads the key written by GetObjectData; renaming the key on only one side breaks
       // deserialization.
       this.m_nestedException = (System.Exception) info.GetValue("NestedException", typeof (System.Exception));
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
     }
 
     public ModuleLoadExceptionHandlerException(string message, System.Exception innerException, System.Exception nestedException)
@@ -49,12 +49,12 @@ namespace ModuleRuntime
     {
       // A null inner exception, null nested exception or null message becomes an empty string, so
       // the format never receives null.
-      string innerText = (string) null;
+      string innerText = null;
       if (this.InnerException != null)
         innerText = this.InnerException.ToString();
       if (innerText == null)
         innerText = string.Empty;
-      string nestedText = (string) null;
+      string nestedText = null;
       if (this.NestedException != null)
         nestedText = this.NestedException.ToString();
       if (nestedText == null)
@@ -63,12 +63,12 @@ namespace ModuleRuntime
       // exception.
       string text = string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", new object[4]
       {
-        (object) this.GetType(),
-        this.Message == null ? (object) string.Empty : (object) this.Message,
-        (object) innerText,
-        (object) nestedText
+        this.GetType(),
+        this.Message == null ? string.Empty : this.Message,
+        innerText,
+        nestedText
       });
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
       return text;
     }
 
@@ -77,8 +77,8 @@ namespace ModuleRuntime
     {
       base.GetObjectData(info, context);
       // Adds the nested exception under the key that the serialization constructor reads back.
-      info.AddValue("NestedException", (object) this.m_nestedException, typeof (System.Exception));
-      GC.KeepAlive((object) this);
+      info.AddValue("NestedException", this.m_nestedException, typeof (System.Exception));
+      GC.KeepAlive(this);
     }
   }
 }

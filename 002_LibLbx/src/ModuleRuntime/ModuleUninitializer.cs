@@ -30,8 +30,8 @@ namespace ModuleRuntime
         // when it was really acquired.
         Monitor.Enter(ModuleUninitializer._lock, ref lockTaken);
         // Prepares the handler in advance so that it does not have to be compiled during unload.
-        RuntimeHelpers.PrepareDelegate((Delegate) handler);
-        this.Push((object) handler);
+        RuntimeHelpers.PrepareDelegate(handler);
+        this.Push(handler);
       }
       finally
       {
