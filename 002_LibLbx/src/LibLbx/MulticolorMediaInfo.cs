@@ -16,7 +16,7 @@ namespace LibLbx
 			this.longName = "";
 			this.number = 0;
 			// Three slots, matching MaxColorNumber, all set to black.
-			this.rgbs = new Color[3];
+			this.rgbs = new Color[this.MaxColorNumber];
 			int i = 0;
 			if (0 < this.rgbs.Length)
 			{

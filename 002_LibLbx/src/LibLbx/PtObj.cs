@@ -133,7 +133,7 @@ namespace LibLbx
             var r = Position;
             int l = r.Left, t = r.Top, rt = r.Right, b = r.Bottom;
             int h = (int)handle;
-            if (h == 9) return new Rectangle(r.X, r.Y, point.X - r.X, point.Y - r.Y);
+            if (handle == HandleNumber.Center) return new Rectangle(r.X, r.Y, point.X - r.X, point.Y - r.Y);
             int cx = r.Left + r.Right, cy = r.Top + r.Bottom;
             if (h == 1 || h == 4 || h == 6) { l = point.X; if (isCtrlDown) rt = cx - l; }
             if (h == 3 || h == 5 || h == 8) { rt = point.X; if (isCtrlDown) l = cx - rt; }
@@ -170,7 +170,7 @@ namespace LibLbx
                 var p = GetHandle((HandleNumber)h);
                 if (Math.Abs(point.X - p.X) <= handleSize.Width / 2 && Math.Abs(point.Y - p.Y) <= handleSize.Height / 2) return h;
             }
-            return Position.Contains(point) ? 9 : 0;
+            return Position.Contains(point) ? (int)HandleNumber.Center : 0;
         }
 
         public void Draw(IPtCanvas canvas, DrawFlag flags)
@@ -200,7 +200,7 @@ namespace LibLbx
             var res = lbx?.Sheet.Resolution ?? new Size(180, 180);
             var r = Position;
             var raster = new lbxcore.Raster(Math.Max(1, r.Width * res.Width / 720), Math.Max(1, r.Height * res.Height / 720), 0);
-            ptobj.Draw(new lbxcore.IPtCanvas { Target = raster, Mode = 1, WindowOrg = r.Location, WindowExt = new Size(720, 720), ViewportExt = res });
+            ptobj.Draw(new lbxcore.IPtCanvas { Target = raster, Mode = (int)IPtCanvas.MappingMode.Anisotropic, WindowOrg = r.Location, WindowExt = new Size(720, 720), ViewportExt = res });
             return new MemoryStream(raster.ToPng());
         }
 

@@ -59,9 +59,8 @@ namespace ModuleRuntime
         nestedText = this.NestedException.ToString();
       if (nestedText == null)
         nestedText = string.Empty;
-      // Uses the same template as formatString: type, message, primary exception, then nested
-      // exception.
-      string text = string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", new object[4]
+      // formatString takes the type, message, primary exception, then nested exception.
+      string text = string.Format(formatString, new object[4]
       {
         this.GetType(),
         this.Message == null ? string.Empty : this.Message,
