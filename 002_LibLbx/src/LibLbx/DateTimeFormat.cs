@@ -49,11 +49,11 @@ namespace LibLbx
 		private void DestroyMyObject()
 		{
 			this.lbx = null;
-			this.p = null;
+			this.dateTime = null;
 		}
 
 		private lbxcore.ILbx lbx;
 
-		private lbxcore.IDateTimeObj p;
+		private lbxcore.IDateTimeObj dateTime;
 	}
 }

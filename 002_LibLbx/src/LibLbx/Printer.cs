@@ -7,15 +7,15 @@ using System.Text;
 namespace LibLbx;
 
 /// <summary>
-/// Internal wrapper around the engine's printer p: settings, status and printing go to it.
+/// Internal wrapper around the engine's printer: settings, status and printing go to it.
 /// </summary>
 internal class Printer : IPrinter, IDisposable
 {
-    internal printsdk.IPrinter p;
+    internal printsdk.IPrinter printer;
 
     public Printer(printsdk.IPrinter printer)
     {
-        p = printer;
+        this.printer = printer;
         printerInfo = new PrinterInfo { Name = printer.Info.Name, Model = printer.Info.Model, Port = printer.Info.Port };
         isMulticolorMediaSupported = printer.Model?.Multicolor == true;
     }
@@ -59,18 +59,18 @@ internal class Printer : IPrinter, IDisposable
     /// </summary>
     public virtual PrintSettings GetDefaultPrintSettings()
     {
-        var resolution = p.Model?.Resolutions.FirstOrDefault() ?? new System.Drawing.Size(180, 180);
+        var resolution = printer.Model?.Resolutions.FirstOrDefault() ?? new System.Drawing.Size(180, 180);
         var settings = new PrintSettings
         {
-            PrinterName = p.Info.Name,
-            ModelName = p.Info.Model,
-            PaperId = (short)p.Info.MediaId,
+            PrinterName = printer.Info.Name,
+            ModelName = printer.Info.Model,
+            PaperId = (short)printer.Info.MediaId,
             Copies = 1,
             XResolution = (uint)resolution.Width,
             YResolution = (uint)resolution.Height,
             IsPortrait = true,
         };
-        var available = ModelInfoContainer.Get(p.Info.Model)?.AvailableCutOption;
+        var available = ModelInfoContainer.Get(printer.Info.Model)?.AvailableCutOption;
         settings.CutOption.CanAutoCut = available?.CanAutoCut == true;
         settings.CutOption.CanCutAtEnd = available?.CanCutAtEnd == true;
         return settings;
@@ -78,7 +78,7 @@ internal class Printer : IPrinter, IDisposable
 
     public virtual PrintResult Print(byte[] stream, PrintSettings settings)
     {
-        int jobId = p.Print(new[] { stream }, (int)settings.Copies, Record(settings), null, out bool canceled);
+        int jobId = printer.Print(new[] { stream }, (int)settings.Copies, Record(settings), null, out bool canceled);
         return new PrintResult { Code = canceled ? PrintResult.ErrorCode.Canceled : PrintResult.ErrorCode.NoError, JobId = jobId };
     }
 
@@ -91,16 +91,16 @@ internal class Printer : IPrinter, IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool GetStatus(Status status)
     {
-        var media = p.Media;
-        if (!p.Info.Online || media == null) return false;
+        var media = printer.Media;
+        if (!printer.Info.Online || media == null) return false;
         status.PaperWidth = (int)Math.Round(media.Width * 25.4 / 720);
         status.PaperLength = (int)Math.Round(media.Length * 25.4 / 720);
-        bool ql = (p.Model?.Id & 0xFF) is 52 or 68; // QL, QL2
+        bool ql = (printer.Model?.Id & 0xFF) is 52 or 68; // QL, QL2
         if (ql)
             status.PaperType = (PaperType)(media.Length == 0 ? 10 : 11); // continuous, die-cut
         else
             status.PaperType = Enum.TryParse<PaperType>(media.Type, out var type) ? type : PaperType.NoType;
-        status.PaperRemainingRatio = 255 - (int)Math.Round(200.0 * p.Remaining / media.MaxLength);
+        status.PaperRemainingRatio = 255 - (int)Math.Round(200.0 * printer.Remaining / media.MaxLength);
         status.PaperColorId = 0;
         status.InkColorId = 0;
         status.InkColorNum = 1;
@@ -109,13 +109,13 @@ internal class Printer : IPrinter, IDisposable
 
     public virtual PrintResult EndPrint()
     {
-        int jobId = p.EndPrint((int)(printSettings?.Copies ?? 1), out bool canceled);
+        int jobId = printer.EndPrint((int)(printSettings?.Copies ?? 1), out bool canceled);
         return new PrintResult { Code = canceled ? PrintResult.ErrorCode.UnknownError : PrintResult.ErrorCode.NoError, JobId = jobId };
     }
 
     public virtual byte[] GetFirmwareInformationString()
     {
-        return Encoding.ASCII.GetBytes(p.Info.Firmware ?? "");
+        return Encoding.ASCII.GetBytes(printer.Info.Firmware ?? "");
     }
 
     /// <summary>
@@ -125,27 +125,27 @@ internal class Printer : IPrinter, IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsAvailableSwitchToEditorModeCommand()
     {
-        return p.Model?.Series == nameof(ProductSeries.QL2);
+        return printer.Model?.Series == nameof(ProductSeries.QL2);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsEditorLiteMode()
     {
-        return IsAvailableSwitchToEditorModeCommand() && !p.Info.EditorMode;
+        return IsAvailableSwitchToEditorModeCommand() && !printer.Info.EditorMode;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool SwitchToEditorMode([MarshalAs(UnmanagedType.U1)] bool isWaitOnline)
     {
-        if (!IsAvailableSwitchToEditorModeCommand() || !p.Info.Online) return false;
-        p.Info.EditorMode = true;
+        if (!IsAvailableSwitchToEditorModeCommand() || !printer.Info.Online) return false;
+        printer.Info.EditorMode = true;
         return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsAvailableTransfer()
     {
-        return p.Model?.TransferKeys > 0;
+        return printer.Model?.TransferKeys > 0;
     }
 
     /// <summary>
@@ -154,7 +154,7 @@ internal class Printer : IPrinter, IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsAvailableNow()
     {
-        return printsdk.Catalogue.FindPrinter(p.Info.Name) != null;
+        return printsdk.Catalogue.FindPrinter(printer.Info.Name) != null;
     }
 
     /// <summary>
@@ -163,15 +163,15 @@ internal class Printer : IPrinter, IDisposable
     /// </summary>
     public virtual GetMemoryChipInfoResult GetMediaMemoryChipInfo(ref MediaMemoryChipInfo mediaMemoryChipInfo)
     {
-        if (!HasMediaMemoryChip || p.Media == null) return GetMemoryChipInfoResult.NoMediaMemory;
-        if (!p.Info.Online) return GetMemoryChipInfoResult.CommunicationError;
-        mediaMemoryChipInfo = new MediaMemoryChipInfoQl2 { SkuId = p.Media.Id, MediaTotalLengthMM = (int)Math.Round(p.Media.MaxLength * 25.4 / 720), InkColors = new ValueType[] { System.Drawing.Color.Black }, PaperColor = System.Drawing.Color.White };
+        if (!HasMediaMemoryChip || printer.Media == null) return GetMemoryChipInfoResult.NoMediaMemory;
+        if (!printer.Info.Online) return GetMemoryChipInfoResult.CommunicationError;
+        mediaMemoryChipInfo = new MediaMemoryChipInfoQl2 { SkuId = printer.Media.Id, MediaTotalLengthMM = (int)Math.Round(printer.Media.MaxLength * 25.4 / 720), InkColors = new ValueType[] { System.Drawing.Color.Black }, PaperColor = System.Drawing.Color.White };
         return GetMemoryChipInfoResult.Success;
     }
 
     public virtual bool HasMediaMemoryChip
     {
-        get { return p.Model?.Series == nameof(ProductSeries.QL2); }
+        get { return printer.Model?.Series == nameof(ProductSeries.QL2); }
     }
 #endregion
 
@@ -188,19 +188,19 @@ internal class Printer : IPrinter, IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool UpdateStatus()
     {
-        return p.Info.Online;
+        return printer.Info.Online;
     }
 
     public virtual int StartPrint(PrintSettings settings)
     {
         printSettings = new PrintSettings(settings);
-        return p.StartPrint(Record(settings));
+        return printer.StartPrint(Record(settings));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool PageImageStream(byte[] stream, PrintSettings settings)
     {
-        return p.AddPage(stream);
+        return printer.AddPage(stream);
     }
 
     public virtual bool IsMulticolorMediaSupported

@@ -17,11 +17,11 @@ namespace LibLbx
   /// </summary>
   internal class TransferService : ITransferService, IDisposable
   {
-    internal liblbx.ITransferService p;
+    internal liblbx.ITransferService service;
 
     public TransferService(liblbx.ITransferService transferService)
     {
-      this.p = transferService;
+      this.service = transferService;
     }
 
     public string[] GetTransferableExtensions()
@@ -89,7 +89,7 @@ namespace LibLbx
 
     public bool Transfer(string pd3FilePath)
     {
-      return p.Transfer(pd3FilePath);
+      return service.Transfer(pd3FilePath);
     }
 
     /// <summary>
@@ -97,23 +97,23 @@ namespace LibLbx
     /// </summary>
     public PhoenixTransferErrorCode TransferViaPhoenix(string pd3FilePath, string user, string password)
     {
-      if (string.IsNullOrEmpty(user) || password != p.Printer.Password) return PhoenixTransferErrorCode.AuthError;
+      if (string.IsNullOrEmpty(user) || password != service.Printer.Password) return PhoenixTransferErrorCode.AuthError;
       return Transfer(pd3FilePath) ? PhoenixTransferErrorCode.Success : PhoenixTransferErrorCode.AuthError;
     }
 
     public Pd3Information[] GetPd3InformationList()
     {
-      return p.Contents?.Select(c => new Pd3Information { Name = c.Name, Size = c.Size, LastUpdated = c.Updated, Type = Enum.Parse<Pd3Type>(c.Type), KeyNo = c.Key, DatabaseName = c.Database }).ToArray();
+      return service.Contents?.Select(c => new Pd3Information { Name = c.Name, Size = c.Size, LastUpdated = c.Updated, Type = Enum.Parse<Pd3Type>(c.Type), KeyNo = c.Key, DatabaseName = c.Database }).ToArray();
     }
 
     public bool DeletePd3Contents(Pd3Information[] contents)
     {
-      return p.Delete(contents.Select(c => (c.KeyNo, c.Type.ToString())));
+      return service.Delete(contents.Select(c => (c.KeyNo, c.Type.ToString())));
     }
 
     public PhoenixTransferErrorCode DeletePd3ContentsViaPhoenix(Pd3Information[] contents, string user, string password)
     {
-      if (string.IsNullOrEmpty(user) || password != p.Printer.Password) return PhoenixTransferErrorCode.AuthError;
+      if (string.IsNullOrEmpty(user) || password != service.Printer.Password) return PhoenixTransferErrorCode.AuthError;
       return DeletePd3Contents(contents) ? PhoenixTransferErrorCode.Success : PhoenixTransferErrorCode.AuthError;
     }
 
@@ -123,7 +123,7 @@ namespace LibLbx
     /// </summary>
     public CommandAccessStatus GetCommandAccessStatus()
     {
-      return p.Model == null || p.Model.TransferKeys == 0 ? CommandAccessStatus.Unsupported : !p.Printer.Online ? CommandAccessStatus.Unknown : p.Printer.Password != null ? CommandAccessStatus.Disabled : CommandAccessStatus.Enabled;
+      return service.Model == null || service.Model.TransferKeys == 0 ? CommandAccessStatus.Unsupported : !service.Printer.Online ? CommandAccessStatus.Unknown : service.Printer.Password != null ? CommandAccessStatus.Disabled : CommandAccessStatus.Enabled;
     }
 
     public PhoenixCapabilityStatus GetPhoenixCapabilityStatus(PhoenixCapabilityType type)
@@ -133,7 +133,7 @@ namespace LibLbx
 
     public int GetKeyCount()
     {
-      return p.Model?.TransferKeys ?? 0;
+      return service.Model?.TransferKeys ?? 0;
     }
 
     /// <summary>
@@ -152,7 +152,7 @@ namespace LibLbx
 
     public uint GetPrinterCountryCode()
     {
-      return (uint)(p.Model?.CountryCode ?? 0);
+      return (uint)(service.Model?.CountryCode ?? 0);
     }
 
     private void Destroy()
