@@ -112,14 +112,14 @@ namespace LibEscloud
             }
             var urlWithoutAccessMode = targetUrl.Substring(0, targetUrl.Length - targetUrlBodyLength);
             // URLの後方から、BodyのLength文字数分を取得
-            var uriBild = targetUrl.Substring(targetUrl.Length - targetUriBody.Length, targetUriBody.Length);
+            var urlTail = targetUrl.Substring(targetUrl.Length - targetUriBody.Length, targetUriBody.Length);
             
-            if (uriBild != targetUriBody)
+            if (urlTail != targetUriBody)
             {
                 return (targetUrl, null);
             }
             
-            return (urlWithoutAccessMode, uriBild);
+            return (urlWithoutAccessMode, urlTail);
         }
     }
 }
