@@ -31,7 +31,7 @@ public class LbxFileRepository : ILbxFileRepository
                 var names = Directory.GetFiles(path);
                 // Suffix match is case-sensitive, so a file ending in ".LBX" is skipped.
                 var lbxPathList = names.Where(name => name.EndsWith(".lbx")).ToList();
-                var pngPathList = names.Where(name => name.EndsWith(".bmp")).ToList();
+                var bmpPathList = names.Where(name => name.EndsWith(".bmp")).ToList();
 
                 //  全てのLBXファイルを読み込みます。
                 lbxPathList.ForEach(lbxPath =>
@@ -44,7 +44,7 @@ public class LbxFileRepository : ILbxFileRepository
                     var noExtName = Path.GetFileNameWithoutExtension(lbxPath);
                     // Null when no bitmap of the same name exists; e.g. "tag.lbx" pairs only with
                     // "tag.bmp".
-                    var bmpThumbnailPath = pngPathList.FirstOrDefault(name => Path.GetFileName(name) == $"{noExtName}.bmp");
+                    var bmpThumbnailPath = bmpPathList.FirstOrDefault(name => Path.GetFileName(name) == $"{noExtName}.bmp");
                     lbxFile.SetThumbnailPath(bmpThumbnailPath);
                     
                     files.Add(lbxFile);
