@@ -13,9 +13,9 @@ namespace LibLbx
 			this.DestroyMyObject();
 		}
 
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.DestroyMyObject();
 				return;
@@ -49,11 +49,11 @@ namespace LibLbx
 		private void DestroyMyObject()
 		{
 			this.lbx = null;
-			this.p = null;
+			this.dateTime = null;
 		}
 
 		private lbxcore.ILbx lbx;
 
-		private lbxcore.IDateTimeObj p;
+		private lbxcore.IDateTimeObj dateTime;
 	}
 }

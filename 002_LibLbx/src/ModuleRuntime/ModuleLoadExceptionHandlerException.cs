@@ -24,7 +24,7 @@ namespace ModuleRuntime
       // Reads the key written by GetObjectData; renaming the key on only one side breaks
       // deserialization.
       this.m_nestedException = (System.Exception) info.GetValue("NestedException", typeof (System.Exception));
-      GC.KeepAlive((object) this);
+      GC.KeepAlive(this);
     }
 
     public ModuleLoadExceptionHandlerException(string message, System.Exception innerException, System.Exception nestedException)
@@ -49,27 +49,26 @@ namespace ModuleRuntime
     {
       // A null inner exception, null nested exception or null message becomes an empty string, so
       // the format never receives null.
-      string str1 = (string) null;
+      string innerText = null;
       if (this.InnerException != null)
-        str1 = this.InnerException.ToString();
-      if (str1 == null)
-        str1 = string.Empty;
-      string str2 = (string) null;
+        innerText = this.InnerException.ToString();
+      if (innerText == null)
+        innerText = string.Empty;
+      string nestedText = null;
       if (this.NestedException != null)
-        str2 = this.NestedException.ToString();
-      if (str2 == null)
-        str2 = string.Empty;
-      // Uses the same template as formatString: type, message, primary exception, then nested
-      // exception.
-      string str3 = string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", new object[4]
+        nestedText = this.NestedException.ToString();
+      if (nestedText == null)
+        nestedText = string.Empty;
+      // formatString takes the type, message, primary exception, then nested exception.
+      string text = string.Format(formatString, new object[4]
       {
-        (object) this.GetType(),
-        this.Message == null ? (object) string.Empty : (object) this.Message,
-        (object) str1,
-        (object) str2
+        this.GetType(),
+        this.Message == null ? string.Empty : this.Message,
+        innerText,
+        nestedText
       });
-      GC.KeepAlive((object) this);
-      return str3;
+      GC.KeepAlive(this);
+      return text;
     }
 
     [SecurityCritical]
@@ -77,8 +76,8 @@ namespace ModuleRuntime
     {
       base.GetObjectData(info, context);
       // Adds the nested exception under the key that the serialization constructor reads back.
-      info.AddValue("NestedException", (object) this.m_nestedException, typeof (System.Exception));
-      GC.KeepAlive((object) this);
+      info.AddValue("NestedException", this.m_nestedException, typeof (System.Exception));
+      GC.KeepAlive(this);
     }
   }
 }
