@@ -1,7 +1,7 @@
 using System.IO;
 using System.Net.Http;
 
-namespace HttpClientDownloadService
+namespace PrinoRa.Wpf.Services
 {
     /// <summary>
     /// Downloads one file over HTTP into a destination path, streaming it to disk and reporting

@@ -1,4 +1,3 @@
-using HttpClientDownloadService;
 using Prism.Common;
 using Prism.Events;
 using Prism.Services.Dialogs;
@@ -66,7 +65,7 @@ namespace PrinoRa.Wpf.Services
                         {
                             try
                             {
-                                using var client = new HttpClientDownloadService.HttpClientDownloadService(url, downloadPath,
+                                using var client = new HttpClientDownloadService(url, downloadPath,
                                     cancelTokenSource.Token);
 
                                 client.ProgressChanged += (totalFileSize, totalBytesDownloaded, progressPercentage) =>
