@@ -230,8 +230,8 @@ namespace PrinoRa.Wpf
                 // Only the first supported printer decides whether the mode is chosen
                 // automatically.
                 var info = infos.FirstOrDefault();
-                var flg = PrinterUtil.IsSolutionModePrinter(info.Model);
-                if (flg)
+                var isSolutionModePrinter = PrinterUtil.IsSolutionModePrinter(info.Model);
+                if (isSolutionModePrinter)
                 {
                     var mode = applicationInfoService.GetMode();
                     if (mode == AppMode.None)

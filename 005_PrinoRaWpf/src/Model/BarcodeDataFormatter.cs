@@ -69,12 +69,12 @@ public static class BarcodeDataFormatter
         {
             return true;
         }
-        var num = NumberOfNumberingFormat(data);
-        if (num == null)
+        var numberingCount = NumberOfNumberingFormat(data);
+        if (numberingCount == null)
         {
             return false;
         }
-        if (num > maxNumOfNumbering)
+        if (numberingCount > maxNumOfNumbering)
         {
             return false;
         }

@@ -504,9 +504,9 @@ public class PenWidthDisplayObject
         Width = width;
             
         // Widths are quarter points: 6 gives 1.5 pt, 4 gives 1 pt, 9 gives 2.25 pt.
-        var num = width * 0.25; // ラインの太さを pt に変換
+        var points = width * 0.25; // ラインの太さを pt に変換
         var format = width%2 == 0 ? (width%4 == 0 ? "F0" : "F1") : "F2"; // 4 の倍数なら整数、2 の倍数なら小数第1位、それ以外は小数第2位で pt を表示する。
-        Name = $"{num.ToString(format)} pt";
+        Name = $"{points.ToString(format)} pt";
     }
 
     public override string ToString() => Name;

@@ -962,21 +962,21 @@ public class PrintSettingProperty : BindableBase, IDisposable
     /// </summary>
     private void UpdateTotalLabels()
     {
-        var n = Copies.Value;
-        var d = IsDatabaseSettingsVisible.Value ? GetNumberOfRecords() : 1;
-        var s = IsNumberingSettingsVisible.Value ? Count.Value : 1;
-        var c = (uint)_cutlines;
+        var copies = Copies.Value;
+        var records = IsDatabaseSettingsVisible.Value ? GetNumberOfRecords() : 1;
+        var numberingCount = IsNumberingSettingsVisible.Value ? Count.Value : 1;
+        var pages = (uint)_cutlines;
 
         if (IsSetDatabaseColumnChecked.Value)
         {
             // Copies from a column replace both copies and record count by the sum of per-record
             // copies.
-            n = 1;
-            d = (uint)GetCopiesPerRecord().Sum();
+            copies = 1;
+            records = (uint)GetCopiesPerRecord().Sum();
         }
 
         // uint multiplication wraps silently on overflow.
-        TotalLabels.Value = n * d * s * c;
+        TotalLabels.Value = copies * records * numberingCount * pages;
         UpdateCanPrintAsync();
     }
 

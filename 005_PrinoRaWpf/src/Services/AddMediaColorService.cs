@@ -26,16 +26,16 @@ public class AddMediaColorService : MutexHandlingBase, IAddMediaColorService
 
 		// A missing or unreadable file yields null, and an empty document is then written, so a
 		// corrupt file is replaced with an empty one here.
-		var temp = GetMediaColorInfo();
+		var mediaColorInfo = GetMediaColorInfo();
 		
 
-		if(temp == null)
+		if(mediaColorInfo == null)
 		{
-			temp = new AddMediaColorInfo
+			mediaColorInfo = new AddMediaColorInfo
 			{
 				AddColorInfo = []
 			};
-			WriteMediaColorInfo(temp);
+			WriteMediaColorInfo(mediaColorInfo);
 		}
 	}
 

@@ -421,8 +421,8 @@ namespace PrinoRa.Wpf.Services
                 {
                     // The printer name becomes part of the file name, so a name with characters
                     // not allowed in paths makes the write fail and the method return false.
-                    string jsonFileName2 = d.PrinterName + "_files.json";
-                    if(FileUtil.ExportObjectToJsonFile(d, Path.Combine(driverDir.FullName, jsonFileName2)) == false)
+                    string driverJsonFileName = d.PrinterName + "_files.json";
+                    if(FileUtil.ExportObjectToJsonFile(d, Path.Combine(driverDir.FullName, driverJsonFileName)) == false)
                     {
                         return false;
                     }
@@ -432,10 +432,10 @@ namespace PrinoRa.Wpf.Services
                 DirectoryInfo printVolumeDir = Directory.CreateDirectory(Path.Combine(tmpDir, "PrintVolume"));
                 foreach (var p in softwareScanInfo.PrinterStatusInfoList)
                 {
-                    string jsonFileName3 = p.Name + ".json";
+                    string statusJsonFileName = p.Name + ".json";
                     // json-type
                     string str = "\r\n";
-                    if (FileUtil.ExportObjectToJsonFile(IniUtil.ParseIniString(p.Status, str, true), Path.Combine(printVolumeDir.FullName, jsonFileName3)) == false)
+                    if (FileUtil.ExportObjectToJsonFile(IniUtil.ParseIniString(p.Status, str, true), Path.Combine(printVolumeDir.FullName, statusJsonFileName)) == false)
                     {
                         return false;
                     }

@@ -176,10 +176,10 @@ namespace PrinoRa.Wpf.Utils
                             }
                         case CustomBarcodeInputMethodId.ReferredObject:
                             {
-                                var customOnj = "@obj";
-                                result.AppendLine($"{customOnj} = {dataInfo.Data}.RIGHT_PAD({dataInfo.DigitCount},\"0\")"); // ゼロ埋めして桁数を合わせる
-                                CheckPriceCheckCode(customOnj);
-                                result.AppendLine($"{dataVar} = {dataVar} & {customOnj}");
+                                var customObj = "@obj";
+                                result.AppendLine($"{customObj} = {dataInfo.Data}.RIGHT_PAD({dataInfo.DigitCount},\"0\")"); // ゼロ埋めして桁数を合わせる
+                                CheckPriceCheckCode(customObj);
+                                result.AppendLine($"{dataVar} = {dataVar} & {customObj}");
                                 break;
                             }
                         case CustomBarcodeInputMethodId.PrinterInput:
@@ -434,8 +434,8 @@ namespace PrinoRa.Wpf.Utils
                             }
                         case BarcodeProtocol.EAN8:
                             {
-                                var info1 = RestoreInstorecodeSettingsFromFeatherScript(lbxObjectHandler, barcode, featherScript, false);
-                                if (info1 != null) break;
+                                var info = RestoreInstorecodeSettingsFromFeatherScript(lbxObjectHandler, barcode, featherScript, false);
+                                if (info != null) break;
                                 else return false;
                             }
                     }

@@ -67,21 +67,21 @@ namespace PrinoRa.Wpf.Utils
 
         public static Dictionary<string, int> CountClipartCategory(this Dictionary<ObjectType, List<IPtObj>> dic)
         {
-            var result1 = dic.Get(ObjectType.Clipart)
+            var clipartCounts = dic.Get(ObjectType.Clipart)
                 .OfType<IClipartObj>()
                 .GroupBy(x => x.CategoryFileName)
                 .ToDictionary(x => x.Key, x => x.Count());
 
-            var result2 = dic.Get(ObjectType.Symbol)
+            var symbolCounts = dic.Get(ObjectType.Symbol)
                 .OfType<ISymbolObj>()
                 .GroupBy(x => x.GetSymbolProperty().FontName)
                 .ToDictionary(x => x.Key, x => x.Count());
 
             // Clip art categories and symbol font names share one result; Merge decides what
             // happens when a clip art category and a symbol font have the same name.
-            result1.Merge(result2);
+            clipartCounts.Merge(symbolCounts);
 
-            return result1;
+            return clipartCounts;
         }
 
         public static int CountLockedObjects(ILbx lbx) =>
@@ -122,21 +122,21 @@ namespace PrinoRa.Wpf.Utils
         public static Dictionary<string, int> CountShapeType(this Dictionary<ObjectType, List<IPtObj>> dic)
         {
             //poly
-            var result1 = dic.Get(ObjectType.Poly)
+            var polyCounts = dic.Get(ObjectType.Poly)
                 .OfType<IPolyObj>()
                 .GroupBy(x => x.Shape)
                 .ToDictionary(x => x.Key.ToString(), x => x.Count());
             //rect
-            var result2 = dic.Get(ObjectType.Rect)
+            var rectCounts = dic.Get(ObjectType.Rect)
                 .OfType<IRectObj>()
                 .GroupBy(x => x.Shape)
                 .ToDictionary(x => x.Key.ToString(), x => x.Count());
             
             // Poly and rect shape names share one result, so equal shape names from both kinds go
             // through Merge.
-            result1.Merge(result2);
+            polyCounts.Merge(rectCounts);
 
-            return result1;
+            return polyCounts;
         }
 
         public static Dictionary<string, int> CountObjectsInsideTable(this ILbx lbx)

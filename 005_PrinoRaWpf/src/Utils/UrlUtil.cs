@@ -94,11 +94,11 @@ public static class UrlUtil
 
     public static string GetHelpUrl(string uiCulture, bool isStaging = false)
     {
-        var base1 = "https://download.vendor.example";
-        var base2 = "https://preview.www.vendor.example";
+        var releaseBaseUrl = "https://download.vendor.example";
+        var stagingBaseUrl = "https://preview.www.vendor.example";
 
         var format = "{0}/pub/com/p-touch6-help/{1}/index.html";
-        var baseUrl = isStaging ? base2 : base1;
+        var baseUrl = isStaging ? stagingBaseUrl : releaseBaseUrl;
         // An empty culture falls back to "en-US" so the link always has a language path.
         uiCulture = string.IsNullOrEmpty(uiCulture) ? "en-US" : uiCulture;
 
