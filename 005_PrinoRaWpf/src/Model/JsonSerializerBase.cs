@@ -40,8 +40,7 @@ public abstract class JsonSerializerBase<T> where T : class
             using var reader = new FileStream(_filepath, FileMode.Open);
             // Blocking on .Result wraps JSON errors in an AggregateException, which the catch also
             // turns into null.
-            var t = JsonSerializer.DeserializeAsync<T>(reader, GetJsonSerializerOption()).Result;
-            result = t;
+            result = JsonSerializer.DeserializeAsync<T>(reader, GetJsonSerializerOption()).Result;
         }
         catch
         {

@@ -657,8 +657,7 @@ public class TransferProperty : BindableBase, IDisposable
 
             for (int i = 0; i < data.Columns.Count; i++)
             {
-                string temp = DatabaseConverter.FormatDataByOS(row[i]);
-                copiedRow[i] = temp;
+                copiedRow[i] = DatabaseConverter.FormatDataByOS(row[i]);
             }
 
             copiedTable.Rows.Add(copiedRow);
