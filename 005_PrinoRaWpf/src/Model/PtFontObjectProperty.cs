@@ -453,10 +453,10 @@ public class PtFontObjectProperty : BindableBase, IDisposable
         var currentFontSize = ToFontSize(wrapper.GetFontProperty().FontSize);
 
         float nextFontSize;
-        if (currentFontSize < FontSizeList[0] - 1.0f)
+        if (currentFontSize < FontSizeList[0] - FontSizeSmallStepper)
         {
             // Less than minimum list size
-            nextFontSize = currentFontSize + 1.0f;
+            nextFontSize = currentFontSize + FontSizeSmallStepper;
         }
         else if (currentFontSize >= FontSizeList[^1])
         {
@@ -489,7 +489,7 @@ public class PtFontObjectProperty : BindableBase, IDisposable
         else if (currentFontSize <= FontSizeList[0])
         {
             // Less than minimum list size
-            nextFontSize = Math.Max(currentFontSize - 1.0f, MinFontSize);
+            nextFontSize = Math.Max(currentFontSize - FontSizeSmallStepper, MinFontSize);
         }
         else
         {

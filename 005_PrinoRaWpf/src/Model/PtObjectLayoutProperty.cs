@@ -637,8 +637,8 @@ public class PtObjectLayoutProperty : BindableBase, IDisposable
         {
             // diff is in millimetres regardless of the display unit.
             var diffLbx = UnitConverter.ToLbxUnitFromMm(diff);
-            var minSize = -85039;
-            var maxSize = 85039;
+            var minSize = PtObjectPositionRestrictions.MinSizeWidth_lbx;
+            var maxSize = PtObjectPositionRestrictions.MaxSizeWidth_lbx;
 
             EditPtObject(ptObj =>
             {
@@ -701,22 +701,22 @@ public class PtObjectLayoutProperty : BindableBase, IDisposable
 
         if (Unit == DisplayUnit.Mm)
         {
-            _maxPositionX = 3000;
-            _maxPositionY = 3000;
-            _minPositionX = -30;
-            _minPositionY = -30;
-            _maxSizeW = 3000;
-            _maxSizeH = 3000;
+            _maxPositionX = PtObjectPositionRestrictions.MaxPositionX_mm;
+            _maxPositionY = PtObjectPositionRestrictions.MaxPositionY_mm;
+            _minPositionX = PtObjectPositionRestrictions.MinPositionX_mm;
+            _minPositionY = PtObjectPositionRestrictions.MinPositionY_mm;
+            _maxSizeW = PtObjectPositionRestrictions.MaxSizeWidth_mm;
+            _maxSizeH = PtObjectPositionRestrictions.MaxSizeHeight_mm;
         }
         else
         {
             // The same bounds as the millimetre branch, expressed in inches.
-            _maxPositionX = 118.11;
-            _maxPositionY = 118.11;
-            _minPositionX = -1.18;
-            _minPositionY = -1.18;
-            _maxSizeW = 118.11;
-            _maxSizeH = 118.11;
+            _maxPositionX = PtObjectPositionRestrictions.MaxPositionX_inch;
+            _maxPositionY = PtObjectPositionRestrictions.MaxPositionY_inch;
+            _minPositionX = PtObjectPositionRestrictions.MinPositionX_inch;
+            _minPositionY = PtObjectPositionRestrictions.MinPositionY_inch;
+            _maxSizeW = PtObjectPositionRestrictions.MaxSizeWidth_inch;
+            _maxSizeH = PtObjectPositionRestrictions.MaxSizeHeight_inch;
         }
 
         _minSizeW = -3000;

@@ -31,7 +31,7 @@ namespace PrinoRa.Wpf.Model
                 }
                 // Names longer than 15 units (as measured by the util) are rejected, but the
                 // change notice still fires so the bound text box snaps back to the stored value.
-                if (TransferFileUtil.GetTransferNameLength(value) <= 15)
+                if (TransferFileUtil.GetTransferNameLength(value) <= TransferFileUtil.TransferNameMaxLength)
                 {
                     _transferName = value;
                 }

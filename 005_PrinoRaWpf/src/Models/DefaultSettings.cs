@@ -1212,13 +1212,13 @@ public partial class DefaultSettings
                 // "1", "1000" becomes "999.9", "12.345" becomes "12.3".
                 if (double.TryParse(value, out var fltValue))
                 {
-                    if (fltValue >= 999.9f)
+                    if (fltValue >= PtFontObjectProperty.MaxFontSize)
                     {
-                        fltValue = 999.9f;
+                        fltValue = PtFontObjectProperty.MaxFontSize;
                     }
-                    else if (fltValue <= 1.0f)
+                    else if (fltValue <= PtFontObjectProperty.MinFontSize)
                     {
-                        fltValue = 1.0f;
+                        fltValue = PtFontObjectProperty.MinFontSize;
                     }
                     base.Value = ($"{Math.Round(fltValue, 1)}");
                 }
