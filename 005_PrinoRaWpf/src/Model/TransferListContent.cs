@@ -13,7 +13,7 @@ namespace PrinoRa.Wpf.Model
     /// </summary>
     public class TransferListContent : BindableBase
     {
-        private bool _iSelected;
+        private bool _isSelected;
         private readonly InvalidTransferSetting _invalidSettings;
         public string SourceFilePath { get; }
 
@@ -46,11 +46,11 @@ namespace PrinoRa.Wpf.Model
 
         public bool IsSelected
         {
-            get { return _iSelected; }
+            get { return _isSelected; }
             set
             {
-                if (_iSelected == value) return;
-                _iSelected = value;
+                if (_isSelected == value) return;
+                _isSelected = value;
                 RaisePropertyChanged();
             }
         }

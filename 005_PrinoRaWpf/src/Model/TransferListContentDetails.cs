@@ -15,7 +15,7 @@ namespace PrinoRa.Wpf.Model
     {
         private string _transferName;
         private string _lastLostFocusTransferName;
-        private string _selecetedKey;
+        private string _selectedKey;
         private readonly Func<string, bool, bool> _duplicateKeyChecker;
         private readonly Action _updateFileCountHandler;
 
@@ -61,15 +61,15 @@ namespace PrinoRa.Wpf.Model
         public bool IsLbx { get; }
         public string SelectedKey
         {
-            get => _selecetedKey;
+            get => _selectedKey;
             set
             {
-                if (_selecetedKey == value) return;
+                if (_selectedKey == value) return;
                 // The checker returns true when the key is already taken; then the old key is kept
                 // and the notice makes the view revert its selection.
                 if (!_duplicateKeyChecker(value, IsLbx))
                 {
-                    _selecetedKey = value;
+                    _selectedKey = value;
                     // The file count is refreshed only after a key is actually accepted.
                     _updateFileCountHandler();
                 }

@@ -21,7 +21,7 @@ namespace PrinoRa.Wpf.Services
         private readonly IWindowService _windowService;
         private readonly IDirectoryPathService _directoryPathService;
         private readonly IEventAggregator _eventAggregator;
-        private readonly IApplicationInfoService _appInfoServcie;
+        private readonly IApplicationInfoService _appInfoService;
 
         public UpdateAppService(IUpdateServerService updateServerService, IWindowService windowService, IDirectoryPathService directoryPathService, IEventAggregator eventAggregator, IApplicationInfoService appInfoService)
         {
@@ -29,7 +29,7 @@ namespace PrinoRa.Wpf.Services
             _updateServerClient = new UpdateServerClient(updateServerService);
             _directoryPathService = directoryPathService;
             _eventAggregator = eventAggregator;
-            _appInfoServcie = appInfoService;
+            _appInfoService = appInfoService;
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace PrinoRa.Wpf.Services
                 using var ct = new CancellationTokenSource();
 
                 // The token is never cancelled, so the request cannot be aborted from here.
-                var ret = await _updateServerClient.GetLatestInfoListAsync(GetLatestInfoParam(_appInfoServcie.GetLatestPrinterModelName()), ct.Token);
+                var ret = await _updateServerClient.GetLatestInfoListAsync(GetLatestInfoParam(_appInfoService.GetLatestPrinterModelName()), ct.Token);
 
                 // Only the first entry returned by the server is considered.
                 if (ret.Count > 0 && ret[0].IsSupported && ret[0].Url != null)
