@@ -62,13 +62,13 @@ public partial class SerializeView : UserControl
         {
             return;
         }
-        ViewModel!.Range1SelectionChanged += range =>
+        ViewModel.Range1SelectionChanged += range =>
         {
             RangeText1.SelectionStart = range.Item1;
             RangeText1.SelectionLength = range.Item2;
             RangeText1.Focus();
         };
-        ViewModel!.Range2SelectionChanged += range =>
+        ViewModel.Range2SelectionChanged += range =>
         {
             RangeText2.SelectionStart = range.Item1;
             RangeText2.SelectionLength = range.Item2;
