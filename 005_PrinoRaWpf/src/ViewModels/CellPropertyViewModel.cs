@@ -79,17 +79,17 @@ namespace PrinoRa.Wpf.ViewModels
 
             // 子リージョンごとにコントロールをコンテンツに追加する.
             // そうしないとControlMenu.xamlが二重に表示されてしまう.
-            if (navigationContext.Parameters["RegionManager"] is IRegionManager parentRregionManager)
+            if (navigationContext.Parameters["RegionManager"] is IRegionManager parentRegionManager)
             {
-                RegionManager = parentRregionManager;
+                RegionManager = parentRegionManager;
                 // All six child views are navigated into the same region up front, and
                 // ContentChangeHandler later only toggles their tab visibility and selection.
-                parentRregionManager.RequestNavigate(_controlRegionName, "ImagePropertyView", navigationContext.Parameters);
-                parentRregionManager.RequestNavigate(_controlRegionName, "ClipArtPropertyView", navigationContext.Parameters);
-                parentRregionManager.RequestNavigate(_controlRegionName, "BarcodePropertyView", navigationContext.Parameters);
-                parentRregionManager.RequestNavigate(_controlRegionName, "DateTimePropertyView", navigationContext.Parameters);
-                parentRregionManager.RequestNavigate(_controlRegionName, "TextPropertyView", navigationContext.Parameters);
-                parentRregionManager.RequestNavigate(_controlRegionName, "ArrangeTextPropertyView", navigationContext.Parameters);
+                parentRegionManager.RequestNavigate(_controlRegionName, "ImagePropertyView", navigationContext.Parameters);
+                parentRegionManager.RequestNavigate(_controlRegionName, "ClipArtPropertyView", navigationContext.Parameters);
+                parentRegionManager.RequestNavigate(_controlRegionName, "BarcodePropertyView", navigationContext.Parameters);
+                parentRegionManager.RequestNavigate(_controlRegionName, "DateTimePropertyView", navigationContext.Parameters);
+                parentRegionManager.RequestNavigate(_controlRegionName, "TextPropertyView", navigationContext.Parameters);
+                parentRegionManager.RequestNavigate(_controlRegionName, "ArrangeTextPropertyView", navigationContext.Parameters);
             }
 
             // A null name raises a change for every property, so bindings pick up SelectedContent

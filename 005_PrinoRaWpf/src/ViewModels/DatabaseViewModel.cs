@@ -448,10 +448,10 @@ namespace PrinoRa.Wpf.ViewModels
                     return;
                 }
 
-                Point currenntPos = e.GetPosition(null);
+                Point currentPos = e.GetPosition(null);
                 // ドラッグしているかを判定
-                if (Math.Abs(currenntPos.X - _startDragPoint.X) > SystemParameters.MinimumHorizontalDragDistance ||
-                    Math.Abs(currenntPos.Y - _startDragPoint.Y) > SystemParameters.MinimumVerticalDragDistance)
+                if (Math.Abs(currentPos.X - _startDragPoint.X) > SystemParameters.MinimumHorizontalDragDistance ||
+                    Math.Abs(currentPos.Y - _startDragPoint.Y) > SystemParameters.MinimumVerticalDragDistance)
                 {
                     System.Windows.DragDrop.DoDragDrop(header, header, DragDropEffects.Move);
                     e.Handled = true; // 他のハンドラが呼ばれないようにする

@@ -1112,10 +1112,10 @@ namespace PrinoRa.Wpf.ViewModels
 
         private void ShowCutlineSettingsView(IDialogService dialogService)
         {
-	        var dialogParameterss = new DialogParameters();
-	        dialogParameterss.Add("ILbxObjectHandler", _lbxObjectHandler);
-	        dialogParameterss.Add("UndoManager", _undoManager);
-	        dialogService.ShowDialog("CutlineSettingsView", dialogParameterss);
+	        var dialogParameters = new DialogParameters();
+	        dialogParameters.Add("ILbxObjectHandler", _lbxObjectHandler);
+	        dialogParameters.Add("UndoManager", _undoManager);
+	        dialogService.ShowDialog("CutlineSettingsView", dialogParameters);
         }
 
         /// <summary>

@@ -542,7 +542,7 @@ namespace PrinoRa.Wpf.ViewModels
             _textProperty = textObject;
             CharSpacingName = name;
 
-            Command = new DelegateCommand(SetCharSpacingCommand(name), SetCanExcute(name));
+            Command = new DelegateCommand(SetCharSpacingCommand(name), SetCanExecute(name));
         }
 
         public void TextPropertyChanged()
@@ -586,7 +586,7 @@ namespace PrinoRa.Wpf.ViewModels
         /// Only Tighten can be disabled, and only when the spacing is exactly 0. A null value
         /// compares as not equal to 0, so Tighten stays enabled.
         /// </summary>
-        private Func<bool> SetCanExcute(MenuBarViewModel.NumericUpDownName name)
+        private Func<bool> SetCanExecute(MenuBarViewModel.NumericUpDownName name)
         {
             if (name == MenuBarViewModel.NumericUpDownName.Tighten)
             {
@@ -630,7 +630,7 @@ namespace PrinoRa.Wpf.ViewModels
             _textProperty = textObject;
             LineSpacingName = name;
 
-            Command = new DelegateCommand(SetCharSpacingCommand(name), SetCanExcute(name));
+            Command = new DelegateCommand(SetCharSpacingCommand(name), SetCanExecute(name));
         }
 
         public void TextPropertyChanged()
@@ -670,7 +670,7 @@ namespace PrinoRa.Wpf.ViewModels
         /// <summary>
         /// Tighten is disabled only at exactly 0. Every other name is always executable.
         /// </summary>
-        private Func<bool> SetCanExcute(MenuBarViewModel.NumericUpDownName name)
+        private Func<bool> SetCanExecute(MenuBarViewModel.NumericUpDownName name)
         {
             if (name == MenuBarViewModel.NumericUpDownName.Tighten)
             {

@@ -562,9 +562,9 @@ namespace PrinoRa.Wpf.ViewModels
             var result = false;
             // For example, 20% of a 30000 mm roll leaves 6000 mm. The print length is converted
             // from lbx units to millimetres before the comparison.
-            var remainMililagTape = _paperRemainingRatio / 100 * _mediaTotalLengthMM;
-            var printTotalLengthmm = UnitConverter.ToMmFromLbxUnit(printTotalLength);
-            if (remainMililagTape < printTotalLengthmm)
+            var remainingTapeMm = _paperRemainingRatio / 100 * _mediaTotalLengthMM;
+            var printTotalLengthMm = UnitConverter.ToMmFromLbxUnit(printTotalLength);
+            if (remainingTapeMm < printTotalLengthMm)
             {
                 _windowService.ShowSimpleCautionDialog(Resource.MsgMediaRunningLowMessage, res =>
                 {

@@ -258,8 +258,8 @@ public class SheetSettingViewModel : BindableBase, INavigationAware
             var itemSrcModel = itemSrc.Content as SheetNameDisplayObject;
             // Index math: a drop onto the ListBox takes the target item's index, a drop onto the
             // ScrollViewer goes to the front, and any other source goes to the end.
-            var indexSold = SheetNames.IndexOf(itemSrcModel);
-            var indexNew = indexSold;
+            var indexOld = SheetNames.IndexOf(itemSrcModel);
+            var indexNew = indexOld;
             if (e.Source is ListBox list)
             {
                 if (list.ContainerFromElement(e.OriginalSource as FrameworkElement) is ListBoxItem itemTarget)
@@ -279,8 +279,8 @@ public class SheetSettingViewModel : BindableBase, INavigationAware
 
             // The source is removed before it is reinserted, so targets after it shift down by
             // one. Moving index 1 onto index 3 lands at 2.
-            if (indexNew > indexSold) indexNew--;
-            if (indexNew != indexSold)
+            if (indexNew > indexOld) indexNew--;
+            if (indexNew != indexOld)
             {
                 // MoveSheetTo receives only the destination index; the sheet moved is the
                 // handler's current one.

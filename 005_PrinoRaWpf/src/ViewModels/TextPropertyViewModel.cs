@@ -288,15 +288,15 @@ namespace PrinoRa.Wpf.ViewModels
                         // The alignment buttons act as a radio group; the first checked one wins
                         // in the order Left, Center, Right, Equal. When none is checked the
                         // alignment is unknown and the item is skipped.
-                        PtTextObjectProperty.HorizontalAlignment? horizon = IsLeftAlignButtonChecked.Value ? PtTextObjectProperty.HorizontalAlignment.Left :
+                        PtTextObjectProperty.HorizontalAlignment? horizontal = IsLeftAlignButtonChecked.Value ? PtTextObjectProperty.HorizontalAlignment.Left :
                             IsHorizontalCenterAlignButtonChecked.Value ? PtTextObjectProperty.HorizontalAlignment.Center :
                             IsRightAlignButtonChecked.Value ? PtTextObjectProperty.HorizontalAlignment.Right :
                             IsEqualAlignButtonChecked.Value ? PtTextObjectProperty.HorizontalAlignment.Equal : null;
-                        if (horizon == null)
+                        if (horizontal == null)
                         {
                             continue;
                         }
-                        setting = new EnumOption<PtTextObjectProperty.HorizontalAlignment>(type, horizon.Value, itemOption);
+                        setting = new EnumOption<PtTextObjectProperty.HorizontalAlignment>(type, horizontal.Value, itemOption);
                         break;
                     case ItemType.VerticalAlignment:
                         // Same rule as horizontal alignment, in the order Top, Center, Bottom.

@@ -241,9 +241,9 @@ namespace PrinoRa.Wpf.Resources.Controls
                 Grid.SetColumn(borderUnit, 0);
                 // The star-width column is moved to the end so the text box in column 1 still
                 // takes the remaining width.
-                var columnMenber = gridContent.ColumnDefinitions[0];
+                var firstColumn = gridContent.ColumnDefinitions[0];
                 gridContent.ColumnDefinitions.RemoveAt(0);
-                gridContent.ColumnDefinitions.Add(columnMenber);
+                gridContent.ColumnDefinitions.Add(firstColumn);
             }
         }
 
