@@ -34,8 +34,7 @@ public class SafeThumbnailConverter : MarkupExtension, IMultiValueConverter
         BitmapImage image;
         // A missing second value, or one that is not a Rotation, falls back to 0, meaning no
         // rotation.
-        var rotationValue = values[1] is Rotation rotation ? rotation : 0;
-        Rotation rotate = rotationValue;
+        Rotation rotate = values[1] is Rotation rotation ? rotation : 0;
 
         // Decoding errors, such as a corrupt or unreadable file, are caught and return null. A bad
         // thumbnail then shows nothing instead of breaking the binding.

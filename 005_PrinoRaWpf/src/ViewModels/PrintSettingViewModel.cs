@@ -343,8 +343,7 @@ namespace PrinoRa.Wpf.ViewModels
                         _printSettingProperty.SaveSettings();
                         RequestClose?.Invoke(new DialogResult());
 
-                        var previewViewModel = _printProgressAgent;
-                        PrintResult printResult = await previewViewModel.PrintAsync(
+                        PrintResult printResult = await _printProgressAgent.PrintAsync(
                             _lbx,
                             lbxPrintSettings,
                             databasePrintSettings,
