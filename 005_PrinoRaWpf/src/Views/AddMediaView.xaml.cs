@@ -14,7 +14,7 @@ public partial class AddMediaView : UserControl {
             if (window != null) {
                 // Replaces the host window's icon with the shield icon once the view is loaded
                 // into a window; if there is no window, nothing changes.
-                window.Icon = (ImageSource)CreateUacShieldImage.GetSecurityIcon();
+                window.Icon = CreateUacShieldImage.GetSecurityIcon();
             }
         };
     }

@@ -296,7 +296,7 @@ namespace PrinoRa.Wpf.Resources.Controls
 
             if (Value is not null)
             {
-                t.Text = ((double)Value.Value).ToString("0.0");
+                t.Text = Value.Value.ToString("0.0");
             }
             else
             {
