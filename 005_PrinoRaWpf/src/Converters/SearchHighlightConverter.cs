@@ -32,8 +32,8 @@ public class SearchHighlightConverter : IMultiValueConverter
         string keyword = values[0]?.ToString() ?? "";
         string cellText = values[1] as string ?? "";
 
-        bool matchWholeWord = (values[2] is bool _value1) && _value1;
-        bool ignoreCase = (values[3] is bool _value2) && _value2;
+        bool matchWholeWord = (values[2] is bool isWholeWord) && isWholeWord;
+        bool ignoreCase = (values[3] is bool isIgnoreCase) && isIgnoreCase;
         bool isMatched = DatabaseRecordFilter.MatchesCell(keyword, cellText, matchWholeWord, ignoreCase);
         if (!isMatched)
         {
