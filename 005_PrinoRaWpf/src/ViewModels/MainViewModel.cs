@@ -300,7 +300,7 @@ namespace PrinoRa.Wpf.ViewModels
             {
 	            if (_lbxObjectHandler == null)
 		            return;
-                SetOptionToHander(_applicationInfoService.GetPreference());
+                SetOptionToHandler(_applicationInfoService.GetPreference());
                 _lbxObjectHandler.IsRerenderRequired.Value = true;
             }).AddTo(_disposables);
 
@@ -321,7 +321,7 @@ namespace PrinoRa.Wpf.ViewModels
                 var objectCount = _lbx.GetPtObjects().Length;
                 PtObjectUtil.SetPtObjectsCount(_lbx, objectCount);
                 SetDefalutFont();
-                SetOptionToHander(optionModel.OptionData);
+                SetOptionToHandler(optionModel.OptionData);
                 _ptObjectLayoutProperty = new PtObjectLayoutProperty().AddTo(_disposables);
                 _ptObjectLayoutProperty.Unit = _applicationInfoService.GetUnit();
                 _ptObjectLayoutProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
@@ -1642,7 +1642,7 @@ namespace PrinoRa.Wpf.ViewModels
 	        _undoManager.Clear();
         }
 
-        private void SetOptionToHander(Preference optionData)
+        private void SetOptionToHandler(Preference optionData)
         {
            _lbxObjectHandler.SetOption(optionData.Database.DataType, optionData.Database.TimeType, optionData.Database.IsNumberSeparator, optionData.General.IsShowObjBorder, optionData.General.IsShowAttributeIcon, optionData.General.IsAlignToGuides, optionData.General.IsAutoResize, optionData.General.Alignment == PrinoRa.Wpf.Model.Enums.AlignmentMode.Guide);
         }
