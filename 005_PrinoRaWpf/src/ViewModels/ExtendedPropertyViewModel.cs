@@ -90,11 +90,11 @@ public class ExtendedPropertyViewModel : ObjectPropertyViewModel
     SeparatorCharactersList = _extendedProperty.SeparatorCharactersList;
     SelectedSeparatorCharacters = _extendedProperty.ToReactivePropertyAsSynchronized(x => x.SelectedSeparatorCharacters).AddTo(_disposables);
     // Each toggle returns focus to the label; a lock change also changes whether merge fields can be edited.
-    IsLockEditChecked.Skip(1).Subscribe(FocusViewOnChanged1).AddTo(_disposables);
+    IsLockEditChecked.Skip(1).Subscribe(FocusViewOnChanged).AddTo(_disposables);
     IsLockEditChecked.Skip(1).Subscribe(UpdateMergeFieldProperties).AddTo(_disposables);
-    IsLockMoveChecked.Skip(1).Subscribe(FocusViewOnChanged2).AddTo(_disposables);
-    IsAllowOutOfBoundsTransfer.Skip(1).Subscribe(FocusViewOnChanged3).AddTo(_disposables);
-    IsThousandSeparatorChecked.Skip(1).Subscribe(FocusViewOnChanged4).AddTo(_disposables);
+    IsLockMoveChecked.Skip(1).Subscribe(FocusViewOnChanged).AddTo(_disposables);
+    IsAllowOutOfBoundsTransfer.Skip(1).Subscribe(FocusViewOnChanged).AddTo(_disposables);
+    IsThousandSeparatorChecked.Skip(1).Subscribe(FocusViewOnChanged).AddTo(_disposables);
     IsCustomCommandSupported.Value = PrinterUtil.IsCustomCommandSupportedPrinter(_lbxObjectHandler.Lbx.CurrentModelName);
     RaisePropertyChanged(null);
   }
@@ -126,12 +126,7 @@ public class ExtendedPropertyViewModel : ObjectPropertyViewModel
     ObjectNameTemplateDescription.Value = string.Empty;
   }
 
-  private void FocusViewOnChanged1(bool value) => FocusView();
-  private void FocusViewOnChanged2(bool value) => FocusView();
-  private void FocusViewOnChanged3(bool value) => FocusView();
-  private void FocusViewOnChanged4(bool value) => FocusView();
-  private void FocusViewOnChanged5(bool value) => FocusView();
-  private void FocusViewOnChanged6(bool value) => FocusView();
+  private void FocusViewOnChanged(bool value) => FocusView();
   private void UpdateMergeFieldProperties(bool value) => _mergeFieldProperty!.UpdateProperties();
   private void UnsubscribeSelectedObjectActuallyChanged() => _extendedProperty.SelectedObjectActuallyChanged -= OnSelectedObjectActuallyChanged;
 }
