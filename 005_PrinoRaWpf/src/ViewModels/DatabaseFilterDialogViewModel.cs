@@ -95,7 +95,7 @@ public class DatabaseFilterDialogViewModel : BindableBase, IDialogAware
         foreach (DataColumn col in dataTable.Columns)
         {
             // NOTE: 特殊列（チェック・表示フラグ）はフィルタ対象外
-            if (col.ColumnName == "__IsChecked__" || col.ColumnName == "__IsVisible__") continue;
+            if (col.ColumnName == DatabaseViewModel.CheckedColumnName || col.ColumnName == DatabaseViewModel.VisibleColumnName) continue;
 
             list.Add(new FilterColumnInfo
             {

@@ -195,8 +195,8 @@ public partial class DatabaseView : UserControl
     private void DataGrid_AutoGeneratingColumn(object? sender, DataGridAutoGeneratingColumnEventArgs e)
     {
         // These internal bookkeeping columns are never shown in the grid.
-        if (e.PropertyName == "__IsChecked__" ||
-            e.PropertyName == "__IsVisible__")
+        if (e.PropertyName == DatabaseViewModel.CheckedColumnName ||
+            e.PropertyName == DatabaseViewModel.VisibleColumnName)
         {
             e.Cancel = true;
             return;
