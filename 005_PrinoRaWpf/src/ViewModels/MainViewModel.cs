@@ -1391,7 +1391,7 @@ namespace PrinoRa.Wpf.ViewModels
 		        canDrop = true;
 	        }
 	        // ライブラリからお気に入り登録した部品のドラッグ
-			else if (e.Data.GetDataPresent("AlvaRixEditor.FavoriteObjects"))
+			else if (e.Data.GetDataPresent(LbxDragDataFormats.FavoriteObjects))
 	        {
 		        canDrop = true;
 	        }
