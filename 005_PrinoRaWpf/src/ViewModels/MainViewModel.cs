@@ -300,7 +300,7 @@ namespace PrinoRa.Wpf.ViewModels
             {
 	            if (_lbxObjectHandler == null)
 		            return;
-                SetOptionToHander(_applicationInfoService.GetPreference());
+                SetOptionToHandler(_applicationInfoService.GetPreference());
                 _lbxObjectHandler.IsRerenderRequired.Value = true;
             }).AddTo(_disposables);
 
@@ -321,7 +321,7 @@ namespace PrinoRa.Wpf.ViewModels
                 var objectCount = _lbx.GetPtObjects().Length;
                 PtObjectUtil.SetPtObjectsCount(_lbx, objectCount);
                 SetDefalutFont();
-                SetOptionToHander(optionModel.OptionData);
+                SetOptionToHandler(optionModel.OptionData);
                 _ptObjectLayoutProperty = new PtObjectLayoutProperty().AddTo(_disposables);
                 _ptObjectLayoutProperty.Unit = _applicationInfoService.GetUnit();
                 _ptObjectLayoutProperty.SubscribeSelectedObjectChanged(_lbxObjectHandler);
@@ -1112,10 +1112,10 @@ namespace PrinoRa.Wpf.ViewModels
 
         private void ShowCutlineSettingsView(IDialogService dialogService)
         {
-	        var dialogParameterss = new DialogParameters();
-	        dialogParameterss.Add("ILbxObjectHandler", _lbxObjectHandler);
-	        dialogParameterss.Add("UndoManager", _undoManager);
-	        dialogService.ShowDialog("CutlineSettingsView", dialogParameterss);
+	        var dialogParameters = new DialogParameters();
+	        dialogParameters.Add("ILbxObjectHandler", _lbxObjectHandler);
+	        dialogParameters.Add("UndoManager", _undoManager);
+	        dialogService.ShowDialog("CutlineSettingsView", dialogParameters);
         }
 
         /// <summary>
@@ -1391,7 +1391,7 @@ namespace PrinoRa.Wpf.ViewModels
 		        canDrop = true;
 	        }
 	        // ライブラリからお気に入り登録した部品のドラッグ
-			else if (e.Data.GetDataPresent("AlvaRixEditor.FavoriteObjects"))
+			else if (e.Data.GetDataPresent(LbxDragDataFormats.FavoriteObjects))
 	        {
 		        canDrop = true;
 	        }
@@ -1642,7 +1642,7 @@ namespace PrinoRa.Wpf.ViewModels
 	        _undoManager.Clear();
         }
 
-        private void SetOptionToHander(Preference optionData)
+        private void SetOptionToHandler(Preference optionData)
         {
            _lbxObjectHandler.SetOption(optionData.Database.DataType, optionData.Database.TimeType, optionData.Database.IsNumberSeparator, optionData.General.IsShowObjBorder, optionData.General.IsShowAttributeIcon, optionData.General.IsAlignToGuides, optionData.General.IsAutoResize, optionData.General.Alignment == PrinoRa.Wpf.Model.Enums.AlignmentMode.Guide);
         }

@@ -241,9 +241,9 @@ namespace PrinoRa.Wpf.Resources.Controls
                 Grid.SetColumn(borderUnit, 0);
                 // The star-width column is moved to the end so the text box in column 1 still
                 // takes the remaining width.
-                var columnMenber = gridContent.ColumnDefinitions[0];
+                var firstColumn = gridContent.ColumnDefinitions[0];
                 gridContent.ColumnDefinitions.RemoveAt(0);
-                gridContent.ColumnDefinitions.Add(columnMenber);
+                gridContent.ColumnDefinitions.Add(firstColumn);
             }
         }
 
@@ -296,7 +296,7 @@ namespace PrinoRa.Wpf.Resources.Controls
 
             if (Value is not null)
             {
-                t.Text = ((double)Value.Value).ToString("0.0");
+                t.Text = Value.Value.ToString("0.0");
             }
             else
             {
