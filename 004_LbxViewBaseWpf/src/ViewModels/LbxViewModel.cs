@@ -193,8 +193,8 @@ namespace LbxViewBase.Wpf.ViewModels
                 }
             }
 
-            _lbxObjectHandler.KeyDown(key, isShiftDown, isControlDown, out bool handled);
-            if (!handled)
+            _lbxObjectHandler.KeyDown(key, isShiftDown, isControlDown, out bool isIgnored);
+            if (!isIgnored)
             {
                 Editing = true;
                 e.Handled = true;
