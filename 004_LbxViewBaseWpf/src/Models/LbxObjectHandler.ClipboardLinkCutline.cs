@@ -168,7 +168,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
         // discards it, so undo history gets no no-op entry.
         _undoManager.CreatePotentialUndoPoint();
         var pastedObjs = ClipboardUtil.PastePtObjects(_clipboard, _lbx);
-        // It is always treated as non-database content when there is no database (issue #155)
+        // It is always treated as non-database content when there is no database
         if (string.IsNullOrEmpty(_lbx.DatabaseFileName))
         {
             ClearDbMergeProperty(GetAllMergedObjs());
@@ -605,7 +605,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                     string value = Read(DatabaseData.Value.Rows[index][mergeField]);
                     obj.Text = value;
                 }
-                // Joined fields also need to be managed so that zero-padding can be applied, so check the list of joined fields (TASK#188606) 30-028
+                // Joined fields also need to be managed so that zero-padding can be applied, so check the list of joined fields
                 else if (_lbx.GetDatabaseFields().Where(x => x.IsJoinedField).Select(x => x.FieldName).Contains(mergeField))
                 {
                     string joinedFieldData = JoinedFieldUtil.GetJoinedFieldData(

@@ -44,7 +44,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
         {
             //リサイズ開始時はこっちから。
             case ILbxObjectHandler.TapeState.None:
-                //Rev.2.22.7-2 チューブ変更三種の場合にラベル外枠の表示/非表示を切り替え
+                //チューブ変更三種の場合にラベル外枠の表示/非表示を切り替え
                 // 枠線は見た目だけなので IsRerenderRequired フラグは不要
                 OnTapeLengthResizing(new RectResizeEventArgs(
                     _labelResizeRect, _labelResizeRect,
@@ -70,7 +70,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                 _rectResized = ObjectResizeUtil.ResizedRectPosition(_labelResizeRect, _rectResized, _selectingHandle.Handle, point);
 
-                //ObjectRet最大値を超えないように制限する(Rev.2.23.2)
+                //ObjectRet最大値を超えないように制限する
                 var dpMaxRect = _lpToDpConverter(new Rectangle(0, 0, _objectLpMaxSize.Width, _objectLpMaxSize.Height));
                 if (_rectResized.Width > dpMaxRect.Width)
                 {
@@ -81,7 +81,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                     _rectResized.Height = dpMaxRect.Height;
                 }
 
-                //Rev.2.22.7-2 IsRerenderRequired フラグを廃止。RectResizeEventArgs で Rect と TapeStateType と ShapeType を渡す
+                //IsRerenderRequired フラグを廃止。RectResizeEventArgs で Rect と TapeStateType と ShapeType を渡す
                 OnTapeLengthResizing(new RectResizeEventArgs(
                     _labelResizeRect, _rectResized,
                     ObjectResizeShapeType.Rectangle, CurrentTapeState));
@@ -95,7 +95,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                 //重なったときや、閾値というのがあるかも
                 int x = _lbx.IsPortrait ? point.Y : point.X;
 
-                //カット線の移動範囲が使用テープ幅の範囲内に収まるように制限（metis000013給与_v4）
+                //カット線の移動範囲が使用テープ幅の範囲内に収まるように制限
                 var range = _lbx.GetCutlineMinMax();
                 int lpMin = _lpToDpConverter(new Rectangle(range.Item1, 0, 0, 0)).X;
                 int lpMax = _lpToDpConverter(new Rectangle(range.Item2, 0, 0, 0)).X;
@@ -110,7 +110,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                 //調整幅があるので64ピクセル加算する
                 x = x + 64;
-                //Rev.2.22.7-2 CutlineMoveEventArgs に CutlineState を追加（プレビューへの転送は MainWindow.xaml.cs で行う）
+                //CutlineMoveEventArgs に CutlineState を追加（プレビューへの転送は MainWindow.xaml.cs で行う）
                 OnCutlineMoving(new CutlineMoveEventArgs(x, x,
                     ObjectResizeShapeType.Line, CurrentCutlineState));
                 break;
@@ -274,7 +274,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                         // selected.
                         if (SelectedObjects.Count == 1)
                         {
-                            // ❹グリッド/ガイド線へのスナップ補正
+                            // グリッド/ガイド線へのスナップ補正
                             if ((_isSnapToGrid && _gridIntervalLp > 0) || _isAlignToGuides)
                             {
                                 // ドラッグ前のバウンディングボックスを現在のマウス位置で移動させたもの
@@ -285,7 +285,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                                 if (_isSnapToGrid && _gridIntervalLp > 0)
                                 {
-                                    // ❺グリッドスナップ補正
+                                    // グリッドスナップ補正
                                     (moveFromPreviousLpPoint, int? renderX, int? renderY) =
                                         GuidelineUtil.RenderMoveObjectGridSnap(
                                             obj.Position, moveFromPreviousLpPoint,
@@ -295,7 +295,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                                 if (_isAlignToGuides)
                                 {
-                                    // ❷ガイドスナップ補正
+                                    // ガイドスナップ補正
                                     moveFromPreviousLpPoint =
                                         GuidelineUtil.RenderMoveObjectGuideline(
                                             obj, moveFromPreviousLpPoint,
@@ -327,7 +327,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                         _mouseMovingPoint = point;
                         _isCtrlDown = isCtrlDown;
 
-                        // ❹コーナーハンドルドラッグ時のグリッドスナップ
+                        // コーナーハンドルドラッグ時のグリッドスナップ
                         if (_isSnapToGrid && _gridIntervalLp > 0)
                         {
                             lpPoint = GuidelineUtil.SnapResizePointToGrid(lpPoint, _gridIntervalLp);
@@ -342,7 +342,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                         if (_resizingObj is IPolyObj && ((IPolyObj)_resizingObj).Shape == PolyShape.Line)
                         {
-                            //線分の場合、リサイズ先を計算し直す(Rev.2.23.2)
+                            //線分の場合、リサイズ先を計算し直す
                             Rectangle lpRect = ObjectResizeUtil.ResizedLineObjectPosition((IPolyObj)_resizingObj, (HandleNumber)_selectingHandle, lpPoint, isShiftDown);
 
                             LimitLineObjectSize(ref lpRect);
@@ -896,7 +896,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
     }
 
     /// <summary>
-    /// オブジェクトプロパティから指定対象へのスクロール要求（Rev.2.23.3）
+    /// オブジェクトプロパティから指定対象へのスクロール要求
     /// </summary>
     /// <param name="ptObject">スクロールさせるオブジェクト（null は何もしない）</param>
     public void RequestScrollToObject(IPtObj? ptObject)
