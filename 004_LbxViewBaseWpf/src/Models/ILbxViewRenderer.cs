@@ -23,7 +23,7 @@ public interface ILbxViewRenderer : INotifyPropertyChanged
     event EventHandler<CanvasRenderEventArgs>? CanvasUnattachedRender;
     Rectangle GetRectContainingAllObjects();
     Rectangle GetRectContainingPrintableArea();
-    Rectangle DpToLpRectangle(Rectangle lpRect);
+    Rectangle DpToLpRectangle(Rectangle dpRect);
 
     /// <summary>
     /// The offsets shift the drawing within the target graphics.

@@ -97,15 +97,15 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                 //カット線の移動範囲が使用テープ幅の範囲内に収まるように制限
                 var range = _lbx.GetCutlineMinMax();
-                int lpMin = _lpToDpConverter(new Rectangle(range.Item1, 0, 0, 0)).X;
-                int lpMax = _lpToDpConverter(new Rectangle(range.Item2, 0, 0, 0)).X;
-                if(x < lpMin)
+                int dpMin = _lpToDpConverter(new Rectangle(range.Item1, 0, 0, 0)).X;
+                int dpMax = _lpToDpConverter(new Rectangle(range.Item2, 0, 0, 0)).X;
+                if(x < dpMin)
                 {
-                    x = lpMin;
+                    x = dpMin;
                 }
-                if(x > lpMax)
+                if(x > dpMax)
                 {
-                    x = lpMax;
+                    x = dpMax;
                 }
 
                 //調整幅があるので64ピクセル加算する

@@ -38,14 +38,14 @@ namespace LbxViewBase.Wpf.Models
                 this.OnTapeLengthResizeStop(new RectResizeEventArgs(this._labelResizeRect, this._labelResizeRect, ObjectResizeShapeType.Rectangle, this.CurrentTapeState));
             }
 
-            Point dpPoint = _dpToLpConverter(point);
+            Point lpPoint = _dpToLpConverter(point);
 
             if (this.CurrentCutlineState == ILbxObjectHandler.CutlineState.MovingCutline && this._mouseDownStartPoint.HasValue)
             {
                 this.CurrentCutlineState = ILbxObjectHandler.CutlineState.None;
                 // Portrait labels lay cut lines along Y and landscape labels along X, so only one
                 // coordinate counts.
-                int cutlinePosition = (this._lbx.IsPortrait) ? dpPoint.Y : dpPoint.X;
+                int cutlinePosition = (this._lbx.IsPortrait) ? lpPoint.Y : lpPoint.X;
 
                 var isFixed = !this._lbx.IsAutoLength;
                 int[] freeCutlines = this._lbx.GetFreeCutlines(isFixed);
@@ -132,7 +132,7 @@ namespace LbxViewBase.Wpf.Models
                     this._onTextWithFreePositionCreated?.Invoke(obj);
                     // This offset is taken from the already logical release point, so the new
                     // text's top-left lands where the button was released.
-                    obj.MoveTo(dpPoint.X - obj.Position.X, dpPoint.Y - obj.Position.Y);
+                    obj.MoveTo(lpPoint.X - obj.Position.X, lpPoint.Y - obj.Position.Y);
                     obj.IsUnsettled = true;
 
                     //配置中心点を活性化させるために、該当テキスト更新を行う
@@ -164,7 +164,7 @@ namespace LbxViewBase.Wpf.Models
                 return;
             }
 
-            var selectedObj = this._lbx.ObjectAt(dpPoint);
+            var selectedObj = this._lbx.ObjectAt(lpPoint);
 
             //テーブルセルを選択し始めていたが、選択完了前にマウスを離した場合.
             if (this._mouseDownCell != null)
@@ -258,22 +258,22 @@ namespace LbxViewBase.Wpf.Models
                             // applied to the point that has already been snapped.
                             if (this._isSnapToGrid && this._gridIntervalLp > 0)
                             {
-                                dpPoint = GuidelineUtil.SnapResizePointToGrid(dpPoint, this._gridIntervalLp);
+                                lpPoint = GuidelineUtil.SnapResizePointToGrid(lpPoint, this._gridIntervalLp);
                             }
 
                             if (this._isAlignToGuides)
                             {
-                                var offsetGuidelineValue = GuidelineUtil.RenderResizeObjectGuideline(this._resizingObj, dpPoint, this);
-                                dpPoint.Offset(offsetGuidelineValue);
+                                var offsetGuidelineValue = GuidelineUtil.RenderResizeObjectGuideline(this._resizingObj, lpPoint, this);
+                                lpPoint.Offset(offsetGuidelineValue);
                             }
 
                             if (this._selectingHandle == HandleType.CenterPointForRoundedCorners)
                             {
-                                this._resizingObj.MoveHandleTo(this._canvas, this._selectingHandle, dpPoint);
+                                this._resizingObj.MoveHandleTo(this._canvas, this._selectingHandle, lpPoint);
                             }
                             else if (this._selectingHandle == HandleType.TableBorderH || this._selectingHandle == HandleType.TableBorderV)
                             {
-                                this._resizingObj.MoveHandleTo(this._canvas, this._selectingHandle, dpPoint, SelectMode.Start, isCtrlDown);
+                                this._resizingObj.MoveHandleTo(this._canvas, this._selectingHandle, lpPoint, SelectMode.Start, isCtrlDown);
                             }
                             else if (this._resizingObj is IPolyObj { Shape: PolyShape.Line })
                             {
@@ -283,7 +283,7 @@ namespace LbxViewBase.Wpf.Models
                             }
                             else
                             {
-                                var pts = isShiftDown == false ? new Point(dpPoint.X, dpPoint.Y) : this._resizingObj.GetShiftPoint(this._selectingHandle, dpPoint, SelectMode.Start, this._resizingObj.Position);
+                                var pts = isShiftDown == false ? new Point(lpPoint.X, lpPoint.Y) : this._resizingObj.GetShiftPoint(this._selectingHandle, lpPoint, SelectMode.Start, this._resizingObj.Position);
 
                                 // A coordinate that matches neither edge of the resizing position
                                 // is pulled to the nearer edge. For example, with Left=10,

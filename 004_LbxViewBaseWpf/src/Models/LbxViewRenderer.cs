@@ -221,9 +221,9 @@ namespace LbxViewBase.Wpf.Models
     /// Dp座標（デバイスピクセルでの座標系）での座標をLp座標（長さの単位＝大きさを論理的に固定した座標系）に変換する。
     /// 1/720インチが1単位
     /// </summary>
-    /// <param name="lpRect"></param>
+    /// <param name="dpRect"></param>
     /// <returns></returns>
-    public Rectangle DpToLpRectangle(Rectangle lpRect)
+    public Rectangle DpToLpRectangle(Rectangle dpRect)
     {
       var dpi = CurrentScreenDpi;
 
@@ -231,11 +231,11 @@ namespace LbxViewBase.Wpf.Models
       // LbxShowRenderer.RenderScale * ここにDPI / LbxCoreResolution
       var scaleToShowPrevScreenX = LbxcoreResolution / (RenderScale * dpi.X);
       var scaleToShowPrevScreenY = LbxcoreResolution / (RenderScale * dpi.Y);
-      var lpRect1 = new Rectangle((int)(lpRect.X * scaleToShowPrevScreenX),
-                                  (int)(lpRect.Y * scaleToShowPrevScreenY),
-                                  (int)(lpRect.Width * scaleToShowPrevScreenX),
-                                  (int)(lpRect.Height * scaleToShowPrevScreenY));
-      return lpRect1;
+      var lpRect = new Rectangle((int)(dpRect.X * scaleToShowPrevScreenX),
+                                 (int)(dpRect.Y * scaleToShowPrevScreenY),
+                                 (int)(dpRect.Width * scaleToShowPrevScreenX),
+                                 (int)(dpRect.Height * scaleToShowPrevScreenY));
+      return lpRect;
     }
 
     private Dpi CurrentScreenDpi => ScaleHelper.CurrentScreenDpi();
