@@ -28,7 +28,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
     /// <summary>
     /// Anchor index from the last mouse-down, used as the fixed end of a drag selection.
     /// </summary>
-    private int _previousCareIndex = -1;
+    private int _previousCaretIndex = -1;
     private ImeEditor ImeEditor;
     private CaretElement Caret;
     private IUndoManager _undoManager;
@@ -183,7 +183,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
             var nCaretPos = selectedTextObject.GetCaretPos(_ptCanvas, point);
             CaretSelectionInfo = new CaretSelectionInfo(nCaretPos, nCaretPos, 0);
             // Stores the click position as the drag anchor for the move handler below.
-            _previousCareIndex = nCaretPos;
+            _previousCaretIndex = nCaretPos;
         });
 
         // マウスドラッグ時, 文字オブジェクトの範囲選択モードに移行する
@@ -194,7 +194,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
             var nCaretPos = selectedTextObject.GetCaretPos(_ptCanvas, point);
             // Skips selection when the caret still maps to the anchor, so tiny mouse jitter does
             // not clear the caret.
-            if (nCaretPos == _previousCareIndex)
+            if (nCaretPos == _previousCaretIndex)
             {
                 // マウスカーソルが移動していない場合は範囲選択は行わない
                 return;
@@ -203,9 +203,9 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
             // Start is the smaller of the two ends; for example an anchor of 7 and a position of 3
             // give start 3 and length 4.
             CaretSelectionInfo = new CaretSelectionInfo(
-                Math.Min(nCaretPos, _previousCareIndex), 
-                Math.Min(nCaretPos, _previousCareIndex), 
-                Math.Abs(nCaretPos - _previousCareIndex));
+                Math.Min(nCaretPos, _previousCaretIndex), 
+                Math.Min(nCaretPos, _previousCaretIndex), 
+                Math.Abs(nCaretPos - _previousCaretIndex));
         });
 
         _lbxObjectHandler.SetMoveCaretOnEditingTextNotify((InputKey key, bool shift, bool ctrl) =>
@@ -265,18 +265,18 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
     /// </summary>
     bool EditText(Func<ITextObj, bool> process)
     {
-        bool flag = false;
+        bool isEdited = false;
         if (_lbxObjectHandler.CurrentState == ILbxObjectHandler.State.EditingText ||
             _lbxObjectHandler.CurrentState == ILbxObjectHandler.State.DraggingOnEditingText)
         {
             var selectedTextObject = _selectedTextObject;
-            if (selectedTextObject is null) return flag;
+            if (selectedTextObject is null) return isEdited;
             // Records whether this is the first input into an empty auto-length object, before the
             // edit changes the text.
             var isTextEmpty = selectedTextObject.IsAutoLen && string.IsNullOrEmpty(selectedTextObject.Text);
             var fontSize = selectedTextObject.GetFontProperty().FontSize;
             selectedTextObject.SetResizebyInput(true);
-            flag = true;
+            isEdited = true;
             process(selectedTextObject);
             selectedTextObject.ResizeBlock(true, true, 0);
             selectedTextObject.SetResizebyInput(false);
@@ -300,7 +300,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
             _lbxObjectHandler.SelectedTextChanged.Value = false;
             _lbxObjectHandler.IsRerenderRequired.Value = true;
         }
-        return flag;
+        return isEdited;
     }
 
     public void AddText(string text)

@@ -519,7 +519,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                 }
                 else if (CurrentState == ILbxObjectHandler.State.DraggingOnEditingText)
                 {
-                    _mouseMoveOnEditingTextNofify?.Invoke(_dpToLpConverter(point));
+                    _mouseMoveOnEditingTextNotify?.Invoke(_dpToLpConverter(point));
                 }
 
                 // Every drag state that gets this far asks for a redraw, even when nothing moved.

@@ -135,9 +135,9 @@ namespace LbxViewBase.Wpf.Models
                     _lbx.SetRegularCutline(originalRegularCutline);
                 }
 
-                foreach (int l in originalFreeCutlines)
+                foreach (int cutlinePos in originalFreeCutlines)
                 {
-                    _lbx.AddFreeCutline(l);
+                    _lbx.AddFreeCutline(cutlinePos);
                 }
             }
         }

@@ -37,7 +37,7 @@ namespace LbxViewBase.Wpf.Models
         private readonly IClipboardService _clipboard;
         private readonly IHeavyProcessService _heavyProcess;
         private ILbxObjectHandler.MouseDownOnEditingTextNotify? _mouseDownOnEditingTextNotify;
-        private ILbxObjectHandler.MouseMoveOnEditingTextNotify? _mouseMoveOnEditingTextNofify;
+        private ILbxObjectHandler.MouseMoveOnEditingTextNotify? _mouseMoveOnEditingTextNotify;
         private ILbxObjectHandler.MoveCaretOnEditingTextNotify? _moveCaretOnEditingTextNotify;
         private ILbxObjectHandler.CompleteImeCompositionNotify? _completeImeCompositionNotify;
         private Action? _selectAllOnEditingText;
@@ -288,7 +288,7 @@ namespace LbxViewBase.Wpf.Models
             _mouseDownOnEditingTextNotify = notify;
 
         public void SetMouseMoveOnEditingTextNotify(ILbxObjectHandler.MouseMoveOnEditingTextNotify notify) =>
-            _mouseMoveOnEditingTextNofify = notify;
+            _mouseMoveOnEditingTextNotify = notify;
 
         public void SetMoveCaretOnEditingTextNotify(ILbxObjectHandler.MoveCaretOnEditingTextNotify notify) =>
             _moveCaretOnEditingTextNotify = notify;

@@ -36,17 +36,17 @@ public class UndoManager : IUndoManager
         _undoList = new LinkedList<UndoData>();
         _redoList = new LinkedList<UndoData>();
 
-        var p = Path.Combine(Path.GetTempPath(), "pte6undo");
-        Directory.CreateDirectory(p);
-        _undoDirPath = p;
+        var dirPath = Path.Combine(Path.GetTempPath(), "pte6undo");
+        Directory.CreateDirectory(dirPath);
+        _undoDirPath = dirPath;
     }
 
     private string CurrentTimeSavePath()
     {
         // The file name has a resolution of ten-thousandths of a second, so two saves within the
         // same tick produce the same path.
-        var tim = DateTime.Now.ToString("yyyyMMddHHmmssffff");
-        var lbxPath = Path.Combine(_undoDirPath, $"{tim}.lbx");
+        var timeStamp = DateTime.Now.ToString("yyyyMMddHHmmssffff");
+        var lbxPath = Path.Combine(_undoDirPath, $"{timeStamp}.lbx");
         return lbxPath;
     }
 

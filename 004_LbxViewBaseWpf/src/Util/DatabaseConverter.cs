@@ -66,13 +66,13 @@ public class DatabaseConverter
         {
             var dateTime = (DateTime)value;
             var val = dateTime.ToOADate();
-            var num = (long)val;
+            var wholeDays = (long)val;
 
-            if (num <= 0 || num == 2)
+            if (wholeDays <= 0 || wholeDays == 2)
             {
                 return dateTime.ToShortTimeString();
             }
-            else if (val - num > 0)
+            else if (val - wholeDays > 0)
             {
                 return dateTime.ToString(); //yyyy/MM/dd hh:mm:ss
             }
@@ -125,13 +125,13 @@ public class DatabaseConverter
         {
             var dateTime = (DateTime)value;
             var val = dateTime.ToOADate();
-            var num = (long)val;
+            var wholeDays = (long)val;
 
-            if (num <= 0 || num == 2)
+            if (wholeDays <= 0 || wholeDays == 2)
             {
                 return ConvertTime(dateTime, timeFormatId);
             }
-            else if (val - num > 0)
+            else if (val - wholeDays > 0)
             {
                 return ConvertDate(dateTime, dateFormatId) + " " + ConvertTime(dateTime, timeFormatId);
             }

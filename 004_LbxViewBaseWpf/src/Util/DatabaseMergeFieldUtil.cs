@@ -65,21 +65,21 @@ public static class DatabaseMergeFieldUtil
     /// </summary>
     public static bool IsDatabaseSameAsCurrent(DatabaseMergeFieldSettings before, DatabaseMergeFieldSettings after)
     {
-        var flag = false;
+        var mergeFieldFlag = false;
         if (before.MergeFieldStyles == null || before.MergeFieldStyles.Length == 0)
         {
-            flag = after.MergeFieldStyles == null || after.MergeFieldStyles.Length == 0;
+            mergeFieldFlag = after.MergeFieldStyles == null || after.MergeFieldStyles.Length == 0;
         }
         else
         {
             // Only checks that every old style is present in the new set. Extra new styles still
             // count as the same.
-            flag = before.MergeFieldStyles.All((x) => after.MergeFieldStyles.Contains(x, new LbxViewBase.Wpf.Extension.DatabaseMergeFieldStyleComparer()));
+            mergeFieldFlag = before.MergeFieldStyles.All((x) => after.MergeFieldStyles.Contains(x, new LbxViewBase.Wpf.Extension.DatabaseMergeFieldStyleComparer()));
         }
 
         var nameFlag = Path.GetFileName(before.FilePath ?? "").Equals(Path.GetFileName(after.FilePath ?? ""));
         var tableFlag = (before.TableName ?? "").Equals(after.TableName ?? "");
-        return nameFlag && tableFlag && flag;
+        return nameFlag && tableFlag && mergeFieldFlag;
     }
 
     /// <summary>

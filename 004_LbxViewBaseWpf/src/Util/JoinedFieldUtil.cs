@@ -42,19 +42,19 @@ public static class JoinedFieldUtil
     {
         // Splitting on "[[" treats it as an escaped literal bracket. Placeholders are replaced
         // only inside each piece, and the pieces are joined back with a single "[".
-        var s = pattern.Split("[[");
+        var pieces = pattern.Split("[[");
 
-        for (int i = 0; i < s.Length; i++)
+        for (int i = 0; i < pieces.Length; i++)
         {
             foreach (var column in columns)
             {
-                s[i] = s[i].Replace($"[{column}]", formatter(row[column]));
+                pieces[i] = pieces[i].Replace($"[{column}]", formatter(row[column]));
             }
         }
 
         // The two-character sequence backslash-n in the template becomes a real line break after
         // placeholders have been filled.
-        return string.Join("[", s).Replace("\\n", Environment.NewLine);
+        return string.Join("[", pieces).Replace("\\n", Environment.NewLine);
     }
 
     /// <summary>

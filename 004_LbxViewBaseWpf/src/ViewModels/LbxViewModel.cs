@@ -522,7 +522,7 @@ namespace LbxViewBase.Wpf.ViewModels
             LbxViewControl.InvalidateVisual();
         }
 
-        public void MouseLeave(MouseEventArgs b)
+        public void MouseLeave(MouseEventArgs e)
         {
             _lbxObjectHandler.MouseLeave();
         }
