@@ -698,7 +698,7 @@ namespace LbxViewBase.Wpf.Models {
 		}
 
 		private static bool IsTextObjDisplayedVertically(ITextObj textObj) {
-			int angle = ((IPtObj)textObj).GetPosProperty().Angle;
+			int angle = textObj.GetPosProperty().Angle;
 
 			// Text reads vertically when vertical text is unrotated or upside down, or when
 			// horizontal text is turned a quarter.

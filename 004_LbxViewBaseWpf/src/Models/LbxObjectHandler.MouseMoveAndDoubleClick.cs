@@ -343,7 +343,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                         if (_resizingObj is IPolyObj && ((IPolyObj)_resizingObj).Shape == PolyShape.Line)
                         {
                             //線分の場合、リサイズ先を計算し直す
-                            Rectangle lpRect = ObjectResizeUtil.ResizedLineObjectPosition((IPolyObj)_resizingObj, (HandleNumber)_selectingHandle, lpPoint, isShiftDown);
+                            Rectangle lpRect = ObjectResizeUtil.ResizedLineObjectPosition((IPolyObj)_resizingObj, _selectingHandle, lpPoint, isShiftDown);
 
                             LimitLineObjectSize(ref lpRect);
 
@@ -360,7 +360,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                             if (IsCreatingShape)
                             {
-                                _resizingObj.MoveHandleTo(_canvas, (HandleNumber)_selectingHandle, lpRect.Location, SelectMode.Start, isCtrlDown);
+                                _resizingObj.MoveHandleTo(_canvas, _selectingHandle, lpRect.Location, SelectMode.Start, isCtrlDown);
                             }
                             else
                             {
@@ -477,7 +477,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
                             if (IsCreatingShape)
                             {
-                                _resizingObj.MoveHandleTo(_canvas, (HandleNumber)_selectingHandle, lpPoint, SelectMode.Start, isCtrlDown);
+                                _resizingObj.MoveHandleTo(_canvas, _selectingHandle, lpPoint, SelectMode.Start, isCtrlDown);
 
                                 if (CreatingShape.Item2 == ILbxObjectHandler.ShapeObjectType.RoundRectangle)
                                 {
@@ -496,7 +496,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                             }
                             else
                             {
-                                Rectangle lpRect = ObjectResizeUtil.ResizedObjectPosition(_resizingObj, (HandleNumber)_selectingHandle, lpPoint, isShiftDown);
+                                Rectangle lpRect = ObjectResizeUtil.ResizedObjectPosition(_resizingObj, _selectingHandle, lpPoint, isShiftDown);
                                 
                                 if (lpRect.Width > _objectLpMaxSize.Width)
                                 {

@@ -123,7 +123,7 @@ namespace LbxViewBase.Wpf.Models
                     obj.MoveTo(point1.X - obj.Position.X, point1.Y - obj.Position.Y);
                     // The top-left corner is placed first, then the bottom-right handle is dragged
                     // to the second corner, so the frame covers the dragged area.
-                    obj.MoveHandleTo(_canvas, (HandleNumber)HandleType.BottomRight, point2, SelectMode.Start, false);
+                    obj.MoveHandleTo(_canvas, HandleNumber.BottomRight, point2, SelectMode.Start, false);
                     SetModified(false);
                 }
                 else

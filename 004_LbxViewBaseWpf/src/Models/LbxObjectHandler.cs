@@ -55,7 +55,7 @@ namespace LbxViewBase.Wpf.Models
         private IPtObj? _rotationCandidateObj;
         private DispatcherTimer? _pendingRotationTimer;
         private IPtObj? _pendingRotationObj;
-        private PtObjectHandle _selectingHandle = (PtObjectHandle)HandleType.Nowhere;
+        private PtObjectHandle _selectingHandle = HandleType.Nowhere;
         private Rectangle _draggingOriginalRect = Rectangle.Empty;
         private Rectangle _labelResizeRect = Rectangle.Empty;
         private ITableCell? _mouseDownCell = null;
@@ -415,13 +415,13 @@ namespace LbxViewBase.Wpf.Models
                 //テーブルの境界線だけ再描画する
                 if (_resizingObj is ITableObj)
                 {
-                    if(_selectingHandle == (PtObjectHandle)HandleType.TableBorderV || _selectingHandle == (PtObjectHandle)HandleType.TableBorderH)
+                    if(_selectingHandle == HandleType.TableBorderV || _selectingHandle == HandleType.TableBorderH)
                     {
                         if (_mouseMovingPoint != null)
                         {
                             var currentLpPoint = _dpToLpConverter(_mouseMovingPoint.Value);
                             Rectangle r = new Rectangle();
-                            _resizingObj.DrawTrackerHandle(_canvas, (HandleNumber)_selectingHandle, currentLpPoint, SelectMode.Move, ref r, _isCtrlDown);
+                            _resizingObj.DrawTrackerHandle(_canvas, _selectingHandle, currentLpPoint, SelectMode.Move, ref r, _isCtrlDown);
                         }
                     }
                 }
@@ -435,10 +435,10 @@ namespace LbxViewBase.Wpf.Models
                 // Device points are shifted by 64 to match the label origin. A point counts as the
                 // resize handle within 5 units of the bottom edge in portrait or the right edge
                 // otherwise; anything else returns 0.
-                return (PtObjectHandle)(Math.Abs(point.Y + 64 - rect.Bottom) <= 5 ? HandleType.Bottom : 0);
+                return Math.Abs(point.Y + 64 - rect.Bottom) <= 5 ? HandleType.Bottom : 0;
             }
 
-            return (PtObjectHandle)(Math.Abs(point.X + 64 - rect.Right) <= 5 ? HandleType.Right : 0);
+            return Math.Abs(point.X + 64 - rect.Right) <= 5 ? HandleType.Right : 0;
         }
 
         Rectangle GetLabelRectangle()
@@ -498,7 +498,7 @@ namespace LbxViewBase.Wpf.Models
             // same cell of the selected table; any other table or object returns false.
             if (SelectedCells.Count > 0)
             {
-                if (SelectedTableObj is { } table && ((IPtObj)table).Equals(ptObject))
+                if (SelectedTableObj is { } table && table.Equals(ptObject))
                 {
                     return table.GetCellAt(lpPoint, CellSide.Select)?.Address == SelectedCells[0].Address;
                 }

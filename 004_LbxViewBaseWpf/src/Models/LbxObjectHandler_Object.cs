@@ -93,7 +93,7 @@ internal partial class LbxObjectHandler
 
         // The scroll target is the union of all new image bounds. An empty path list makes
         // Aggregate throw, and AddNewImageObject relies on at least one result for First.
-        var changedPosition = newObjs.Select(obj => ((IPtObj)obj).Position).Aggregate(Rectangle.Union);
+        var changedPosition = newObjs.Select(obj => obj.Position).Aggregate(Rectangle.Union);
         RaiseObjectScrollRequested(changedPosition, ObjectScrollMode.TopLeft);
         return newObjs;
     }
@@ -299,7 +299,7 @@ internal partial class LbxObjectHandler
             {
                 var text = _lbx.AddNewObject(ObjectType.Text, Rectangle.Empty, adjust: false) as ITextObj;
 
-                PtObjectUtil.SetInitialValue((IPtObj)text!, DefaultFontName);
+                PtObjectUtil.SetInitialValue(text!, DefaultFontName);
                 _onDatabaseTextCreated?.Invoke(text);
 
                 text!.IsVertical = false;

@@ -262,7 +262,7 @@ public static class ObjectResizeUtil
     {
         // The fixed end of the line is the other handle. Dragging TopLeft anchors at Top, and any
         // other handle anchors at TopLeft.
-        var point = ((IPtObj)polyObj).GetHandle(handleId == HandleNumber.TopLeft ? HandleNumber.Top : HandleNumber.TopLeft);
+        var point = polyObj.GetHandle(handleId == HandleNumber.TopLeft ? HandleNumber.Top : HandleNumber.TopLeft);
         // The rectangle is built from the moving point to the fixed point, so Width and Height can
         // be negative and carry the line's direction.
         var pos = Rectangle.FromLTRB(mousePosition.X, mousePosition.Y, point.X, point.Y);
