@@ -4,6 +4,7 @@ using LbxViewBase.Wpf.Views;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
+using static LbxViewBase.Wpf.Models.LbxViewParameter;
 
 namespace LbxViewBase.Wpf.Models;
 
@@ -278,7 +279,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
             selectedTextObject.SetResizebyInput(true);
             isEdited = true;
             process(selectedTextObject);
-            selectedTextObject.ResizeBlock(true, true, 0);
+            selectedTextObject.ResizeBlock(true, true, HandleNumber.Nowhere);
             selectedTextObject.SetResizebyInput(false);
             // If auto-resize shrank the font on the first single-line input, the original size is
             // reapplied to all text and the caret is put back at the old end.
@@ -381,7 +382,7 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
             caretRect = AdjustCaretRectForEmptyTableCell(selectedTextObject, caretRect);
             // Fixed 64-unit offset applied to the device-space caret before it is passed to the
             // IME.
-            caretRect.Offset(64, 64);
+            caretRect.Offset(TopLeftMargin, TopLeftMargin);
             ImeEditor.SetCaretRect(caretRect);
             _lbxObjectHandler.IsScrollRequired.Value = true;
 

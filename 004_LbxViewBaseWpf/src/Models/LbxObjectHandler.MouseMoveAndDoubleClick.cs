@@ -19,6 +19,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Xml.Linq;
+using static LbxViewBase.Wpf.Models.LbxViewParameter;
 
 namespace LbxViewBase.Wpf.Models;
 
@@ -60,8 +61,8 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
 
             case ILbxObjectHandler.TapeState.ResizingTapeLength:
                 //白い部分を取り除く
-                point.X = point.X + 64;
-                point.Y = point.Y + 64;
+                point.X = point.X + TopLeftMargin;
+                point.Y = point.Y + TopLeftMargin;
 
                 // The resize starts from the minimum sheet rect, converted to device pixels, and
                 // is then capped at the max object size. Only width and height are capped, not the
@@ -109,7 +110,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                 }
 
                 //調整幅があるので64ピクセル加算する
-                x = x + 64;
+                x = x + TopLeftMargin;
                 //CutlineMoveEventArgs に CutlineState を追加（プレビューへの転送は MainWindow.xaml.cs で行う）
                 OnCutlineMoving(new CutlineMoveEventArgs(x, x,
                     ObjectResizeShapeType.Line, CurrentCutlineState));

@@ -12,6 +12,7 @@ using LibLbx;
 using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using static LbxViewBase.Wpf.Models.LbxViewParameter;
 
 namespace LbxViewBase.Wpf.Models
 {
@@ -131,7 +132,7 @@ namespace LbxViewBase.Wpf.Models
                     // use for the label origin. For example, a converted X of 200 is reported as
                     // 264.
                     position = _lpToDpConverter(new Rectangle(x, 0, 0, 0)).X;
-                    position += 64;
+                    position += TopLeftMargin;
                 }
                 return position;
             }
@@ -147,7 +148,7 @@ namespace LbxViewBase.Wpf.Models
                 if (_horizontalGuidelinePosition is { } y)
                 {
                     position = _lpToDpConverter(new Rectangle(0, y, 0, 0)).Y;
-                    position += 64;
+                    position += TopLeftMargin;
                 }
                 return position;
             }
@@ -435,10 +436,10 @@ namespace LbxViewBase.Wpf.Models
                 // Device points are shifted by 64 to match the label origin. A point counts as the
                 // resize handle within 5 units of the bottom edge in portrait or the right edge
                 // otherwise; anything else returns 0.
-                return Math.Abs(point.Y + 64 - rect.Bottom) <= 5 ? HandleType.Bottom : 0;
+                return Math.Abs(point.Y + TopLeftMargin - rect.Bottom) <= 5 ? HandleType.Bottom : HandleType.Nowhere;
             }
 
-            return Math.Abs(point.X + 64 - rect.Right) <= 5 ? HandleType.Right : 0;
+            return Math.Abs(point.X + TopLeftMargin - rect.Right) <= 5 ? HandleType.Right : HandleType.Nowhere;
         }
 
         Rectangle GetLabelRectangle()
@@ -461,8 +462,8 @@ namespace LbxViewBase.Wpf.Models
                 };
                 _labelResizeRect = tmpRectangle;
                 _labelResizeRect = _lpToDpConverter(_labelResizeRect);
-                _labelResizeRect.X = 64;
-                _labelResizeRect.Y = 64;
+                _labelResizeRect.X = TopLeftMargin;
+                _labelResizeRect.Y = TopLeftMargin;
             }
 
             return _labelResizeRect;

@@ -8,6 +8,7 @@ using Prism.Mvvm;
 using System.Reactive.Disposables;
 using static LbxViewBase.Wpf.Models.ScaleHelper;
 using static LbxViewBase.Wpf.Models.ILbxObjectHandler;
+using static LbxViewBase.Wpf.Models.LbxViewParameter;
 
 namespace LbxViewBase.Wpf.Models
 {
@@ -270,7 +271,7 @@ namespace LbxViewBase.Wpf.Models
       }
       // Offset moves the rectangle rather than growing it, so the 64 pixel left and top margin
       // shows up as X and Y of 64.
-      rect.Offset(64, 64); // 余白を足す
+      rect.Offset(TopLeftMargin, TopLeftMargin); // 余白を足す
       return rect;
     }
     public Rectangle GetRectContainingPrintableArea()
@@ -278,9 +279,9 @@ namespace LbxViewBase.Wpf.Models
       Rectangle printable = Rectangle.Empty;
       _lbx.GetPrintableRect(ref printable, true);
       var rect = LpToDpRectangle(printable);
-      rect.Width += 48; // 余白を足す
-      rect.Height += 48; // 余白を足す
-      rect.Offset(64, 64); // 余白を足す
+      rect.Width += BottomRightMargin; // 余白を足す
+      rect.Height += BottomRightMargin; // 余白を足す
+      rect.Offset(TopLeftMargin, TopLeftMargin); // 余白を足す
       return rect;
     }
     public IEditTextObjectHandler GetEditTextObjectHandler()
@@ -314,14 +315,14 @@ namespace LbxViewBase.Wpf.Models
                                (int)(CurrentScreenDpi.Y * scale));
       // Every screen overlay in this class adds this same 64 pixel origin minus the scroll offset,
       // so all layers line up.
-      _ptCanvas.SetViewportOrg(64 - offsetX, 64 - offsetY); //左上座標が(64,64)の位置から描画する。
+      _ptCanvas.SetViewportOrg(TopLeftMargin - offsetX, TopLeftMargin - offsetY); //左上座標が(64,64)の位置から描画する。
 
       // 描画
       // 描画対象の範囲。あくまで描画対象を絞るための領域指定でこの領域外は描かないと行うようになる。
       // PixelとLbxCoreResolutionの比で大きさを補正する。
       // 拡大倍率を変更した時も補正する
       // また、XとYのDpi（dpiは縦横異なる想定）も補正する。
-      visibleClipBounds.Offset(offsetX - 64, offsetY - 64); // 64オフセットは左上不可視枠の64
+      visibleClipBounds.Offset(offsetX - TopLeftMargin, offsetY - TopLeftMargin); // 64オフセットは左上不可視枠の64
 
       // 描画フラグ
       // 属性枠の表示はLbxImageViewSettingsで設定された値に応じる
@@ -376,7 +377,7 @@ namespace LbxViewBase.Wpf.Models
       if (_resizingArgs != null)
       {
         var r = LpToDpRectangle(_resizingArgs.ResizedSize);
-        r.Offset(64 - offsetX, 64 - offsetY);
+        r.Offset(TopLeftMargin - offsetX, TopLeftMargin - offsetY);
         switch (_resizingArgs.ShapeType)
         {
           case ObjectResizeShapeType.Rectangle:
@@ -390,7 +391,7 @@ namespace LbxViewBase.Wpf.Models
             {
               // 角丸矩形だった場合はオブジェクトを囲むように描画する
               var originalRect = LpToDpRectangle(_resizingArgs.OriginalSize);
-              originalRect.Offset(64 - offsetX, 64 - offsetY);
+              originalRect.Offset(TopLeftMargin - offsetX, TopLeftMargin - offsetY);
 
               // 角丸には横半径と縦半径がある。PtObjectに保存されるのは縦半径
               // オブジェクトを囲む前の角丸は、オブジェクトにローテーションがかかっていない場合は横半径4倍と縦半径４倍で同じだが
@@ -458,11 +459,11 @@ namespace LbxViewBase.Wpf.Models
           {
             // The moved position is a pixel value used directly. The line spans the sheet from the
             // 64 pixel margin, across the width in portrait and down the height in landscape.
-            graphic.DrawLine(ResizingBorderPen, 64, pos, 64 + showRect.Width, pos);
+            graphic.DrawLine(ResizingBorderPen, TopLeftMargin, pos, TopLeftMargin + showRect.Width, pos);
           }
           else
           {
-            graphic.DrawLine(ResizingBorderPen, pos, 64, pos, 64 + showRect.Height);
+            graphic.DrawLine(ResizingBorderPen, pos, TopLeftMargin, pos, TopLeftMargin + showRect.Height);
           }
         }
       }
@@ -470,7 +471,7 @@ namespace LbxViewBase.Wpf.Models
       if (_lbxObjectHandler.DraggingAreaToSelectObjects.HasValue)
       {
         var r = _lbxObjectHandler.DraggingAreaToSelectObjects.Value;
-        r.Offset(64 - offsetX, 64 - offsetY);
+        r.Offset(TopLeftMargin - offsetX, TopLeftMargin - offsetY);
         graphic.FillRectangle(_selectingFillRectColor, r);
         graphic.DrawRectangle(_selectingBorderPen, r);
       }
@@ -478,7 +479,7 @@ namespace LbxViewBase.Wpf.Models
       if (_lbxObjectHandler.DraggingAreaToInsertText.HasValue)
       {
         var r = _lbxObjectHandler.DraggingAreaToInsertText.Value;
-        r.Offset(64 - offsetX, 64 - offsetY);
+        r.Offset(TopLeftMargin - offsetX, TopLeftMargin - offsetY);
         graphic.DrawRectangle(_selectingBorderPen, r);
       }
     }
@@ -569,8 +570,8 @@ namespace LbxViewBase.Wpf.Models
       if (_lbxObjectHandler.Lbx.IsPortrait)
       {
         var labelWidth = UnitConverter.ToWinDIPFromMm(labelSizeProperty.LabelLength, CurrentScreenDpi.X) * RenderScale;
-        indicatorPoint.X = (float)(64 - offsetX + labelWidth / 2);
-        indicatorPoint.Height = 64 - _indicatorMargin;
+        indicatorPoint.X = (float)(TopLeftMargin - offsetX + labelWidth / 2);
+        indicatorPoint.Height = TopLeftMargin - _indicatorMargin;
       }
       else
       {
@@ -579,8 +580,8 @@ namespace LbxViewBase.Wpf.Models
         var labelHeight = UnitConverter.ToWinDIPFromMm(labelSizeProperty.LabelWidth, CurrentScreenDpi.X) * RenderScale;
         // After the -90 degree rotation, the X axis points along the original negative Y. The X is
         // negated so the text centres along the label's vertical span.
-        indicatorPoint.X = -(float)(64 - offsetY + labelHeight / 2);
-        indicatorPoint.Height = 64 - _indicatorMargin;
+        indicatorPoint.X = -(float)(TopLeftMargin - offsetY + labelHeight / 2);
+        indicatorPoint.Height = TopLeftMargin - _indicatorMargin;
         graphic.RotateTransform(-90);
       }
       indicatorPoint.Y -= _lbxObjectHandler.Lbx.IsPortrait ? offsetY : offsetX;
@@ -633,8 +634,8 @@ namespace LbxViewBase.Wpf.Models
 
       // Only the size comes from the sheet. The placeholder is always pinned to the label origin
       // at the 64 pixel margin.
-      rect.X = 64 - offsetX;
-      rect.Y = 64 - offsetY;
+      rect.X = TopLeftMargin - offsetX;
+      rect.Y = TopLeftMargin - offsetY;
 
       canvas.FillRect(rect, _autoLengthBackGroundColor);
     }
@@ -648,7 +649,7 @@ namespace LbxViewBase.Wpf.Models
       }
       // A translate transform is used here instead of offsetting each rectangle. ResetTransform
       // below clears any other transform too.
-      graphic.TranslateTransform(64 - offsetX, 64 - offsetY);
+      graphic.TranslateTransform(TopLeftMargin - offsetX, TopLeftMargin - offsetY);
 
       graphic.DrawRectangles(_cellBorderPen,
                              rects.Select(LpToDpRectangleF)

@@ -21,6 +21,7 @@ using Prism.Navigation;
 using Prism.Regions;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using static LbxViewBase.Wpf.Models.LbxViewParameter;
 using LbxViewBase.Wpf.Views;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
@@ -145,11 +146,11 @@ namespace LbxViewBase.Wpf.ViewModels
 
             _labelSizeProperty = new LbxLabelSizeProperty();
             HorizontalRulerLength = new ReactiveProperty<double>(1000).AddTo(_disposables);
-            HorizontalRulerStartPosition = new ReactiveProperty<double>(64).AddTo(_disposables);
+            HorizontalRulerStartPosition = new ReactiveProperty<double>(TopLeftMargin).AddTo(_disposables);
             HorizontalRulerLabelLength = _labelSizeProperty.ObserveProperty(x => x.LabelLength, true).ToReactiveProperty().AddTo(_disposables);
             HorizontalRulerScale = new ReactiveProperty<double>(1).AddTo(_disposables);
             VerticalRulerLength = new ReactiveProperty<double>(1000).AddTo(_disposables);
-            VerticalRulerStartPosition = new ReactiveProperty<double>(64).AddTo(_disposables);
+            VerticalRulerStartPosition = new ReactiveProperty<double>(TopLeftMargin).AddTo(_disposables);
             VerticalRulerLabelLength = _labelSizeProperty.ObserveProperty(x => x.LabelWidth, true).ToReactiveProperty().AddTo(_disposables);
             VerticalRulerScale = new ReactiveProperty<double>(1).AddTo(_disposables);
             RulerIsMm = new ReactiveProperty<bool>(true).AddTo(_disposables);
@@ -423,10 +424,9 @@ namespace LbxViewBase.Wpf.ViewModels
             if (mergeablePtBound != Rectangle.Empty
                 && e.Data.GetData(typeof(DataGridColumnHeader)) != null)
             {
-                const int dpToMm = 64;
                 // Moves canvas-space bounds back into control space, the reverse of
                 // GetPointOnCanvas.
-                mergeablePtBound.Offset(dpToMm, dpToMm);
+                mergeablePtBound.Offset(TopLeftMargin, TopLeftMargin);
                 // Grows the box by 3 on the left and right and by 2 on the top and bottom. A 40x20
                 // box becomes 46x24.
                 mergeablePtBound.Inflate(3, 2);
@@ -454,9 +454,8 @@ namespace LbxViewBase.Wpf.ViewModels
             {
                 // Same canvas-to-control shift as in OnDragOver, but without the inflate used for
                 // the drop box.
-                const int dpToMm = 64;
                 Rectangle mergeablePtBound = mergedBound;
-                mergeablePtBound.Offset(dpToMm, dpToMm);
+                mergeablePtBound.Offset(TopLeftMargin, TopLeftMargin);
                 _insertCanvas.ShowDatabaseColumnMouseOver(LbxViewControl, LbxViewControl, mergeablePtBound);
             }
         }
@@ -479,14 +478,14 @@ namespace LbxViewBase.Wpf.ViewModels
             // Moves control coordinates onto the canvas origin, which sits 64 units in from the
             // control edge, the same as the ruler start position. A control point of (100, 80)
             // becomes (36, 16).
-            pos.Offset(-64, -64);
+            pos.Offset(-TopLeftMargin, -TopLeftMargin);
             return pos;
         }
 
         private Point GetPointOnCanvas(DragEventArgs e)
         {
             Point pos = e.GetPosition(LbxViewControl).ToDPoint();
-            pos.Offset(-64, -64);
+            pos.Offset(-TopLeftMargin, -TopLeftMargin);
             return pos;
         }
 

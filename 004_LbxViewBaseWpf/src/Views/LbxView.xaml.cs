@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using static LbxViewBase.Wpf.Models.LbxViewParameter;
 using Bitmap = System.Drawing.Bitmap;
 using Graphics = System.Drawing.Graphics;
 using Rectangle = System.Drawing.Rectangle;
@@ -127,14 +128,14 @@ public partial class LbxView : UserControl
         // The 64 px offset moves the model rectangle into canvas coordinates. 24 px of padding is
         // then added on every side before the scroll check.
         var targetRect = e.Rect;
-        targetRect.Offset(64, 64);
+        targetRect.Offset(TopLeftMargin, TopLeftMargin);
         switch (e.ScrollMode)
         {
             case ObjectScrollMode.TopLeft:
-                ScrollToRectFromTopLeft(targetRect, 24);
+                ScrollToRectFromTopLeft(targetRect, ScrollMargin);
                 break;
             default:
-                ScrollToRect(targetRect, 24);
+                ScrollToRect(targetRect, ScrollMargin);
                 break;
         }
     }
@@ -148,7 +149,7 @@ public partial class LbxView : UserControl
         if (vm.Editing)
         {
             vm.Editing = false;
-            ScrollToRect(_ImeTextBox.CaretRect, 24);
+            ScrollToRect(_ImeTextBox.CaretRect, ScrollMargin);
         }
     }
 
@@ -519,8 +520,8 @@ public class LbxViewControl : Control
         get
         {
             var objectsRect = LbxObjectsRect;
-            objectsRect.Width += 48;
-            objectsRect.Height += 48;
+            objectsRect.Width += BottomRightMargin;
+            objectsRect.Height += BottomRightMargin;
             var rect = Rectangle.Empty;
             rect = Rectangle.Union(rect, objectsRect);
             rect = Rectangle.Union(rect, LbxPrintableRect);
