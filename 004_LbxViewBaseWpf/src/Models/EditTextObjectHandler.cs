@@ -177,10 +177,6 @@ internal class EditTextObjectHandler : IEditTextObjectHandler, INotifyPropertyCh
             // and its use.
             var selectedTextObject = _selectedTextObject;
             if (selectedTextObject is null) return;
-            if(!string.IsNullOrEmpty(selectedTextObject.SelectedText))
-            {
-                var selectedLocation = selectedTextObject.Position.Location;
-            }
             var nCaretPos = selectedTextObject.GetCaretPos(_ptCanvas, point);
             CaretSelectionInfo = new CaretSelectionInfo(nCaretPos, nCaretPos, 0);
             // Stores the click position as the drag anchor for the move handler below.

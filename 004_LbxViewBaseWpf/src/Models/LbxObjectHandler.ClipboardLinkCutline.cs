@@ -80,8 +80,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
                 // SetInitialValue resets all barcode properties. The data is saved first and
                 // restored afterwards so the link keeps the parent's content.
                 string backup = barcodeObject.GetBarcodeProperty().Data;
-                IPtObj ptObj = barcodeObject;
-                PtObjectUtil.SetInitialValue(in ptObj, null);
+                PtObjectUtil.SetInitialValue(barcodeObject, null);
                 var property = barcodeObject.GetBarcodeProperty();
                 property.Data = backup;
                 barcodeObject.SetBarcodeProperty(property);
@@ -97,8 +96,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
     }
     private List<IGroupObj> ExtractPtGroupObject()
     {
-        var pgroups = SelectedObjects.OfType<IGroupObj>().ToList();
-        return pgroups;
+        return SelectedObjects.OfType<IGroupObj>().ToList();
     }
 
     public void CutSelectedObjects()

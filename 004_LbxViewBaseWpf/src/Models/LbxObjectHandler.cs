@@ -453,14 +453,13 @@ namespace LbxViewBase.Wpf.Models
             if (rectList.Any())
             {
                 Rectangle tmpRect = rectList.Last();
-                var tmpRectangle = new Rectangle
+                _labelResizeRect = new Rectangle
                 {
                     X = rectList[0].X,
                     Y = rectList[0].Y,
                     Width = tmpRect.X + tmpRect.Width,
                     Height = tmpRect.Y + tmpRect.Height
                 };
-                _labelResizeRect = tmpRectangle;
                 _labelResizeRect = _lpToDpConverter(_labelResizeRect);
                 _labelResizeRect.X = TopLeftMargin;
                 _labelResizeRect.Y = TopLeftMargin;

@@ -180,8 +180,7 @@ internal partial class LbxObjectHandler
                     // example, start 7 and end 3 with 4 selected characters removes index 3 to 6,
                     // and the caret ends at 3.
                     var deleteStart = Math.Min(text.SelectionStart, text.SelectionEnd);
-                    var newText = text.Text.Remove(deleteStart, text.SelectedText.Length);
-                    text.Text = newText;
+                    text.Text = text.Text.Remove(deleteStart, text.SelectedText.Length);
                     text.SelectionStart = deleteStart;
                     text.SelectionEnd = deleteStart;
                     IsRerenderRequired.Value = true;
@@ -723,9 +722,7 @@ internal partial class LbxObjectHandler
     {
         foreach (var obj in objs)
         {
-            var prop = new DbMergeProperty();
-
-            obj.SetDbMergeProperty(prop);
+            obj.SetDbMergeProperty(new DbMergeProperty());
         }
     }
 
@@ -740,9 +737,7 @@ internal partial class LbxObjectHandler
             if (!mergeFields.Contains(mergedField) &&
                 !joinedFields.Contains(mergedField))
             {
-                var prop = new DbMergeProperty();
-
-                obj.SetDbMergeProperty(prop);
+                obj.SetDbMergeProperty(new DbMergeProperty());
             }
         }
     }
@@ -822,8 +817,7 @@ internal partial class LbxObjectHandler
             SelectedObjects.Remove(gr);
             // Each group is removed from the selection before it is deleted, and its members are
             // selected in its place.
-            var grObjs = gr.UngroupAndDelete();
-            ungroupObjects.AddRange(grObjs);
+            ungroupObjects.AddRange(gr.UngroupAndDelete());
         }
 
         SelectedObjects.AddRange(ungroupObjects);

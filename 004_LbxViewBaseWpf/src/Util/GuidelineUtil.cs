@@ -315,15 +315,13 @@ public class GuidelineUtil
 
         if (guideX != null)
         {
-            int x = (int)guideX;
             // On an axis with a guideline, the caller's move on that axis is replaced outright by
             // the offset to the line.
-            lpDiff.X = GetMoveObjectOffset(ptObj.Position, x, originalRect);
+            lpDiff.X = GetMoveObjectOffset(ptObj.Position, (int)guideX, originalRect);
         }
         if (guideY != null)
         {
-            int y = (int)guideY;
-            lpDiff.Y = GetMoveObjectOffset(ptObj.Position, y, originalRect, false);
+            lpDiff.Y = GetMoveObjectOffset(ptObj.Position, (int)guideY, originalRect, false);
         }
 
         // The handler is told the guideline position even when it is null on both axes, so the
@@ -347,8 +345,7 @@ public class GuidelineUtil
 
         if (guideX != null)
         {
-            int x = (int)guideX;
-            var offsetX = x - point.X;
+            var offsetX = (int)guideX - point.X;
 
             // SnapDistance内なら適用（遠すぎる場合は適用しない）
             if (Math.Abs(offsetX) <= SnapDistance)
@@ -359,8 +356,7 @@ public class GuidelineUtil
 
         if (guideY != null)
         {
-            int y = (int)guideY;
-            var offsetY = y - point.Y;
+            var offsetY = (int)guideY - point.Y;
 
             if (Math.Abs(offsetY) <= SnapDistance)
             {
