@@ -16,7 +16,7 @@ namespace LibLbx
 
         /// <summary>
         /// Round once its corners have a radius: a rounded rectangle just added answers Square, so
-        /// 004 drags it out by its Center handle before it sets its corners (LbxObjectHandler.4.cs).
+        /// 004 drags it out by its Center handle before it sets its corners (LbxObjectHandler.MouseMoveAndDoubleClick.cs).
         /// </summary>
         public RectShape Shape
         {
