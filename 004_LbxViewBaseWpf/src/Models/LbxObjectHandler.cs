@@ -12,6 +12,7 @@ using LibLbx;
 using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using static LbxViewBase.Wpf.Models.LbxViewParameter;
 
 namespace LbxViewBase.Wpf.Models
 {
@@ -37,7 +38,7 @@ namespace LbxViewBase.Wpf.Models
         private readonly IClipboardService _clipboard;
         private readonly IHeavyProcessService _heavyProcess;
         private ILbxObjectHandler.MouseDownOnEditingTextNotify? _mouseDownOnEditingTextNotify;
-        private ILbxObjectHandler.MouseMoveOnEditingTextNotify? _mouseMoveOnEditingTextNofify;
+        private ILbxObjectHandler.MouseMoveOnEditingTextNotify? _mouseMoveOnEditingTextNotify;
         private ILbxObjectHandler.MoveCaretOnEditingTextNotify? _moveCaretOnEditingTextNotify;
         private ILbxObjectHandler.CompleteImeCompositionNotify? _completeImeCompositionNotify;
         private Action? _selectAllOnEditingText;
@@ -55,7 +56,7 @@ namespace LbxViewBase.Wpf.Models
         private IPtObj? _rotationCandidateObj;
         private DispatcherTimer? _pendingRotationTimer;
         private IPtObj? _pendingRotationObj;
-        private PtObjectHandle _selectingHandle = (PtObjectHandle)HandleType.Nowhere;
+        private PtObjectHandle _selectingHandle = HandleType.Nowhere;
         private Rectangle _draggingOriginalRect = Rectangle.Empty;
         private Rectangle _labelResizeRect = Rectangle.Empty;
         private ITableCell? _mouseDownCell = null;
@@ -131,7 +132,7 @@ namespace LbxViewBase.Wpf.Models
                     // use for the label origin. For example, a converted X of 200 is reported as
                     // 264.
                     position = _lpToDpConverter(new Rectangle(x, 0, 0, 0)).X;
-                    position += 64;
+                    position += TopLeftMargin;
                 }
                 return position;
             }
@@ -147,7 +148,7 @@ namespace LbxViewBase.Wpf.Models
                 if (_horizontalGuidelinePosition is { } y)
                 {
                     position = _lpToDpConverter(new Rectangle(0, y, 0, 0)).Y;
-                    position += 64;
+                    position += TopLeftMargin;
                 }
                 return position;
             }
@@ -288,7 +289,7 @@ namespace LbxViewBase.Wpf.Models
             _mouseDownOnEditingTextNotify = notify;
 
         public void SetMouseMoveOnEditingTextNotify(ILbxObjectHandler.MouseMoveOnEditingTextNotify notify) =>
-            _mouseMoveOnEditingTextNofify = notify;
+            _mouseMoveOnEditingTextNotify = notify;
 
         public void SetMoveCaretOnEditingTextNotify(ILbxObjectHandler.MoveCaretOnEditingTextNotify notify) =>
             _moveCaretOnEditingTextNotify = notify;
@@ -415,13 +416,13 @@ namespace LbxViewBase.Wpf.Models
                 //テーブルの境界線だけ再描画する
                 if (_resizingObj is ITableObj)
                 {
-                    if(_selectingHandle == (PtObjectHandle)HandleType.TableBorderV || _selectingHandle == (PtObjectHandle)HandleType.TableBorderH)
+                    if(_selectingHandle == HandleType.TableBorderV || _selectingHandle == HandleType.TableBorderH)
                     {
                         if (_mouseMovingPoint != null)
                         {
                             var currentLpPoint = _dpToLpConverter(_mouseMovingPoint.Value);
                             Rectangle r = new Rectangle();
-                            _resizingObj.DrawTrackerHandle(_canvas, (HandleNumber)_selectingHandle, currentLpPoint, SelectMode.Move, ref r, _isCtrlDown);
+                            _resizingObj.DrawTrackerHandle(_canvas, _selectingHandle, currentLpPoint, SelectMode.Move, ref r, _isCtrlDown);
                         }
                     }
                 }
@@ -435,10 +436,10 @@ namespace LbxViewBase.Wpf.Models
                 // Device points are shifted by 64 to match the label origin. A point counts as the
                 // resize handle within 5 units of the bottom edge in portrait or the right edge
                 // otherwise; anything else returns 0.
-                return (PtObjectHandle)(Math.Abs(point.Y + 64 - rect.Bottom) <= 5 ? HandleType.Bottom : 0);
+                return Math.Abs(point.Y + TopLeftMargin - rect.Bottom) <= 5 ? HandleType.Bottom : HandleType.Nowhere;
             }
 
-            return (PtObjectHandle)(Math.Abs(point.X + 64 - rect.Right) <= 5 ? HandleType.Right : 0);
+            return Math.Abs(point.X + TopLeftMargin - rect.Right) <= 5 ? HandleType.Right : HandleType.Nowhere;
         }
 
         Rectangle GetLabelRectangle()
@@ -452,17 +453,16 @@ namespace LbxViewBase.Wpf.Models
             if (rectList.Any())
             {
                 Rectangle tmpRect = rectList.Last();
-                var tmpRectangle = new Rectangle
+                _labelResizeRect = new Rectangle
                 {
                     X = rectList[0].X,
                     Y = rectList[0].Y,
                     Width = tmpRect.X + tmpRect.Width,
                     Height = tmpRect.Y + tmpRect.Height
                 };
-                _labelResizeRect = tmpRectangle;
                 _labelResizeRect = _lpToDpConverter(_labelResizeRect);
-                _labelResizeRect.X = 64;
-                _labelResizeRect.Y = 64;
+                _labelResizeRect.X = TopLeftMargin;
+                _labelResizeRect.Y = TopLeftMargin;
             }
 
             return _labelResizeRect;
@@ -498,7 +498,7 @@ namespace LbxViewBase.Wpf.Models
             // same cell of the selected table; any other table or object returns false.
             if (SelectedCells.Count > 0)
             {
-                if (SelectedTableObj is { } table && ((IPtObj)table).Equals(ptObject))
+                if (SelectedTableObj is { } table && table.Equals(ptObject))
                 {
                     return table.GetCellAt(lpPoint, CellSide.Select)?.Address == SelectedCells[0].Address;
                 }
