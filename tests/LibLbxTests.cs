@@ -294,6 +294,8 @@ public class LibLbxTests : IDisposable
         Assert.Equal(3, pages.Length);
         Assert.Equal(pages[1], pages[2]);
         Assert.NotEqual(pages[0], pages[1]);
+        // Copies set after settings made without them print the same.
+        Assert.Equal(pages, Pages(new DatabasePrintSettings(DatabasePrintMode.Select, 0, 0, 0, 1, table) { CopiesPerRecord = [1, 0, 2] }));
 
         // An Excel date merges in the chosen date format (4: MMMM d, yyyy), as the canvas shows it;
         // format 0 would give a shorter text.

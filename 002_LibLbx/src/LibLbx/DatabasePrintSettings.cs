@@ -164,8 +164,8 @@ namespace LibLbx
 
 		/// <summary>
 		/// The setter copies element by element into the existing array and never replaces it. Its
-		/// length stays fixed at the row count given at construction, and the setter needs that
-		/// array to be non-null.
+		/// length stays fixed at the row count given at construction; settings made without copies
+		/// get an array sized by the table's row count (or by the value without a table) first.
 		/// </summary>
 		public int[] CopiesPerRecord
 		{
@@ -175,6 +175,10 @@ namespace LibLbx
 			}
 			set
 			{
+				if (this._copiesPerRecord == null)
+				{
+					this._copiesPerRecord = new int[this.table != null ? this.table.Rows.Count : value.Length];
+				}
 				int i = 0;
 				while (i < this._copiesPerRecord.Length && i < value.Length)
 				{
