@@ -397,7 +397,7 @@ internal partial class LbxObjectHandler
             {
                 position = tableObj.GetCellRect(cellHandle);
             }
-            else if (PtObjHasText(cellObj) && IsObjectMergeable(obj))
+            else if (PtObjHasText(cellObj) && IsObjectMergeable(cellObj))
             {
                 _replaceDbObj = cellObj;
                 position = tableObj.GetCellRect(cellHandle);
