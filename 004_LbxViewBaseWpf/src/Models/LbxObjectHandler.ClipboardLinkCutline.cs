@@ -468,7 +468,7 @@ internal partial class LbxObjectHandler : BindableBase, ILbxObjectHandler
         // An interval of 0 turns the regular cutline off. The free positions are read afterwards
         // with isReal false and removed one by one.
         _lbx.SetRegularCutline(0); // Disable regular cutline
-        var freeCutlines = _lbx.GetCutlines(false);
+        var freeCutlines = _lbx.GetFreeCutlines(false);
         foreach (var pos in freeCutlines)
         {
             _lbx.RemoveFreeCutline(pos);
