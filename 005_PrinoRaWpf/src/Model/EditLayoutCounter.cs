@@ -13,7 +13,7 @@ public class EditLayoutCounter : IDisposable
     /// 特定のイベントを押下/取消を引数の数値を足したり引いたりして変更する。
     /// 例えばスタイルの変更で Redo を押下するとカウントが増え、Undoすると減る。
     /// </summary>
-    private int _counter;
+    private int? _counter = 0;
 
     /// <summary>
     /// カウントが 0 なら true 変化なら false
@@ -24,7 +24,9 @@ public class EditLayoutCounter : IDisposable
 
     /// <summary>
     /// The counter tracks how far the history sits from the point of the last Reset: adds and redos
-    /// count up and undos count down, so undoing back to that point gives IsZero again.
+    /// count up and undos count down, so undoing back to that point gives IsZero again. A new edit
+    /// made after undoing past that point clears the redo history, so the saved state can no
+    /// longer be reached and the count stays unset until the next Reset.
     /// </summary>
     public EditLayoutCounter(IUndoManager undoManager)
     {
@@ -49,7 +51,7 @@ public class EditLayoutCounter : IDisposable
         {
             // 変更を加えた場合
             case UndoRedoHistoryChangedEventArgs.TriggerType.Register:
-                _counter++;
+                _counter = _counter < 0 ? null : _counter + 1;
                 break;
 
             // UNDO された場合
