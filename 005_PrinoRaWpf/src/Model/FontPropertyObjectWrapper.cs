@@ -273,13 +273,14 @@ internal class FontPropertyObjectWrapper(IPtObj fontObj)
         }
     }
     /// <summary>
-    /// Always clears the fill method first. The brush colour is changed only when fill is enabled
-    /// and a colour is given, so SetDrawFill(false, null) just removes the fill.
+    /// Sets the fill method to a pattern when fill is enabled and clears it otherwise. The brush
+    /// colour is changed only when fill is enabled and a colour is given, so SetDrawFill(false,
+    /// null) just removes the fill.
     /// </summary>
     public void SetDrawFill(bool enable, Color? fillColor)
     {
         DrawProperty drawProperty = obj.GetDrawProperty();
-        drawProperty.FillMethod = FillMethod.None;
+        drawProperty.FillMethod = enable ? FillMethod.Pattern : FillMethod.None;
         obj.SetDrawProperty(drawProperty);
 
         if (enable && fillColor.HasValue)
