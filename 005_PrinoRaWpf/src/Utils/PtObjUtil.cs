@@ -96,7 +96,7 @@ namespace PrinoRa.Wpf.Utils
         public static Dictionary<string, int> CountBitmapExtension(this Dictionary<ObjectType, List<IPtObj>> dic) =>
             dic.Get(ObjectType.Image)
             .OfType<IBitmapObj>()
-            .GroupBy(x => Path.GetExtension(x.GetBitmapProperty().ImageName).Substring(1))
+            .GroupBy(x => Path.GetExtension(x.GetBitmapProperty().ImageName).TrimStart('.'))
             .ToDictionary(x => x.Key, x => x.Count());
 
         public static Dictionary<string, int> CountBitmapRotation(this Dictionary<ObjectType, List<IPtObj>> dic) =>
@@ -107,10 +107,9 @@ namespace PrinoRa.Wpf.Utils
         //shapesには(rect, poly)のみを入れること
         public static Dictionary<string,int> CountShapeRotation(this Dictionary<ObjectType, List<IPtObj>> dic)
         {
-            // This appends the rect list into the poly list held in dic, so after this call the
-            // Poly entry also contains every Rect and later poly counts on the same dictionary
-            // include them.
-            var shapes = dic.Get(ObjectType.Poly);
+            // The rects are appended to a copy of the poly list, so the lists held in dic stay
+            // as they are for later counts.
+            var shapes = new List<IPtObj>(dic.Get(ObjectType.Poly));
             var rects = dic.Get(ObjectType.Rect);
             shapes.AddRange(rects);
 
