@@ -116,11 +116,10 @@ public partial class EditDatabaseView : UserControl
 	{
 		//commits current cell if edited.
 		DataGridCell? datacell = (e.OriginalSource as DependencyObject).FindParent<DataGridCell>();
-		// Ctrl+click replaces the selection with just this cell after committing any pending edit;
-		// the click is handled so the grid does not apply its own Ctrl toggling.
+		// Ctrl+click adds this cell to the selection after committing any pending edit; the click
+		// is handled so the grid does not apply its own Ctrl toggling.
 		if (datacell is not null && Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
 		{
-			Database.UnselectAllCells();
 			Database.CommitEdit();
 			datacell.IsSelected = true;
 			e.Handled = true;
