@@ -120,6 +120,7 @@ public class SheetSettingViewModel : BindableBase, INavigationAware
         // The handler must be passed in as the "LbxObjectHandler" navigation parameter; every
         // later command assumes it is set.
         _lbxObjectHandler = navigationContext.Parameters["LbxObjectHandler"] as LbxViewBase.Wpf.Models.ILbxObjectHandler;
+        SheetNames.Clear();
         SheetNames.AddRange(_lbxObjectHandler.SheetNames.Select((sheet) => new SheetNameDisplayObject(sheet, ChangeName)));
 
         // Pushes the handler's current sheet index immediately, then keeps the selection in step
