@@ -51,6 +51,7 @@ public class PtClipartObjectProperty:BindableBase, IDisposable
     {
         // Previews load on a worker thread; the callers' lock objects guard the two collections
         // while they are filled.
+        _lockPreviewsCollection = lockPreviewsCollection;
         Task.Run(async () =>
         {
             var data = new PartPreviewRepository(
@@ -198,7 +199,11 @@ public class PtClipartObjectProperty:BindableBase, IDisposable
                 break;
         }
 
-        UpdateSelectedItem();
+        // Taken with the loader's lock, as the background task may still be adding previews.
+        lock (_lockPreviewsCollection)
+        {
+            UpdateSelectedItem();
+        }
         RaisePropertyChanged(nameof(ClipartProperty));
     }
 
@@ -298,6 +303,7 @@ public class PtClipartObjectProperty:BindableBase, IDisposable
     private IUndoManager? _undoManager;
     //プロパティパネルで内容を変更した場合は無視する。
     private bool _isChangingClipartProperty;
+    private object _lockPreviewsCollection = new();
     
     private readonly CompositeDisposable _disposables = new();
     public void Dispose()

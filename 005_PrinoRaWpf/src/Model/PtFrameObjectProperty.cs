@@ -62,6 +62,7 @@ public class PtFrameObjectProperty : BindableBase, IDisposable
     {
         // Fire-and-forget: exceptions inside the task are not observed, and the collections stay
         // empty or partly filled on failure.
+        _lockPreviewsCollection = lockPreviewsCollection;
         _ = Task.Run(async () =>
         {
             var partPreviewRepository = new PartPreviewRepository(directoryPathService, lbxFactoryService);
@@ -145,7 +146,11 @@ public class PtFrameObjectProperty : BindableBase, IDisposable
             FrameCategory = frameObj.GetFrameProperty().Category.ToFrameCategory(),
             FrameIndex = frameObj.GetFrameProperty().Style
         };
-        UpdateSelectedItem();
+        // Taken with the loader's lock, as the background task may still be adding previews.
+        lock (_lockPreviewsCollection)
+        {
+            UpdateSelectedItem();
+        }
 
         RaisePropertyChanged(nameof(FrameProperty));
     }
@@ -198,6 +203,7 @@ public class PtFrameObjectProperty : BindableBase, IDisposable
     private ILbxObjectHandler? _lbxObjectHandler;
     private LbxViewBase.Wpf.Models.IUndoManager? _undoManager;
     private bool _isChangingFrameProperty;
+    private object _lockPreviewsCollection = new();
 }
 
 /// <summary>
